@@ -1,0 +1,7 @@
+namespace SharedClass.His
+{
+    public class SharedMivolioTrackDoctorOrderPrintHead
+    {
+        private SharedConnectData conn = new SharedConnectData();
+    }
+}

@@ -1,0 +1,38 @@
+namespace SharedClass.His
+{
+    public class SharedOpdRegistSendlist
+    {
+        private SharedConnectData conn = new SharedConnectData();
+
+        public void InsertOpdRegistSendList(
+            string computerName,
+            string vn,
+            string staff,
+            string roomCode,
+            string curdate,
+            string spclty,
+            string lastDep)
+        {
+            SharedSerial sharedSerial = new SharedSerial();
+            string qnum = "";
+            if (conn.StatusDbPostgreSql)
+            {
+                qnum = conn.PostHisSelectField("SELECT COALESCE(MAX(r.opd_regist_sendlist_id + 1),1) AS qnum FROM opd_regist_sendlist r;", "qnum");
+            }
+            else
+            {
+                qnum = sharedSerial.GetSerialNumber("opd_regist_sendlist_id", computerName);
+            }
+            string sql = @"INSERT INTO opd_regist_sendlist (opd_regist_sendlist_id,vn,staff,send_to_depcode,
+                  send_datetime,send_from_depcode,send_to_spclty) VALUES (
+                  " + qnum + @",
+                  '" + vn + @"',
+                  '" + staff + @"',
+                  '" + roomCode + @"',
+                  '" + curdate + @"',
+                  '" + lastDep + @"',
+                  '" + spclty + @"');";
+            conn.InsertTableHis(sql, computerName);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace SharedClass.His
+{
+    public class SharedPerson
+    {
+        private SharedConnectData conn = new SharedConnectData();
+
+        public string GetPersonIdByHn(string hn)
+        {
+            string result = conn.HisSelectField("SELECT person_id FROM person WHERE patient_link = 'Y' AND patient_hn='" + hn + "';", "person_id");
+
+            return result;
+        }
+
+    }
+}

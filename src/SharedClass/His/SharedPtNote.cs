@@ -1,0 +1,9 @@
+namespace SharedClass.His
+{
+    public class SharedPtNote
+    {
+        public SharedPtNote()
+        {
+        }
+    }
+}

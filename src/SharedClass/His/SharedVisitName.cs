@@ -1,0 +1,17 @@
+namespace SharedClass.His
+{
+    public class SharedVisitName
+    {
+        private SharedConnectData conn = new SharedConnectData();
+
+        public void InsertVisitName(string vn, string hn, string fullname, string computerName)
+        {
+            string sql = @"INSERT INTO visit_name(vn, hn, patient_name) VALUES(
+                 '" + vn + @"',
+                 '" + hn + @"',
+                 '" + fullname + "');";
+
+            this.conn.InsertTableHis(sql, computerName);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SharedClass.MivoLio
+{
+    public class SharedBookingQueueLog
+    {
+        SharedConnectData conn = new SharedConnectData();
+    }
+}

@@ -1,0 +1,11 @@
+namespace SharedClass.MivoLio
+{
+    public class SharedCreatePatient
+    {
+        SharedConnectData conn = new SharedConnectData();
+        public void Insert(string hn, string cid)
+        {
+            conn.PeldevioSqlCommand("INSERT INTO create_patient(hn,cid,date,time) VALUES('" + hn + "','"+cid+"',CURDATE(),CURTIME());");
+        }
+    }
+}

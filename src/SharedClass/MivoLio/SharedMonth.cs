@@ -1,0 +1,12 @@
+namespace SharedClass.MivoLio
+{
+    public class SharedMonth
+    {
+        private SharedConnectData conn = new SharedConnectData();
+
+        public string GetMonthNameByMonthCode(string monthCode)
+        {
+            return conn.PeldevioSelectField("SELECT m.month_name FROM month m WHERE m.month_code='" + monthCode + @"'; ", "month_name");
+        }
+    }
+}

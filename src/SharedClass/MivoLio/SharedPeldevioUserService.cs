@@ -1,0 +1,171 @@
+using System;
+using System.Data;
+
+namespace SharedClass.MivoLio
+{
+    public class SharedPeldevioUserService
+    {
+        SharedConnectData conn = new SharedConnectData();
+
+        string userId;
+        string roomCode;
+        string statusId;
+        string pageRequest;
+        string roomDiagId;
+        string roomTemplate;
+        bool alertQueueEr;
+
+        public string UserId
+        {
+            get { return userId; }
+            set { userId = value; }
+        }
+
+        public string RoomCode
+        {
+            get { return roomCode; }
+            set { roomCode = value; }
+        }
+
+        public string StatusId
+        {
+            get { return statusId; }
+            set { statusId = value; }
+        }
+
+        public string PageRequest
+        {
+            get { return pageRequest; }
+            set { pageRequest = value; }
+        }
+
+        public string RoomDiagId
+        {
+            get { return roomDiagId; }
+            set { roomDiagId = value; }
+        }
+
+        public string RoomTemplate
+        {
+            get { return roomTemplate; }
+            set { roomTemplate = value; }
+        }
+
+        public bool AlertQueueEr {
+            get { return alertQueueEr; }
+            set { alertQueueEr = value; }
+        }
+
+        #region Function/Procedure
+        public SharedPeldevioUserService GetPeldevioUserServiceByUserId(string userId)
+        {
+            SharedPeldevioUserService list = new SharedPeldevioUserService();
+            try
+            {
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT n.* FROM peldevio_user_service n WHERE n.user_id='" + userId + "'; ");
+                foreach (DataRow row in conn.dataSql.Rows)
+                {
+                    list.UserId = row["user_id"].ToString();
+                    list.RoomCode = row["room_code"].ToString();
+                    list.StatusId = row["status_id"].ToString();
+                    list.PageRequest = row["page_request"].ToString();
+                    list.RoomDiagId = row["room_diag_id"].ToString();
+                    list.RoomTemplate = row["room_template"].ToString();
+                    list.AlertQueueEr = (bool)row["alert_queue_er"];
+                }
+            }
+            catch (Exception ex)
+            {
+                conn.WriteLog(ex.ToString());
+            }
+
+            return list;
+        }
+
+        public string GetUserIdByUserId(string userId)
+        {
+            string uId = conn.PeldevioSelectField("SELECT user_id FROM peldevio_user_service WHERE user_id='" + userId + "'; ", "user_id");
+            
+            return uId;
+        }
+
+        public void UpdatePageRequest(string userId, string page)
+        {
+            SharedPeldevioUserService list = new SharedPeldevioUserService();
+            list = list.GetPeldevioUserServiceByUserId(userId);
+            if (string.IsNullOrEmpty(list.UserId) && !string.IsNullOrEmpty(userId))
+            {
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,page_request) VALUES(" + userId + ",'" + page + "');");
+            }
+            else if (!string.IsNullOrEmpty(list.UserId) && !string.IsNullOrEmpty(userId))
+            {
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET page_request='" + page + "' WHERE user_id='" + userId + "';");
+            }
+        }
+
+        public void UpdateUserServiceByRoomCode(string userId, string roomCode)
+        {
+            if (string.IsNullOrEmpty(GetUserIdByUserId(userId)))
+            {
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,room_code) VALUES(" + userId + ",'" + roomCode + "');");
+            }
+            else
+            {
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_code='" + roomCode + "' WHERE user_id='" + userId + "'; ");
+            }
+        }
+
+        public void UpdateServiceByStatusId(string userId, string statusId)
+        {
+            string userid = GetUserIdByUserId(userId);
+            if (string.IsNullOrEmpty(statusId))
+            {
+                statusId = "0";
+            }
+            if (string.IsNullOrEmpty(userid))
+            {
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,status_id) VALUES(" + userId + "," + statusId + ");");
+            }
+            else
+            {
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET status_id=" + statusId + " WHERE user_id='" + userId + "'; ");
+            }
+        }
+
+        public void UpdateRoomDiag(string userId, string roomDiagId)
+        {
+            string userid = GetUserIdByUserId(userId);
+            if (string.IsNullOrEmpty(statusId))
+            {
+                statusId = "0";
+            }
+            if (string.IsNullOrEmpty(userid))
+            {
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,room_diag_id) VALUES(" + userId + "," + conn.ReplaceInsertIntNull(roomDiagId) + ");");
+            }
+            else
+            {
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_diag_id=" + conn.ReplaceInsertIntNull(roomDiagId) + " WHERE user_id='" + userId + "'; ");
+            }
+        }
+
+        public void UpdateUserServiceByRoomTemplate(string userId, string roomTemplate)
+        {
+            if (string.IsNullOrEmpty(GetUserIdByUserId(userId)))
+            {
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,room_template) VALUES(" + userId + ",'" + roomTemplate + "');");
+            }
+            else
+            {
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_template='" + roomTemplate + "' WHERE user_id='" + userId + "'; ");
+            }
+        }
+
+        public void UpdateAlertQueueEr(string userId, bool status) {
+            conn.PeldevioSqlCommand($"UPDATE `peldevio_user_service` SET `alert_queue_er` = {status} WHERE `user_id` ='{userId}';");
+        }
+
+
+        #endregion
+    }
+}

@@ -1,0 +1,128 @@
+namespace SharedClass.MivoLio
+{
+    public class SharedXrayQueueIpdLog
+    {
+        SharedConnectData conn = new SharedConnectData();
+
+        public void InsertLog()
+        {
+            SharedXrayQueueIpd sharedXray = new SharedXrayQueueIpd();
+            foreach (SharedXrayQueueIpd dr in sharedXray.GetQueueLog())
+            {
+                string _result = conn.PeldevioSelectField("SELECT q.an FROM xray_queue_ipd_log q WHERE q.an='" + EscapeSql(dr.An) + "'; ", "an");
+                if (string.IsNullOrEmpty(_result))
+                {
+                    string _updateTime = "";
+                    switch (dr.StatusId)
+                    {
+                        case "2"://เริ่มดำเนินการ
+                            _updateTime = ",CURTIME(),NULL";
+                            break;
+                        case "3"://ดำเนินการเสร็จ
+                            _updateTime = ",NULL,CURTIME()";
+                            break;
+                        case "4"://ยกเลิกรายการ
+                            _updateTime = ",CURTIME(),NULL";
+                            break;
+                        default://เรียกคิว
+                            _updateTime = ",NULL,NULL";
+                            break;
+                    }
+                    conn.PeldevioSqlCommand(@"
+                        INSERT INTO xray_queue_ipd_log(an, hn, ward, xn, cid, pname, fname, lname, sex, date, time, 
+                        status_id, status_open_vn,time_call,time_success) VALUES(
+                        '" + EscapeSql(dr.An) + @"',
+                        '" + EscapeSql(dr.Hn) + @"',
+                        '" + EscapeSql(dr.WardCode) + @"',
+                        '" + EscapeSql(dr.Xn) + @"',
+                        '" + EscapeSql(dr.Cid) + @"',
+                        '" + EscapeSql(dr.Pname) + @"',
+                        '" + EscapeSql(dr.Fname) + @"',
+                        '" + EscapeSql(dr.Lname) + @"',
+                        '" + EscapeSql(dr.Sex) + @"',
+                        '" + EscapeSql(dr.Date) + @"',
+                        '" + EscapeSql(dr.Time) + @"',
+                        '" + EscapeSql(dr.StatusId) + @"',
+                        '" + EscapeSql(dr.StatusOpenVn) + @"'
+                        " + _updateTime + @");
+                    ");
+                }
+                else
+                {
+                    conn.PeldevioSqlCommand(@"UPDATE xray_queue_ipd_log SET 
+                        status_id='" + EscapeSql(dr.StatusId) + @"' 
+                        WHERE an='" + EscapeSql(dr.An) + @"'; 
+                    ");
+                }
+            }
+        }
+
+        public void Insert(string an,string hn,string ward,string xn,string category_name,string qnumber,string cid,string pname,
+            string fname,string lname,string sex,string statusId,string statusOpenVn)
+        {
+            if (string.IsNullOrEmpty(GetVn(an)))
+            {
+                string _updateTime = "";
+                switch (statusId)
+                {
+                    case "2"://เริ่มดำเนินการ
+                        _updateTime = ",CURTIME(),NULL";
+                        break;
+                    case "3"://ดำเนินการเสร็จ
+                        _updateTime = ",NULL,CURTIME()";
+                        break;
+                    case "4"://ยกเลิกรายการ
+                        _updateTime = ",CURTIME(),NULL";
+                        break;
+                    default://เรียกคิว
+                        _updateTime = ",NULL,NULL";
+                        break;
+                }
+                conn.PeldevioSqlCommand(@"
+                        INSERT INTO xray_queue_ipd_consult_log(an, hn, ward, xn,category_name,qnumber, cid, pname, fname, lname, sex, date, time, 
+                        status_id, status_open_vn,time_call,time_success) VALUES(
+                        '" + EscapeSql(an) + @"',
+                        '" + EscapeSql(hn) + @"',
+                        '" + EscapeSql(ward) + @"',
+                        '" + EscapeSql(xn) + @"',
+                        '" + EscapeSql(category_name) + @"',
+                        '" + EscapeSql(qnumber) + @"',
+                        '" + EscapeSql(cid) + @"',
+                        '" + EscapeSql(pname) + @"',
+                        '" + EscapeSql(fname) + @"',
+                        '" + EscapeSql(lname) + @"',
+                        '" + EscapeSql(sex) + @"',
+                        CURDATE(),
+                        CURTIME(),
+                        '" + EscapeSql(statusId) + @"',
+                        '" + EscapeSql(statusOpenVn) + @"'
+                        " + _updateTime + @");
+                    ");
+            }
+        }
+
+        public void UpdateTimeCall(string an)
+        {
+            conn.PeldevioSqlCommand(@"UPDATE xray_queue_ipd_log SET 
+                time_call=CURTIME(),
+                time_success=NULL
+                WHERE an='" + EscapeSql(an) + @"'; 
+            ");
+        }
+
+        public void UpdateTimeSuccess(string an)
+        {
+            conn.PeldevioSqlCommand(@"UPDATE xray_queue_ipd_log SET time_success=CURTIME() WHERE an='" + EscapeSql(an) + @"'; ");
+        }
+
+        public string GetVn(string an)
+        {
+            return conn.PeldevioSelectField("SELECT q.an FROM xray_queue_ipd_log q WHERE q.an='"+ EscapeSql(an) + "'; ","an");
+        }
+
+        private string EscapeSql(string value)
+        {
+            return string.IsNullOrEmpty(value) ? value : conn.ReplaceStringToSql(value);
+        }
+    }
+}

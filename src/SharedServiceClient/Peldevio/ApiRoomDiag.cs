@@ -1,0 +1,44 @@
+using Newtonsoft.Json;
+using RestSharp;
+using SharedClass;
+using SharedClass.MivoLio;
+using System;
+using System.Collections.Generic;
+
+namespace SharedServiceClient.Peldevio
+{
+    /// <summary>
+    /// Internal class used to fetch the diagnosis rooms that belong to a template.
+    /// </summary>
+    class ApiRoomDiag
+    {
+        SharedConnectData conn = new SharedConnectData();
+        ClassApi classApi = new ClassApi();
+
+        protected List<SharedRoomDiag> GetList(string link)
+        {
+            List<SharedRoomDiag> restSharps = new List<SharedRoomDiag>();
+            try
+            {
+                var response = classApi.GetRestponse(link);
+                // If the response is not successful, the empty list is returned.
+                if (response.IsSuccessful)
+                {
+                    restSharps = JsonConvert.DeserializeObject<List<SharedRoomDiag>>(response.Content);
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new Exception(ex.Message);
+            }
+
+            return restSharps;
+        }
+        public List<SharedRoomDiag> GetSharedRoomDiags(string templateId)
+        {
+            // This link has no "api/" prefix.
+            return GetList("GetRoomDiags?templateId=" + templateId);
+        }
+        
+    }
+}
