@@ -37,7 +37,7 @@ namespace SharedClass.His
             string res = "";
             if (!conn.StatusDbPostgreSql)
             {
-                Shared.SharedOvst opdscren = new Shared.SharedOvst();
+                SharedOvst opdscren = new SharedOvst();
                 string columnAll = opdscren.GetColumnsAllByTable("opdscreen");
 
                 try

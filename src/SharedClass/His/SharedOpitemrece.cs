@@ -150,7 +150,7 @@ namespace SharedClass.His
             string res = "";
             if (!conn.StatusDbPostgreSql)
             {
-                Shared.SharedOvst shareOvst = new Shared.SharedOvst();
+                SharedOvst shareOvst = new SharedOvst();
                 string columnAll = shareOvst.GetColumnsAllByTable("opitemrece");
 
                 try
@@ -342,7 +342,7 @@ namespace SharedClass.His
                 SharedSysVar sysvarIcode = sysvar.GetDoctorFeeIcodeInTimeOutTime();
                 if (!string.IsNullOrEmpty(sysvarIcode.Icode))
                 {
-                    NonDrug.SharedNonDrugItems nondrugIcode = new NonDrug.SharedNonDrugItems();
+                    SharedNonDrugItems nondrugIcode = new SharedNonDrugItems();
                     nondrugIcode = nondrugIcode.GetPriceByIcode(sysvarIcode.Icode, pttypeDtl.PriceType);
                     InsertOpitemrece(sysvarIcode.Icode, pttypeCode, vn, hn, hospitalCode, "U", roomCode, staff, visitDate, visitTime,
                 computerName, "", nondrugIcode.Price, nondrugIcode.InCome, pttypeDtl.Paidst);
@@ -354,7 +354,7 @@ namespace SharedClass.His
 
             if (!string.IsNullOrEmpty(pttypeDtl.FeeCode))
             {
-                NonDrug.SharedNonDrugItems nondrug = new NonDrug.SharedNonDrugItems();
+                SharedNonDrugItems nondrug = new SharedNonDrugItems();
                 nondrug = nondrug.GetPriceByIcode(pttypeDtl.FeeCode, pttypeDtl.PriceType);
                 pttypeDtl.FeeCodePaidst = string.IsNullOrEmpty(pttypeDtl.FeeCodePaidst) ? pttypeDtl.Paidst : pttypeDtl.FeeCodePaidst;
                 InsertOpitemrece(pttypeDtl.FeeCode, pttypeCode, vn, hn, hospitalCode, "U", roomCode, staff, visitDate, visitTime,
@@ -363,7 +363,7 @@ namespace SharedClass.His
 
             if (!string.IsNullOrEmpty(pttypeDtl.FeeCode2))
             {
-                NonDrug.SharedNonDrugItems nondrug = new NonDrug.SharedNonDrugItems();
+                SharedNonDrugItems nondrug = new SharedNonDrugItems();
                 nondrug = nondrug.GetPriceByIcode(pttypeDtl.FeeCode2, pttypeDtl.PriceType);
                  InsertOpitemrece(pttypeDtl.FeeCode2, pttypeCode, vn, hn, hospitalCode, "U", roomCode, staff, visitDate, visitTime,
                     computerName, "", nondrug.Price, nondrug.InCome, pttypeDtl.FeeCode2Paidst);
@@ -382,7 +382,7 @@ namespace SharedClass.His
                     if (vsttype == "O" || sysvarIcode.Icode== "3004504")
                     {
                         string icode = "3005749";
-                        NonDrug.SharedNonDrugItems nondrug = new NonDrug.SharedNonDrugItems();
+                        SharedNonDrugItems nondrug = new SharedNonDrugItems();
                         nondrug = nondrug.GetPriceByIcode(icode, pttypeDtl.PriceType);
                         InsertOpitemrece(icode, pttypeCode, vn, hn, hospitalCode, "U", roomCode, staff, visitDate, visitTime,
                       computerName, "", nondrug.Price, nondrug.InCome, "03");
@@ -401,7 +401,7 @@ namespace SharedClass.His
                 if (vsttype == "O")
                 {
                     string icode = "3008520";
-                    NonDrug.SharedNonDrugItems nondrug = new NonDrug.SharedNonDrugItems();
+                    SharedNonDrugItems nondrug = new SharedNonDrugItems();
                     nondrug = nondrug.GetPriceByIcode(icode, pttypeDtl.PriceType);
                     InsertOpitemrece(icode, pttypeCode, vn, hn, hospitalCode, "U", roomCode, staff, visitDate, visitTime,
                   computerName, "", nondrug.Price, nondrug.InCome, "03");

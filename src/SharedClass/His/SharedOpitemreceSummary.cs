@@ -17,7 +17,7 @@ namespace SharedClass.His
         {
             if (string.IsNullOrEmpty(conn.HisSelectField(@"SELECT ops.icode FROM opitemrece_summary ops WHERE ops.vn='"+SqlText(vn)+@"' AND ops.icode='"+SqlText(icode)+"';", "icode")))
             {
-                SharedClass.Shared.SharedSerial ss = new Shared.SharedSerial();
+                SharedSerial ss = new SharedSerial();
                 string opitemreceId = ss.GetSerialNumber("opitemrece_id", computerName);
                 price = conn.ReplaceNullToZero(price);
                 string hosGuid = conn.GetUuId();

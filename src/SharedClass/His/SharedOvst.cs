@@ -601,6 +601,34 @@ namespace SharedClass.His
             return sharedOvstLst;
         }
 
+        public List<SharedOvst> GetQueueYommarach()
+        {
+            List<SharedOvst> sharedOvstLst = new List<SharedOvst>();
+            try
+            {
+                conn.dataSql = conn.HisGetDataSql(@"SELECT o.vn,o.hn,a.q_no,a.q_doctor
+                FROM ovst o 
+                INNER JOIN oapp a ON a.visit_vn=o.vn
+                WHERE o.vstdate=CURDATE() AND a.q_no IS NOT NULL 
+                AND o.vn NOT IN(SELECT t.vn FROM mivolio_track_ovst t WHERE t.update_queue_his='1');");
+                foreach (DataRow row in conn.dataSql.Rows)
+                {
+                    sharedOvstLst.Add(new SharedOvst
+                    {
+                        VisitVn = row["vn"].ToString(),
+                        QNo = row["q_no"].ToString(),
+                        QDoctor = row["q_doctor"].ToString(),
+                        Hn = row["hn"].ToString()
+                    });
+                }
+            }
+            catch (Exception ex)
+            {
+                conn.WriteLog(ex.ToString());
+            }
+            return sharedOvstLst;
+        }
+
         public string GetVisitOpenFirstByHn(string hn)
         {
             var sharedOapp = new SharedOapp();

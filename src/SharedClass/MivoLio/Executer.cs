@@ -7,6 +7,7 @@ using System.Collections.Specialized;
 using System.Management;
 using System.Security.Principal;
 using SharedClass.Util;
+using ProcessUtils = SharedClass.Util.ProcessUtils;
 using System.Threading.Tasks;
 
 namespace SharedClass.MivoLio

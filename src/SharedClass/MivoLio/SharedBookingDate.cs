@@ -1,4 +1,3 @@
-using SharedClass.Models;
 using System;
 using System.Data;
 

@@ -1,7 +1,6 @@
 using MySqlConnector;
 using Npgsql;
 using SharedClass.His;
-using SharedClass.Pccu;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using SharedClass.His.IPD;
-using SharedClass.His.Patient;
-using SharedClass.System;
 
 namespace SharedClass.MivoLio
 {

@@ -1,6 +1,5 @@
 using MySqlConnector;
 using Newtonsoft.Json;
-using SharedClass.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SharedClass.MivoLio;
-using SharedClass.Threads;
 using System.Data;
 using SharedClass.His;
 

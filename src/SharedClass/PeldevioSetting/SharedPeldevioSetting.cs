@@ -98,9 +98,8 @@ namespace SharedClass.PeldevioSetting
 
         public string GetPathAssembly()
         {
-            // CodeBase is a file URI; removing the "file:\" prefix left by GetDirectoryName gives
-            // a plain directory path.
-            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)?.Replace(@"file:\", "");
+            // CodeBase is a file URI; its local path is the assembly file on Windows and on Mono alike.
+            return Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
         }
 
     }

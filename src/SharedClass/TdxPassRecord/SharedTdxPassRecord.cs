@@ -1,4 +1,3 @@
-using SharedClass.Threads;
 using SharedClass.MivoLio_Appointmtment;
 
 namespace SharedClass.TdxPassRecord
