@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using MySqlConnector;
 
-using Outsourced.Instance;
 using System.Runtime.InteropServices;
 using MySql.Data.MySqlClient;
 using System.Windows.Threading;

@@ -17,7 +17,7 @@ namespace SharedClass
     /// Runs SQL on the queue database (Peldevio*), the HIS database (His*, or PostHis* when the HIS is
     /// PostgreSQL) and on a connection string the caller gives (MyGetDataSql). Connection settings come
     /// from peldevio_constring.json through SharedPeldevioSetting. Values given after the SQL are bound
-    /// in order as @p0, @p1, ...
+    /// in order as @p0, @p1, ... The *SqlCommand methods return "" and throw on failure.
     /// </summary>
     public class SharedConnectData
     {
@@ -89,17 +89,25 @@ namespace SharedClass
 
         /// <summary>
         /// Runs a write on the HIS and records it in replicate_log for replication, with the values
-        /// written into the recorded statement as SQL literals.
+        /// written into the recorded statement as SQL literals. Returns "" on success, else the error text.
         /// </summary>
         public string InsertTableHis(string sql, string computerName, params object[] values)
         {
-            string result = HisSqlCommand(sql, values);
+            try
+            {
+                HisSqlCommand(sql, values);
+            }
+            catch (Exception ex)
+            {
+                WriteLog(ex.ToString());
+                return ex.Message;
+            }
             for (int i = values.Length - 1; i >= 0; i--)
             {
                 sql = sql.Replace("@p" + i, values[i] == null ? "NULL" : "'" + ReplaceStringToSql(Convert.ToString(values[i], CultureInfo.InvariantCulture)) + "'");
             }
             new SharedReplicateLog().InsertReplicatelog(sql, computerName);
-            return result;
+            return "";
         }
 
         public DataTable PostHisGetDataSql(string sql, params object[] values)
@@ -133,7 +141,8 @@ namespace SharedClass
             using (connection)
             using (DbCommand command = CreateCommand(connection, sql, values))
             {
-                return command.ExecuteNonQuery().ToString();
+                command.ExecuteNonQuery();
+                return "";
             }
         }
 

@@ -7,7 +7,7 @@ using System;
 
 namespace SharedServiceClient.His
 {
-    class ApiOpdConfig
+    public class ApiOpdConfig
     {
         private SharedConnectData conn = new SharedConnectData();
 

@@ -5,10 +5,10 @@ using System.Collections.Generic;
 namespace SharedServiceClient.Peldevio
 {
     /// <summary>
-    /// Internal class. Its calls do not check the status code, so a non-OK body is still
+    /// Its calls do not check the status code, so a non-OK body is still
     /// deserialized.
     /// </summary>
-    class ApiRoomDental
+    public class ApiRoomDental
     {
 
         ClassApi classApi = new ClassApi();

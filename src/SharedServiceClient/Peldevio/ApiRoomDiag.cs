@@ -8,9 +8,9 @@ using System.Collections.Generic;
 namespace SharedServiceClient.Peldevio
 {
     /// <summary>
-    /// Internal class used to fetch the diagnosis rooms that belong to a template.
+    /// Fetches the diagnosis rooms that belong to a template.
     /// </summary>
-    class ApiRoomDiag
+    public class ApiRoomDiag
     {
         SharedConnectData conn = new SharedConnectData();
         ClassApi classApi = new ClassApi();

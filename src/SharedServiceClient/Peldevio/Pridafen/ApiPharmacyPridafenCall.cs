@@ -9,7 +9,7 @@ namespace SharedServiceClient.Peldevio.Pridafen
     /// <summary>
     /// Queue-call requests for the Pridafen pharmacy queue.
     /// </summary>
-    class ApiPharmacyPridafenCall
+    public class ApiPharmacyPridafenCall
     {
         private SharedConnectData conn = new SharedConnectData();
 

@@ -13,7 +13,7 @@ namespace SharedServiceClient.Peldevio.Pridafen
     /// Queue lookups and updates. All requests go through ClassApi, so they use its settings
     /// instance.
     /// </summary>
-    class ApiPharmacyPridafenQueue
+    public class ApiPharmacyPridafenQueue
     {
         ClassApi classApi = new ClassApi();
         /// <summary>

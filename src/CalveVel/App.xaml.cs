@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace CalveVel
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using SharedClass.PeldevioSetting;
+
+namespace CalveVel.Peldevio
+{
+    class PeldevioSetting : SharedPeldevioSetting
+    {
+    }
+}

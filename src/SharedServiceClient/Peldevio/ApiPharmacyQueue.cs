@@ -1,0 +1,66 @@
+using Newtonsoft.Json;
+using RestSharp;
+using SharedClass.MivoLio;
+using System;
+using System.Collections.Generic;
+
+namespace SharedServiceClient.Peldevio
+{
+    public class ApiPharmacyQueue
+    {
+        ClassApi classApi = new ClassApi();
+
+        /// <summary>
+        /// A non-success status throws with its description.
+        /// </summary>
+        T GetObject<T>(string link)
+        {
+            IRestResponse response = classApi.GetRestponse(link);
+            if (!response.IsSuccessful)
+            {
+                throw new Exception(response.StatusDescription);
+            }
+            return JsonConvert.DeserializeObject<T>(response.Content);
+        }
+
+        public List<SharedPharmacyQueue> GetPharmacyQueuesByRoomCode(string roomCode)
+        {
+            return GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyQueuesByRoomCode?roomCode={roomCode}");
+        }
+
+        public SharedPharmacyQueue GetPharmacyQueueByHnOrQueue(string search, bool useHn, string roomCode)
+        {
+            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyQueueByHnOrQueue?search={search}&useHn={useHn}&roomCode={roomCode}");
+        }
+
+        public SharedPharmacyQueue GetPharmacyQueueByVn(string vn)
+        {
+            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyQueueByVn?vn={vn}");
+        }
+
+        public List<SharedPharmacyQueue> GetPharmacyGenQueuesByRoomCode(string roomCode, string search)
+        {
+            return GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyGenQueuesByRoomCode?roomCode={roomCode}&search={search}");
+        }
+
+        public SharedPharmacyQueue GetPharmacyGenQueueByHnOrQueue(string search, bool useHn)
+        {
+            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyGenQueueByHnOrQueue?search={search}&useHn={useHn}");
+        }
+
+        public SharedPharmacyQueue GetPharmacyGenQueueByVn(string vn)
+        {
+            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyGenQueueByVn?vn={vn}");
+        }
+
+        public IRestResponse UpdateStatusId(string vn, string statusId)
+        {
+            return classApi.Put("api/PharmacyQueueUpdateStatusId", JsonConvert.SerializeObject(new { Vn = vn, StatusId = statusId }));
+        }
+
+        public IRestResponse UpdateStatusIdGenq(string vn, string statusId)
+        {
+            return classApi.Put("api/PharmacyQueueUpdateStatusIdGenq", JsonConvert.SerializeObject(new { Vn = vn, StatusId = statusId }));
+        }
+    }
+}
