@@ -23,9 +23,7 @@ namespace SharedClass.MivoLio
             }
             else
             {
-                // The sound text is passed through ReplaceStringToSql twice on update but only
-                // once on insert.
-                conn.PeldevioSqlCommand("UPDATE sound_service SET sound='" + conn.ReplaceStringToSql( conn.ReplaceStringToSql(sound) ) + "' WHERE room_code='" + roomCode + "'; ");
+                conn.PeldevioSqlCommand("UPDATE sound_service SET sound='" + conn.ReplaceStringToSql(sound) + "' WHERE room_code='" + roomCode + "'; ");
             }
         }
     }
