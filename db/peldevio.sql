@@ -389,8 +389,8 @@ CREATE TABLE opd_group_type (
 CREATE TABLE opd_queue (
   birthday DATE, category_name VARCHAR(255), cid VARCHAR(255), date DATE, fname VARCHAR(255), hn VARCHAR(255),
   lname VARCHAR(255), pname VARCHAR(255), priority_opd_id INT, priority_peldevio_id INT, qnumber INT,
-  room_code VARCHAR(255), run_queue VARCHAR(255), sex VARCHAR(255), slot_time TIME, slot_type INT, status_id INT,
-  status_open_vn INT DEFAULT 1, time TIME, visit_time TIME, vn VARCHAR(255)
+  room_code VARCHAR(255), run_queue VARCHAR(255), sex VARCHAR(255), slot_time TIME, slot_type INT DEFAULT 0,
+  status_id INT, status_open_vn INT DEFAULT 1, time TIME, visit_time TIME, vn VARCHAR(255)
 );
 CREATE TABLE opd_queue_call (
   queue_call_id INT AUTO_INCREMENT PRIMARY KEY, category_name VARCHAR(255), date DATE, hn VARCHAR(255), qnumber INT,

@@ -20,27 +20,27 @@ namespace PeldevioTests
         private static readonly Random random = new Random();
         private static readonly string today = DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
-        private static string Digits(int length)
+        internal static string Digits(int length)
         {
             string s = random.Next(1, 10).ToString();
             while (s.Length < length) s += random.Next(10);
             return s;
         }
 
-        private void Room(string room, string category)
+        internal static void Room(string room, string category)
         {
-            conn.PeldevioSqlCommand("INSERT INTO room(room_code,room_name,category_name) VALUES(@p0,@p1,@p2);", room, "ห้อง " + room, category);
+            new SharedConnectData().PeldevioSqlCommand("INSERT INTO room(room_code,room_name,category_name) VALUES(@p0,@p1,@p2);", room, "ห้อง " + room, category);
         }
 
-        private void OpdQueue(string vn, string hn, string room, string category, int qnumber, int statusId = 1)
+        internal static void OpdQueue(string vn, string hn, string room, string category, int qnumber, int statusId = 1)
         {
-            conn.PeldevioSqlCommand(@"INSERT INTO opd_queue(vn,hn,room_code,category_name,qnumber,pname,fname,lname,sex,date,time,visit_time,status_id,priority_opd_id)
+            new SharedConnectData().PeldevioSqlCommand(@"INSERT INTO opd_queue(vn,hn,room_code,category_name,qnumber,pname,fname,lname,sex,date,time,visit_time,status_id,priority_opd_id)
                 VALUES(@p0,@p1,@p2,@p3,@p4,'นาย','ทดสอบ','คิว','1',CURDATE(),CURTIME(),CURTIME(),@p5,0);", vn, hn, room, category, qnumber, statusId);
         }
 
-        private void Patient(string hn, string cid)
+        internal static void Patient(string hn, string cid)
         {
-            conn.HisSqlCommand("INSERT INTO patient(hn,cid,pname,fname,lname,sex,birthday) VALUES(@p0,@p1,'นาย','ทดสอบ','ระบบ','1','1980-01-01');", hn, cid);
+            new SharedConnectData().HisSqlCommand("INSERT INTO patient(hn,cid,pname,fname,lname,sex,birthday) VALUES(@p0,@p1,'นาย','ทดสอบ','ระบบ','1','1980-01-01');", hn, cid);
         }
 
         private void SmartCard(string cid)
