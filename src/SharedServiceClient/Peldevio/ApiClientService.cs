@@ -9,27 +9,14 @@ namespace SharedServiceClient.Peldevio
     {
         ClassApi classApi = new ClassApi();
 
-        /// <summary>
-        /// A non-success status throws with its description.
-        /// </summary>
-        T GetObject<T>(string link)
-        {
-            IRestResponse response = classApi.GetRestponse(link);
-            if (!response.IsSuccessful)
-            {
-                throw new Exception(response.StatusDescription);
-            }
-            return JsonConvert.DeserializeObject<T>(response.Content);
-        }
-
         public SharedClientService GetClientServiceByComputerName(string computerName)
         {
-            return GetObject<SharedClientService>($"api/ClientServiceGetClientServiceByComputerName?computerName={computerName}");
+            return classApi.GetObject<SharedClientService>($"api/ClientServiceGetClientServiceByComputerName?computerName={computerName}");
         }
 
         public SharedClientService GetClientServiceDentalByComputerName(string computerName)
         {
-            return GetObject<SharedClientService>($"api/ClientServiceGetClientServiceDentalByComputerName?computerName={computerName}");
+            return classApi.GetObject<SharedClientService>($"api/ClientServiceGetClientServiceDentalByComputerName?computerName={computerName}");
         }
 
         public void UpdateRoomCode(string computerName, string roomCode)

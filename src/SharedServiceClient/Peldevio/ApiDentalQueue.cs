@@ -10,32 +10,19 @@ namespace SharedServiceClient.Peldevio
     {
         ClassApi classApi = new ClassApi();
 
-        /// <summary>
-        /// A non-success status throws with its description.
-        /// </summary>
-        T GetObject<T>(string link)
-        {
-            IRestResponse response = classApi.GetRestponse(link);
-            if (!response.IsSuccessful)
-            {
-                throw new Exception(response.StatusDescription);
-            }
-            return JsonConvert.DeserializeObject<T>(response.Content);
-        }
-
         public SharedDentalQueue GetDentalQueueByVn(string vn)
         {
-            return GetObject<SharedDentalQueue>($"api/DentalQueueGetDentalQueueByVn?vn={vn}");
+            return classApi.GetObject<SharedDentalQueue>($"api/DentalQueueGetDentalQueueByVn?vn={vn}");
         }
 
         public List<SharedDentalQueue> GetDentalQueueDiag(string roomDentalId)
         {
-            return GetObject<List<SharedDentalQueue>>($"api/DentalQueueGetDentalQueueDiag?roomDentalId={roomDentalId}");
+            return classApi.GetObject<List<SharedDentalQueue>>($"api/DentalQueueGetDentalQueueDiag?roomDentalId={roomDentalId}");
         }
 
         public SharedDentalQueue GetVnByHnOrQnumber(string search, string roomDentalId, bool useHn)
         {
-            return GetObject<SharedDentalQueue>($"api/DentalQueueGetVnByHnOrQnumber?search={search}&roomDentalId={roomDentalId}&useHn={useHn}");
+            return classApi.GetObject<SharedDentalQueue>($"api/DentalQueueGetVnByHnOrQnumber?search={search}&roomDentalId={roomDentalId}&useHn={useHn}");
         }
 
         public IRestResponse PostInsertDentalQueue(string vn, string menuChildId, string roomCode)

@@ -10,47 +10,34 @@ namespace SharedServiceClient.Peldevio
     {
         ClassApi classApi = new ClassApi();
 
-        /// <summary>
-        /// A non-success status throws with its description.
-        /// </summary>
-        T GetObject<T>(string link)
-        {
-            IRestResponse response = classApi.GetRestponse(link);
-            if (!response.IsSuccessful)
-            {
-                throw new Exception(response.StatusDescription);
-            }
-            return JsonConvert.DeserializeObject<T>(response.Content);
-        }
-
         public SharedOpdQueue GetOpdQueueByHnOrQnumber(string search, string roomCode, bool useHn)
         {
-            return GetObject<SharedOpdQueue>($"api/OpdQueueGetOpdQueueByHnOrQnumber?search={search}&roomCode={roomCode}&useHn={useHn}");
+            return classApi.GetObject<SharedOpdQueue>($"api/OpdQueueGetOpdQueueByHnOrQnumber?search={search}&roomCode={roomCode}&useHn={useHn}");
         }
 
         public SharedOpdQueue GetOpdQueueByVnAndRoomCode(string vn, string roomCode)
         {
-            return GetObject<SharedOpdQueue>($"api/OpdQueueGetOpdQueueByVnAndRoomCode?vn={vn}&roomCode={roomCode}");
+            return classApi.GetObject<SharedOpdQueue>($"api/OpdQueueGetOpdQueueByVnAndRoomCode?vn={vn}&roomCode={roomCode}");
         }
 
         public List<SharedOpdQueue> GetQueueDental(string roomCode)
         {
-            return GetObject<List<SharedOpdQueue>>($"api/OpdQueueGetQueueDental?roomCode={roomCode}");
+            return classApi.GetObject<List<SharedOpdQueue>>($"api/OpdQueueGetQueueDental?roomCode={roomCode}");
         }
 
         public SharedOpdQueue GetSharedOpdQueueByHnOrQueueAndTemplateServiceId(string search, string templateServiceId, bool useHn)
         {
-            return GetObject<SharedOpdQueue>($"api/OpdQueueGetSharedOpdQueueByHnOrQueueAndTemplateServiceId?search={search}&templateServiceId={templateServiceId}&useHn={useHn}");
+            return classApi.GetObject<SharedOpdQueue>($"api/OpdQueueGetSharedOpdQueueByHnOrQueueAndTemplateServiceId?search={search}&templateServiceId={templateServiceId}&useHn={useHn}");
         }
 
         public SharedOpdQueue GetSharedOpdQueueByVnAndTemplateServiceId(string vn, string templateServiceId)
         {
-            return GetObject<SharedOpdQueue>($"api/OpdQueueGetSharedOpdQueueByVnAndTemplateServiceId?vn={vn}&templateServiceId={templateServiceId}");
+            return classApi.GetObject<SharedOpdQueue>($"api/OpdQueueGetSharedOpdQueueByVnAndTemplateServiceId?vn={vn}&templateServiceId={templateServiceId}");
         }
 
         public List<SharedOpdQueue> GetSharedOpdQueuesWait(string templateServiceId, string typeSlot, string typeQueue, string typeRoom)
         {
-            return GetObject<List<SharedOpdQueue>>($"api/OpdQueueGetSharedOpdQueuesWait?templateServiceId={templateServiceId}&typeSlot={typeSlot}&typeQueue={typeQueue}&typeRoom={typeRoom}");
+            return classApi.GetObject<List<SharedOpdQueue>>($"api/OpdQueueGetSharedOpdQueuesWait?templateServiceId={templateServiceId}&typeSlot={typeSlot}&typeQueue={typeQueue}&typeRoom={typeRoom}");
         }
 
         public IRestResponse UpdateStatusId(string vn, string roomCode, string statusId)

@@ -10,22 +10,9 @@ namespace SharedServiceClient.Peldevio
     {
         ClassApi classApi = new ClassApi();
 
-        /// <summary>
-        /// A non-success status throws with its description.
-        /// </summary>
-        T GetObject<T>(string link)
-        {
-            IRestResponse response = classApi.GetRestponse(link);
-            if (!response.IsSuccessful)
-            {
-                throw new Exception(response.StatusDescription);
-            }
-            return JsonConvert.DeserializeObject<T>(response.Content);
-        }
-
         public List<SharedOtherQueue> GetOtherQueuesByRoomCode(string roomCode)
         {
-            return GetObject<List<SharedOtherQueue>>($"api/OtherQueueGetOtherQueuesByRoomCode?roomCode={roomCode}");
+            return classApi.GetObject<List<SharedOtherQueue>>($"api/OtherQueueGetOtherQueuesByRoomCode?roomCode={roomCode}");
         }
 
         public IRestResponse PutOtherQueueUpdateStatus(string roomCode, string qnumber, string statusId)

@@ -10,47 +10,34 @@ namespace SharedServiceClient.Peldevio
     {
         ClassApi classApi = new ClassApi();
 
-        /// <summary>
-        /// A non-success status throws with its description.
-        /// </summary>
-        T GetObject<T>(string link)
-        {
-            IRestResponse response = classApi.GetRestponse(link);
-            if (!response.IsSuccessful)
-            {
-                throw new Exception(response.StatusDescription);
-            }
-            return JsonConvert.DeserializeObject<T>(response.Content);
-        }
-
         public List<SharedPharmacyQueue> GetPharmacyQueuesByRoomCode(string roomCode)
         {
-            return GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyQueuesByRoomCode?roomCode={roomCode}");
+            return classApi.GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyQueuesByRoomCode?roomCode={roomCode}");
         }
 
         public SharedPharmacyQueue GetPharmacyQueueByHnOrQueue(string search, bool useHn, string roomCode)
         {
-            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyQueueByHnOrQueue?search={search}&useHn={useHn}&roomCode={roomCode}");
+            return classApi.GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyQueueByHnOrQueue?search={search}&useHn={useHn}&roomCode={roomCode}");
         }
 
         public SharedPharmacyQueue GetPharmacyQueueByVn(string vn)
         {
-            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyQueueByVn?vn={vn}");
+            return classApi.GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyQueueByVn?vn={vn}");
         }
 
         public List<SharedPharmacyQueue> GetPharmacyGenQueuesByRoomCode(string roomCode, string search)
         {
-            return GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyGenQueuesByRoomCode?roomCode={roomCode}&search={search}");
+            return classApi.GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyGenQueuesByRoomCode?roomCode={roomCode}&search={search}");
         }
 
         public SharedPharmacyQueue GetPharmacyGenQueueByHnOrQueue(string search, bool useHn)
         {
-            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyGenQueueByHnOrQueue?search={search}&useHn={useHn}");
+            return classApi.GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyGenQueueByHnOrQueue?search={search}&useHn={useHn}");
         }
 
         public SharedPharmacyQueue GetPharmacyGenQueueByVn(string vn)
         {
-            return GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyGenQueueByVn?vn={vn}");
+            return classApi.GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyGenQueueByVn?vn={vn}");
         }
 
         public IRestResponse UpdateStatusId(string vn, string statusId)

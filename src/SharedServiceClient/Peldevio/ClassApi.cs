@@ -49,6 +49,19 @@ namespace SharedServiceClient.Peldevio
         }
 
         /// <summary>
+        /// Reads the reply into T; a non-success status throws with its description.
+        /// </summary>
+        public T GetObject<T>(string link)
+        {
+            IRestResponse response = GetRestponse(link);
+            if (!response.IsSuccessful)
+            {
+                throw new Exception(response.StatusDescription);
+            }
+            return JsonConvert.DeserializeObject<T>(response.Content);
+        }
+
+        /// <summary>
         /// Returns "" when no link is configured, and throws with the status description on a
         /// non-success status. Content must be a JSON string, e.g. "\"123\"" gives 123.
         /// </summary>
