@@ -1,109 +1,38 @@
 using CalveVel.Peldevio;
 using RestSharp;
-using SharedClass;
 using SharedClass.MivoLio;
 using SharedServiceClient.Peldevio;
-using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Threading;
 
 namespace CalveVel
 {
     /// <summary>Interaction logic for PharmacyGenQueue.xaml</summary>
-    public partial class PharmacyGenQueue : Window
+    public partial class PharmacyGenQueue : QueueWindow
     {
-        private SharedConnectData conn = new SharedConnectData();
-        private ApiClientService apiClientService = new ApiClientService();
         private ApiPharmacyQueue apiPharmacyQueue = new ApiPharmacyQueue();
-        private DispatcherTimer dispatcherTimer = new DispatcherTimer();
-        private string roomCode = "";
 
-        public PharmacyGenQueue()
+        protected override void LoadRoomCbo()
         {
-            InitializeComponent();
-            try
-            {
-                Room room = new Room();
-                room.LoadRoomPharmacyCbo(RoomCbo);
-
-                SharedClientService data = apiClientService.GetClientServiceByComputerName(ClassTod.ComputerName);
-                if (!string.IsNullOrEmpty(data.RoomName))
-                {
-                    RoomCbo.SelectedItem = data.RoomName;
-                    if (RoomCbo.SelectedIndex > 0 && !string.IsNullOrEmpty(data.ServiceName))
-                    {
-                        ServicePointCbo.SelectedItem = data.ServiceName;
-                    }
-                }
-
-                if (data.UseHn)
-                {
-                    UseHnRbtn.IsChecked = true;
-                }
-                else
-                {
-                    UseQueueRbtn.IsChecked = true;
-                }
-
-                dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
-                dispatcherTimer.Interval = new TimeSpan(0, 0, 3);
-                dispatcherTimer.Start();
-
-                SearchPtTxtb.Focus();
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message);
-            }
+            new Room().LoadRoomPharmacyCbo(RoomCbo);
         }
 
-        #region Method
-
-        private void RoomCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        protected override void ClearRoomTypes()
         {
-            try
-            {
-                roomCode = "";
-                ServiceTypeCbo.Items.Clear();
-                if (RoomCbo.SelectedIndex > 0)
-                {
-                    ApiRoom apiRoom = new ApiRoom();
-                    roomCode = apiRoom.GetRoomByRoomName(RoomCbo.SelectedItem.ToString()).RoomCode;
-                    apiClientService.UpdateRoomCode(ClassTod.ComputerName, roomCode);
-
-                    ServicePoint servicePoint = new ServicePoint();
-                    servicePoint.LoadServicePointCboByRoomCode(ServicePointCbo, roomCode);
-
-                    // The types are the room's priority categories, the category each gen queue is given.
-                    ServiceTypeCbo.Items.Add("กรุณาเลือก");
-                    ApiPriorityRx apiPriorityRx = new ApiPriorityRx();
-                    foreach (SharedPriorityRx priorityRx in apiPriorityRx.GetPriorityRxByPharmacyRoomCode(roomCode))
-                    {
-                        ServiceTypeCbo.Items.Add(priorityRx.CategoryName);
-                    }
-                    ServiceTypeCbo.SelectedIndex = 0;
-                }
-                else
-                {
-                    ServicePointCbo.Items.Clear();
-                }
-                LoadListQueue();
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message);
-            }
+            ServiceTypeCbo.Items.Clear();
         }
 
-        private void ServicePointCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        protected override void LoadRoomTypes()
         {
-            if (ServicePointCbo.SelectedIndex > 0)
+            // The types are the room's priority categories, the category each gen queue is given.
+            ServiceTypeCbo.Items.Add("กรุณาเลือก");
+            ApiPriorityRx apiPriorityRx = new ApiPriorityRx();
+            foreach (SharedPriorityRx priorityRx in apiPriorityRx.GetPriorityRxByPharmacyRoomCode(roomCode))
             {
-                apiClientService.UpdateServiceName(ClassTod.ComputerName, ServicePointCbo.SelectedItem.ToString());
+                ServiceTypeCbo.Items.Add(priorityRx.CategoryName);
             }
+            ServiceTypeCbo.SelectedIndex = 0;
         }
 
         private void ServiceTypeCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -111,166 +40,39 @@ namespace CalveVel
             LoadListQueue();
         }
 
-        protected void dispatcherTimer_Tick(object sender, EventArgs e)
+        protected override void LoadQueueItems()
         {
-            MessageTxtb.Text = "";
-            LoadListQueue();
-        }
-
-        public void LoadListQueue()
-        {
-            try
+            // Text in the search box also filters the list, as in the lab and x-ray gen-queue screens.
+            foreach (SharedPharmacyQueue item in apiPharmacyQueue.GetPharmacyGenQueuesByRoomCode(roomCode, SearchPtTxtb.Text))
             {
-                StackList.Children.Clear();
-                if (!string.IsNullOrEmpty(roomCode))
+                // Index 0 of ServiceTypeCbo is the placeholder and shows every type.
+                if (ServiceTypeCbo.SelectedIndex > 0 && item.CategoryName != ServiceTypeCbo.SelectedItem.ToString())
                 {
-                    // Text in the search box also filters the list, as in the lab and x-ray gen-queue screens.
-                    foreach (SharedPharmacyQueue item in apiPharmacyQueue.GetPharmacyGenQueuesByRoomCode(roomCode, SearchPtTxtb.Text))
-                    {
-                        // Index 0 of ServiceTypeCbo is the placeholder and shows every type.
-                        if (ServiceTypeCbo.SelectedIndex > 0 && item.CategoryName != ServiceTypeCbo.SelectedItem.ToString())
-                        {
-                            continue;
-                        }
-                        StackPanel itemstak = new StackPanel();
-                        itemstak.Orientation = Orientation.Horizontal;
-                        itemstak.Margin = new Thickness() { Left = 5, Top = 5 };
-
-                        TextBlock nameTxtb = new TextBlock();
-                        nameTxtb.FontSize = 14;
-                        nameTxtb.Text = item.QueueType + " " + item.Fullname;
-                        itemstak.Children.Add(nameTxtb);
-
-                        switch (item.StatusId)
-                        {
-                            case "2":
-                                itemstak.Children.Add(NewButton("เรียกเเล้ว", Brushes.Red, Brushes.White, (s, e) => CallQueueByVn(item.Vn)));
-                                itemstak.Children.Add(NewButton("รอเรียกอีกครั้ง", Brushes.Orange, Brushes.White, (s, e) => CallQueueWaitByVn(item.Vn)));
-                                break;
-                            case "4":
-                                itemstak.Children.Add(NewButton("รอเรียกอีกครั้ง", Brushes.Yellow, Brushes.Black, (s, e) => CallQueueByVn(item.Vn)));
-                                break;
-                            default:
-                                itemstak.Children.Add(NewButton("เรียก", Brushes.SkyBlue, Brushes.Black, (s, e) => CallQueueByVn(item.Vn)));
-                                break;
-                        }
-                        itemstak.Children.Add(NewButton("เสร็จสิ้น", Brushes.Green, Brushes.White, (s, e) => UpdateSuccessByVn(item.Vn)));
-                        StackList.Children.Add(itemstak);
-                    }
+                    continue;
                 }
-            }
-            catch (Exception ex)
-            {
-                conn.WriteLog(ex.ToString());
+                AddQueueItem(item.Vn, item.QueueType + " " + item.Fullname, null, item.StatusId);
             }
         }
 
-        private Button NewButton(string content, Brush background, Brush foreground, RoutedEventHandler click)
+        // Vn of the gen queue typed in SearchPtTxtb (an HN or a queue number).
+        protected override string GetVnByHnOrQueue(string search, bool useHn)
         {
-            Button button = new Button();
-            button.Content = content;
-            button.Style = Application.Current.Resources["DefaultButton"] as Style;
-            button.Margin = new Thickness() { Left = 5 };
-            button.Background = background;
-            button.Foreground = foreground;
-            button.Click += click;
-            return button;
+            return apiPharmacyQueue.GetPharmacyGenQueueByHnOrQueue(search, useHn).Vn;
         }
 
-        // Vn of the gen queue typed in SearchPtTxtb (an HN or a queue number), or "" when none is found.
-        private string SearchVn()
+        protected override string GetStatusIdByVn(string vn)
         {
-            if (string.IsNullOrEmpty(roomCode))
-            {
-                MessageBox.Show("กรุณาเลือก จุดบริการ");
-                return "";
-            }
-            if (string.IsNullOrEmpty(SearchPtTxtb.Text))
-            {
-                MessageBox.Show("กรุณาระบุ Hn หรือหมายเลขคิว");
-                return "";
-            }
-            string vn = apiPharmacyQueue.GetPharmacyGenQueueByHnOrQueue(SearchPtTxtb.Text, UseHnRbtn.IsChecked == true).Vn;
-            if (string.IsNullOrEmpty(vn))
-            {
-                MessageBox.Show("ไม่พบรายการ");
-                return "";
-            }
-            return vn;
+            return apiPharmacyQueue.GetPharmacyGenQueueByVn(vn).StatusId;
         }
 
-        private void CallQueueByVn(string vn)
+        protected override IRestResponse UpdateCallQueue(string vn, string servicePointName)
         {
-            MessageTxtb.Text = "";
-            if (string.IsNullOrEmpty(vn))
-            {
-                return;
-            }
-            if (ServicePointCbo.SelectedIndex <= 0)
-            {
-                MessageBox.Show("กรุณาเลือก ช่องรับบริการ");
-                return;
-            }
-            ApiPharmacyQueueCall apiPharmacyQueueCall = new ApiPharmacyQueueCall();
-            ShowResult(apiPharmacyQueueCall.UpdateCallGenQueue(vn, roomCode, ServicePointCbo.SelectedItem.ToString()));
+            return new ApiPharmacyQueueCall().UpdateCallGenQueue(vn, roomCode, servicePointName);
         }
 
-        private void CallQueueWaitByVn(string vn)
+        protected override IRestResponse UpdateStatusId(string vn, string statusId)
         {
-            MessageTxtb.Text = "";
-            if (string.IsNullOrEmpty(vn))
-            {
-                return;
-            }
-            if (apiPharmacyQueue.GetPharmacyGenQueueByVn(vn).StatusId == "2")
-            {
-                ShowResult(apiPharmacyQueue.UpdateStatusIdGenq(vn, "4"));
-            }
-            else
-            {
-                MessageBox.Show("สถานะผู้ป่วยยังไม่ถูกเรียกคิว");
-            }
-        }
-
-        private void UpdateSuccessByVn(string vn)
-        {
-            MessageTxtb.Text = "";
-            if (!string.IsNullOrEmpty(vn) && MessageBox.Show("Are you sure?", "กรุณายืนยันอีกครั้ง", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
-            {
-                ShowResult(apiPharmacyQueue.UpdateStatusIdGenq(vn, "3"));
-            }
-        }
-
-        private void ShowResult(IRestResponse result)
-        {
-            if (result.IsSuccessful)
-            {
-                MessageTxtb.Text = "บันทึกเรียบร้อย";
-                SearchPtTxtb.Text = "";
-                LoadListQueue();
-            }
-            else
-            {
-                MessageBox.Show(result.Content);
-            }
-        }
-        #endregion
-
-        #region Event
-
-        private void CallQueueBtn_Click(object sender, RoutedEventArgs e)
-        {
-            CallQueueByVn(SearchVn());
-        }
-
-        private void CallQueueWaitBtn_Click(object sender, RoutedEventArgs e)
-        {
-            CallQueueWaitByVn(SearchVn());
-        }
-
-        private void UpdateSuccessBtn_Click(object sender, RoutedEventArgs e)
-        {
-            UpdateSuccessByVn(SearchVn());
+            return apiPharmacyQueue.UpdateStatusIdGenq(vn, statusId);
         }
 
         private void BtnSearch_Click(object sender, RoutedEventArgs e)
@@ -278,26 +80,12 @@ namespace CalveVel
             LoadListQueue();
         }
 
-        private void SearchPtTxtb_KeyUp(object sender, KeyEventArgs e)
+        protected override void SearchPtTxtb_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {
                 LoadListQueue();
             }
         }
-
-        private void BackBtn_Click(object sender, RoutedEventArgs e)
-        {
-            SelectQueue selectQueue = new SelectQueue();
-            selectQueue.Show();
-            Close();
-        }
-
-        protected override void OnClosed(EventArgs e)
-        {
-            dispatcherTimer.Stop();
-            base.OnClosed(e);
-        }
-        #endregion
     }
 }
