@@ -23,11 +23,13 @@ namespace PeldevioTests
         // The screens key this computer's settings by ClassTod.ComputerName, which is this value.
         private static readonly string computer = new SharedConnectData().ComputerName();
         private static readonly string today = DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-        private ApiClientService client = new ApiClientService();
+        private ApiClientService client;
 
         public QueueScreenTests()
         {
             StandIn.Start();
+            // Created after the stand-in's link is written: an Api class reads the link when it is made.
+            client = new ApiClientService();
         }
 
         // A room of the given kind with one service point "ช่อง 1"; returns its code (its name is "ห้อง " + code).
