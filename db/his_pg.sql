@@ -1,4 +1,4 @@
--- HIS database (PostgreSQL 15): the tables and columns the StatusDbPostgreSql paths (PostHis*) read, with the reference row they need.
+-- HIS database (PostgreSQL 15): the tables and columns the StatusDbPostgreSql paths read and write, with the reference row they need.
 CREATE TABLE opdconfig (
   hospitalcode VARCHAR(255)
 );
@@ -16,7 +16,13 @@ CREATE TABLE tb_nhso_token (
   token_status VARCHAR(255)
 );
 CREATE TABLE opd_regist_sendlist (
-  opd_regist_sendlist_id INT PRIMARY KEY
+  opd_regist_sendlist_id INT PRIMARY KEY,
+  vn VARCHAR(255),
+  staff VARCHAR(255),
+  send_to_depcode VARCHAR(255),
+  send_datetime TIMESTAMP,
+  send_from_depcode VARCHAR(255),
+  send_to_spclty VARCHAR(255)
 );
 CREATE TABLE xray_items (
   xray_items_code VARCHAR(255) PRIMARY KEY,

@@ -749,6 +749,8 @@ INSERT INTO system_setting(setting_name) VALUES
   ('pharmacy_queue_width'), ('pharmacy_system_id'), ('qnumber_width'), ('queuelist_show_hn'), ('read_sound_number'),
   ('regist_room'), ('regist_user'), ('right_appointment'), ('runMenuKiosk'), ('service_report'), ('sound_system'),
   ('sound_vaja'), ('split_fullname'), ('success_auto'), ('system_qn'), ('visitbefore'), ('xray_no_success_auto');
+-- The report service (ApiPeldevioReport): the service stand-in, where peldevio_service.json points.
+UPDATE system_setting SET list='http://127.0.0.1:5080' WHERE setting_name='service_report';
 -- Queue status_id: 1 waiting, 2 called, 3 done, 4 waiting to be called again.
 INSERT INTO service_status(status_id, status_name) VALUES (1, 'รอเรียก'), (2, 'เรียกแล้ว'), (3, 'เสร็จสิ้น'), (4, 'รอเรียกอีกครั้ง');
 INSERT INTO lab_status_genq(lab_status_id, lab_status) VALUES (1, 'รอเรียก'), (2, 'เรียกแล้ว'), (3, 'เสร็จสิ้น'), (4, 'รอเรียกอีกครั้ง');

@@ -19,7 +19,7 @@ namespace CalveVel
         {
             foreach (SharedFinanceQueue item in apiFinanceQueue.GetFinanceQueuesWaitAppByRoom(roomCode))
             {
-                AddQueueItem(item.Vn, item.QueueType + " " + item.Fullname, null, item.StatusId);
+                AddQueueItem(item.Vn, item.Hn, item.QueueType + " " + item.Fullname, null, item.StatusId);
             }
         }
 

@@ -20,7 +20,7 @@ namespace CalveVel
             // The lab queue is one list for all rooms; the room is where a call sends the patient.
             foreach (SharedLabQueue item in apiLabQueue.GetLabQueuesWait())
             {
-                AddQueueItem(item.Vn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
+                AddQueueItem(item.Vn, item.Hn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
             }
         }
 

@@ -65,7 +65,7 @@ namespace CalveVel
             // RoomCbo and CategoryCbo narrow the list; their placeholder "กรุณาเลือก" means all.
             foreach (SharedOpdQueue item in apiOpdQueue.GetSharedOpdQueuesWait(templateServiceId, (SlotChk.IsChecked == true).ToString(), CategoryCbo.Text, RoomCbo.Text))
             {
-                AddQueueItem(item.Vn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
+                AddQueueItem(item.Vn, item.Hn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
             }
         }
 

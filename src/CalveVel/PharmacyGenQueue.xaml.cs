@@ -50,7 +50,7 @@ namespace CalveVel
                 {
                     continue;
                 }
-                AddQueueItem(item.Vn, item.QueueType + " " + item.Fullname, null, item.StatusId);
+                AddQueueItem(item.Vn, item.Hn, item.QueueType + " " + item.Fullname, null, item.StatusId);
             }
         }
 

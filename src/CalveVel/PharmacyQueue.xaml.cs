@@ -2,6 +2,7 @@ using CalveVel.Peldevio;
 using RestSharp;
 using SharedClass.MivoLio;
 using SharedServiceClient.Peldevio;
+using System.Collections.Generic;
 
 namespace CalveVel
 {
@@ -17,10 +18,16 @@ namespace CalveVel
 
         protected override void LoadQueueItems()
         {
-            foreach (SharedPharmacyQueue item in apiPharmacyQueue.GetPharmacyQueuesByRoomCode(roomCode))
+            foreach (SharedPharmacyQueue item in GetPharmacyQueues(apiPharmacyQueue))
             {
-                AddQueueItem(item.Vn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
+                AddQueueItem(item.Vn, item.Hn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
             }
+        }
+
+        // The room's queues; PharmacyQueueNk and PharmacyTelbeTia list them through their own calls.
+        protected virtual List<SharedPharmacyQueue> GetPharmacyQueues(ApiPharmacyQueue api)
+        {
+            return api.GetPharmacyQueuesByRoomCode(roomCode);
         }
 
         protected override string GetVnByHnOrQueue(string search, bool useHn)

@@ -29,6 +29,20 @@ namespace CalveVel
         private StackPanel StackList => (StackPanel)FindName("StackList");
         private TextBlock MessageTxtb => (TextBlock)FindName("MessageTxtb");
 
+        private static string _Showhn;
+        // "1" when the list shows the HN before each queue; read once, as the other queue lists do.
+        protected static string Showhn
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(_Showhn))
+                {
+                    _Showhn = new SharedSystemSetting().GetStatus("queuelist_show_hn");
+                }
+                return _Showhn;
+            }
+        }
+
         protected QueueWindow()
         {
             // The derived window's InitializeComponent, so its named elements are there for what follows.
@@ -160,7 +174,7 @@ namespace CalveVel
             }
         }
 
-        protected void AddQueueItem(string vn, string text, string colorCode, string statusId)
+        protected void AddQueueItem(string vn, string hn, string text, string colorCode, string statusId)
         {
             StackPanel itemstak = new StackPanel();
             itemstak.Orientation = Orientation.Horizontal;
@@ -168,7 +182,7 @@ namespace CalveVel
 
             TextBlock nameTxtb = new TextBlock();
             nameTxtb.FontSize = 14;
-            nameTxtb.Text = text;
+            nameTxtb.Text = (Showhn == "1" ? hn + "::" : "") + text;
             switch (colorCode)
             {
                 case "red":

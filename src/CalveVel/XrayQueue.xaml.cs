@@ -20,7 +20,7 @@ namespace CalveVel
             // The x-ray queue is one list for all rooms; the room is where a call sends the patient.
             foreach (SharedXrayQueue item in apiXrayQueue.GetXrayQueuesWait())
             {
-                AddQueueItem(item.Vn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
+                AddQueueItem(item.Vn, item.Hn, item.QueueType + " " + item.Fullname, item.ColorCode, item.StatusId);
             }
         }
 

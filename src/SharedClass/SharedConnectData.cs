@@ -14,8 +14,8 @@ using SharedClass.PeldevioSetting;
 namespace SharedClass
 {
     /// <summary>
-    /// Runs SQL on the queue database (Peldevio*), the HIS database (His*, or PostHis* when the HIS is
-    /// PostgreSQL) and on a connection string the caller gives (MyGetDataSql). Connection settings come
+    /// Runs SQL on the queue database (Peldevio*), the HIS database (His* on the HIS that the settings
+    /// select, PostHis* on PostgreSQL) and on a connection string the caller gives (MyGetDataSql). Connection settings come
     /// from peldevio_constring.json through SharedPeldevioSetting. Values given after the SQL are bound
     /// in order as @p0, @p1, ... The *SqlCommand methods return "" and throw on failure.
     /// </summary>
@@ -74,9 +74,15 @@ namespace SharedClass
             return SqlCommand(new MySqlConnection(MySqlPeldevioConnString), sql, values);
         }
 
+        // The HIS that the settings select: PostgreSQL when StatusDbPostgreSql, else MySQL.
+        private DbConnection HisConnection()
+        {
+            return StatusDbPostgreSql ? (DbConnection)new NpgsqlConnection(sharedPeldevioSetting.PostgreSqlHisConnString) : new MySqlConnection(sharedPeldevioSetting.MySqlHisConnString);
+        }
+
         public DataTable HisGetDataSql(string sql, params object[] values)
         {
-            return GetData(new MySqlConnection(sharedPeldevioSetting.MySqlHisConnString), sql, values);
+            return GetData(HisConnection(), sql, values);
         }
         public string HisSelectField(string sql, string fieldName, params object[] values)
         {
@@ -84,7 +90,7 @@ namespace SharedClass
         }
         public string HisSqlCommand(string sql, params object[] values)
         {
-            return SqlCommand(new MySqlConnection(sharedPeldevioSetting.MySqlHisConnString), sql, values);
+            return SqlCommand(HisConnection(), sql, values);
         }
 
         /// <summary>
@@ -129,9 +135,9 @@ namespace SharedClass
             DataTable dataTable = new DataTable();
             using (connection)
             using (DbCommand command = CreateCommand(connection, sql, values))
-            using (DbDataReader reader = command.ExecuteReader())
+            using (DbDataAdapter adapter = connection is NpgsqlConnection ? (DbDataAdapter)new NpgsqlDataAdapter((NpgsqlCommand)command) : new MySqlDataAdapter((MySqlCommand)command))
             {
-                dataTable.Load(reader);
+                adapter.Fill(dataTable);
             }
             return dataTable;
         }

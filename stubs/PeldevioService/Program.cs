@@ -153,6 +153,8 @@ namespace PeldevioService
             ["api/XrayQueueUpdateCallQueue"] = a => V(() => new SharedXrayQueueCall().UpdateCallGenQueue(a("vn"), a("roomCode"), a("serviceName"), a("id"))),
             // Pharmacy
             ["api/PharmacyQueueGetPharmacyQueuesByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueuesAll(a("search"), a("statusId"), a("roomCode")),
+            ["api/PharmacyQueueGetPharmacyQueuesNkByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueuesNkAll(a("search"), a("statusId"), a("roomCode")),
+            ["api/PharmacyQueueGetPharmacyQueuesTelbeTiaByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueuesAllTelbeTia(a("search"), a("statusId"), a("roomCode")),
             ["api/PharmacyQueueGetPharmacyQueueByHnOrQueue"] = a => new SharedPharmacyQueue().GetPharmacyQueueByHnOrQueue(a("search"), bool.Parse(a("useHn")), a("roomCode")),
             ["api/PharmacyQueueGetPharmacyQueueByVn"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueueByVn(a("vn")),
             ["api/PharmacyQueueGetPharmacyGenQueuesByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyGenQueuesAll(a("search"), a("statusId"), a("roomCode")),

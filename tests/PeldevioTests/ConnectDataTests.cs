@@ -32,6 +32,13 @@ namespace PeldevioTests
         }
 
         [Fact]
+        public void EveryRowOfAJoinComesBack()
+        {
+            Assert.Equal(2, conn.PeldevioGetDataSql("SELECT s.system_queue_id, d.day_code FROM system_queue s INNER JOIN kiosk_day d ON d.day_code IN ('1','2') WHERE s.system_queue_id=1;").Rows.Count);
+            Assert.Equal(7, conn.PeldevioGetDataSql("SELECT s.system_queue_id, d.day_code FROM kiosk_day d LEFT JOIN system_queue s ON s.system_queue_id=99;").Rows.Count);
+        }
+
+        [Fact]
         public void InsertTableHisWritesAndRecordsForReplication()
         {
             string hn = new Random().Next(1000000, 9999999).ToString();

@@ -112,6 +112,29 @@ namespace PeldevioTests
         }
 
         [Fact]
+        public void Job10NkAndTelbeTiaListsShowTheChosenRoomsQueuesOnly()
+        {
+            string category = "N" + Digits(6), room1 = NewRoom("rx_room", category), room2 = NewRoom("rx_room", category), vn1 = Digits(12), vn2 = Digits(12);
+            Queue("pharmacy_queue", vn1, Digits(7), room1, category, 1);
+            Queue("pharmacy_queue", vn2, Digits(7), room2, category, 2);
+            // TelbeTia's list joins the queue's run_queue to a pharmacy condition and that to the room's priority.
+            conn.PeldevioSqlCommand("INSERT INTO pharmacy_condition(condition_name) VALUES(@p0);", category);
+            string condition = conn.PeldevioSelectField("SELECT c.pharmacy_condition_id FROM pharmacy_condition c WHERE c.condition_name=@p0;", "pharmacy_condition_id", category);
+            conn.PeldevioSqlCommand("UPDATE pharmacy_queue SET run_queue=@p0,status_pharmacy='1' WHERE category_name=@p1;", condition, category);
+            foreach (string room in new[] { room1, room2 })
+            {
+                conn.PeldevioSqlCommand("INSERT INTO priority_rx(priority_rx_id,priority_name,category_name,room_code,priority_color_id,pharmacy_condition_id) VALUES(1,'ปกติ',@p0,@p1,5,@p2);", category, room, condition);
+            }
+
+            ApiPharmacyQueue api = new ApiPharmacyQueue();
+            Assert.Equal(category + "1", Assert.Single(api.GetPharmacyQueuesNkByRoomCode(room1)).QueueType);
+            Assert.Equal(vn2, Assert.Single(api.GetPharmacyQueuesNkByRoomCode(room2)).Vn);
+            SharedPharmacyQueue telbeTia = Assert.Single(api.GetPharmacyQueuesTelbeTiaByRoomCode(room2));
+            Assert.Equal(vn2 + ":" + category + ":#FFFFFF", telbeTia.Vn + ":" + telbeTia.ConditionName + ":" + telbeTia.ColorCode);
+            Assert.Equal(vn1, Assert.Single(api.GetPharmacyQueuesTelbeTiaByRoomCode(room1)).Vn);
+        }
+
+        [Fact]
         public void Job10PharmacyGenQueueListsTheRoomsTypesAndCallsWaitsAndFinishes()
         {
             string category = "G" + Digits(6), room = NewRoom("rx_room", category), vn = Digits(12), hn = Digits(7);
@@ -271,20 +294,22 @@ namespace PeldevioTests
         [Fact]
         public void Job17ReportFormItemsComeFromTheServiceReportLinkOnly()
         {
-            conn.PeldevioSqlCommand("UPDATE system_setting SET list=@p0 WHERE setting_name='service_report';", "http://127.0.0.1:" + StandIn.Port);
+            string shipped = conn.PeldevioSelectField("SELECT list FROM system_setting WHERE setting_name='service_report';", "list");
             try
             {
+                conn.PeldevioSqlCommand("UPDATE system_setting SET list=@p0 WHERE setting_name='service_report';", "http://127.0.0.1:" + StandIn.Port);
                 ApiFormItem report = new ApiFormItem();
                 Assert.Equal(5, report.GetFormItemsByFormDesignId("1").Count);
                 Assert.Equal(new[] { "1", "2" }, report.GetPageByFormDesignId("1").Select(i => i.Page));
                 Assert.Equal(new[] { "date", "note" }, report.GetFormItemsByFormDesignIdAndPage("1", "2", "660101080000").Select(i => i.ItemName));
                 Assert.Equal("dd/MM/yyyy", Assert.Single(report.GetFormItemsByFormDesignIdAndPage("1", "2", "1")).DayMonthYear);
+                conn.PeldevioSqlCommand("UPDATE system_setting SET list=NULL WHERE setting_name='service_report';");
+                Assert.Throws<Exception>(() => new ApiFormItem().GetFormItemsByFormDesignId("1"));
             }
             finally
             {
-                conn.PeldevioSqlCommand("UPDATE system_setting SET list=NULL WHERE setting_name='service_report';");
+                conn.PeldevioSqlCommand("UPDATE system_setting SET list=@p0 WHERE setting_name='service_report';", shipped);
             }
-            Assert.Throws<Exception>(() => new ApiFormItem().GetFormItemsByFormDesignId("1"));
         }
     }
 }

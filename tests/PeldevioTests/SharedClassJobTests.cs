@@ -320,9 +320,10 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void PostgreSqlHisBranchGivesPatientAge()
+        public void PostgreSqlHisBranchGivesPatientAgeAndTakesTheHisWrites()
         {
-            string hn = Digits(7);
+            string hn = Digits(7), vn = Digits(12);
+            string logs = conn.HisSelectField("SELECT COUNT(*) AS cc FROM replicate_log;", "cc");
             conn.PostHisGetDataSql("INSERT INTO patient(hn,birthday) VALUES(@p0,CURRENT_DATE - INTERVAL '45 years 3 months');", hn);
             string file = Path.Combine(new SharedPeldevioSetting().GetPathAssembly(), "peldevio_constring.json");
             string saved = File.ReadAllText(file);
@@ -333,11 +334,15 @@ namespace PeldevioTests
                 Assert.Equal("45", age.AgeYear);
                 Assert.Equal("3", age.AgeMount);
                 Assert.Equal(today, new SharedConnectData().GetCurDateUsDbHis());
+                new SharedOpdRegistSendlist().InsertOpdRegistSendList("T26", vn, "staff", "010", today + " 10:00:00", "01", "001");
             }
             finally
             {
                 File.WriteAllText(file, saved);
             }
+            Assert.Equal("010", conn.PostHisSelectField("SELECT r.send_to_depcode FROM opd_regist_sendlist r WHERE r.vn=@p0;", "send_to_depcode", vn));
+            Assert.Equal("", conn.HisSelectField("SELECT r.vn FROM opd_regist_sendlist r WHERE r.vn=@p0;", "vn", vn));
+            Assert.Equal(logs, conn.HisSelectField("SELECT COUNT(*) AS cc FROM replicate_log;", "cc"));
             Assert.Null(new SharedPatient().GetAgeYearAndMountAndDayByHn(hn).AgeYear);
         }
 

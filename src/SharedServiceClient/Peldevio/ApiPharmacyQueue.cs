@@ -15,6 +15,16 @@ namespace SharedServiceClient.Peldevio
             return classApi.GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyQueuesByRoomCode?roomCode={roomCode}");
         }
 
+        public List<SharedPharmacyQueue> GetPharmacyQueuesNkByRoomCode(string roomCode)
+        {
+            return classApi.GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyQueuesNkByRoomCode?roomCode={roomCode}");
+        }
+
+        public List<SharedPharmacyQueue> GetPharmacyQueuesTelbeTiaByRoomCode(string roomCode)
+        {
+            return classApi.GetObject<List<SharedPharmacyQueue>>($"api/PharmacyQueueGetPharmacyQueuesTelbeTiaByRoomCode?roomCode={roomCode}");
+        }
+
         public SharedPharmacyQueue GetPharmacyQueueByHnOrQueue(string search, bool useHn, string roomCode)
         {
             return classApi.GetObject<SharedPharmacyQueue>($"api/PharmacyQueueGetPharmacyQueueByHnOrQueue?search={search}&useHn={useHn}&roomCode={roomCode}");
