@@ -33,6 +33,7 @@ namespace CalveVel
             // while they run.
             DispatcherTimer.Interval = new TimeSpan(0, 0, 3);
             DispatcherTimer.Start();
+            Closed += (sender, args) => DispatcherTimer.Stop();
             HnTxtb.Focus();
         }
 
