@@ -26,6 +26,7 @@ namespace CalveVel
         public DentalDiagCallHis() {
             InitializeComponent();
             DispatcherTimer.Tick += DispatcherTimer_Tick;
+            Closed += (sender, args) => DispatcherTimer.Stop();
             // Polls every 2 seconds, faster than the OPD call window.
             DispatcherTimer.Interval = new TimeSpan(0, 0, 2);
             DispatcherTimer.Start();
