@@ -25,6 +25,7 @@ namespace CalveVel
         private SharedOapp sharedOapp = new SharedOapp();
         private ApiOapp apiOapp = new ApiOapp();
         private DispatcherTimer DispatcherTimer = new DispatcherTimer();
+        private bool _tickBusy;
         private string _roomDentalId;
         /// <summary>
         /// Cached in a static field, so every instance of this window shares one value for the life
@@ -95,6 +96,7 @@ namespace CalveVel
                 }
                 // ตัวเเปรของ DispatcherTimer
                 this.DispatcherTimer.Tick += new EventHandler(DispatcherTimer_Tick);
+                this.Closed += (s, args) => this.DispatcherTimer.Stop();
                 // เรียกใช้ฟังชั่น this.LoadListQueue() ทุกๆ 3 วินาที
                 this.DispatcherTimer.Interval = new TimeSpan(0, 0, 3);
                 // The timer is started only after the first room and mode setup. An exception
@@ -146,13 +148,25 @@ namespace CalveVel
         // เมื่อเรียกฟังชั่น DispatcherTimer_Tick ให้ทำการ ฟังชั่น LoadListQueue ด้วย
         protected void DispatcherTimer_Tick(object sender, EventArgs e)
         {
-            // ให้ MessageTxtb มีค่าเป็น "" ว่างไว้
-            MessageTxtb.Text = "";
-            // หาก รายการ RoomDentalCbo ตั้งเเต่ index 0 เป็นต้นไป
-            if (RoomDentalCbo.SelectedIndex >= 0)
+            if (_tickBusy)
             {
-                // เรียกใช้ ฟังชั่น this.LoadListQueue();
-                this.LoadListQueue();
+                return;
+            }
+            _tickBusy = true;
+            try
+            {
+                // ให้ MessageTxtb มีค่าเป็น "" ว่างไว้
+                MessageTxtb.Text = "";
+                // หาก รายการ RoomDentalCbo ตั้งเเต่ index 0 เป็นต้นไป
+                if (RoomDentalCbo.SelectedIndex >= 0)
+                {
+                    // เรียกใช้ ฟังชั่น this.LoadListQueue();
+                    this.LoadListQueue();
+                }
+            }
+            finally
+            {
+                _tickBusy = false;
             }
         }
         // สร้างฟังชั่น LoadListQueue เพื่อเอาไว้ load รายชื่อผู้ป่วย เเสดงหน้าเเรก
