@@ -183,9 +183,16 @@ namespace CalveVel
         private void ServicePointCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Index 0 is the placeholder counter and is never saved.
-            if (ServicePointCbo.SelectedIndex > 0)
+            try
             {
-                apiClientService.UpdateServiceName(ComputerName, ServicePointCbo.SelectedItem.ToString());
+                if (ServicePointCbo.SelectedIndex > 0)
+                {
+                    apiClientService.UpdateServiceName(ComputerName, ServicePointCbo.SelectedItem.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -340,7 +347,13 @@ namespace CalveVel
             }
             catch (Exception ex)
             {
+                bool timerRunning = DispatcherTimer.IsEnabled;
+                DispatcherTimer.Stop();
                 MessageBox.Show(ex.Message);
+                if (timerRunning && IsVisible)
+                {
+                    DispatcherTimer.Start();
+                }
             }
         }
 
@@ -683,11 +696,11 @@ namespace CalveVel
         }
 
         /// <summary>
-        /// Closing this window stops nothing explicitly, and the timer stays subscribed to this
-        /// instance.
+        /// Closing this window stops the refresh timer first.
         /// </summary>
         private void BackBtn_Click(object sender, RoutedEventArgs e)
         {
+            DispatcherTimer.Stop();
             SelectQueue callPatientSc = new SelectQueue();
             callPatientSc.Show();
             this.Close();
@@ -706,6 +719,7 @@ namespace CalveVel
                 callHisSc.ServicePointName = ServicePointCbo.SelectedItem.ToString();
                 callHisSc.systemQueue = SystemQueueTxtb.Text;
                 callHisSc.Show();
+                DispatcherTimer.Stop();
                 this.Close();
             }
             else
