@@ -41,6 +41,7 @@ namespace CalveVel
                 SystemQueueTxtb = { Text = SystemQueue }
             };
             ErQueueScreen.Show();
+            dispatcherTimer.Stop();
             this.Close();
         }
 
