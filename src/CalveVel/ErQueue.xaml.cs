@@ -120,6 +120,7 @@ namespace CalveVel
                 dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                 dispatcherTimer.Interval = new TimeSpan(0, 0, 3);
                 dispatcherTimer.Start();
+                this.Closed += (s, args) => dispatcherTimer.Stop();
 
                 //Focus SearchPtTxtb
                 this.SearchPtTxtb.Focus();
@@ -174,9 +175,16 @@ namespace CalveVel
             //update service name
             string[] hostname = System.Environment.MachineName.Split('.');
             ApiClientService ApiClientService = new ApiClientService();
-            if (ServicePointCbo.SelectedIndex > 0)
+            try
             {
-                ApiClientService.UpdateServiceName(hostname[0].ToString(), ServicePointCbo.SelectedItem.ToString());
+                if (ServicePointCbo.SelectedIndex > 0)
+                {
+                    ApiClientService.UpdateServiceName(hostname[0].ToString(), ServicePointCbo.SelectedItem.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 
