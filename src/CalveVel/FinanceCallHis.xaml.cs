@@ -34,6 +34,7 @@ namespace CalveVel
             // the window respond more slowly.
             dispatcherTimer.Interval = new TimeSpan(0, 0, 2);
             dispatcherTimer.Start();
+            Closed += (s, e) => dispatcherTimer.Stop();
 
             HnTxtb.Focus();
         }
