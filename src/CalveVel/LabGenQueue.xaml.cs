@@ -100,6 +100,7 @@ namespace CalveVel
             dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
             dispatcherTimer.Interval = new TimeSpan(0, 0, 3);
             dispatcherTimer.Start();
+            Closed += (s, args) => dispatcherTimer.Stop();
 
             SearchPtTxtb.Focus();
         }
@@ -107,9 +108,9 @@ namespace CalveVel
         protected void dispatcherTimer_Tick(object sender, EventArgs e)
         {
             MessageTxtb.Text = "";
-            // Index 0 still passes this check, unlike in RoomCbo_SelectionChanged. A null
-            // ServiceTypeCbo selection would throw here on every tick, and no handler catches it.
-            if (RoomCbo.SelectedIndex >= 0)
+            // As in RoomCbo_SelectionChanged, only index > 0 counts as a room, and the list is
+            // rebuilt only while a service type is selected.
+            if (RoomCbo.SelectedIndex > 0 && ServiceTypeCbo.SelectedItem != null)
             {
                 ApiRoom apiRoom = new ApiRoom();
                 SharedRoom sharedRoom = apiRoom.GetRoomByRoomName(RoomCbo.SelectedItem.ToString());
@@ -164,10 +165,17 @@ namespace CalveVel
             ApiClientService apiclientService = new ApiClientService();
             // The service point is saved for this computer only when a real entry (index > 0) is
             // chosen.
-            if (ServicePointCbo.SelectedIndex > 0)
+            try
             {
-                apiclientService.UpdateServiceName(COMPUTER_NAME, ServicePointCbo.SelectedItem.ToString());
-                LoadListQueue(RoomCode, ServiceTypeCbo.SelectedItem.ToString());
+                if (ServicePointCbo.SelectedIndex > 0)
+                {
+                    apiclientService.UpdateServiceName(COMPUTER_NAME, ServicePointCbo.SelectedItem.ToString());
+                    LoadListQueue(RoomCode, ServiceTypeCbo.SelectedItem.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
         private void ServiceTypeCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -285,7 +293,13 @@ namespace CalveVel
             }
             catch (Exception ex)
             {
+                bool timerRunning = dispatcherTimer.IsEnabled;
+                dispatcherTimer.Stop();
                 MessageBox.Show(ex.Message);
+                if (timerRunning && IsVisible)
+                {
+                    dispatcherTimer.Start();
+                }
             }
         }
 
