@@ -48,6 +48,7 @@ namespace CalveVel
             // while they run.
             dispatcherTimer.Interval = new TimeSpan(0, 0, 2);
             dispatcherTimer.Start();
+            this.Closed += (s, args) => dispatcherTimer.Stop();
             HnTxtb.Focus();
             // The completion button is relabelled when the board setting is "2"; its click handler
             // still sets the same status either way.
