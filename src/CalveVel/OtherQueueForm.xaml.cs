@@ -30,6 +30,7 @@ namespace CalveVel
         ApiOtherQueueCall apiOtherQueueCall = new ApiOtherQueueCall();
         DispatcherTimer DispatcherTimer = new DispatcherTimer();
         private string RoomCode = "";
+        private bool _loadErrorShown;
         public OtherQueueForm()
         {
             InitializeComponent();
@@ -64,6 +65,7 @@ namespace CalveVel
                     }
                 }
                 DispatcherTimer.Tick += new EventHandler(DispatcherTimer_Tick);
+                this.Closed += (s, args) => DispatcherTimer.Stop();
                 // The ticket list is rebuilt from the server every three seconds.
                 DispatcherTimer.Interval = new TimeSpan(0, 0, 3);
                 DispatcherTimer.Start();
@@ -107,9 +109,16 @@ namespace CalveVel
         private void ServicePointCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Only a real service point (index above 0) is saved against this computer name.
-            if (ServicePointCbo.SelectedIndex > 0)
+            try
             {
-                apiClientService.UpdateServiceName(ClassTod.ComputerName, ServicePointCbo.SelectedItem.ToString());
+                if (ServicePointCbo.SelectedIndex > 0)
+                {
+                    apiClientService.UpdateServiceName(ClassTod.ComputerName, ServicePointCbo.SelectedItem.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -227,7 +236,18 @@ namespace CalveVel
             }
             catch (Exception exc)
             {
-                MessageBox.Show(exc.Message);
+                if (!_loadErrorShown)
+                {
+                    _loadErrorShown = true;
+                    try
+                    {
+                        MessageBox.Show(exc.Message);
+                    }
+                    finally
+                    {
+                        _loadErrorShown = false;
+                    }
+                }
             }
         }
 
