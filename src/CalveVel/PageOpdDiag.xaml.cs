@@ -71,6 +71,7 @@ namespace CalveVel
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
                 dispatcherTimer.Interval = new TimeSpan(0, 0, 3);
                 dispatcherTimer.Start();
+                this.Closed += (s, args) => dispatcherTimer.Stop();
 
             }
             catch (Exception ex)
