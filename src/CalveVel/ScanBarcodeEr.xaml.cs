@@ -66,13 +66,14 @@ namespace CalveVel
                         if (string.IsNullOrEmpty(newErQueue.Vn))
                         {
                             MessageBox.Show("ไม่พบหมายเลขคิวนี้");
-                            // Only the not-found and called branches clear the input, so a
-                            // finished queue shows its message again on every tick until cleared.
+                            // The not-found, finished and called branches clear the input, so
+                            // none of their messages repeats on the next tick.
                             ScanBarcodeText.Text = "";
                         }
                         else if (newErQueue.StatusId == "3")
                         {
                             MessageBox.Show("หมายเลขคิวนี้รับบริการ เสร็จสิ้นเเล้ว");
+                            ScanBarcodeText.Text = "";
                         }
                         else
                         {
@@ -94,6 +95,7 @@ namespace CalveVel
         }
         private void BackToHome_Click(object sender, RoutedEventArgs e)
         {
+            dispatcherTimer.Stop();
             ErQueue erQueue = new ErQueue();
             erQueue.Show();
             this.Close();
