@@ -65,13 +65,13 @@ namespace CalveVel
                         if (string.IsNullOrEmpty(newFinanceQueue2.Vn))
                         {
                             MessageBox.Show("ไม่พบหมายเลขคิวนี้");
-                            // Only this branch and the called branch clear the input. A finished
-                            // queue keeps showing its message on each tick.
+                            // Each branch here clears the input once its message or call is done.
                             ScanBarcodeText.Text = "";
                         }
                         else if (newFinanceQueue2.StatusId == "3")
                         {
                             MessageBox.Show("หมายเลขคิวนี้รับบริการ เสร็จสิ้นเเล้ว");
+                            ScanBarcodeText.Text = "";
                         }
                         else
                         {
@@ -93,6 +93,8 @@ namespace CalveVel
         }
         private void BackToHome_Click(object sender, RoutedEventArgs e)
         {
+            dispatcherTimer.Stop();
+            dispatcherTimer.Tick -= new EventHandler(dispatcherTimer_Tick);
             FinanceQueue financeQueue = new FinanceQueue();
             financeQueue.Show();
             this.Close();
