@@ -66,13 +66,14 @@ namespace CalveVel
                         if (string.IsNullOrEmpty(newLabQueue2.Vn))
                         {
                             MessageBox.Show("ไม่พบหมายเลขคิวนี้");
-                            // Only this branch and the called branch clear the input. A finished
-                            // queue keeps showing its message on each tick.
+                            // This branch, the finished branch and the called branch clear the
+                            // input.
                             ScanBarcodeText.Text = "";
                         }
                         else if (newLabQueue2.StatusId == "3")
                         {
                             MessageBox.Show("หมายเลขคิวนี้รับบริการ เสร็จสิ้นเเล้ว");
+                            ScanBarcodeText.Text = "";
                         }
                         else
                         {
@@ -97,6 +98,12 @@ namespace CalveVel
             LabQueue labQueue = new LabQueue();
             labQueue.Show();
             this.Close();
+        }
+        protected override void OnClosed(EventArgs e)
+        {
+            dispatcherTimer.Stop();
+            dispatcherTimer.Tick -= new EventHandler(dispatcherTimer_Tick);
+            base.OnClosed(e);
         }
      
     }
