@@ -35,6 +35,12 @@ namespace CalveVel
             labGenQueue.Show();
             this.Close();
         }
+        protected override void OnClosed(EventArgs e)
+        {
+            dispatcherTimer.Stop();
+            dispatcherTimer.Tick -= new EventHandler(dispatcherTimer_Tick);
+            base.OnClosed(e);
+        }
         /// <summary>
         /// The timer stops during the tick and restarts at the end, so lookups never overlap.
         /// Entered text is polled every 2 seconds.
@@ -71,13 +77,13 @@ namespace CalveVel
                         if (string.IsNullOrEmpty(newLabQueue2.Vn))
                         {
                             MessageBox.Show("ไม่พบหมายเลขคิวนี้");
-                            // Only this branch and the called branch clear the input. A finished
-                            // queue keeps showing its message on each tick.
+                            // This branch, the finished branch and the called branch clear the input.
                             ScanBarcodeText.Text = "";
                         }
                         else if (newLabQueue2.StatusId == "3")
                         {
                             MessageBox.Show("หมายเลขคิวนี้รับบริการ เสร็จสิ้นเเล้ว");
+                            ScanBarcodeText.Text = "";
                         }
                         else
                         {
