@@ -20,6 +20,7 @@ namespace CalveVel
             // Removing the handler before adding it keeps DoWork subscribed exactly once.
             backgroundWorker1.DoWork -= backgroundWorker1_DoWork;
             backgroundWorker1.DoWork += backgroundWorker1_DoWork;
+            Closed += (s, args) => dispatcherTimer.Stop();
             backgroundWorker1.RunWorkerAsync();
         }
         private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
@@ -65,13 +66,13 @@ namespace CalveVel
                         if (string.IsNullOrEmpty(newOpdQueue.Vn))
                         {
                             MessageBox.Show("ไม่พบหมายเลขคิวนี้");
-                            // Only this branch and the called branch clear the input. A finished
-                            // queue keeps showing its message on each tick.
+                            // Each branch that reports a found or missing queue clears the input.
                             ScanBarcodeText.Text = "";
                         }
                         else if (newOpdQueue.StatusId == "3")
                         {
                             MessageBox.Show("หมายเลขคิวนี้รับบริการ เสร็จสิ้นเเล้ว");
+                            ScanBarcodeText.Text = "";
                         }
                         else
                         {
