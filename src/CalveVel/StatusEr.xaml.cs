@@ -84,9 +84,6 @@ namespace CalveVel
                     newEntries.FontWeight = FontWeight.FromOpenTypeWeight(400);
                     newEntries.BorderBrush = Brushes.Green;
                     newEntries.Content = datalits.StatusName;
-                    // The handler is attached before IsChecked is set below. Statuses that are
-                    // already recorded therefore raise Checked too and are added to _id and time.
-                    newEntries.Checked += new RoutedEventHandler(this.CheckBox_Checked);
                     sp1.Children.Add(newEntries);
                     margin.Top = 5;
                     sp1.Margin = margin;
@@ -100,6 +97,10 @@ namespace CalveVel
                             newEntries.IsChecked = true;
                         }
                     }
+                    // The handlers are attached after IsChecked is set, so statuses that are
+                    // already recorded are not added to _id and time.
+                    newEntries.Checked += new RoutedEventHandler(this.CheckBox_Checked);
+                    newEntries.Unchecked += new RoutedEventHandler(this.CheckBox_Checked);
 
 
                 }
@@ -118,7 +119,7 @@ namespace CalveVel
             try
             {
                 // _id and time are appended together in CheckBox_Checked, so index i pairs a
-                // status with its minutes. Unchecking a box removes nothing.
+                // status with its minutes. Unchecking a box removes its entry.
                 for (int i = 0; i < _id.Count; i++)
                 {
                     this.InsertAndUpdateStatusEr(Vn, _id[i], time[i], "1", Room);
@@ -130,6 +131,7 @@ namespace CalveVel
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -146,8 +148,17 @@ namespace CalveVel
             // minutes. For example, "00:15" gives "15". With no colon, index 1 throws.
             string[] time22 = cb1.DataContext.ToString().Split(':');
 
-            _id.Add(keys[1]);
-            time.Add(time22[1]);
+            int index = _id.IndexOf(keys[1]);
+            if (index >= 0)
+            {
+                _id.RemoveAt(index);
+                time.RemoveAt(index);
+            }
+            if (value1)
+            {
+                _id.Add(keys[1]);
+                time.Add(time22[1]);
+            }
         }
         private void UpdateCheckOut(string checkout)
         {
@@ -219,6 +230,7 @@ namespace CalveVel
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
+                throw;
             }
 
         }
