@@ -96,6 +96,7 @@ namespace CalveVel
             // for the queue list.
             dispatcherTimer.Interval = new TimeSpan(0, 0, 3);
             dispatcherTimer.Start();
+            this.Closed += (s, args) => dispatcherTimer.Stop();
 
             this.SearchPtTxtb.Focus();
         }
@@ -106,14 +107,14 @@ namespace CalveVel
         protected void dispatcherTimer_Tick(object sender, EventArgs e)
         {
             this.MessageTxtb.Text = "";
-            if (RoomCbo.SelectedIndex >= 0)
+            if (RoomCbo.SelectedIndex > 0)
             {
                 SharedServiceClient.Peldevio.ApiRoom ApiRoom = new SharedServiceClient.Peldevio.ApiRoom();
                 SharedClass.MivoLio.SharedRoom sharedRoom = ApiRoom.GetRoomByRoomName(RoomCbo.SelectedItem.ToString());
                 RoomCode = sharedRoom.RoomCode;
-                // SelectedItem on the type box must be set whenever a room is selected; if it is
-                // null, this tick throws, and nothing here catches it.
-                LoadListQueue(sharedRoom.RoomCode, ServiceTypeCbo.SelectedItem.ToString());
+                // Uses the type box text rather than SelectedItem, so a tick with no type selected
+                // still loads.
+                LoadListQueue(sharedRoom.RoomCode, ServiceTypeCbo.Text);
             }
         }
         private void RoomCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -159,11 +160,18 @@ namespace CalveVel
             
             // Saving the service point and reloading only happen for a real choice; index 0 is
             // ignored.
-            if (ServicePointCbo.SelectedIndex > 0 )
+            try
             {
-                ApiClientService.UpdateServiceName(COMPUTER_NAME, ServicePointCbo.SelectedItem.ToString());
+                if (ServicePointCbo.SelectedIndex > 0 )
+                {
+                    ApiClientService.UpdateServiceName(COMPUTER_NAME, ServicePointCbo.SelectedItem.ToString());
                 
-                LoadListQueue(RoomCode, ServiceTypeCbo.SelectedItem.ToString());
+                    LoadListQueue(RoomCode, ServiceTypeCbo.SelectedItem.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
         private void ServiceTypeCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -576,8 +584,8 @@ namespace CalveVel
                 // SelectedItem must be set here; ToString on null throws before the ?? can apply.
                 scan.ServicePointCbo.Text = ServicePointCbo.SelectedItem.ToString() ?? "";
                 scan.Show();
-                // The queue window closes on leaving, so its timer stops only if the close ends
-                // it. The next window starts with its own state.
+                // The queue window closes on leaving, and the close stops its timer. The next
+                // window starts with its own state.
                 this.Close();
             }
             
