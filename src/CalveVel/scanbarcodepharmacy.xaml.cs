@@ -63,7 +63,7 @@ namespace CalveVel
                 {
                     MessageBox.Show("กรุณาเลือก จุดบริการ");
                 }
-                else if (string.IsNullOrEmpty(ScanBarcodeText.Text))
+                else if (string.IsNullOrEmpty(ServicePointCbo.Text))
                 {
                     MessageBox.Show("กรุณาเลือก Counter");
                 }
@@ -89,6 +89,7 @@ namespace CalveVel
                         {
                             // StatusId "3" is treated as finished, and no call is sent.
                             MessageBox.Show("หมายเลขคิวนี้รับบริการ เสร็จสิ้นเเล้ว");
+                            ScanBarcodeText.Text = "";
                         }
                         else
                         {
@@ -126,5 +127,11 @@ namespace CalveVel
         }
 
 
+        protected override void OnClosed(EventArgs e)
+        {
+            dispatcherTimer.Stop();
+            dispatcherTimer.Tick -= new EventHandler(dispatcherTimer_Tick);
+            base.OnClosed(e);
+        }
     }
 }
