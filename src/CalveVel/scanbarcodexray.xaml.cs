@@ -62,7 +62,7 @@ namespace CalveVel
                 {
                     MessageBox.Show("กรุณาเลือก จุดบริการ");
                 }
-                else if (string.IsNullOrEmpty(ScanBarcodeText.Text))
+                else if (string.IsNullOrEmpty(ServicePointCbo.Text))
                 {
                     MessageBox.Show("กรุณาเลือก Counter");
                 }
@@ -88,6 +88,7 @@ namespace CalveVel
                         {
                             // StatusId "3" is treated as finished, and no call is sent.
                             MessageBox.Show("หมายเลขคิวนี้รับบริการ เสร็จสิ้นเเล้ว");
+                            ScanBarcodeText.Text = "";
                         }
                         else
                         {
@@ -124,5 +125,11 @@ namespace CalveVel
         }
 
 
+        protected override void OnClosed(EventArgs e)
+        {
+            dispatcherTimer.Stop();
+            dispatcherTimer.Tick -= new EventHandler(dispatcherTimer_Tick);
+            base.OnClosed(e);
+        }
     }
 }
