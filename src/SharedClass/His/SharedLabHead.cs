@@ -105,12 +105,12 @@ namespace SharedClass.His
                          conn.HospitalCode == "41347")
                     {
                         SharedClass.MivoLio.SharedLabStatus sharedLabStatus = new SharedClass.MivoLio.SharedLabStatus();
-                        // In this branch only one head's confirm_report is read. Anything other
-                        // than exactly "Y", including null or empty, counts as pending.
-                        string confirmReport = conn.HisSelectField(@"SELECT h.confirm_report  
+                        // In this branch the visit is pending as long as any head's confirm_report
+                        // is other than exactly "Y", including null or empty.
+                        string pendingHead = conn.HisSelectField(@"SELECT h.lab_order_number  
                                 FROM lab_head h 
-                                WHERE h.vn='" + EscapeSql(vn) + "' LIMIT 1;", "confirm_report");
-                        if (!String.IsNullOrEmpty(confirmReport) && confirmReport== "Y")
+                                WHERE h.vn='" + EscapeSql(vn) + "' AND (h.confirm_report IS NULL OR h.confirm_report<>'Y') LIMIT 1;", "lab_order_number");
+                        if (String.IsNullOrEmpty(pendingHead))
                         {
                             shared.StatusLabSuccess = "Y";
                             shared.StatusLab = sharedLabStatus.GetStatusLabById("2");
@@ -648,9 +648,10 @@ namespace SharedClass.His
         }
 
         /// <summary>
-        /// Inserts one lab_head row and returns the serial used. The serial is returned whether or
-        /// not the insert succeeded, so a non-empty result does not prove the row exists. The
-        /// serial is written unquoted, so it has to be numeric text.
+        /// Inserts one lab_head row and returns the serial used. Outside hospital 11383 the serial
+        /// is returned whether or not the insert succeeded, so a non-empty result does not prove
+        /// the row exists; for 11383 an insert that fails on every attempt returns an empty string.
+        /// The serial is written unquoted, so it has to be numeric text.
         /// </summary>
         public string InsertLabHead(string computerName,string doctorCode,string labItemsGroupCode,
             string vn,string labHeadRemark,string hn,string visitDate,string reporterName,
@@ -699,14 +700,17 @@ namespace SharedClass.His
                         "'" + EscapeSql(departmentCode) + "'," +
                         "0," +
                         "'" + EscapeSql(computerName) + "');", computerName);
-                    // checkStatus is set before the result is checked, so the loop body runs
-                    // exactly once.
-                    checkStatus = true;
+                    // checkStatus is set only when the insert returned no error text.
+                    checkStatus = String.IsNullOrEmpty(x);
                     if (!String.IsNullOrEmpty(x))
                     {
                         countSerial = countSerial + 1;
                         System.Threading.Thread.Sleep(1000);
                     }
+                }
+                if (!checkStatus)
+                {
+                    getSerial = "";
                 }
             }
             else
@@ -747,8 +751,8 @@ namespace SharedClass.His
 
         /// <summary>
         /// Same row layout as InsertLabHead, but the insert runs only when the proposed serial is
-        /// not already present in lab_head. If it is present, nothing is written and the serial is
-        /// still returned.
+        /// not already present in lab_head. If it is present, nothing is written and an empty
+        /// string is returned.
         /// </summary>
         public string InsertSweeLabHead(string computerName, string doctorCode, string labItemsGroupCode,
             string vn, string labHeadRemark, string hn, string visitDate, string reporterName,
@@ -793,6 +797,10 @@ namespace SharedClass.His
                         "'" + EscapeSql(departmentCode) + "'," +
                         "0," +
                         "'" + EscapeSql(computerName) + "');", computerName);
+            }
+            else
+            {
+                possibleLabId = "";
             }
             count1 = count1 + 1;
             if (count1 > 5)
