@@ -62,15 +62,15 @@ namespace SharedClass.His
             var result = new SharedLabOrder { };
             if (!string.IsNullOrEmpty(labOrderNumber))
             {
-                result.CountLabOrder = conn.HisSelectField(@"SELECT COUNT(*) AS c FROM lab_order l WHERE l.lab_order_number='" + labOrderNumber + @"';", "cc");
+                result.CountLabOrder = conn.HisSelectField(@"SELECT COUNT(*) AS c FROM lab_order l WHERE l.lab_order_number='" + labOrderNumber + @"';", "c");
                 result.CountLabNoConfirm = conn.HisSelectField(@"
                     SELECT COUNT(*) AS c 
                     FROM lab_order l 
-                    WHERE l.lab_order_number='" + labOrderNumber + @"' AND l.confirm='N';", "cc");
+                    WHERE l.lab_order_number='" + labOrderNumber + @"' AND l.confirm='N';", "c");
                 result.CountLabConfirm = conn.HisSelectField(@"
                     SELECT COUNT(*) AS c 
                     FROM lab_order l 
-                    WHERE l.lab_order_number='" + labOrderNumber + @"' AND l.confirm='Y';", "cc");
+                    WHERE l.lab_order_number='" + labOrderNumber + @"' AND l.confirm='Y';", "c");
                 result.StatusLabSuccess = GetStatusLabSuccessByLabOrderNumber(labOrderNumber);
             }
             return result;
@@ -159,7 +159,7 @@ namespace SharedClass.His
                 foreach (var r in listSplao)
                 {
                     conn.InsertTableHis(
-                    @"INSERT INTO lab_order(lab_order_number,lab_items_code,lab_order_result,lab_order_remark,staff,confirm,lab_items_name_ref,lab_items_normal_value_ref,specimen_code,lab_items_sub_group_code,order_type)VALUES (" + labOrderNumber + @"," + conn.ReplaceInsertIntNull(r.LabItemsCode) + @",'" + r.LabOrderResult + @"','" + r.LabOrderRemark + @"','" + r.Staff + @"','" + r.Confirm + @"','" + conn.ReplaceStringToSql(r.LabItemsName) + @"','" + r.LabItemsNormalValue + @"'," + conn.ReplaceInsertIntNull(r.SpecimenCode) + @"," + conn.ReplaceInsertIntNull(r.LabItemsSubGroupCode) + @",'A');", computerName);
+                    @"INSERT INTO lab_order(lab_order_number,lab_items_code,lab_order_result,lab_order_remark,staff,confirm,lab_items_name_ref,lab_items_normal_value_ref,specimen_code,lab_items_sub_group_code,order_type)VALUES (" + labOrderNumber + @"," + conn.ReplaceInsertIntNull(r.LabItemsCode) + @",'" + conn.ReplaceStringToSql(r.LabOrderResult) + @"','" + conn.ReplaceStringToSql(r.LabOrderRemark) + @"','" + r.Staff + @"','" + r.Confirm + @"','" + conn.ReplaceStringToSql(r.LabItemsName) + @"','" + conn.ReplaceStringToSql(r.LabItemsNormalValue) + @"'," + conn.ReplaceInsertIntNull(r.SpecimenCode) + @"," + conn.ReplaceInsertIntNull(r.LabItemsSubGroupCode) + @",'A');", computerName);
                     if (string.IsNullOrEmpty(r.LabItemsSubGroupCode))
                     {
                         if (!string.IsNullOrEmpty(r.Icode))
