@@ -42,14 +42,14 @@ namespace SharedClass.His
                         VALUES( 
                         " + labOrServierId + @",
                         " + labOrderNumber + @",
-                        '" + r.LabOrderType + @"',
+                        '" + QuoteText(r.LabOrderType) + @"',
                         " + r.LabCode + @",
-                        '" + r.LabName + @"',
+                        '" + QuoteText(r.LabName) + @"',
                         " + conn.ReplaceInsertIntNull(r.Price) + @",
                         '" + opiGuId + @"',
                         '" + r.Icode + @"',
                         '" + vn + @"',
-                        '" + r.Department + @"');
+                        '" + QuoteText(r.Department) + @"');
                     ", computerName);
                     if (!string.IsNullOrEmpty(r.Icode))
                     {
@@ -67,6 +67,11 @@ namespace SharedClass.His
             {
                 conn.WriteLog(ex.ToString());
             }
+        }
+
+        private static string QuoteText(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
