@@ -175,7 +175,7 @@ namespace SharedClass.His
             SharedOapp item = new SharedOapp();
             try
             {
-                conn.dataSql = conn.HisGetDataSql(@"SELECT o.*, DATE_FORMAT(o.nextdate,'%Y-%m-%d') AS nextdate_ FROM oapp o WHERE o.hn='" + hn + "' AND o.nextdate=CURDATE() AND (o.patient_visit IS NULL OR o.patient_visit != 'Y');");
+                conn.dataSql = conn.HisGetDataSql(@"SELECT o.*, DATE_FORMAT(o.nextdate,'%Y-%m-%d') AS nextdate_ FROM oapp o WHERE o.hn='" + EscapeSql(hn) + "' AND o.nextdate=CURDATE() AND (o.patient_visit IS NULL OR o.patient_visit != 'Y');");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     item.OappId = row["oapp_id"].ToString();
@@ -201,7 +201,7 @@ namespace SharedClass.His
             try
             {
                 SharedClass.MivoLio.SharedRoom sharedRoom = new MivoLio.SharedRoom();
-                conn.dataSql = conn.HisGetDataSql(@"SELECT o.*,k.department,d.name AS doctor_name,c.name AS clinic_name,s.name AS department_name,s.spclty AS department_code ,DATE_FORMAT(o.nextdate,'%Y-%m-%d') AS nextdate_ FROM oapp o INNER JOIN kskdepartment k ON k.depcode=o.depcode LEFT JOIN spclty s ON s.spclty=k.spclty LEFT JOIN doctor d ON d.code=o.doctor LEFT JOIN clinic c ON c.clinic=o.clinic WHERE o.oapp_id='" + oappId + "';");
+                conn.dataSql = conn.HisGetDataSql(@"SELECT o.*,k.department,d.name AS doctor_name,c.name AS clinic_name,s.name AS department_name,s.spclty AS department_code ,DATE_FORMAT(o.nextdate,'%Y-%m-%d') AS nextdate_ FROM oapp o INNER JOIN kskdepartment k ON k.depcode=o.depcode LEFT JOIN spclty s ON s.spclty=k.spclty LEFT JOIN doctor d ON d.code=o.doctor LEFT JOIN clinic c ON c.clinic=o.clinic WHERE o.oapp_id='" + EscapeSql(oappId) + "';");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     item.OappId = row["oapp_id"].ToString();
@@ -239,7 +239,7 @@ namespace SharedClass.His
                     SELECT o.*,d.name AS doctor_name,DATE_FORMAT(o.nextdate,'%Y-%m-%d') AS nextdate_ 
                     FROM oapp o 
                     LEFT JOIN doctor d ON d.code=o.doctor 
-                    WHERE o.visit_vn='" + vn + @"' AND o.patient_visit='Y'; 
+                    WHERE o.visit_vn='" + EscapeSql(vn) + @"' AND o.patient_visit='Y'; 
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -270,7 +270,7 @@ namespace SharedClass.His
                     LEFT JOIN kskdepartment k ON k.depcode=o.depcode 
                     LEFT JOIN doctor d ON d.code=o.doctor 
                     LEFT JOIN clinic c ON c.clinic=o.clinic 
-                    WHERE o.hn='" + hn + @"' AND o.nextdate=CURDATE() AND (o.patient_visit IS NULL OR o.patient_visit != 'Y') 
+                    WHERE o.hn='" + EscapeSql(hn) + @"' AND o.nextdate=CURDATE() AND (o.patient_visit IS NULL OR o.patient_visit != 'Y') 
                     ORDER BY o.oapp_id;
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -313,7 +313,7 @@ namespace SharedClass.His
                     LEFT JOIN doctor d ON d.code=o.doctor 
                     LEFT JOIN clinic c ON c.clinic=o.clinic 
                     LEFT JOIN spclty s ON s.spclty=o.spclty 
-                    WHERE p.cid='" + cid + @"' AND o.nextdate >=CURDATE() 
+                    WHERE p.cid='" + EscapeSql(cid) + @"' AND o.nextdate >=CURDATE() 
                     ORDER BY o.nextdate ,o.nexttime; 
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -349,7 +349,7 @@ namespace SharedClass.His
                 conn.dataSql = conn.HisGetDataSql(@"SELECT a.*,o.vn 
                     FROM oapp a 
                     INNER JOIN ovst o ON o.hn=a.hn AND o.vstdate=CURDATE()
-                    WHERE o.vn='" + vn + @"' AND a.nextdate=CURDATE();
+                    WHERE o.vn='" + EscapeSql(vn) + @"' AND a.nextdate=CURDATE();
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -408,7 +408,7 @@ namespace SharedClass.His
                     SELECT o.*,d.name AS doctor_name
                     FROM oapp o 
                     LEFT JOIN doctor d ON d.code=o.doctor 
-                    WHERE o.vn='" + vn + @"' AND o.patient_visit='Y'; 
+                    WHERE o.vn='" + EscapeSql(vn) + @"' AND o.patient_visit='Y'; 
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -439,7 +439,7 @@ namespace SharedClass.His
                     SELECT o.*,d.name AS doctor_name,DATE_FORMAT(o.nextdate,'%Y-%m-%d') AS nextdate_ 
                     FROM oapp o 
                     LEFT JOIN doctor d ON d.code=o.doctor 
-                    WHERE o.vn='" + vn + @"'; 
+                    WHERE o.vn='" + EscapeSql(vn) + @"'; 
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -463,7 +463,7 @@ namespace SharedClass.His
         public string GetRoomCodeOappById(string oappId)
         {
             string result = "";
-            result = conn.HisSelectField("SELECT o.depcode FROM oapp o where o.nextdate = curdate() AND o.hn='" + oappId + "';", "depcode");
+            result = conn.HisSelectField("SELECT o.depcode FROM oapp o where o.nextdate = curdate() AND o.hn='" + EscapeSql(oappId) + "';", "depcode");
             return result;
         }
 
@@ -471,8 +471,8 @@ namespace SharedClass.His
         {
             string Sql = @"UPDATE oapp SET 
                 patient_visit='Y',
-                visit_vn='" + vn + @"' 
-                WHERE oapp_id='" + oappId + @"';";
+                visit_vn='" + EscapeSql(vn) + @"' 
+                WHERE oapp_id='" + EscapeSql(oappId) + @"';";
 
             conn.InsertTableHis(Sql, computerName);
         }
@@ -482,8 +482,13 @@ namespace SharedClass.His
             return Int32.Parse(conn.HisSelectField(@"
                SELECT COUNT(*) AS cc 
                FROM oapp o 
-               WHERE o.hn='" + hn + @"' AND o.nextdate=CURDATE()
+               WHERE o.hn='" + EscapeSql(hn) + @"' AND o.nextdate=CURDATE()
                AND (o.patient_visit IS NULL OR o.patient_visit != 'Y'); ", "cc"));
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
