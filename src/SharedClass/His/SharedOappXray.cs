@@ -92,7 +92,7 @@ namespace SharedClass.His
             List<SharedOappXray> items = new List<SharedOappXray>();
             try
             {
-                conn.dataSql = conn.HisGetDataSql(@"SELECT ox.*,oa.doctor,oa.app_user,xi.xray_items_name,xi.service_price,xi.icode FROM oapp_xray ox LEFT JOIN oapp oa on ox.oapp_id = oa.oapp_id LEFT JOIN xray_items xi ON xi.xray_items_code = ox.xray_items_code WHERE ox.oapp_id='" + oappId + "' AND (ox.confirm_request <> 'Y' OR ox.confirm_request IS NULL);");
+                conn.dataSql = conn.HisGetDataSql(@"SELECT ox.*,oa.doctor,oa.app_user,xi.xray_items_name,xi.service_price,xi.icode FROM oapp_xray ox LEFT JOIN oapp oa on ox.oapp_id = oa.oapp_id LEFT JOIN xray_items xi ON xi.xray_items_code = ox.xray_items_code WHERE ox.oapp_id='" + EscapeSqlLiteral(oappId) + "' AND (ox.confirm_request <> 'Y' OR ox.confirm_request IS NULL);");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     items.Add(new SharedOappXray()
@@ -122,18 +122,25 @@ namespace SharedClass.His
         {
             if (conn.StatusDbPostgreSql)
             {
-                return conn.PostHisSelectField("SELECT STRING_AGG(i.xray_items_name,',') AS cc FROM oapp_xray x INNER JOIN xray_items i ON i.xray_items_code=x.xray_items_code WHERE x.oapp_id='" + oappId + "'; ", "cc");
+                return conn.PostHisSelectField("SELECT STRING_AGG(i.xray_items_name,',') AS cc FROM oapp_xray x INNER JOIN xray_items i ON i.xray_items_code=x.xray_items_code WHERE x.oapp_id='" + EscapeSqlLiteral(oappId) + "'; ", "cc");
             }
             else
             {
-                return conn.HisSelectField("SELECT GROUP_CONCAT(i.xray_items_name) AS cc FROM oapp_xray x INNER JOIN xray_items i ON i.xray_items_code=x.xray_items_code WHERE x.oapp_id='" + oappId + "'; ", "cc");
+                return conn.HisSelectField("SELECT GROUP_CONCAT(i.xray_items_name) AS cc FROM oapp_xray x INNER JOIN xray_items i ON i.xray_items_code=x.xray_items_code WHERE x.oapp_id='" + EscapeSqlLiteral(oappId) + "'; ", "cc");
             }
         }
 
          public void UpdateOappXray(string xn,string oappXrayId, string computerName)
         {
-            string Sql = "UPDATE oapp_xray SET confirm_request='Y', order_xn=" + xn + @" WHERE oapp_xray_id='" + oappXrayId + @"';";
+            string Sql = "UPDATE oapp_xray SET confirm_request='Y', order_xn='" + EscapeSqlLiteral(xn) + @"' WHERE oapp_xray_id='" + EscapeSqlLiteral(oappXrayId) + @"';";
             conn.InsertTableHis(Sql, computerName);
+        }
+
+        private string EscapeSqlLiteral(string value)
+        {
+            if (value == null) return value;
+            if (!conn.StatusDbPostgreSql) value = value.Replace("\\", "\\\\");
+            return value.Replace("'", "''");
         }
     }
 }
