@@ -45,7 +45,7 @@ namespace SharedClass.His
                 conn.dataSql = conn.HisGetDataSql(@"
                         SELECT a.*,DATE_FORMAT(a.report_date,'%Y-%m-%d') AS _report_date
                         FROM opd_allergy a
-                        INNER JOIN patient p ON p.hn=a.hn AND p.cid='" + cid + @"';
+                        INNER JOIN patient p ON p.hn=a.hn AND p.cid='" + EscapeSql(cid) + @"';
                         ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -73,7 +73,7 @@ namespace SharedClass.His
                 conn.dataSql = conn.HisGetDataSql(@"
                     SELECT a.*, DATE_FORMAT(a.report_date, '%Y-%m-%d') AS _report_date
                     FROM opd_allergy a
-                    INNER JOIN patient p ON p.hn = a.hn AND p.cid = '" + cid + @"';
+                    INNER JOIN patient p ON p.hn = a.hn AND p.cid = '" + EscapeSql(cid) + @"';
                     ");
                 if (conn.dataSql.Rows.Count > 0)
                 {
@@ -96,10 +96,15 @@ namespace SharedClass.His
 
         public string GetStatusDrugAllergyByHn(string hn)
         {
-            if (!String.IsNullOrEmpty(conn.HisSelectField("SELECT o.hn FROM opd_allergy o WHERE o.hn='" + hn + "'; ", "hn")))
+            if (!String.IsNullOrEmpty(conn.HisSelectField("SELECT o.hn FROM opd_allergy o WHERE o.hn='" + EscapeSql(hn) + "'; ", "hn")))
                 return "Y";
             else
                 return "N";
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
