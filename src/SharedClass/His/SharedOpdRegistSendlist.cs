@@ -26,13 +26,18 @@ namespace SharedClass.His
             string sql = @"INSERT INTO opd_regist_sendlist (opd_regist_sendlist_id,vn,staff,send_to_depcode,
                   send_datetime,send_from_depcode,send_to_spclty) VALUES (
                   " + qnum + @",
-                  '" + vn + @"',
-                  '" + staff + @"',
-                  '" + roomCode + @"',
-                  '" + curdate + @"',
-                  '" + lastDep + @"',
-                  '" + spclty + @"');";
+                  '" + EscapeSqlText(vn) + @"',
+                  '" + EscapeSqlText(staff) + @"',
+                  '" + EscapeSqlText(roomCode) + @"',
+                  '" + EscapeSqlText(curdate) + @"',
+                  '" + EscapeSqlText(lastDep) + @"',
+                  '" + EscapeSqlText(spclty) + @"');";
             conn.InsertTableHis(sql, computerName);
+        }
+
+        private static string EscapeSqlText(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
