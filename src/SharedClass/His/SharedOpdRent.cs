@@ -21,14 +21,19 @@ namespace SharedClass.His
 
             conn.InsertTableHis(@"INSERT INTO opdrent(rent_id,hn,rent_date,rent_time,rent_depcode,rent_user,checkin,comment,link_vn) VALUES(
                 '" + opdRentId + @"',
-                '" + hn + @"',
+                '" + EscapeSqlValue(hn) + @"',
                 '" + curDate + @"',
                 '" + curTime + @"',
                 '" + roomCode + @"',
-                '" + staff + @"',
+                '" + EscapeSqlValue(staff) + @"',
                 'N',
                 'Auto checkout',
-                '" + vn + @"');", computerName);
+                '" + EscapeSqlValue(vn) + @"');", computerName);
+        }
+
+        private static string EscapeSqlValue(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
