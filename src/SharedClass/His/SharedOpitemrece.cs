@@ -441,6 +441,16 @@ namespace SharedClass.His
                         row.Price = "150";
                     }
 
+                    if (conn.HospitalCode == "11382" && pttypeDtl.DoctorFee == "N")
+                    {
+                        SharedSysVar sysvar = new SharedSysVar();
+                        SharedSysVar sysvarIcode = sysvar.GetDoctorFeeIcodeInTimeOutTime();
+                        if (!string.IsNullOrEmpty(sysvarIcode.Icode) && row.Icode == sysvarIcode.Icode)
+                        {
+                            continue;
+                        }
+                    }
+
                     InsertOpitemrece(row.Icode, row.Pttype, vn, hn, hospitalCode, pttypeDtl.PriceType, depCode, staff, curDate, curTime
                         , computer, "", row.Price, row.Income, row.Paidst);
                 }
