@@ -146,7 +146,7 @@ namespace SharedClass.His
                     LEFT JOIN clinic c ON c.clinic=oa.clinic
                     LEFT JOIN kskdepartment k ON k.depcode=o.cur_dep
                     LEFT JOIN spclty s ON s.spclty = o.spclty
-                    WHERE o.vn='" + vn + @"' group by o.vn ,o.hos_guid,p.hos_guid,s.name,s.spclty,c.name,k.department;
+                    WHERE o.vn='" + EscapeSql(vn) + @"' group by o.vn ,o.hos_guid,p.hos_guid,s.name,s.spclty,c.name,k.department;
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -189,7 +189,7 @@ namespace SharedClass.His
                     SELECT o.* ,p.*
                     FROM ovst o 
                     INNER JOIN patient p ON p.hn=o.hn 
-                    WHERE p.cid='" + cid + @"';
+                    WHERE p.cid='" + EscapeSql(cid) + @"';
                     ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -321,13 +321,13 @@ namespace SharedClass.His
         public string CountInYearByHn(string hn)
         {
             string curDate = DateTime.Now.ToString("yyyy", CultureInfo.InvariantCulture);
-            return conn.HisSelectField("SELECT COUNT(vn) AS count_vn FROM ovst WHERE vstdate BETWEEN '" + curDate + "-01-01' AND CURDATE()-1 AND hn='" + hn + "';", "count_vn");
+            return conn.HisSelectField("SELECT COUNT(vn) AS count_vn FROM ovst WHERE vstdate BETWEEN '" + curDate + "-01-01' AND CURDATE()-1 AND hn='" + EscapeSql(hn) + "';", "count_vn");
         }
 
         public string CountInMonthByHn(string hn)
         {
             string curDate = DateTime.Now.ToString("yyyy-MM", CultureInfo.InvariantCulture);
-            return conn.HisSelectField("SELECT COUNT(vn) AS count_vn FROM ovst WHERE vstdate BETWEEN '" + curDate + "-01' AND CURDATE()-1 AND hn='" + hn + "';", "count_vn");
+            return conn.HisSelectField("SELECT COUNT(vn) AS count_vn FROM ovst WHERE vstdate BETWEEN '" + curDate + "-01' AND CURDATE()-1 AND hn='" + EscapeSql(hn) + "';", "count_vn");
         }
 
         public SharedOvst GetLastVisitByHn(string hn, string vn)
@@ -335,7 +335,7 @@ namespace SharedClass.His
             SharedOvst sharedOvst = new SharedOvst();
             try
             {
-                conn.dataSql = conn.HisGetDataSql(@"SELECT o.*,DATE_FORMAT(o.vstdate,'%Y-%m-%d') AS _vstdate FROM ovst o WHERE o.hn='" + hn + @"' AND o.vn!='" + vn + @"' ORDER BY o.vn DESC LIMIT 1;");
+                conn.dataSql = conn.HisGetDataSql(@"SELECT o.*,DATE_FORMAT(o.vstdate,'%Y-%m-%d') AS _vstdate FROM ovst o WHERE o.hn='" + EscapeSql(hn) + @"' AND o.vn!='" + EscapeSql(vn) + @"' ORDER BY o.vn DESC LIMIT 1;");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     sharedOvst.VnLast = row["vn"].ToString();
@@ -371,7 +371,7 @@ namespace SharedClass.His
                     SELECT o.* 
                     FROM ovst o 
                     LEFT JOIN opitemrece op ON op.vn= o.vn
-                    WHERE o.hn='" + hn + @"' 
+                    WHERE o.hn='" + EscapeSql(hn) + @"' 
                     AND o.vstdate=CURDATE() 
                     AND op.sub_type='1' AND op.qty >'0' 
                     ORDER BY o.vn;");
@@ -381,7 +381,7 @@ namespace SharedClass.His
                     conn.dataSql = conn.HisGetDataSql(@"
                     SELECT o.* 
                     FROM ovst o 
-                    WHERE o.hn='" + hn + @"' AND o.vstdate=CURDATE()
+                    WHERE o.hn='" + EscapeSql(hn) + @"' AND o.vstdate=CURDATE()
                     ORDER BY o.vn LIMIT 1;
                 ");
                 }
@@ -440,7 +440,7 @@ namespace SharedClass.His
                 conn.dataSql = conn.HisGetDataSql(@"SELECT o.*,TIME_FORMAT(o.vsttime,'%H:%i:%s') AS _vsttime ,k.department AS _room_name
                       FROM ovst o 
                       LEFT JOIN kskdepartment k ON k.depcode=o.cur_dep
-                      WHERE o.hn='" + hn + @"' AND o.vstdate=CURDATE()
+                      WHERE o.hn='" + EscapeSql(hn) + @"' AND o.vstdate=CURDATE()
                       ORDER BY o.vn;
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -473,7 +473,7 @@ namespace SharedClass.His
                 conn.dataSql = conn.HisGetDataSql(@"SELECT o.*,TIME_FORMAT(o.vsttime,'%H:%i:%s') AS _vsttime ,k.department AS _room_name
                       FROM ovst o 
                       LEFT JOIN kskdepartment k ON k.depcode=o.cur_dep
-                      WHERE o.hn='" + hn + @"' AND o.vstdate=CURDATE()
+                      WHERE o.hn='" + EscapeSql(hn) + @"' AND o.vstdate=CURDATE()
                       ORDER BY o.vn;
                 ");
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -506,7 +506,7 @@ namespace SharedClass.His
             {
                 if (conn.StatusDbPostgreSql == false)
                 {
-                    conn.dataSql = conn.HisGetDataSql(@"SELECT DATE_FORMAT(o.vstdate,'%Y-%m-%d') AS _vstdate,o.vsttime FROM ovst o WHERE o.hn='" + hn + "' AND o.vn !='" + vn + "' ORDER BY o.vn DESC LIMIT 1;");
+                    conn.dataSql = conn.HisGetDataSql(@"SELECT DATE_FORMAT(o.vstdate,'%Y-%m-%d') AS _vstdate,o.vsttime FROM ovst o WHERE o.hn='" + EscapeSql(hn) + "' AND o.vn !='" + EscapeSql(vn) + "' ORDER BY o.vn DESC LIMIT 1;");
                     foreach (DataRow row in conn.dataSql.Rows)
                     {
                         totalHour = conn.HisSelectField("SELECT TIME_FORMAT(TIMEDIFF(NOW(),'" + row["_vstdate"].ToString() + " " + row["vsttime"].ToString() + "'),'%H') AS cc;", "cc");
@@ -650,7 +650,7 @@ namespace SharedClass.His
             string _pttype = "";
             try
             {
-                _pttype = conn.HisSelectField(@"SELECT o.pttype FROM ovst o where o.hn = '" + hn + @"' AND o.pttype != '' order by o.vstdate DESC limit 1;", "pttype");
+                _pttype = conn.HisSelectField(@"SELECT o.pttype FROM ovst o where o.hn = '" + EscapeSql(hn) + @"' AND o.pttype != '' order by o.vstdate DESC limit 1;", "pttype");
             }
             catch (Exception ex)
             {
@@ -661,7 +661,7 @@ namespace SharedClass.His
 
         public string GetVnByHnAndDate(string hn)
         {
-            return conn.HisSelectField(@"SELECT o.vn FROM ovst o where o.hn='" + hn + @"' AND o.vstdate = curdate() AND o.ovstist = '02' limit 1;", "vn");
+            return conn.HisSelectField(@"SELECT o.vn FROM ovst o where o.hn='" + EscapeSql(hn) + @"' AND o.vstdate = curdate() AND o.ovstist = '02' limit 1;", "vn");
         }
         public string GetVnByHn(string hn)
         {
@@ -670,7 +670,7 @@ namespace SharedClass.His
             {
                 _vn = conn.HisSelectField(@"SELECT o.vn 
                       FROM ovst o 
-                      WHERE o.hn='" + hn + @"' AND o.vstdate=CURDATE() AND o.ovstist = '02' 
+                      WHERE o.hn='" + EscapeSql(hn) + @"' AND o.vstdate=CURDATE() AND o.ovstist = '02' 
                       ORDER BY o.vn limit 1;
                 ", "vn");
             }
@@ -694,7 +694,7 @@ namespace SharedClass.His
                     FROM ovst o                                   
                     INNER JOIN ovst_vaccine ov on o.vn=ov.vn         
                     INNER JOIN person_vaccine pv on pv.person_vaccine_id=ov.person_vaccine_id 
-                    WHERE o.hn='" + hn + "' and ov.person_vaccine_id " + person_vaccine_id + @"
+                    WHERE o.hn='" + EscapeSql(hn) + "' and ov.person_vaccine_id " + person_vaccine_id + @"
                     ORDER BY o.vstdate ASC");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -715,7 +715,7 @@ namespace SharedClass.His
         }
         public string GetVnByCid(string cid)
         {
-            return conn.HisSelectField(@"SELECT o.vn FROM patient p INNER JOIN ovst o On o.hn = p.hn AND o.vstdate = curdate() WHERE p.cid='" + cid + "';", "vn");
+            return conn.HisSelectField(@"SELECT o.vn FROM patient p INNER JOIN ovst o On o.hn = p.hn AND o.vstdate = curdate() WHERE p.cid='" + EscapeSql(cid) + "';", "vn");
         }
 
         public string InsertOpenVisit(string hn, string kioskMenuId, string priorityId, string computerName, string oappId, string onlineQueueId, string walkId, string categoryNameDental)
@@ -813,7 +813,7 @@ namespace SharedClass.His
                         {
                             if (roomCodeX == "025" || roomCodeX == "014" || roomCodeX == "040")
                             {
-                                var pttypeLastVisit = conn.HisSelectField(@"SELECT o.pttype FROM ovst o where o.hn = '" + hn + @"' order by o.vstdate DESC limit 1;", "pttype");
+                                var pttypeLastVisit = conn.HisSelectField(@"SELECT o.pttype FROM ovst o where o.hn = '" + EscapeSql(hn) + @"' order by o.vstdate DESC limit 1;", "pttype");
                                 if (pttypeLastVisit == "35") { pttype = pttypeLastVisit; }
                             }
                         }
@@ -883,7 +883,7 @@ namespace SharedClass.His
 
                     conn.InsertTableHis("INSERT INTO ovst(hos_guid, vn, hn, vstdate, vsttime, hospmain, hospsub, oqueue, ovstist, ovstost, pttype, pttypeno, spclty," +
                         "hcode, cur_dep, cur_dep_busy, last_dep, cur_dep_time,pt_subtype, main_dep, main_dep_queue, visit_type, node_id,waiting, has_insurance, staff, pt_priority) " +
-                        "VALUES('" + vstGuId + "','" + vnNew + "','" + hn + "','" + vDate + "','" + vTime + "','" + nhso.HospitalMain + "','" + nhso.HospitalSub + "'," + oQueue + ",'" + comingType + "','" + ovstist + "','" + pttype + "','" + nhso.CardId + "','" + departmentCodeX + "','" + config.HospitalCode + "','" + roomCodeX + "','N','" + registRoom + "','" + vTime + "',0,'" + roomCodeX + "'," + depQueue + ",'" + visitType + "','','Y','N','" + uId + "'," + priorityIdx + ");", computerName);
+                        "VALUES('" + vstGuId + "','" + vnNew + "','" + EscapeSql(hn) + "','" + vDate + "','" + vTime + "','" + nhso.HospitalMain + "','" + nhso.HospitalSub + "'," + oQueue + ",'" + comingType + "','" + ovstist + "','" + pttype + "','" + nhso.CardId + "','" + departmentCodeX + "','" + config.HospitalCode + "','" + roomCodeX + "','N','" + registRoom + "','" + vTime + "',0,'" + roomCodeX + "'," + depQueue + ",'" + visitType + "','','Y','N','" + uId + "'," + priorityIdx + ");", computerName);
                     var sharedGenOvstKey = new SharedGenOvstKey();
                     if (checkGenKeyOvst == "1")
                     {
@@ -1076,7 +1076,7 @@ namespace SharedClass.His
                     sharedPatient = sharedPatient.GetSharedPatientByHn(hn);
                     output = roomCode;
                     var sharedOpdQueue = new SharedOpdQueue();
-                    sharedOpdQueue.InsertOpdQueue(vn, hn, roomCode, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, "0", sharedOvst.VstDate, sharedOvst.vstTime, categoryName, sharedOvst.Oqueue, "", oappId, categoryNameDental);
+                    sharedOpdQueue.InsertOpdQueue(vn, hn, roomCode, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, priorityIdx, sharedOvst.VstDate, sharedOvst.vstTime, categoryName, sharedOvst.Oqueue, "", oappId, categoryNameDental);
                     if (shared.ErRoom == "True")
                     {
                         sharedOpdQueue = sharedOpdQueue.GetSharedOpdQueueByVnAndRoomCode(vn, roomCode);
@@ -1148,6 +1148,11 @@ namespace SharedClass.His
             var sharedReplicateLog = new SharedReplicateLog();
             sharedReplicateLog.InsertReplicatelog(sql, "MIVOLIO");
 
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
         public void UpdatePtPriorityAll()
