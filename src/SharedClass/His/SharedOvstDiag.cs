@@ -45,7 +45,7 @@ namespace SharedClass.His
                 conn.dataSql = conn.HisGetDataSql(@"SELECT i.tname,i.name 
                     FROM ovstdiag o 
                     INNER JOIN icd101 i ON i.code=o.icd10 
-                    WHERE o.vn='" + vn + @"' AND o.diagtype='1';
+                    WHERE o.vn='" + (vn ?? String.Empty).Replace("\\", "\\\\").Replace("'", "''") + @"' AND o.diagtype='1';
                 ");
 
                 foreach (DataRow row in conn.dataSql.Rows)
