@@ -182,7 +182,7 @@ namespace SharedClass.His
                     sharedPatient.CitiZenShip = Data["citizenship"].ToString();
                 }
                 SharedPatient sharedPatientAge = new SharedPatient();
-                sharedPatientAge = sharedPatientAge.GetAgeYearAndMountAndDayByHn(hn);
+                sharedPatientAge = sharedPatientAge.GetAgeYearAndMountAndDayByHn(sharedPatient.Hn);
                 sharedPatient.AgeYear = sharedPatientAge.AgeYear;
                 sharedPatient.AgeMount = sharedPatientAge.AgeMount;
                 sharedPatient.AgeDay = sharedPatientAge.AgeDay;
