@@ -20,7 +20,7 @@ namespace SharedClass.His
 
             try
             {
-                conn.dataSql = conn.HisGetDataSql("SELECT i.image FROM patient_image i WHERE i.hn='" + hn + "';");
+                conn.dataSql = conn.HisGetDataSql("SELECT i.image FROM patient_image i WHERE i.hn='" + EscapeSqlLiteral(hn) + "';");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -46,7 +46,7 @@ namespace SharedClass.His
             SharedPatientImage sharedPatientImage = new SharedPatientImage();
             try
             {
-                conn.dataSql = conn.MyGetDataSql("SELECT i.image FROM patient_image i WHERE i.hn='" + hn + "';",conn.PatientImage);
+                conn.dataSql = conn.MyGetDataSql("SELECT i.image FROM patient_image i WHERE i.hn='" + EscapeSqlLiteral(hn) + "';",conn.PatientImage);
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -66,6 +66,14 @@ namespace SharedClass.His
             return sharedPatientImage;
         }
 
+        private static string EscapeSqlLiteral(string value)
+        {
+            if (value == null)
+            {
+                return value;
+            }
+            return value.Replace("\\", "\\\\").Replace("'", "''");
+        }
 
     }
 }
