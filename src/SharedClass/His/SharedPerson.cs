@@ -6,7 +6,7 @@ namespace SharedClass.His
 
         public string GetPersonIdByHn(string hn)
         {
-            string result = conn.HisSelectField("SELECT person_id FROM person WHERE patient_link = 'Y' AND patient_hn='" + hn + "';", "person_id");
+            string result = conn.HisSelectField("SELECT person_id FROM person WHERE patient_link = 'Y' AND patient_hn='" + (hn ?? "").Replace("\\", "\\\\").Replace("'", "''") + "';", "person_id");
 
             return result;
         }
