@@ -13,7 +13,7 @@ namespace SharedClass.His
             {
                 if(!string.IsNullOrEmpty(shortName))
                 {
-                    hosPName = conn.HisSelectField("SELECT p.provis_pname_long_name AS cc FROM provis_pname p where p.provis_pname_short_name = '" + shortName + "';", "cc");
+                    hosPName = conn.HisSelectField("SELECT p.provis_pname_long_name AS cc FROM provis_pname p where p.provis_pname_short_name = '" + shortName.Replace("\\", "\\\\").Replace("'", "''") + "';", "cc");
                 }
             }
             catch (Exception ex)
