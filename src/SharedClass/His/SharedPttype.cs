@@ -101,7 +101,7 @@ namespace SharedClass.His
 
         public string GetInsuranceNameByInsuranceCode(string insuranceCode)
         {
-            string result = conn.HisSelectField("SELECT p.name FROM pttype p WHERE p.pttype='" + insuranceCode + "';", "name");
+            string result = conn.HisSelectField("SELECT p.name FROM pttype p WHERE p.pttype='" + EscapeSqlValue(insuranceCode) + "';", "name");
 
             return result;
         }
@@ -111,7 +111,7 @@ namespace SharedClass.His
 
             try
             {
-                conn.dataSql = conn.HisGetDataSql("SELECT p.* FROM pttype p WHERE p.isuse='Y' AND p.pttype='" + pttypeCode + "';");
+                conn.dataSql = conn.HisGetDataSql("SELECT p.* FROM pttype p WHERE p.isuse='Y' AND p.pttype='" + EscapeSqlValue(pttypeCode) + "';");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -141,9 +141,14 @@ namespace SharedClass.His
 
         public string GetHipdataCodeByPttypeCode(string pttypeCode)
         {
-            string hipdataCode = conn.HisSelectField("SELECT p.hipdata_code FROM pttype p WHERE p.pttype='" + pttypeCode + "';", "hipdata_code");
+            string hipdataCode = conn.HisSelectField("SELECT p.hipdata_code FROM pttype p WHERE p.pttype='" + EscapeSqlValue(pttypeCode) + "';", "hipdata_code");
 
             return hipdataCode;
+        }
+
+        private static string EscapeSqlValue(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
     }
