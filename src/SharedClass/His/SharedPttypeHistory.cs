@@ -3,6 +3,15 @@ namespace SharedClass.His
     public class SharedPttypeHistory
     {
         private SharedConnectData conn = new SharedConnectData();
+
+        private static string EscapeSqlText(string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+            return value.Replace("\\", "\\\\").Replace("'", "''");
+        }
         public void InsertPttypeHistory(string hn,string expireDate,string hospitalMain,string hospitalSub
             ,string pttype,string pttypeNo,string beginDate,string computerName)
         {
@@ -11,10 +20,17 @@ namespace SharedClass.His
                 expireDate = "2056-12-31";
             }
 
+            hn = EscapeSqlText(hn);
+            expireDate = EscapeSqlText(expireDate);
+            hospitalMain = EscapeSqlText(hospitalMain);
+            hospitalSub = EscapeSqlText(hospitalSub);
+            pttype = EscapeSqlText(pttype);
+            pttypeNo = EscapeSqlText(pttypeNo);
+
             string beginDateRes = "NULL";
             if (!string.IsNullOrEmpty(beginDate))
             {
-                beginDateRes = "'" + beginDate + "'";
+                beginDateRes = "'" + EscapeSqlText(beginDate) + "'";
             }
 
             string hnHaving = conn.HisSelectField(@"
