@@ -4,11 +4,16 @@ namespace SharedClass.His
     {
         private SharedConnectData conn = new SharedConnectData();
 
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         public string GetExpireDateByHn(string hn)
         {
 
             string expireDate = conn.HisSelectField(
-                "SELECT if(p.expiredate > curdate(),'N','Y') AS expiredate FROM pttypeno p where p.hn = '" + hn + "' order by p.expiredate desc limit 1;"
+                "SELECT if(p.expiredate > curdate(),'N','Y') AS expiredate FROM pttypeno p where p.hn = '" + EscapeSql(hn) + "' order by p.expiredate desc limit 1;"
                 , "expiredate");
 
             return expireDate;
@@ -19,7 +24,7 @@ namespace SharedClass.His
         {
 
             string pttypeHaving = conn.HisSelectField(
-               "SELECT p.pttype FROM pttypeno p WHERE p.hn='" + hn + "' AND p.pttype='" + pttype + "'; ", "pttype");
+               "SELECT p.pttype FROM pttypeno p WHERE p.hn='" + EscapeSql(hn) + "' AND p.pttype='" + EscapeSql(pttype) + "'; ", "pttype");
 
             SharedPatient sharedPatient = new SharedPatient();
             string cid = sharedPatient.GetCidByHn(hn);
@@ -33,24 +38,24 @@ namespace SharedClass.His
             {
                 string uuid = conn.GetUuId();
                 conn.InsertTableHis(@"INSERT INTO pttypeno(hn, expiredate, pttype, pttypeno, begindate, hospmain, hospsub, hos_guid) VALUES(
-                    '" + hn + @"',
+                    '" + EscapeSql(hn) + @"',
                     " + conn.ReplaceInsertStringNull(expireDate) + @",
-                    '" + pttype + @"',
-                    '" + pttypeNo + @"',
+                    '" + EscapeSql(pttype) + @"',
+                    '" + EscapeSql(pttypeNo) + @"',
                     " + conn.ReplaceInsertStringNull(beginDate) + @",
-                    '" + hospMain + @"',
-                    '" + hospSub + @"',
+                    '" + EscapeSql(hospMain) + @"',
+                    '" + EscapeSql(hospSub) + @"',
                     '" + uuid + @"');", computerName);
             }
             else
             {
                 conn.InsertTableHis(@"UPDATE pttypeno SET 
                     expiredate=" + conn.ReplaceInsertStringNull(expireDate) + @",
-                    pttypeno='" + pttypeNo + @"',
+                    pttypeno='" + EscapeSql(pttypeNo) + @"',
                     begindate=" + conn.ReplaceInsertStringNull(beginDate) + @",
-                    hospmain='" + hospMain + @"',
-                    hospsub='" + hospSub + @"'
-                    WHERE hn='" + hn + "' AND pttype='" + pttype + @"'; 
+                    hospmain='" + EscapeSql(hospMain) + @"',
+                    hospsub='" + EscapeSql(hospSub) + @"'
+                    WHERE hn='" + EscapeSql(hn) + "' AND pttype='" + EscapeSql(pttype) + @"'; 
                 ", computerName);
             }
 
