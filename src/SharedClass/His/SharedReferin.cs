@@ -66,7 +66,7 @@ namespace SharedClass.His
                     FROM referin r 
                     INNER JOIN vn_stat v ON v.vn=r.vn
                     INNER JOIN pttype p ON p.pttype=v.pttype
-                    WHERE r.hn='" + hn + @"' AND r.has_expire_date='Y' 
+                    WHERE r.hn='" + (hn ?? "").Replace("\\", "\\\\").Replace("'", "''") + @"' AND r.has_expire_date='Y' 
                     -- AND r.expire_date>=CURDATE()
                     ORDER BY r.vn DESC LIMIT 1;");
 
