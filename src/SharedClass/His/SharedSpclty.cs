@@ -59,14 +59,14 @@ namespace SharedClass.His
         public string GetSpNameByDpmCode(string dpmCode)
         {
 
-            string result = conn.HisSelectField("SELECT s.spname FROM spclty s where s.spclty = '" + dpmCode + "';","spname");
+            string result = conn.HisSelectField("SELECT s.spname FROM spclty s where s.spclty = '" + (dpmCode ?? "").Replace("\\", "\\\\").Replace("'", "''") + "';","spname");
 
             return result;
         }
 
         public string GetSpclty(string spclty)
         {
-            string result = conn.HisSelectField("SELECT spname FROM spclty WHERE spclty ='" + spclty + "'","spname");
+            string result = conn.HisSelectField("SELECT spname FROM spclty WHERE spclty ='" + conn.ReplaceStringToSql(spclty) + "'","spname");
 
             return result;
         }
