@@ -10,6 +10,11 @@ namespace SharedClass.His
     {
         private SharedConnectData conn = new SharedConnectData();
 
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         private string provinceCode;
         private string provinceName;
         private string aumphurCode;
@@ -284,7 +289,7 @@ namespace SharedClass.His
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
                     SELECT t.* 
                     FROM thaiaddress t 
-                    WHERE t.chwpart='" + provinceCode + @"' AND t.name='" + aumphurName + @"' AND t.codetype='2' ;
+                    WHERE t.chwpart='" + provinceCode + @"' AND t.name='" + EscapeSql(aumphurName) + @"' AND t.codetype='2' ;
                 ");
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
@@ -334,7 +339,7 @@ namespace SharedClass.His
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
                     SELECT t.* 
                     FROM thaiaddress t 
-                    WHERE t.chwpart='" + provinceCode + @"' AND t.amppart='" + aumphurCode + @"' AND t.name='" + tambonName + @"' AND t.codetype='3' ;
+                    WHERE t.chwpart='" + provinceCode + @"' AND t.amppart='" + aumphurCode + @"' AND t.name='" + EscapeSql(tambonName) + @"' AND t.codetype='3' ;
                 ");
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
@@ -387,19 +392,19 @@ namespace SharedClass.His
         public string GetProvinceCodeByName(string provinceName)
         {
             return this.conn.HisSelectField(@"SELECT t.chwpart FROM thaiaddress t 
-                WHERE t.name='" + provinceName.Replace("จังหวัด", "") + @"' AND t.amppart='00' AND t.tmbpart='00'; ", "chwpart");
+                WHERE t.name='" + EscapeSql(provinceName.Replace("จังหวัด", "")) + @"' AND t.amppart='00' AND t.tmbpart='00'; ", "chwpart");
         }
 
         public string GetAumphurCodeByName(string aumphur, string provinceCode)
         {
             return this.conn.HisSelectField(@"SELECT t.amppart FROM thaiaddress t 
-                WHERE t.name='" + aumphur.Replace("อำเภอ", "") + @"' AND t.chwpart='" + provinceCode + @"' AND t.tmbpart='00'; ", "amppart");
+                WHERE t.name='" + EscapeSql(aumphur.Replace("อำเภอ", "")) + @"' AND t.chwpart='" + provinceCode + @"' AND t.tmbpart='00'; ", "amppart");
         }
 
         public string GetTambonCodeByName(string tambon, string provinceCode, string aumphurCode)
         {
             return this.conn.HisSelectField(@"SELECT t.tmbpart FROM thaiaddress t 
-                WHERE t.name='" + tambon.Replace("ตำบล", "") + "' AND t.chwpart='" + provinceCode + "' AND t.amppart='" + aumphurCode + @"'; ", "tmbpart");
+                WHERE t.name='" + EscapeSql(tambon.Replace("ตำบล", "")) + "' AND t.chwpart='" + provinceCode + "' AND t.amppart='" + aumphurCode + @"' AND t.codetype='3'; ", "tmbpart");
         }
     }
 }
