@@ -7,9 +7,9 @@ namespace SharedClass.His
         public void InsertVisitName(string vn, string hn, string fullname, string computerName)
         {
             string sql = @"INSERT INTO visit_name(vn, hn, patient_name) VALUES(
-                 '" + vn + @"',
-                 '" + hn + @"',
-                 '" + fullname + "');";
+                 '" + this.conn.ReplaceStringToSql(vn) + @"',
+                 '" + this.conn.ReplaceStringToSql(hn) + @"',
+                 '" + this.conn.ReplaceStringToSql(fullname) + "');";
 
             this.conn.InsertTableHis(sql, computerName);
         }
