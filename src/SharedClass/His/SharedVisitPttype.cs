@@ -25,8 +25,8 @@ namespace SharedClass.His
 
                 if (!string.IsNullOrEmpty(NhsoClaimTypeLog.Cid))
                 {
-                    claimDataCode = !string.IsNullOrEmpty(NhsoClaimTypeLog.ClaimCode) ? "'" + NhsoClaimTypeLog.ClaimCode + "'" : "NULL";
-                    claimDataType = !string.IsNullOrEmpty(NhsoClaimTypeLog.ClaimType) ? "'" + NhsoClaimTypeLog.ClaimType + "'" : "NULL";
+                    claimDataCode = !string.IsNullOrEmpty(NhsoClaimTypeLog.ClaimCode) ? "'" + EscapeSql(NhsoClaimTypeLog.ClaimCode) + "'" : "NULL";
+                    claimDataType = !string.IsNullOrEmpty(NhsoClaimTypeLog.ClaimType) ? "'" + EscapeSql(NhsoClaimTypeLog.ClaimType) + "'" : "NULL";
                 }
             }
             var Hospital = new SharedOpdConfig();
@@ -62,6 +62,11 @@ namespace SharedClass.His
                 hospitalSubTemp = hospitalSub;
                 patientRight = pttypeNo;
             }
+
+            vn = EscapeSql(vn);
+            hospitalMain = EscapeSql(hospitalMain);
+            hospitalSubTemp = EscapeSql(hospitalSubTemp);
+            patientRight = EscapeSql(patientRight);
 
 
             //validate hospital - for insert visit_pttype
@@ -240,36 +245,41 @@ namespace SharedClass.His
 
             if (this.conn.HospitalCode == "11261") // Claim_Code 
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',claim_code ='" + _shared.authenCode + "',pttype_note='PG0060001' WHERE vn='" + vn + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',claim_code ='" + _shared.authenCode + "',pttype_note='PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
                 return;
             }
 
             if (this.conn.HospitalCode == "10876")
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + vn + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
                 return;
 
             }
 
             if (this.conn.HospitalCode == "11129")
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',claim_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + vn + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',claim_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
                 return;
 
             }
 
             if (this.conn.HospitalCode == "10807")
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "' WHERE vn='" + vn + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "' WHERE vn='" + EscapeSql(vn) + "';");
 
                 return;
 
             }
             else
             {
-                this.conn.HisSqlCommand(@"UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + @"',claim_code = '" + _shared.authenCode + @"',pttype_note = '" + claimServiceCode + @"',confirm_and_locked = 'Y'  WHERE vn='" + vn + @"';");
+                this.conn.HisSqlCommand(@"UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + @"',claim_code = '" + _shared.authenCode + @"',pttype_note = '" + EscapeSql(claimServiceCode) + @"',confirm_and_locked = 'Y'  WHERE vn='" + EscapeSql(vn) + @"';");
 
             }
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
