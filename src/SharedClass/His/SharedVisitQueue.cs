@@ -72,7 +72,7 @@ namespace SharedClass.His
             {
                 this.conn.dataSql = this.conn.HisGetDataSql(@"SELECT q.* 
                     FROM visit_queue q 
-                    WHERE q.vn='" + vn + @"';
+                    WHERE q.vn='" + (vn == null ? vn : vn.Replace("\\", "\\\\").Replace("'", "''")) + @"';
                 ");
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
