@@ -61,7 +61,7 @@ namespace SharedClass.MivoLio
 
         private void OnExited(object sender, EventArgs e)
         {
-            InvokeOnComplete(ExitCode);
+            InvokeOnComplete(((Process)sender).ExitCode);
         }
 
         /// <summary>
@@ -304,6 +304,7 @@ namespace SharedClass.MivoLio
                 proc.OutputDataReceived += new DataReceivedEventHandler(OnOutputDataReceived);
 
                 proc.Exited += new EventHandler(OnExited);
+                proc.EnableRaisingEvents = true;
 
                 proc.StartInfo = start;
                 proc.Start();
