@@ -8,6 +8,11 @@ namespace SharedClass.MivoLio.Pridafen
     {
         private SharedConnectData conn = new SharedConnectData();
 
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         #region Get/Set
 
         private string conditionId;
@@ -50,7 +55,7 @@ namespace SharedClass.MivoLio.Pridafen
             {
                 conn.dataSql = conn.PeldevioGetDataSql
                 (@"SELECT k.* FROM kiosk_nocheck_nhso k 
-                 WHERE k.kiosk_menu_id ='" + kiosk_menu_id + @"' ORDER BY k.condition_id");
+                 WHERE k.kiosk_menu_id ='" + EscapeSql(kiosk_menu_id) + @"' ORDER BY k.condition_id");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -75,7 +80,7 @@ namespace SharedClass.MivoLio.Pridafen
 
         public string GetCheckNhso(string kiosk_menu_id, string insurance_code)
         {
-            return conn.PeldevioSelectField(@"SELECT s.insurance_code FROM kiosk_nocheck_nhso s WHERE s.kiosk_menu_id='" + kiosk_menu_id + @"' AND s.insurance_code = '" + insurance_code + @"'; ", "insurance_code");
+            return conn.PeldevioSelectField(@"SELECT s.insurance_code FROM kiosk_nocheck_nhso s WHERE s.kiosk_menu_id='" + EscapeSql(kiosk_menu_id) + @"' AND s.insurance_code = '" + EscapeSql(insurance_code) + @"'; ", "insurance_code");
         }
         #endregion
 
@@ -96,15 +101,15 @@ namespace SharedClass.MivoLio.Pridafen
                 SharedClass.His.SharedPttype _sharedPttype = new His.SharedPttype();
                 _sharedPttype = _sharedPttype.GetPttypeByPttypeCode(code);
 
-                if (String.IsNullOrEmpty(conn.PeldevioSelectField("SELECT c.condition_id FROM kiosk_nocheck_nhso c WHERE c.insurance_code='" + code + "' AND c.kiosk_menu_id='" + kioskId + "';", "condition_id")))
+                if (String.IsNullOrEmpty(conn.PeldevioSelectField("SELECT c.condition_id FROM kiosk_nocheck_nhso c WHERE c.insurance_code='" + EscapeSql(code) + "' AND c.kiosk_menu_id='" + EscapeSql(kioskId) + "';", "condition_id")))
                 {
                     conn.PeldevioSqlCommand(@"
                         INSERT INTO kiosk_nocheck_nhso
                         (insurance_code,insurance_name,kiosk_menu_id)
                         VALUES
-                        ('" + code + @"',
-                        '" + _sharedPttype.PttypeName + @"',
-                        " + kioskId + @");");
+                        ('" + EscapeSql(code) + @"',
+                        '" + EscapeSql(_sharedPttype.PttypeName) + @"',
+                        '" + EscapeSql(kioskId) + @"');");
                 }
                 else
                 {
@@ -116,7 +121,7 @@ namespace SharedClass.MivoLio.Pridafen
 
         public void Delete(string code, string kioskId)
         {
-            conn.PeldevioSqlCommand("DELETE FROM kiosk_nocheck_nhso where condition_id = '" + code + "' AND kiosk_menu_id ='" + kioskId + "';");
+            conn.PeldevioSqlCommand("DELETE FROM kiosk_nocheck_nhso where condition_id = '" + EscapeSql(code) + "' AND kiosk_menu_id ='" + EscapeSql(kioskId) + "';");
         }
 
 
