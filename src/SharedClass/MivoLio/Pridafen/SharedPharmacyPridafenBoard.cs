@@ -74,7 +74,7 @@ namespace SharedClass.MivoLio.Pridafen
                 conn.dataSql = conn.PeldevioGetDataSql
                 (@"SELECT b.* 
                     FROM pharmacy_pridafen_board b 
-                    WHERE b.parent_id ='" + boardId + @"'
+                    WHERE b.parent_id ='" + conn.ReplaceStringToSql(boardId) + @"'
                     ORDER BY b.pharmacy_pridafen_board_id;
                 ");
 
@@ -161,7 +161,7 @@ namespace SharedClass.MivoLio.Pridafen
                     express = "0";
                 }
 
-                conn.PeldevioSqlCommand("INSERT INTO pharmacy_room_counter(pharmacy_room,counter1,counter2,counter3,counter4,counter5,user_id,express_ch) VALUES('" + roomrx + "','" + Counter1 + "','" + Counter2 + "','" + Counter3 + "','" + Counter4 + "','" + Counter5 + "','" + userId + "','" + express + "');");
+                conn.PeldevioSqlCommand("INSERT INTO pharmacy_room_counter(pharmacy_room,counter1,counter2,counter3,counter4,counter5,user_id,express_ch) VALUES('" + conn.ReplaceStringToSql(roomrx) + "','" + conn.ReplaceStringToSql(Counter1) + "','" + conn.ReplaceStringToSql(Counter2) + "','" + conn.ReplaceStringToSql(Counter3) + "','" + conn.ReplaceStringToSql(Counter4) + "','" + conn.ReplaceStringToSql(Counter5) + "','" + conn.ReplaceStringToSql(userId) + "','" + conn.ReplaceStringToSql(express) + "');");
 
             }
             catch (Exception ex)
@@ -182,9 +182,11 @@ namespace SharedClass.MivoLio.Pridafen
                     throw new Exception("กรุณาระบุ ช่องบริการ");
                 }
 
+                servicePoint = conn.ReplaceStringToSql(servicePoint);
+
                 if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT b.pharmacy_pridafen_board_id 
                         FROM pharmacy_pridafen_board b 
-                        WHERE b.name='" + servicePoint + "' AND b.parent_id='" + boardId + "'; ", "pharmacy_pridafen_board_id")))
+                        WHERE b.name='" + servicePoint + "' AND b.parent_id='" + conn.ReplaceStringToSql(boardId) + "'; ", "pharmacy_pridafen_board_id")))
                 {
                     conn.PeldevioSqlCommand("INSERT INTO pharmacy_pridafen_board(name,parent_id) VALUES('" + servicePoint + "'," + boardId + ");");
                 }
@@ -203,13 +205,13 @@ namespace SharedClass.MivoLio.Pridafen
 
         public void DeleteBoard(string pharmacyPridafenBoardId)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_pridafen_board WHERE pharmacy_pridafen_board_id='" + pharmacyPridafenBoardId + @"';
-                    DELETE FROM pharmacy_pridafen_board WHERE parent_id='" + pharmacyPridafenBoardId + @"' AND pharmacy_pridafen_board_id<>'0';");
+            conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_pridafen_board WHERE pharmacy_pridafen_board_id='" + conn.ReplaceStringToSql(pharmacyPridafenBoardId) + @"';
+                    DELETE FROM pharmacy_pridafen_board WHERE parent_id='" + conn.ReplaceStringToSql(pharmacyPridafenBoardId) + @"' AND pharmacy_pridafen_board_id<>'0';");
         }
 
         public void DeleteParent(string pharmacyPridafenBoardId)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_pridafen_board WHERE pharmacy_pridafen_board_id='" + pharmacyPridafenBoardId + @"';");
+            conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_pridafen_board WHERE pharmacy_pridafen_board_id='" + conn.ReplaceStringToSql(pharmacyPridafenBoardId) + @"';");
         }
 
 
@@ -228,7 +230,7 @@ namespace SharedClass.MivoLio.Pridafen
                 }
 
 
-                conn.PeldevioSqlCommand("INSERT INTO pharmacy_room_counter(pharmacy_room,counter1,user_id,express_ch) VALUES('" + roomrx + "','" + Counter1 + "','" + userId + "','" + express + "');");
+                conn.PeldevioSqlCommand("INSERT INTO pharmacy_room_counter(pharmacy_room,counter1,user_id,express_ch) VALUES('" + conn.ReplaceStringToSql(roomrx) + "','" + conn.ReplaceStringToSql(Counter1) + "','" + conn.ReplaceStringToSql(userId) + "','" + conn.ReplaceStringToSql(express) + "');");
 
             }
             catch (Exception ex)
@@ -251,11 +253,11 @@ namespace SharedClass.MivoLio.Pridafen
             try
             {
                 conn.PeldevioSqlCommand(@"UPDATE pharmacy_room_counter SET 
-                    pharmacy_room=" + roomrx + @",
-                    counter1='" + Counter1 + @"',
-                    user_id=" + userId + @",
-                    express_ch=" + express + @"
-                    WHERE pharmacy_room=" + id + @";");
+                    pharmacy_room='" + conn.ReplaceStringToSql(roomrx) + @"',
+                    counter1='" + conn.ReplaceStringToSql(Counter1) + @"',
+                    user_id='" + conn.ReplaceStringToSql(userId) + @"',
+                    express_ch='" + conn.ReplaceStringToSql(express) + @"'
+                    WHERE pharmacy_room='" + conn.ReplaceStringToSql(id) + @"';");
 
 
             }
@@ -297,15 +299,15 @@ namespace SharedClass.MivoLio.Pridafen
             try
             {
                 conn.PeldevioSqlCommand(@"UPDATE pharmacy_room_counter SET 
-                 pharmacy_room=" + roomrx + @",
-                 counter1='" + Counter1 + @"',
-                 counter2='" + Counter2 + @"',
-                 counter3='" + Counter3 + @"',
-                 counter4='" + Counter4 + @"',
-                 counter5='" + Counter5 + @"',         
-                 user_id=" + userId + @",
-                 express_ch=" + express + @"
-                 WHERE pharmacy_room=" + id + @";");
+                 pharmacy_room='" + conn.ReplaceStringToSql(roomrx) + @"',
+                 counter1='" + conn.ReplaceStringToSql(Counter1) + @"',
+                 counter2='" + conn.ReplaceStringToSql(Counter2) + @"',
+                 counter3='" + conn.ReplaceStringToSql(Counter3) + @"',
+                 counter4='" + conn.ReplaceStringToSql(Counter4) + @"',
+                 counter5='" + conn.ReplaceStringToSql(Counter5) + @"',         
+                 user_id='" + conn.ReplaceStringToSql(userId) + @"',
+                 express_ch='" + conn.ReplaceStringToSql(express) + @"'
+                 WHERE pharmacy_room='" + conn.ReplaceStringToSql(id) + @"';");
 
 
             }
