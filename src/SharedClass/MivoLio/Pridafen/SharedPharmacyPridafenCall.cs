@@ -92,9 +92,9 @@ namespace SharedClass.MivoLio.Pridafen
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.* ,q.pname,q.fname,q.lname
                     FROM pharmacy_pridafen_call c 
-                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + boardId + @"'
+                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + EscapeSql(boardId) + @"'
                     INNER JOIN pharmacy_pridafen_queue q ON q.vn=c.vn AND q.status_id='2' AND q.monitorqueue_dispense IS NULL 
-                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"'
+                    WHERE c.date=CURDATE() AND c.service_name='" + EscapeSql(serviceName) + @"'
                     ORDER BY c.pharmacy_pridafen_call_id DESC LIMIT 5;
                 ");
 
@@ -132,8 +132,8 @@ namespace SharedClass.MivoLio.Pridafen
                 {
                     string pharmacyPridafenCallId = conn.PeldevioSelectField(@"SELECT c.pharmacy_pridafen_call_id 
                         FROM pharmacy_pridafen_call c 
-                        INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + boardId + @"'
-                        WHERE c.date=CURDATE() AND c.pharmacy_pridafen_call_id >'" + _pharmacyPridafenCallId + @"'
+                        INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + EscapeSql(boardId) + @"'
+                        WHERE c.date=CURDATE() AND c.pharmacy_pridafen_call_id >'" + EscapeSql(_pharmacyPridafenCallId) + @"'
                         ORDER BY c.pharmacy_pridafen_call_id LIMIT 1;", "pharmacy_pridafen_call_id");
 
                     if (!string.IsNullOrEmpty(pharmacyPridafenCallId))
@@ -144,7 +144,7 @@ namespace SharedClass.MivoLio.Pridafen
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.* ,q.pname,q.fname,q.lname,s.sound
                     FROM pharmacy_pridafen_call c 
-                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + boardId + @"'
+                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + EscapeSql(boardId) + @"'
                     INNER JOIN pharmacy_pridafen_queue q ON q.vn=c.vn
                     LEFT JOIN sound_service s ON s.room_code='YOM'
                     WHERE c.date=CURDATE() " + textWhere + @"
@@ -179,7 +179,7 @@ namespace SharedClass.MivoLio.Pridafen
             {
                 string countQueueOver = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc
                     FROM pharmacy_pridafen_call c
-                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + boardId + @"'
+                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + EscapeSql(boardId) + @"'
                     INNER JOIN pharmacy_pridafen_queue q ON q.vn=c.vn AND q.status_id='4' AND q.monitorqueue_dispense IS NULL 
                     WHERE c.date=CURDATE();", "cc");
 
@@ -191,9 +191,9 @@ namespace SharedClass.MivoLio.Pridafen
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.pname,q.fname,q.lname
                     FROM pharmacy_pridafen_call c
-                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + boardId + @"'
+                    INNER JOIN pharmacy_pridafen_board b ON b.name=c.service_name AND b.parent_id='" + EscapeSql(boardId) + @"'
                     INNER JOIN pharmacy_pridafen_queue q ON q.vn=c.vn AND q.status_id='4' AND q.monitorqueue_dispense IS NULL 
-                    WHERE c.date=CURDATE() AND c.pharmacy_pridafen_call_id >='" + _pharmacyPridafenCallId + @"'
+                    WHERE c.date=CURDATE() AND c.pharmacy_pridafen_call_id >='" + EscapeSql(_pharmacyPridafenCallId) + @"'
                     ORDER BY c.pharmacy_pridafen_call_id LIMIT 3;
                 ");
 
@@ -227,12 +227,12 @@ namespace SharedClass.MivoLio.Pridafen
 
             if (!string.IsNullOrEmpty(_sharedPharmacyPridafenQueue.Vn))
             {
-                conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call WHERE vn='" + vn + @"' AND queue_call_id<>'0';
+                conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call WHERE vn='" + EscapeSql(vn) + @"' AND queue_call_id<>'0';
                     INSERT INTO pharmacy_queue_call(hn, vn,room_code, service_name, qnumber, date, time) VALUES(
                     '" + _sharedPharmacyPridafenQueue.Hn + @"',
                     '" + _sharedPharmacyPridafenQueue.Vn + @"',
                     '" + _sharedPharmacyPridafenQueue.RoomCode + @"',
-                    '" + serviceName + @"',
+                    '" + EscapeSql(serviceName) + @"',
                     " + _sharedPharmacyPridafenQueue.Qnumber + @",
                     CURDATE(),
                     CURTIME());
@@ -251,12 +251,12 @@ namespace SharedClass.MivoLio.Pridafen
 
                 if (!string.IsNullOrEmpty(_sharedPharmacyPridafenQueue.Vn))
                 {
-                    conn.PeldevioSqlCommand("DELETE FROM pharmacy_queue_call WHERE vn='" + vn + "' AND queue_call_id<>'0';" +
+                    conn.PeldevioSqlCommand("DELETE FROM pharmacy_queue_call WHERE vn='" + EscapeSql(vn) + "' AND queue_call_id<>'0';" +
                         "INSERT INTO pharmacy_queue_call(hn, vn, room_code, service_name, category_name, qnumber, date, time) VALUES(" +
                         "'" + _sharedPharmacyPridafenQueue.Hn + "'," +
                         "'" + _sharedPharmacyPridafenQueue.Vn + "'," +
-                        "'" + roomCode + "'," +
-                        "'" + serviceName + "'," +
+                        "'" + EscapeSql(roomCode) + "'," +
+                        "'" + EscapeSql(serviceName) + "'," +
                         "'" + _sharedPharmacyPridafenQueue.CategoryName + "'," +
                         "" + _sharedPharmacyPridafenQueue.Qnumber + "," +
                         "CURDATE()," +
@@ -272,5 +272,10 @@ namespace SharedClass.MivoLio.Pridafen
         }
 
         #endregion
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
     }
 }
