@@ -13,6 +13,11 @@ namespace SharedClass.MivoLio
 
         SharedConnectData conn = new SharedConnectData();
 
+        private static string SqlText(string value)
+        {
+            return value?.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         private string bookingId;
         private string hn;
         private string vn;
@@ -68,7 +73,7 @@ namespace SharedClass.MivoLio
             List<SharedBookingQueue> lists = new List<SharedBookingQueue>();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.hn = '" + hn + "' order by bq.apm_date DESC;");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.hn = '" + SqlText(hn) + "' order by bq.apm_date DESC;");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     lists.Add(new SharedBookingQueue()
@@ -99,7 +104,7 @@ namespace SharedClass.MivoLio
             List<SharedBookingQueue> lists = new List<SharedBookingQueue>();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.apm_date = '" + date + "' AND bq.room_code='"+ roomcode + "' order by bq.apm_date DESC;");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.apm_date = '" + SqlText(date) + "' AND bq.room_code='"+ SqlText(roomcode) + "' order by bq.apm_date DESC;");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     lists.Add(new SharedBookingQueue()
@@ -132,7 +137,7 @@ namespace SharedClass.MivoLio
             List<SharedBookingQueue> lists = new List<SharedBookingQueue>();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.apm_date = '" + date + "' AND bq.room_code='" + roomcode + "' AND bq.duration_id='"+ durationId + "' order by bq.apm_date DESC;");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.apm_date = '" + SqlText(date) + "' AND bq.room_code='" + SqlText(roomcode) + "' AND bq.duration_id='"+ SqlText(durationId) + "' order by bq.apm_date DESC;");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     lists.Add(new SharedBookingQueue()
@@ -166,7 +171,7 @@ namespace SharedClass.MivoLio
             List<SharedBookingQueue> lists = new List<SharedBookingQueue>();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.apm_date = '" + date + "' order by bq.booking_queue_id DESC limit 10;");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.apm_date = '" + SqlText(date) + "' order by bq.booking_queue_id DESC limit 10;");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     lists.Add(new SharedBookingQueue()
@@ -196,7 +201,7 @@ namespace SharedClass.MivoLio
         { SharedBookingQueue lists = new SharedBookingQueue();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,bq.vn,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.vn = '" + vn + "';");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,bq.vn,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.vn = '" + SqlText(vn) + "';");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     lists.BookingId = v["booking_queue_id"].ToString();
@@ -221,7 +226,7 @@ namespace SharedClass.MivoLio
             SharedBookingQueue lists = new SharedBookingQueue();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,bq.vn,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.oapp_id = '" + oappId + "';");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,bq.vn,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.oapp_id = '" + SqlText(oappId) + "';");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     lists.BookingId = v["booking_queue_id"].ToString();
@@ -245,7 +250,7 @@ namespace SharedClass.MivoLio
             int count = 0;
             try
             {
-                string cc = conn.PeldevioSelectField("SELECT count(bq.duration_id) AS cc FROM booking_queue bq WHERE bq.room_code = '" + roomCode + "' AND bq.apm_date = '" + apm_Date + "' AND bq.duration_id='" + durationId + "';","cc");
+                string cc = conn.PeldevioSelectField("SELECT count(bq.duration_id) AS cc FROM booking_queue bq WHERE bq.room_code = '" + SqlText(roomCode) + "' AND bq.apm_date = '" + SqlText(apm_Date) + "' AND bq.duration_id='" + SqlText(durationId) + "';","cc");
                 if (!String.IsNullOrEmpty(cc))
                 {
                     count = int.Parse(cc);
@@ -260,20 +265,20 @@ namespace SharedClass.MivoLio
         }
         public string GetVnByOappId(string oappId)
         {
-            return conn.PeldevioSelectField("SELECT bq.vn FROM booking_queue bq WHERE bq.oapp_id = '"+ oappId + "';","vn");
+            return conn.PeldevioSelectField("SELECT bq.vn FROM booking_queue bq WHERE bq.oapp_id = '"+ SqlText(oappId) + "';","vn");
         }
         public string CountQueueNumber(string roomCode,string apm_date,string duration_id)
         {
             string cc = "";
 
 
-            if (conn.PeldevioSelectField("SELECT if(count(*) = '0','Y','N') AS cc FROM booking_queue b where b.duration_id = '" + duration_id + "' AND b.apm_date = '"+ apm_date + "';","cc") == "Y")
+            if (conn.PeldevioSelectField("SELECT if(count(*) = '0','Y','N') AS cc FROM booking_queue b where b.duration_id = '" + SqlText(duration_id) + "' AND b.apm_date = '"+ SqlText(apm_date) + "';","cc") == "Y")
             {
-                cc = conn.PeldevioSelectField("SELECT ifnull(sum(d.limitqueue) +1,'1') AS cc FROM duration d where d.duration_id < '" + duration_id + "' AND d.room_code = '"+ roomCode + "';", "cc");
+                cc = conn.PeldevioSelectField("SELECT ifnull(sum(d.limitqueue) +1,'1') AS cc FROM duration d where d.duration_id < '" + SqlText(duration_id) + "' AND d.room_code = '"+ SqlText(roomCode) + "';", "cc");
             }
             else
             {
-                cc = conn.PeldevioSelectField("SELECT count(*) +1 AS cc FROM booking_queue where duration_id = '" + duration_id + "' AND apm_date = '"+ apm_date + "';", "cc");
+                cc = conn.PeldevioSelectField("SELECT count(*) +1 AS cc FROM booking_queue where duration_id = '" + SqlText(duration_id) + "' AND apm_date = '"+ SqlText(apm_date) + "';", "cc");
             }
 
             return cc;
@@ -292,10 +297,10 @@ namespace SharedClass.MivoLio
                 {
                     conn.PeldevioSqlCommand(@"
                     UPDATE booking_queue SET 
-                    duration_id='"+durationId+ @"',
+                    duration_id='"+SqlText(durationId)+ @"',
                     apm_time_start = '" + sharedDuration.Time_Start + @"',
                     apm_time_end='" + sharedDuration.Time_End + @"' 
-                    WHERE vn = '" + vn + "';");
+                    WHERE vn = '" + SqlText(vn) + "';");
 
                     bookingDate.UpdateCancelRunQueue(roomCode,apmDateOld);
                 }
@@ -330,24 +335,24 @@ namespace SharedClass.MivoLio
 
                 conn.PeldevioSqlCommand(@"INSERT INTO booking_queue(duration_id,room_code,department_code,oapp_id,hn,vn,cid,date,time,
                     apm_date,apm_time_start,apm_time_end,pname,fname,lname,queue_type,qnumber,app_user) 
-                    VALUE ('" + duration_id + @"',
-                        '" + roomCode + @"',
-                        '" + dpmCode + @"',
-                        '" + oappid + @"',
-                        '" + hn + @"',
-                        '" + vn + @"',
-                        '" + sharedPatient.Cid + @"',
+                    VALUE ('" + SqlText(duration_id) + @"',
+                        '" + SqlText(roomCode) + @"',
+                        '" + SqlText(dpmCode) + @"',
+                        '" + SqlText(oappid) + @"',
+                        '" + SqlText(hn) + @"',
+                        '" + SqlText(vn) + @"',
+                        '" + SqlText(sharedPatient.Cid) + @"',
                         curdate(),
                         curtime(),
-                        '" + Apm_date + @"',
-                        '" + sharedDuration.Time_Start + @"',
-                        '" + sharedDuration.Time_End + @"',
-                        '" + sharedPatient.Pname + @"',
-                        '" + sharedPatient.Fname + @"',
-                        '" + sharedPatient.Lname + @"',
-                        '" + queueStatus + @"',
-                        '" + count + @"',
-                        '" + appUser + "');");
+                        '" + SqlText(Apm_date) + @"',
+                        '" + SqlText(sharedDuration.Time_Start) + @"',
+                        '" + SqlText(sharedDuration.Time_End) + @"',
+                        '" + SqlText(sharedPatient.Pname) + @"',
+                        '" + SqlText(sharedPatient.Fname) + @"',
+                        '" + SqlText(sharedPatient.Lname) + @"',
+                        '" + SqlText(queueStatus) + @"',
+                        '" + SqlText(count) + @"',
+                        '" + SqlText(appUser) + "');");
 
                 
                 sharedBookingDate.UpdateRunQueue(roomCode,Apm_date,duration_id);
