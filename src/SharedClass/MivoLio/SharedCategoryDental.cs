@@ -35,7 +35,7 @@ namespace SharedClass.MivoLio
         }
        public string GetCategoryByCategory(string category)
         {
-            return conn.PeldevioSelectField("SELECT c.categorydental_name FROM category_dental c WHERE c.categorydental_name='" + category + "';","categorydental_name");
+            return conn.PeldevioSelectField("SELECT c.categorydental_name FROM category_dental c WHERE c.categorydental_name='" + conn.ReplaceStringToSql(category) + "';","categorydental_name");
         }
         public void InsertCategory(string categoryName,string categoryOld,string treatMent)
         {
@@ -44,6 +44,8 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(categoryName))
                 {
                     categoryName = conn.ReplaceStringToSql(categoryName);
+                    categoryOld = string.IsNullOrEmpty(categoryOld) ? categoryOld : conn.ReplaceStringToSql(categoryOld);
+                    treatMent = string.IsNullOrEmpty(treatMent) ? treatMent : conn.ReplaceStringToSql(treatMent);
                     if(String.IsNullOrEmpty(conn.PeldevioSelectField("SELECT c.categorydental_name FROM category_dental c WHERE c.categorydental_name='"+categoryName+ "' AND c.categorydental_name!='" + categoryOld + "'; ", "categorydental_name")))
                     {
                         if (string.IsNullOrEmpty(categoryOld))
@@ -76,7 +78,7 @@ namespace SharedClass.MivoLio
         }
         public void DeleteCategoryByCategoryName(string categoryName)
         {
-            conn.PeldevioSqlCommand("DELETE FROM category_dental WHERE categorydental_name='" + categoryName + "';");
+            conn.PeldevioSqlCommand("DELETE FROM category_dental WHERE categorydental_name='" + conn.ReplaceStringToSql(categoryName) + "';");
         }
     }
 }
