@@ -290,7 +290,7 @@ namespace SharedClass.MivoLio
                                         // expects. The refresh client also writes it, so both
                                         // writes must keep this format in sync.
                                         File.WriteAllText(tokenPath,
-                                            $"access-token={tokenData.access_token}\r\nrefresh-token={tokenData.refresh_token}");
+                                            $"access-token={tokenData.access_token}\r\nrefresh-token={(string.IsNullOrEmpty(tokenData.refresh_token) ? refreshToken : tokenData.refresh_token)}");
 
                                         conn.WriteLog($"Refresh token สำเร็จ เขียนกลับไฟล์แล้ว (รอบ {retryCount + 1})");
 
@@ -413,7 +413,10 @@ namespace SharedClass.MivoLio
 
                 try
                 {
-                    HttpClient client = new HttpClient();
+                    HttpClient client = new HttpClient(new HttpClientHandler
+                    {
+                        AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate
+                    });
                     client.Timeout = TimeSpan.FromSeconds(15);
 
                     using (client)
@@ -428,7 +431,7 @@ namespace SharedClass.MivoLio
                         client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent",
                             "PostmanRuntime/7.49.0");
                         client.DefaultRequestHeaders.TryAddWithoutValidation("Accept", "*/*");
-                        client.DefaultRequestHeaders.TryAddWithoutValidation("Accept-Encoding", "gzip, deflate, br");
+                        client.DefaultRequestHeaders.TryAddWithoutValidation("Accept-Encoding", "gzip, deflate");
                         client.DefaultRequestHeaders.TryAddWithoutValidation("Connection", "keep-alive");
                         client.DefaultRequestHeaders.TryAddWithoutValidation("Host", "srmportal.nhso.go.th");
                         client.DefaultRequestHeaders.TryAddWithoutValidation("Content-Type",
