@@ -21,7 +21,7 @@ namespace SharedClass.MivoLio
         public SharedClaimType GetByCid(string cid)
         {
             SharedClaimType obj = new SharedClaimType();
-            conn.dataSql = conn.PeldevioGetDataSql("SELECT c.* FROM claim_type c WHERE c.cid='"+cid+"' AND c.date = curdate();");
+            conn.dataSql = conn.PeldevioGetDataSql("SELECT c.* FROM claim_type c WHERE c.cid='"+Esc(cid)+"' AND c.date = curdate();");
            
             foreach (System.Data.DataRow v in conn.dataSql.Rows)
             {
@@ -70,6 +70,12 @@ namespace SharedClass.MivoLio
                     }
                 }
 
+                cid = Esc(cid);
+                claimType = Esc(claimType);
+                claimCode = Esc(claimCode);
+                claimName = Esc(claimName);
+                correlationId = Esc(correlationId);
+                hcode = Esc(hcode);
                 if (string.IsNullOrEmpty(ss.Cid))
                 {
                     conn.PeldevioSqlCommand(
@@ -104,6 +110,7 @@ namespace SharedClass.MivoLio
             {
                 return;
             }
+            cid = Esc(cid);
             conn.PeldevioSqlCommand(@"DELETE FROM claim_type WHERE cid='"+cid+ @"';
                 INSERT INTO claim_type(cid,date,time) VALUES('" + cid + @"',CURDATE(),CURTIME());");
         }
@@ -111,7 +118,7 @@ namespace SharedClass.MivoLio
         {
             try
             {
-                conn.PeldevioSqlCommand("UPDATE claim_type SET vn='"+vn+"' WHERE cid='"+cid+"';");
+                conn.PeldevioSqlCommand("UPDATE claim_type SET vn='"+Esc(vn)+"' WHERE cid='"+Esc(cid)+"';");
                 SharedClaimTypeLog log = new SharedClaimTypeLog();
                 log.UpdateVn(cid,vn);
             }
@@ -122,11 +129,15 @@ namespace SharedClass.MivoLio
         }
         public void UpdateMessage(string cid,string message)
         {
-            conn.PeldevioSqlCommand("UPDATE claim_type SET default_message='"+message+"',date=CURDATE(),time=CURTIME() WHERE cid='"+cid+"'; ");
+            conn.PeldevioSqlCommand("UPDATE claim_type SET default_message='"+Esc(message)+"',date=CURDATE(),time=CURTIME() WHERE cid='"+Esc(cid)+"'; ");
         }
         public void Delete(string cid)
         {
-            conn.PeldevioSqlCommand("DELETE FROM claim_type WHERE cid='" + cid + "'; ");
+            conn.PeldevioSqlCommand("DELETE FROM claim_type WHERE cid='" + Esc(cid) + "'; ");
+        }
+        private static string Esc(string s)
+        {
+            return s == null ? s : s.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
