@@ -14,7 +14,7 @@ namespace SharedClass.MivoLio
         
         public string GetClaimCodeByHn(string hn)
         {
-            return PeldevioSelectField("SELECT c.claim_code AS cc FROM opd_queue o LEFT JOIN claim_type_log c ON c.cid = o.cid where o.hn = '" + hn + "' AND c.date = curdate() limit 1;", "cc");
+            return PeldevioSelectField("SELECT c.claim_code AS cc FROM opd_queue o LEFT JOIN claim_type_log c ON c.cid = o.cid where o.hn = '" + EscapeSqlValue(hn) + "' AND c.date = curdate() limit 1;", "cc");
         }
         public void Save(string cid)
         {
@@ -26,8 +26,8 @@ namespace SharedClass.MivoLio
                 try
                 {
                     PeldevioSqlCommand("INSERT INTO claim_type_log(cid, claim_type,claim_code, claim_name, correlation_id, date, time,vn,default_message,hcode) " +
-                    "VALUES('" + cid + "','" + ct.ClaimType + "','" + ct.ClaimCode + "','" + ct.ClaimName + "'," +
-                    "'" + ct.CorrelationId + "',CURDATE(),CURTIME(),'"+ct.Vn+"','"+ct.DefaultMessage+ "','" + ct.Hcode + "');");
+                    "VALUES('" + cid + "','" + ct.ClaimType + "','" + ct.ClaimCode + "','" + EscapeSqlValue(ct.ClaimName) + "'," +
+                    "'" + ct.CorrelationId + "',CURDATE(),CURTIME(),'"+ct.Vn+"','"+EscapeSqlValue(ct.DefaultMessage)+ "','" + ct.Hcode + "');");
                 }
                 catch (Exception ex)
                 {
@@ -41,7 +41,7 @@ namespace SharedClass.MivoLio
             SharedClaimTypeLog obj = new SharedClaimTypeLog();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT c.* FROM claim_type_log c WHERE c.cid='" + cid + "' AND c.date = curdate() ORDER BY c.time DESC;");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT c.* FROM claim_type_log c WHERE c.cid='" + EscapeSqlValue(cid) + "' AND c.date = curdate() ORDER BY c.time DESC;");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     obj.Cid = v["cid"].ToString();
@@ -49,6 +49,7 @@ namespace SharedClass.MivoLio
                     obj.ClaimCode = v["claim_code"].ToString();
                     obj.CorrelationId = v["correlation_id"].ToString();
                     obj.ClaimName = v["claim_name"].ToString();
+                    break;
                 }
             }
             catch (Exception ex)
@@ -61,25 +62,26 @@ namespace SharedClass.MivoLio
         public string GetId(string cid)
         {
             return PeldevioSelectField(@"SELECT l.claim_type_log_id FROM claim_type_log l 
-                WHERE l.cid='" + cid + "' AND l.date=CURDATE() ORDER BY l.claim_type_log_id DESC LIMIT 1;", "claim_type_log_id");
+                WHERE l.cid='" + EscapeSqlValue(cid) + "' AND l.date=CURDATE() ORDER BY l.claim_type_log_id DESC LIMIT 1;", "claim_type_log_id");
         }
         public SharedClaimTypeLog GetClaimByVn(string vn)
         {
             SharedClaimTypeLog obj = new SharedClaimTypeLog();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT c.* FROM claim_type_log c WHERE c.vn='" + vn + "' AND c.date = curdate() ORDER BY c.time DESC;");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT c.* FROM claim_type_log c WHERE c.vn='" + EscapeSqlValue(vn) + "' AND c.date = curdate() ORDER BY c.time DESC;");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
                     obj.Cid = v["cid"].ToString();
                     obj.ClaimType = v["claim_type"].ToString();
                     obj.ClaimCode = v["claim_code"].ToString();
+                    break;
                 }
 
                 if (string.IsNullOrEmpty(obj.Cid))
                 {
 
-                    conn.dataSql = conn.HisGetDataSql("SELECT v.auth_code,v.claim_code,v.pttype_note FROM visit_pttype v where v.vn = '" + vn + "';");
+                    conn.dataSql = conn.HisGetDataSql("SELECT v.auth_code,v.claim_code,v.pttype_note FROM visit_pttype v where v.vn = '" + EscapeSqlValue(vn) + "';");
                     foreach (System.Data.DataRow v in conn.dataSql.Rows)
                     {
                         string ct = "";
@@ -111,11 +113,11 @@ namespace SharedClass.MivoLio
             try
             {
                 string id = PeldevioSelectField(@"SELECT l.claim_type_log_id FROM claim_type_log l 
-                WHERE l.cid='" + cid + "' AND l.date=CURDATE() AND (l.vn IS NULL OR l.vn='') " +
+                WHERE l.cid='" + EscapeSqlValue(cid) + "' AND l.date=CURDATE() AND (l.vn IS NULL OR l.vn='') " +
                 @"ORDER BY l.claim_type_log_id DESC LIMIT 1;","claim_type_log_id");
                 
 
-                PeldevioSqlCommand("UPDATE claim_type_log SET vn='"+vn+"' WHERE claim_type_log_id='"+id+"';");
+                PeldevioSqlCommand("UPDATE claim_type_log SET vn='"+EscapeSqlValue(vn)+"' WHERE claim_type_log_id='"+id+"';");
             }
             catch (Exception ex)
             {
@@ -125,10 +127,14 @@ namespace SharedClass.MivoLio
         public void UpdateMessageVnNull(string cid,string ms)
         {
             string id = PeldevioSelectField(@"SELECT l.claim_type_log_id FROM claim_type_log l 
-                WHERE l.cid='" + cid + "' AND l.date=CURDATE() AND (l.vn IS NULL OR l.vn='') " +
+                WHERE l.cid='" + EscapeSqlValue(cid) + "' AND l.date=CURDATE() AND (l.vn IS NULL OR l.vn='') " +
                 @"ORDER BY l.claim_type_log_id DESC LIMIT 1;", "claim_type_log_id");
 
-            PeldevioSqlCommand("UPDATE claim_type_log SET default_message='"+ms+"' WHERE claim_type_log_id='"+id+"';");
+            PeldevioSqlCommand("UPDATE claim_type_log SET default_message='"+EscapeSqlValue(ms)+"' WHERE claim_type_log_id='"+id+"';");
+        }
+        private static string EscapeSqlValue(string value)
+        {
+            return value?.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
