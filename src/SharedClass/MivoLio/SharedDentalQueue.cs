@@ -73,7 +73,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     whereSql = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + "%' ";
-                    groupBy = " group by q.category_name AND q.qnumber ";
+                    groupBy = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -93,7 +93,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
                     LEFT JOIN kiosk_log_patient l ON l.vn=q.vn 
                     LEFT JOIN kiosk_menu m ON m.kiosk_menu_id=l.kiosk_menu_id 
-                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_dental_id='" + roomDentalId + @"' " + whereSql + @" " + groupBy + @"
+                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"' " + whereSql + @" " + groupBy + @"
                     ORDER BY q.status_id DESC,q.priority_opd_id DESC,q.time,q.qnumber,q.visit_time LIMIT " + limitQueue + @";
                 ");
                 foreach (DataRow dr in conn.dataSql.Rows)
@@ -136,7 +136,7 @@ namespace SharedClass.MivoLio
         public SharedDentalQueue GetDentalQueueByVn(string vn)
         {
             SharedDentalQueue sharedDentalQueue = new SharedDentalQueue();
-            conn.dataSql = conn.PeldevioGetDataSql("SELECT q.* FROM dental_queue q WHERE q.vn='" + vn + @"'; ");
+            conn.dataSql = conn.PeldevioGetDataSql("SELECT q.* FROM dental_queue q WHERE q.vn='" + MySqlHelper.EscapeString(vn ?? "") + @"'; ");
             foreach (DataRow dr in conn.dataSql.Rows)
             {
                 sharedDentalQueue.Vn = dr["vn"].ToString();
@@ -154,12 +154,12 @@ namespace SharedClass.MivoLio
             string whereSql = "";
             if (!string.IsNullOrEmpty(roomDentalId))
             {
-                whereSql = " AND q.room_dental_id='" + roomDentalId + "'";
+                whereSql = " AND q.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + "'";
             }
             conn.dataSql = conn.PeldevioGetDataSql(@"
                 SELECT q.* ,pc.color_code
                 FROM dental_queue q 
-                INNER JOIN  dental_template_room dt ON dt.room_dental_id=q.room_dental_id AND dt.dental_template_id='" + dentalTemplateId + @"'" + whereSql + @"
+                INNER JOIN  dental_template_room dt ON dt.room_dental_id=q.room_dental_id AND dt.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'" + whereSql + @"
                 LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id 
                 LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id
                 WHERE q.date=CURDATE() AND q.status_id='1' AND q.status_open_vn='1'
@@ -199,7 +199,7 @@ namespace SharedClass.MivoLio
             conn.dataSql = conn.PeldevioGetDataSql(@"
                 SELECT q.* 
                 FROM dental_queue q 
-                WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_dental_id='" + roomDentalId + @"' " + whereSql + @" ; ");
+                WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"' " + whereSql + @" ; ");
             foreach (DataRow dr in conn.dataSql.Rows)
             {
                 sharedDentalQueue.Vn = dr["vn"].ToString();
@@ -215,7 +215,7 @@ namespace SharedClass.MivoLio
             SharedOpdQueue sharedOpdQueue = new SharedOpdQueue();
             sharedOpdQueue = sharedOpdQueue.GetSharedOpdQueueByVn(vn);
             conn.PeldevioSqlCommand(@"
-                DELETE FROM dental_queue WHERE vn='" + vn + @"';
+                DELETE FROM dental_queue WHERE vn='" + MySqlHelper.EscapeString(vn ?? "") + @"';
                 INSERT INTO dental_queue(vn, hn, room_dental_id, category_name, qnumber, cid, pname, fname, lname, sex, 
                 date, time, visit_time, status_id, priority_opd_id, status_open_vn) VALUES(
                 '" + sharedOpdQueue.Vn + @"',
@@ -224,9 +224,9 @@ namespace SharedClass.MivoLio
                 " + conn.ReplaceInsertStringNull(sharedOpdQueue.CategoryName) + @",
                 " + sharedOpdQueue.Qnumber + @",
                 '" + sharedOpdQueue.Cid + @"',
-                '" + sharedOpdQueue.Pname + @"',
-                '" + sharedOpdQueue.Fname + @"',
-                '" + sharedOpdQueue.Lname + @"',
+                '" + MySqlHelper.EscapeString(sharedOpdQueue.Pname ?? "") + @"',
+                '" + MySqlHelper.EscapeString(sharedOpdQueue.Fname ?? "") + @"',
+                '" + MySqlHelper.EscapeString(sharedOpdQueue.Lname ?? "") + @"',
                 '" + sharedOpdQueue.Sex + @"',
                 CURDATE(),
                 CURTIME(),
@@ -246,13 +246,13 @@ namespace SharedClass.MivoLio
         }
         public void UpdateStatusId(string vn, string statusId)
         {
-            conn.PeldevioSqlCommand("UPDATE dental_queue SET status_id=" + statusId + " WHERE vn='" + vn + @"'; ");
+            conn.PeldevioSqlCommand("UPDATE dental_queue SET status_id=" + statusId + " WHERE vn='" + MySqlHelper.EscapeString(vn ?? "") + @"'; ");
             //อัพเดท log
             sharedDentalQueueLog.UpdateStatusId(vn, statusId);
         }
         public void UpdatePriority(string priorityOpdId,string vn)
         {
-            conn.PeldevioSqlCommand("UPDATE dental_queue SET priority_opd_id=" + priorityOpdId + " WHERE vn='" + vn + @"'; ");
+            conn.PeldevioSqlCommand("UPDATE dental_queue SET priority_opd_id=" + priorityOpdId + " WHERE vn='" + MySqlHelper.EscapeString(vn ?? "") + @"'; ");
         }
     }
 }
