@@ -50,9 +50,9 @@ namespace SharedClass.MivoLio
                 string num1 = conn.PeldevioSelectField(@"
                         SELECT c.queue_call_id 
                         FROM dental_queue_call c 
-                        INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"' 
+                        INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"' 
                         INNER JOIN dental_queue q ON q.vn=c.vn AND q.room_dental_id=c.room_dental_id
-                        WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn='1' AND c.queue_call_id > '" + _queueCallId + @"' 
+                        WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn='1' AND c.queue_call_id > '" + MySqlHelper.EscapeString(_queueCallId ?? "") + @"' 
                         ORDER BY c.queue_call_id LIMIT 1; 
                     ", "queue_call_id");
 
@@ -65,12 +65,12 @@ namespace SharedClass.MivoLio
             string whereSqlLimitQueue = " ";
             if (!string.IsNullOrEmpty(roomDentalId))
             {
-                whereSqlLimitQueue = " AND c.room_dental_id='" + roomDentalId + @"'";
+                whereSqlLimitQueue = " AND c.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"'";
             }
             conn.dataSql = conn.PeldevioGetDataSql(@"
                     SELECT c.*,q.pname,q.fname,q.lname ,pc.color_code
                     FROM dental_queue_call c 
-                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"'" + whereSqlLimitQueue + @" 
+                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'" + whereSqlLimitQueue + @" 
                     INNER JOIN dental_queue q ON q.vn=c.vn AND q.room_dental_id=c.room_dental_id
                     LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
@@ -118,9 +118,9 @@ namespace SharedClass.MivoLio
                 {
                     string num1 = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                          FROM dental_queue_call c 
-                         INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"'
+                         INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'
                          INNER JOIN dental_queue q ON q.vn=c.vn 
-                         WHERE c.date=CURDATE() AND c.queue_call_id>'" + _queueCallId + @"' 
+                         WHERE c.date=CURDATE() AND c.queue_call_id>'" + MySqlHelper.EscapeString(_queueCallId ?? "") + @"' 
                          ORDER BY c.queue_call_id LIMIT 1; ", "queue_call_id");
                     if (!string.IsNullOrEmpty(num1))
                     {
@@ -130,7 +130,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"
                     SELECT c.*,q.pname,q.fname,q.lname ,dt.sound
                     FROM dental_queue_call c 
-                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"'
+                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'
                     INNER JOIN dental_queue q ON q.vn=c.vn 
                     INNER JOIN dental_template dt ON dt.dental_template_id=dr.dental_template_id
                     WHERE c.date=CURDATE() " + whereSql + @" 
@@ -169,9 +169,9 @@ namespace SharedClass.MivoLio
                 {
                     string num1 = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                          FROM dental_queue_call c 
-                         INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"'
+                         INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'  AND c.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"'
                          INNER JOIN dental_queue q ON q.vn=c.vn 
-                         WHERE c.date=CURDATE() AND c.queue_call_id>'" + _queueCallId + @"' 
+                         WHERE c.date=CURDATE() AND c.queue_call_id>'" + MySqlHelper.EscapeString(_queueCallId ?? "") + @"' 
                          ORDER BY c.queue_call_id LIMIT 1; ", "queue_call_id");
                     if (!string.IsNullOrEmpty(num1))
                     {
@@ -181,7 +181,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"
                     SELECT c.*,q.pname,q.fname,q.lname ,dt.sound
                     FROM dental_queue_call c 
-                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"'  AND c.room_dental_id='"+roomDentalId+@"'
+                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'  AND c.room_dental_id='"+MySqlHelper.EscapeString(roomDentalId ?? "")+@"'
                     INNER JOIN dental_queue q ON q.vn=c.vn 
                     INNER JOIN dental_template dt ON dt.dental_template_id=dr.dental_template_id
                     WHERE c.date=CURDATE() " + whereSql + @" 
@@ -217,11 +217,11 @@ namespace SharedClass.MivoLio
                 string whereSql = "";
                 if (!string.IsNullOrEmpty(roomDentalId))
                 {
-                    whereSql = " AND c.room_dental_id='" + roomDentalId + @"'";
+                    whereSql = " AND c.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"'";
                 }
                 string num1 = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc 
                     FROM dental_queue_call c
-                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"'
+                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'
                     INNER JOIN dental_queue q ON q.vn=c.vn AND q.room_dental_id=c.room_dental_id
                     WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id='4';", "cc");
                 if (string.IsNullOrEmpty(num1))
@@ -235,9 +235,9 @@ namespace SharedClass.MivoLio
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.* 
                     FROM dental_queue_call c
-                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + dentalTemplateId + @"'" + whereSql + @" 
+                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'" + whereSql + @" 
                     INNER JOIN dental_queue q ON q.vn=c.vn AND q.room_dental_id=c.room_dental_id
-                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id='4'  AND c.queue_call_id >= '" + queueCallId2nd + @"'  
+                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id='4'  AND c.queue_call_id >= '" + MySqlHelper.EscapeString(queueCallId2nd ?? "") + @"'  
                     ORDER BY c.queue_call_id LIMIT 3;");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -270,13 +270,13 @@ namespace SharedClass.MivoLio
             SharedDentalQueue sharedDentalQueue = new SharedDentalQueue();
             sharedDentalQueue = sharedDentalQueue.GetDentalQueueByVn(vn);
             conn.PeldevioSqlCommand(@"
-                DELETE FROM dental_queue_call WHERE vn='" + vn + @"' AND queue_call_id<>'0';
+                DELETE FROM dental_queue_call WHERE vn='" + MySqlHelper.EscapeString(vn ?? "") + @"' AND queue_call_id<>'0';
                 INSERT INTO dental_queue_call(hn, vn, room_dental_id, service_name, category_name, 
                 qnumber, date, time) VALUES(
                 '" + sharedDentalQueue.Hn + @"',
                 '" + sharedDentalQueue.Vn + @"',
                 " + romDentalId + @",
-                '" + serviceName + @"',
+                '" + MySqlHelper.EscapeString(serviceName ?? "") + @"',
                 '" + sharedDentalQueue.CategoryName + @"',
                 " + sharedDentalQueue.Qnumber + @",
                 CURDATE(),
