@@ -10,32 +10,36 @@ namespace SharedClass.MivoLio
                     string visitTime, string statusId, string priorityOpdId)
         {
             conn.PeldevioSqlCommand(@"
-                DELETE FROM dental_queue_log WHERE vn='" + vn + @"';
+                DELETE FROM dental_queue_log WHERE vn='" + Esc(vn) + @"';
                 INSERT INTO dental_queue_log(vn, hn, room_dental_id, room_name, category_name, qnumber, cid,
                   pname, fname, lname, sex, date, time, visit_time, status_id, priority_opd_id) 
                 VALUES(
-                '" + vn + @"',
-                '" + hn + @"',
+                '" + Esc(vn) + @"',
+                '" + Esc(hn) + @"',
                 "+roomDentalId+@",
-                '" + roomName + @"',
+                '" + Esc(roomName) + @"',
                 " + conn.ReplaceInsertStringNull(categoryName) + @",
                 " + qnumber + @",
-                '" + cid + @"',
-                '" + pname + @"',
-                '" + fname + @"',
-                '" + lname + @"',
-                '" + sex + @"',
+                '" + Esc(cid) + @"',
+                '" + Esc(pname) + @"',
+                '" + Esc(fname) + @"',
+                '" + Esc(lname) + @"',
+                '" + Esc(sex) + @"',
                 CURDATE(),
                 CURTIME(),
-                '" + visitTime + @"',
+                '" + Esc(visitTime) + @"',
                 " + statusId + @",
                 " + priorityOpdId + @"
                 );
                 ");
         }
+        private static string Esc(string value)
+        {
+            return value == null ? null : MySqlHelper.EscapeString(value);
+        }
         public void UpdateStatusId(string vn,string statusId)
         {
-            conn.PeldevioSqlCommand(@"UPDATE dental_queue_log SET status_id=" + statusId + " WHERE vn='" + vn + @"';");
+            conn.PeldevioSqlCommand(@"UPDATE dental_queue_log SET status_id=" + statusId + " WHERE vn='" + Esc(vn) + @"';");
             if (statusId == "2")
             {
                 UpdateTimeCall(vn);
@@ -50,11 +54,11 @@ namespace SharedClass.MivoLio
         public void UpdateTimeCall(string vn)
         {
            
-            conn.PeldevioSqlCommand(@"UPDATE dental_queue_log SET time_call=CURTIME(),time_success=NULL WHERE vn='" + vn + @"'; ");
+            conn.PeldevioSqlCommand(@"UPDATE dental_queue_log SET time_call=CURTIME(),time_success=NULL WHERE vn='" + Esc(vn) + @"'; ");
         }
         public void UpdateTimeSuccess(string vn)
         {
-            conn.PeldevioSqlCommand(@"UPDATE dental_queue_log SET time_success=CURTIME() WHERE vn='" + vn + @"'; ");
+            conn.PeldevioSqlCommand(@"UPDATE dental_queue_log SET time_success=CURTIME() WHERE vn='" + Esc(vn) + @"'; ");
         }
     }
 }
