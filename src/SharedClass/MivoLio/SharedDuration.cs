@@ -142,6 +142,7 @@ namespace SharedClass.MivoLio
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
+                throw;
             }
         }
 
