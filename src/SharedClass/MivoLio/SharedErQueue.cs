@@ -750,7 +750,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     strNot += " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + this.conn.ReplaceStringToSql(search) + "%' ";
-                    groupBy = " group by q.category_name AND q.qnumber ";
+                    groupBy = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -774,7 +774,7 @@ namespace SharedClass.MivoLio
                     slh = slh.GetStatusLabSuccessByVn(dr["vn"].ToString());
                     sxh = sxh.GetStatusXraySuccessByVn(dr["vn"].ToString());
                     string queueType = dr["category_name"].ToString() + dr["qnumber"].ToString();
-                    if (OpdSystemId == "3" && OpdSystemId == "5")
+                    if (OpdSystemId == "3" || OpdSystemId == "5")
                     {
                         SharedPatientData spd = new SharedPatientData();
                         queueType = spd.GetPatientDataByVn(dr["vn"].ToString()).QueueType ;
@@ -1421,7 +1421,7 @@ namespace SharedClass.MivoLio
                     slh = slh.GetStatusLabSuccessByVn(dr["vn"].ToString());
                     sxh = sxh.GetStatusXraySuccessByVn(dr["vn"].ToString());
                     string queueType = dr["category_name"].ToString() + dr["qnumber"].ToString();
-                    if (OpdSystemId == "3" && OpdSystemId == "5")
+                    if (OpdSystemId == "3" || OpdSystemId == "5")
                     {
                         SharedPatientData spd = new SharedPatientData();
                         queueType = spd.GetPatientDataByVn(dr["vn"].ToString()).QueueType;
