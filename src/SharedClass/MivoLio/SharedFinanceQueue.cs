@@ -432,9 +432,10 @@ namespace SharedClass.MivoLio
                     INNER JOIN (
                     SELECT category_name, qnumber, 
                     MAX(time) AS max_time
-                    FROM finance_queue
+                    FROM finance_queue q
                     WHERE date = CURDATE() 
-                    AND status_open_vn = '1'" + roomCodeSql + " " + whereSql + " " + groupSql + @"
+                    AND status_open_vn = '1'" + roomCodeSql + " " + whereSql + @"
+                    GROUP BY q.category_name, q.qnumber
                     ) latest 
                     ON q.category_name = latest.category_name 
                     AND q.qnumber = latest.qnumber 
