@@ -70,8 +70,8 @@ namespace SharedClass.MivoLio
                     string _queue_call_id = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                         FROM finance_queue_call c 
                         INNER JOIN finance_queue q ON q.vn=c.vn AND q.status_open_vn='1'
-                        WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='2' 
-                        AND c.queue_call_id > '" + _queueCallId + @"' 
+                        WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='2' 
+                        AND c.queue_call_id > '" + EscapeSql(_queueCallId) + @"' 
                         ORDER BY c.time DESC LIMIT 1;", "queue_call_id");
 
 
@@ -86,7 +86,7 @@ namespace SharedClass.MivoLio
                     FROM finance_queue_call c 
                     INNER JOIN finance_queue q ON q.vn=c.vn AND q.status_id='2' AND q.status_open_vn='1'
                     LEFT JOIN sound_service s ON s.room_code=c.room_code
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + AND_SQL + @"
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' " + AND_SQL + @"
                     ORDER BY c.time DESC; ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -144,8 +144,8 @@ namespace SharedClass.MivoLio
                     string _queue_call_id = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                         FROM finance_queue_call c 
                         INNER JOIN finance_queue q ON q.vn=c.vn 
-                        WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' 
-                        AND c.queue_call_id > '" + _queueCallId + @"' 
+                        WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' 
+                        AND c.queue_call_id > '" + EscapeSql(_queueCallId) + @"' 
                         ORDER BY c.queue_call_id LIMIT 1;", "queue_call_id");
 
 
@@ -158,7 +158,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.* 
                     FROM finance_queue_call c 
                     INNER JOIN finance_queue q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + AND_SQL + @"
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' " + AND_SQL + @"
                     ORDER BY c.queue_call_id DESC LIMIT 1; ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {                    
@@ -197,7 +197,7 @@ namespace SharedClass.MivoLio
                 string _counqueue = conn.PeldevioSelectField(@"SELECT COUNT(c.queue_call_id) AS cc
                     FROM finance_queue_call c 
                     INNER JOIN finance_queue q ON q.vn=c.vn AND q.status_open_vn='1'
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='4'; ", "cc");
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='4'; ", "cc");
 
 
                 if (string.IsNullOrEmpty(_counqueue))
@@ -209,8 +209,8 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.* ,q.*
                     FROM finance_queue_call c 
                     INNER JOIN finance_queue q ON q.vn=c.vn AND q.status_open_vn='1'
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='4' 
-                    AND c.queue_call_id >= '" + queueCallId2nd + @"'
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='4' 
+                    AND c.queue_call_id >= '" + EscapeSql(queueCallId2nd) + @"'
                     ORDER BY c.queue_call_id LIMIT 3; ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -274,11 +274,11 @@ namespace SharedClass.MivoLio
                 sq = sq.GetFinanceQueueByVn(vn);
                 if (!string.IsNullOrEmpty(sq.Vn))
                 {
-                    conn.PeldevioSqlCommand(@"DELETE FROM finance_queue_call WHERE vn='" + vn + @"' AND queue_call_id<>'0';
+                    conn.PeldevioSqlCommand(@"DELETE FROM finance_queue_call WHERE vn='" + EscapeSql(vn) + @"' AND queue_call_id<>'0';
                     INSERT INTO finance_queue_call(hn, vn, room_code, service_name, category_name, qnumber, date, time) VALUES('" + sq.Hn + @"',
                     '" + sq.Vn + @"',
-                    '" + roomCode + @"',
-                    '" + serviceName + @"',
+                    '" + EscapeSql(roomCode) + @"',
+                    '" + EscapeSql(serviceName) + @"',
                     '" + sq.CategoryName + @"',
                     " + sq.Qnumber + @",
                     CURDATE(),
@@ -302,7 +302,12 @@ namespace SharedClass.MivoLio
 
         public void DeleteByVnAndRoomCode(string vn, string roomCode)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM finance_queue_call WHERE vn='" + vn + "' AND room_code='" + roomCode + "' AND queue_call_id<>'0'; ");
+            conn.PeldevioSqlCommand(@"DELETE FROM finance_queue_call WHERE vn='" + EscapeSql(vn) + "' AND room_code='" + EscapeSql(roomCode) + "' AND queue_call_id<>'0'; ");
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
