@@ -13,7 +13,7 @@ namespace SharedClass.MivoLio
                 string _vn = conn.PeldevioSelectField(@"
                     SELECT q.vn 
                     FROM finance_queue_log q 
-                    WHERE q.vn='" + item.Vn + "';", "vn");
+                    WHERE q.vn='" + EscapeSql(item.Vn) + "';", "vn");
 
                 if (string.IsNullOrEmpty(_vn))
                 {
@@ -63,7 +63,7 @@ namespace SharedClass.MivoLio
                     conn.PeldevioSqlCommand(@"UPDATE finance_queue_log SET 
                         status_id=" + item.StatusId + @",
                         status_open_vn=" + item.StatusOpenVn + @"
-                        WHERE vn='" + item.Vn + @"'; ");
+                        WHERE vn='" + EscapeSql(item.Vn) + @"'; ");
                 }
 
             }
@@ -87,25 +87,25 @@ namespace SharedClass.MivoLio
             string timeCall,
             string timeSuccess)
         {
-            string _vn = conn.PeldevioSelectField("SELECT l.vn FROM finance_queue_log l WHERE l.vn='" + vn + "'; ", "vn");
+            string _vn = conn.PeldevioSelectField("SELECT l.vn FROM finance_queue_log l WHERE l.vn='" + EscapeSql(vn) + "'; ", "vn");
             if (string.IsNullOrEmpty(_vn))
             {
                 conn.PeldevioSqlCommand(@"
                     INSERT INTO finance_queue_log(vn, hn, room_code, category_name, qnumber, cid, pname, fname, lname, sex, date, time, 
                     visit_time, status_id, status_open_vn,time_call,time_success) VALUES(
-                    '" + vn + @"',
-                    '" + hn + @"',
-                    '" + roomCode + @"',
-                    '" + categoryName + @"',
+                    '" + EscapeSql(vn) + @"',
+                    '" + EscapeSql(hn) + @"',
+                    '" + EscapeSql(roomCode) + @"',
+                    '" + EscapeSql(categoryName) + @"',
                     " + qnumber + @",
-                    '" + cid + @"',
-                    '" + pname + @"',
-                    '" + fname + @"',
-                    '" + lname + @"',
-                    '" + sex + @"',
-                    '" + date + @"',
-                    '" + time + @"',
-                    '" + visitTime + @"',
+                    '" + EscapeSql(cid) + @"',
+                    '" + EscapeSql(pname) + @"',
+                    '" + EscapeSql(fname) + @"',
+                    '" + EscapeSql(lname) + @"',
+                    '" + EscapeSql(sex) + @"',
+                    '" + EscapeSql(date) + @"',
+                    '" + EscapeSql(time) + @"',
+                    '" + EscapeSql(visitTime) + @"',
                     " + statusId + @",
                     " + statusOpenVn + @",
                     " + timeCall + @",
@@ -114,18 +114,23 @@ namespace SharedClass.MivoLio
             }
         }
 
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         public void UpdateTimeCall(string vn)
         {
             conn.PeldevioSqlCommand(@"UPDATE finance_queue_log SET 
                 time_call=CURTIME(),
                 time_success=NULL
-                WHERE vn='" + vn + @"'; 
+                WHERE vn='" + EscapeSql(vn) + @"'; 
             ");
         }
 
         public void UpdateTimeSuccess(string vn)
         {
-            conn.PeldevioSqlCommand(@"UPDATE finance_queue_log SET time_success=CURTIME() WHERE vn='" + vn + @"'; ");
+            conn.PeldevioSqlCommand(@"UPDATE finance_queue_log SET time_success=CURTIME() WHERE vn='" + EscapeSql(vn) + @"'; ");
         }
 
     }
