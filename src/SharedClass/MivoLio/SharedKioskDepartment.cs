@@ -38,6 +38,11 @@ namespace SharedClass.MivoLio
             set { dpmColor = value; }
         }
 
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         public List<SharedKioskDepartment> GetSharedKioskDepartmentAll()
         {
             List<SharedKioskDepartment> list = new List<SharedKioskDepartment>();
@@ -72,7 +77,7 @@ namespace SharedClass.MivoLio
                         FROM kiosk_menu k  
                         INNER JOIN department d ON d.department_code=k.department_code
                         INNER JOIN kiosk_template_department kd ON kd.department_code = d.department_code
-                        WHERE k.kiosk_template_id='" + templatekiosk + "' group by k.department_code;");
+                        WHERE k.kiosk_template_id='" + EscapeSql(templatekiosk) + "' group by k.department_code;");
                 }
                 else
                 {
@@ -103,13 +108,13 @@ namespace SharedClass.MivoLio
             string import = "";
             if (!string.IsNullOrEmpty(templatekioskid))
             {
-                import = "AND k.kiosk_template_id = '" + templatekioskid + "'";
+                import = "AND k.kiosk_template_id = '" + EscapeSql(templatekioskid) + "'";
             }
             templatekioskid = string.IsNullOrEmpty(templatekioskid) ? "0" : templatekioskid;
-            string _department_code = conn.PeldevioSelectField("SELECT k.department_code FROM kiosk_department k WHERE k.department_code='" + departmentCode + "' " + import + " ; ", "department_code");
+            string _department_code = conn.PeldevioSelectField("SELECT k.department_code FROM kiosk_department k WHERE k.department_code='" + EscapeSql(departmentCode) + "' " + import + " ; ", "department_code");
             if (string.IsNullOrEmpty(_department_code))
             {
-                conn.PeldevioSqlCommand("INSERT INTO kiosk_department(kiosk_template_id,department_code) VALUES('" + templatekioskid + "','" + departmentCode + "');");
+                conn.PeldevioSqlCommand("INSERT INTO kiosk_department(kiosk_template_id,department_code) VALUES('" + EscapeSql(templatekioskid) + "','" + EscapeSql(departmentCode) + "');");
             }
             else
             {
@@ -122,10 +127,10 @@ namespace SharedClass.MivoLio
         public string InsertKioskTemplateDepartment(string departmentCode, string templatekioskid)
         {
             string textWarning = "";
-            string _department_code = conn.PeldevioSelectField("SELECT k.kiosk_template_id FROM kiosk_template_department k WHERE k.department_code='" + departmentCode + "' AND k.kiosk_template_id = '" + templatekioskid + "'; ", "kiosk_template_id");
+            string _department_code = conn.PeldevioSelectField("SELECT k.kiosk_template_id FROM kiosk_template_department k WHERE k.department_code='" + EscapeSql(departmentCode) + "' AND k.kiosk_template_id = '" + EscapeSql(templatekioskid) + "'; ", "kiosk_template_id");
             if (string.IsNullOrEmpty(_department_code))
             {
-                conn.PeldevioSqlCommand("INSERT INTO kiosk_template_department(kiosk_template_id,department_code) VALUES('" + templatekioskid + "','" + departmentCode + "');");
+                conn.PeldevioSqlCommand("INSERT INTO kiosk_template_department(kiosk_template_id,department_code) VALUES('" + EscapeSql(templatekioskid) + "','" + EscapeSql(departmentCode) + "');");
             }
             else
             {
@@ -138,7 +143,7 @@ namespace SharedClass.MivoLio
 
         public void DeleteKioskDepartment(string departmentCode)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_department WHERE department_code='" + departmentCode + @"'; ");
+            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_department WHERE department_code='" + EscapeSql(departmentCode) + @"'; ");
         }
 
         public SharedKioskDepartment GetSharedKioskDepartmentByDepartmentCode(string departmentCode, string templatekiosk)
@@ -148,11 +153,11 @@ namespace SharedClass.MivoLio
             {
                 if (!string.IsNullOrEmpty(templatekiosk))
                 {
-                    conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.*,d.department_name FROM kiosk_template_department k INNER JOIN department d ON d.department_code=k.department_code WHERE k.kiosk_template_id='" + templatekiosk + "' AND k.department_code ='" + departmentCode + "';");
+                    conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.*,d.department_name FROM kiosk_template_department k INNER JOIN department d ON d.department_code=k.department_code WHERE k.kiosk_template_id='" + EscapeSql(templatekiosk) + "' AND k.department_code ='" + EscapeSql(departmentCode) + "';");
                 }
                 else
                 {
-                    conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.*,d.department_name FROM kiosk_department k INNER JOIN department d ON d.department_code=k.department_code WHERE k.department_code='" + departmentCode + "';");
+                    conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.*,d.department_name FROM kiosk_department k INNER JOIN department d ON d.department_code=k.department_code WHERE k.department_code='" + EscapeSql(departmentCode) + "';");
                 }
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -177,8 +182,8 @@ namespace SharedClass.MivoLio
             try
             {
                 conn.PeldevioSqlCommand(@"UPDATE `mivolio_xp`.`kiosk_department`
-                SET`menucolor` = '" + color + @"'
-                WHERE `department_code` = '" + id + "';");
+                SET`menucolor` = '" + EscapeSql(color) + @"'
+                WHERE `department_code` = '" + EscapeSql(id) + "';");
 
             }
             catch (Exception ex)
