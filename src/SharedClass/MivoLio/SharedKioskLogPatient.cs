@@ -22,7 +22,7 @@ namespace SharedClass.MivoLio
                                   END AS is_within_4_hours
                                 FROM kiosk_log_patient k 
                                 INNER JOIN opd_queue o On o.vn = k.vn AND o.status_open_vn = '1' 
-                                WHERE k.hn = '" + hn + @"' AND k.date = curdate() AND k.message_log ='' 
+                                WHERE k.hn = '" + conn.ReplaceStringToSql(hn) + @"' AND k.date = curdate() AND k.message_log ='' 
                                 ORDER BY k.time DESC limit 1;
 
                             ",
@@ -38,7 +38,7 @@ namespace SharedClass.MivoLio
                                END AS is_within_1_minute
                              FROM kiosk_log_patient k 
                              INNER JOIN opd_queue o On o.vn = k.vn AND o.status_open_vn = '1' 
-                             WHERE k.hn = '" + hn + @"' AND k.date = curdate() AND k.message_log = '' 
+                             WHERE k.hn = '" + conn.ReplaceStringToSql(hn) + @"' AND k.date = curdate() AND k.message_log = '' 
                              ORDER BY k.time DESC limit 1;
 
                              ",
@@ -54,7 +54,7 @@ namespace SharedClass.MivoLio
                                END AS is_within_30_second
                              FROM kiosk_log_patient k 
                              INNER JOIN opd_queue o On o.vn = k.vn AND o.status_open_vn = '1' 
-                             WHERE k.hn = '" + hn + @"' AND k.date = curdate() AND k.message_log = '' 
+                             WHERE k.hn = '" + conn.ReplaceStringToSql(hn) + @"' AND k.date = curdate() AND k.message_log = '' 
                              ORDER BY k.time DESC limit 1;
 
                              ",
@@ -70,7 +70,7 @@ namespace SharedClass.MivoLio
                                END AS is_within_2_minutes
                              FROM kiosk_log_patient k 
                              INNER JOIN opd_queue o On o.vn = k.vn AND o.status_open_vn = '1' 
-                             WHERE k.hn = '" + hn + @"' AND k.date = curdate() AND k.message_log ='' 
+                             WHERE k.hn = '" + conn.ReplaceStringToSql(hn) + @"' AND k.date = curdate() AND k.message_log ='' 
                              ORDER BY k.time DESC limit 1;
 
                              ",
@@ -103,14 +103,14 @@ namespace SharedClass.MivoLio
             if (string.IsNullOrEmpty(kioskMenuId))
                 kioskMenuId = "0";
             conn.PeldevioSqlCommand(@"INSERT INTO kiosk_log_patient(hn, vn, room_code, date, time,kiosk_menu_id,message_log,status_lab,status_xray,computer_name) VALUES('" +
-            hn + "','" +
-            vn + "','" +
-            roomCode + "',CURDATE(),CURTIME()," +
-            kioskMenuId + ",'" +
+            conn.ReplaceStringToSql(hn) + "','" +
+            conn.ReplaceStringToSql(vn) + "','" +
+            conn.ReplaceStringToSql(roomCode) + "',CURDATE(),CURTIME(),'" +
+            conn.ReplaceStringToSql(kioskMenuId) + "','" +
             conn.ReplaceStringToSql(message) + "'," +
             conn.ReplaceNullToZero(statusLab) + "," +
             conn.ReplaceNullToZero(statusXray) + ",'" +
-            computerName + "');");
+            conn.ReplaceStringToSql(computerName) + "');");
 
         }
     }
