@@ -35,7 +35,7 @@ namespace SharedClass.MivoLio
             SharedKioskLogPrint sklp = new SharedKioskLogPrint();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT p.* FROM kiosk_log_print p WHERE p.computer_name='" + computerName + "'; ");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT p.* FROM kiosk_log_print p WHERE p.computer_name='" + EscapeSql(computerName) + "'; ");
                 foreach (System.Data.DataRow row in conn.dataSql.Rows)
                 {
                     sklp.ComputerName = row["computer_name"].ToString();
@@ -57,16 +57,21 @@ namespace SharedClass.MivoLio
             string hn,
             string vn)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_log_print WHERE computer_name='" + computerName + "';" +
+            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_log_print WHERE computer_name='" + EscapeSql(computerName) + "';" +
             "INSERT INTO kiosk_log_print(computer_name, hn, vn, date, time) VALUES('" +
-            computerName + "','" +
-            hn + "','" +
-            vn + "',CURDATE(),CURTIME());");
+            EscapeSql(computerName) + "','" +
+            EscapeSql(hn) + "','" +
+            EscapeSql(vn) + "',CURDATE(),CURTIME());");
         }
 
         public void DeleteLogPrint(string computerName)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_log_print WHERE computer_name='" + computerName + "'; ");
+            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_log_print WHERE computer_name='" + EscapeSql(computerName) + "'; ");
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
 
