@@ -43,7 +43,7 @@ namespace SharedClass.MivoLio
             SharedKioskLogSmartcard sks = new SharedKioskLogSmartcard();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.* FROM kiosk_log_smartcard k WHERE k.computer_name='" + computerName + "';");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.* FROM kiosk_log_smartcard k WHERE k.computer_name='" + EscapeSqlText(computerName) + "';");
                 foreach (System.Data.DataRow row in conn.dataSql.Rows)
                 {
                     sks.ComputerName = row["computer_name"].ToString();
@@ -83,16 +83,21 @@ namespace SharedClass.MivoLio
                 CURTIME(),
                 {4});
                 ",
-                computerName,
-                computerName,
-                cid,
-                hn,
+                EscapeSqlText(computerName),
+                EscapeSqlText(computerName),
+                EscapeSqlText(cid),
+                EscapeSqlText(hn),
                 statusRead));
         }
 
         public void DeleteKioskLogSmartcard(string computerName)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_log_smartcard WHERE computer_name='" + computerName + "';");
+            conn.PeldevioSqlCommand(@"DELETE FROM kiosk_log_smartcard WHERE computer_name='" + EscapeSqlText(computerName) + "';");
+        }
+
+        private static string EscapeSqlText(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
     }
