@@ -572,7 +572,7 @@ namespace SharedClass.MivoLio
 
             int currentMenu = int.Parse(runMennu) - 1;
             string menuId = conn.PeldevioSelectField("SELECT k.kiosk_menu_id FROM kiosk_menu k "
-                + string.Format("WHERE k.run_menu='{0}';", currentMenu), "kiosk_menu_id");
+                + string.Format("WHERE k.run_menu='{0}' AND k.department_code=(SELECT m.department_code FROM kiosk_menu m WHERE m.kiosk_menu_id='{1}');", currentMenu, SqlText(kioskMenuId)), "kiosk_menu_id");
 
             conn.PeldevioSqlCommand("UPDATE kiosk_menu SET run_menu=run_menu - 1 WHERE kiosk_menu_id='" + SqlText(kioskMenuId) + "';"
 
@@ -597,7 +597,7 @@ namespace SharedClass.MivoLio
 
             int currentMenu = int.Parse(runMennu) + 1;
             string menuId = conn.PeldevioSelectField("SELECT k.kiosk_menu_id FROM kiosk_menu k "
-                + string.Format("WHERE k.run_menu='{0}';", currentMenu), "kiosk_menu_id");
+                + string.Format("WHERE k.run_menu='{0}' AND k.department_code=(SELECT m.department_code FROM kiosk_menu m WHERE m.kiosk_menu_id='{1}');", currentMenu, SqlText(kioskMenuId)), "kiosk_menu_id");
 
             conn.PeldevioSqlCommand("UPDATE kiosk_menu SET run_menu=run_menu+1 WHERE kiosk_menu_id='" + SqlText(kioskMenuId) + "';" 
                 + "UPDATE kiosk_menu SET run_menu=run_menu-1 WHERE kiosk_menu_id='" + SqlText(menuId) + "'; ");
@@ -802,7 +802,6 @@ namespace SharedClass.MivoLio
                     throw new Exception("กรุณาระบุ เวลาเปิดใช้งาน");
                 }
 
-                string newKioskId = "";
                 string strSearch = "";
                 string kioskIdTemplate = "0";  
                 if (!string.IsNullOrEmpty(templateKioskId))
@@ -816,12 +815,7 @@ namespace SharedClass.MivoLio
                 string checkName = conn.PeldevioSelectField("SELECT k.kiosk_menu_id FROM kiosk_menu k WHERE k.menu_name='" + conn.ReplaceStringToSql(menuName) + "' AND k.department_code='" + SqlText(departmentCode) + "' AND k.kiosk_menu_id !='" + SqlText(kioskMenuId) + "' "+ strSearch + ";", "kiosk_menu_id");
                 if (!string.IsNullOrEmpty(checkName))
                 {
-                    string runMenu = GetRunMenuLastPlus(departmentCode);
-
-                    conn.PeldevioSqlCommand("INSERT INTO kiosk_menu(menu_name, room_code, color_code, insurance_code,run_menu,limited_service,department_code,time_open,time_close,open_priority,kiosk_template_id,not_catrgory,claim_type_id,holidays,coming_type,color_font,bold,italic) "
-                    + "VALUES('" + conn.ReplaceStringToSql(menuName) + "','" + SqlText(roomCode) + "','" + SqlText(colorCode) + "','" + SqlText(insuranceCode) + "'," + runMenu + ",'" + SqlText(conn.ReplaceNullToZero(limitService).ToString()) + "','" + SqlText(departmentCode) + "','" + SqlText(timeOpen) + "','" + SqlText(timeClose) + "'," + $"{openPriority}," + $"{int.Parse(kioskIdTemplate)},"  + $"{notChecked}," + "'" + SqlText(claimTypeId) + "'," + $"{holidays}," + "'" + SqlText(comingType) + "','" + SqlText(colorMenuFont) + "'," + $"{boldChk}," + $"{italicChk});");
-
-                    newKioskId = conn.PeldevioSelectField("SELECT MAX(m.kiosk_menu_id) AS cc FROM kiosk_menu m; ", "cc");
+                    throw new Exception("ชื่อเมนูนี้มีอยู่แล้วในแผนกนี้");
                 }
                 else
                 {
