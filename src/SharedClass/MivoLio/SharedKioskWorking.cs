@@ -69,7 +69,7 @@ namespace SharedClass.MivoLio
                 "INSERT INTO kiosk_working (computer_name, status_working) VALUES(" +
                 "'{1}'," +
                 "{2});" +
-                "",SqlValue(computerName),SqlValue(computerName), true));
+                "",SqlValue(computerName),SqlValue(computerName), statusRead));
 
             }
             catch (Exception ex)
