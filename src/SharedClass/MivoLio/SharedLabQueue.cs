@@ -584,7 +584,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(searchPt))
                 {
                     sPt = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(searchPt) + "%' ";
-                    groupPt = " group by q.category_name AND q.qnumber ";
+                    groupPt = " group by q.category_name, q.qnumber ";
 
                 }
                 else
@@ -693,7 +693,7 @@ namespace SharedClass.MivoLio
                     TIME_FORMAT(q.visit_time,'%H:%i:%s') AS _visit_time
                     FROM lab_queue q 
                     INNER JOIN service_status s ON s.status_id=q.status_id 
-                    WHERE q.vn='" + vn + "';");
+                    WHERE q.vn='" + conn.ReplaceStringToSql(vn) + "';");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     string countQueueWait = "0";
@@ -1011,9 +1011,9 @@ namespace SharedClass.MivoLio
                             '" + sharedOpdQueue.CategoryName + @"',
                              " + sharedOpdQueue.Qnumber + @",
                             '" + sharedOpdQueue.Cid + @"',
-                            '" + sharedOpdQueue.Pname + @"',
-                            '" + sharedOpdQueue.Fname + @"',
-                            '" + sharedOpdQueue.Lname + @"',
+                            '" + conn.ReplaceStringToSql(sharedOpdQueue.Pname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOpdQueue.Fname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOpdQueue.Lname) + @"',
                             '" + sharedOpdQueue.Sex + @"',
                             '" + orderDate + @"',
                             '" + orderTime + @"',
@@ -1138,7 +1138,7 @@ namespace SharedClass.MivoLio
                 string ls_typeQueue = "";
                 if (!string.IsNullOrEmpty(typeQueue))
                 {
-                    ls_typeQueue = "  AND q.category_name='" + typeQueue + "' ";
+                    ls_typeQueue = "  AND q.category_name='" + conn.ReplaceStringToSql(typeQueue) + "' ";
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT q.* ,s.status_name,s.css_color,
                         TIME_FORMAT(q.time,'%H:%i:%s') AS _time,pt.coler,pt.name
@@ -1360,9 +1360,9 @@ namespace SharedClass.MivoLio
                             '" + sharedLabQueueType.Type + @"',
                             " + qnumStr + @",
                             '" + data.Cid + @"',
-                            '" + data.Pname + @"',
-                            '" + data.Fname + @"',
-                            '" + data.Lname + @"',
+                            '" + conn.ReplaceStringToSql(data.Pname) + @"',
+                            '" + conn.ReplaceStringToSql(data.Fname) + @"',
+                            '" + conn.ReplaceStringToSql(data.Lname) + @"',
                             '" + data.Sex + @"',
                             CURDATE(),
                             CURTIME(),
@@ -1456,7 +1456,7 @@ namespace SharedClass.MivoLio
                 }
                 else
                 {
-                    criteria = "AND q.category_name='" + type + "' ";
+                    criteria = "AND q.category_name='" + conn.ReplaceStringToSql(type) + "' ";
                 }
 
                 string searchStr = "";
