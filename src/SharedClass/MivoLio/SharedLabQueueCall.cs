@@ -235,8 +235,8 @@ namespace SharedClass.MivoLio
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                         FROM lab_queue_call c 
                         INNER JOIN lab_queue q ON q.vn=c.vn AND q.status_open_vn='1'
-                        WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='2' 
-                        AND c.queue_call_id > '" + _queueCallId + @"' 
+                        WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='2' 
+                        AND c.queue_call_id > '" + EscapeSql(_queueCallId) + @"' 
                         ORDER BY c.queue_call_id LIMIT 1;"
                     , "queue_call_id");
 
@@ -254,7 +254,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.* 
                     FROM lab_queue_call c 
                     INNER JOIN lab_queue q ON q.vn=c.vn AND q.status_id='2' AND q.status_open_vn='1'
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + sql + @"
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' " + sql + @"
                     ORDER BY c.queue_call_id DESC; ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -315,7 +315,7 @@ namespace SharedClass.MivoLio
                     AND q.status_id='2' AND q.status_open_vn='1'
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
                     WHERE c.date=CURDATE()
-                    AND c.room_code='" + roomCode + @"'
+                    AND c.room_code='" + EscapeSql(roomCode) + @"'
                     ORDER BY c.time DESC;");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -374,8 +374,8 @@ namespace SharedClass.MivoLio
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                         FROM lab_queue_call c 
                         INNER JOIN lab_queue q ON q.vn=c.vn 
-                        WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' 
-                        AND c.queue_call_id > '" + _queueCallId + @"' 
+                        WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' 
+                        AND c.queue_call_id > '" + EscapeSql(_queueCallId) + @"' 
                         ORDER BY c.queue_call_id LIMIT 1;"
                     , "queue_call_id");
 
@@ -390,7 +390,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.* 
                     FROM lab_queue_call c 
                     INNER JOIN lab_queue q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + sql + @"
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' " + sql + @"
                     ORDER BY c.queue_call_id DESC LIMIT 1; ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -437,7 +437,7 @@ namespace SharedClass.MivoLio
                         LEFT JOIN room wr on c.room_code = wr.room_code 
                         LEFT JOIN lab_gen_queue wqp on wqp.id = c.queue_call_id 
                         WHERE c.date = curdate() 
-                        AND c.room_code = '" + roomCode + @"' 
+                        AND c.room_code = '" + EscapeSql(roomCode) + @"' 
                         ORDER BY c.time DESC LIMIT 1 ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -480,7 +480,7 @@ namespace SharedClass.MivoLio
                 string cc = conn.PeldevioSelectField(@"SELECT COUNT(c.queue_call_id) AS cc
                     FROM lab_queue_call c 
                     INNER JOIN lab_queue q ON q.vn=c.vn AND q.status_open_vn='1'
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='4'; "
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='4'; "
                 , "cc");
 
                 if (string.IsNullOrEmpty(cc))
@@ -496,8 +496,8 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.* ,q.*
                     FROM lab_queue_call c 
                     INNER JOIN lab_queue q ON q.vn=c.vn AND q.status_open_vn='1'
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='4' 
-                    AND c.queue_call_id >='" + queueCallId2nd + @"'
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='4' 
+                    AND c.queue_call_id >='" + EscapeSql(queueCallId2nd) + @"'
                     ORDER BY c.queue_call_id LIMIT 3; ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -539,7 +539,7 @@ namespace SharedClass.MivoLio
                 string cc = conn.PeldevioSelectField(@"SELECT COUNT(c.queue_call_id) AS cc
                     FROM lab_queue_call c 
                     INNER JOIN lab_gen_queue q ON q.id=c.queue_call_id AND q.status_open_vn='1'
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='4'; "
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='4'; "
                 , "cc");
 
                 if (string.IsNullOrEmpty(cc))
@@ -555,8 +555,8 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.* ,q.*
                     FROM lab_queue_call c 
                     INNER JOIN lab_gen_queue q ON q.id=c.queue_call_id AND q.status_open_vn='1'
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='4' 
-                    AND c.queue_call_id >='" + queueCallId2nd + @"'
+                    WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"' AND q.status_id='4' 
+                    AND c.queue_call_id >='" + EscapeSql(queueCallId2nd) + @"'
                     ORDER BY c.queue_call_id LIMIT 3; ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -600,7 +600,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(sharedLabQueue.Vn))
                 {
 
-                    conn.PeldevioSqlCommand(@"DELETE FROM lab_queue_call WHERE vn='" + vn + @"' AND queue_call_id<>'0';INSERT INTO lab_queue_call(hn, vn, room_code, service_name, category_name, qnumber, date, time) VALUES('" + sharedLabQueue.Hn + @"','" + sharedLabQueue.Vn + @"','" + roomCode + @"','" + serviceName + @"','" + sharedLabQueue.CategoryName + @"'," + sharedLabQueue.Qnumber + @",CURDATE(),CURTIME());");
+                    conn.PeldevioSqlCommand(@"DELETE FROM lab_queue_call WHERE vn='" + EscapeSql(vn) + @"' AND queue_call_id<>'0';INSERT INTO lab_queue_call(hn, vn, room_code, service_name, category_name, qnumber, date, time) VALUES('" + sharedLabQueue.Hn + @"','" + sharedLabQueue.Vn + @"','" + EscapeSql(roomCode) + @"','" + EscapeSql(serviceName) + @"','" + sharedLabQueue.CategoryName + @"'," + sharedLabQueue.Qnumber + @",CURDATE(),CURTIME());");
 
                     //update status id is call
                     sharedLabQueue.UpdateStatusId(sharedLabQueue.Vn, "2");
@@ -630,7 +630,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(sharedLabQueue.Vn))
                 {
 
-                    conn.PeldevioSqlCommand(@"DELETE FROM lab_queue_call WHERE queue_call_id='" + sharedLabQueue.Id + @"';INSERT INTO lab_queue_call(queue_call_id,hn, vn, room_code, service_name, category_name, qnumber, date, time,queue_type) VALUES('" + sharedLabQueue.Id + @"','" + sharedLabQueue.Hn + @"','" + sharedLabQueue.Vn + @"','" + roomCode + @"','" + serviceName + @"','" + sharedLabQueue.CategoryName + @"'," + sharedLabQueue.Qnumber + @",CURDATE(),CURTIME(),'" + sharedLabQueue.QueueType + @"');");
+                    conn.PeldevioSqlCommand(@"DELETE FROM lab_queue_call WHERE queue_call_id='" + sharedLabQueue.Id + @"';INSERT INTO lab_queue_call(queue_call_id,hn, vn, room_code, service_name, category_name, qnumber, date, time,queue_type) VALUES('" + sharedLabQueue.Id + @"','" + sharedLabQueue.Hn + @"','" + sharedLabQueue.Vn + @"','" + EscapeSql(roomCode) + @"','" + EscapeSql(serviceName) + @"','" + sharedLabQueue.CategoryName + @"'," + sharedLabQueue.Qnumber + @",CURDATE(),CURTIME(),'" + sharedLabQueue.QueueType + @"');");
 
                     //update status id is call
                     sharedLabQueue.UpdateStatusIdByGenQ(sharedLabQueue.Vn, "2", sharedLabQueue.Id);
@@ -649,7 +649,12 @@ namespace SharedClass.MivoLio
 
         public void DeleteByVn(string vn)
         {
-            conn.PeldevioSqlCommand("DELETE FROM lab_queue_call WHERE vn='" + vn + "' AND queue_call_id<>'0';");
+            conn.PeldevioSqlCommand("DELETE FROM lab_queue_call WHERE vn='" + EscapeSql(vn) + "' AND queue_call_id<>'0';");
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
         public List<SharedLabQueueCall> GetWebCallQueuesLabByRoomCodeAndCounter(string roomCode, string counter)
@@ -666,7 +671,7 @@ namespace SharedClass.MivoLio
                     AND q.status_id='2' AND q.status_open_vn='1'
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
                     WHERE c.date=CURDATE()
-                    AND c.room_code='" + roomCode + @"' AND c.service_name ='" + counter + @"'
+                    AND c.room_code='" + EscapeSql(roomCode) + @"' AND c.service_name ='" + EscapeSql(counter) + @"'
                     ORDER BY c.time DESC;");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -722,14 +727,14 @@ namespace SharedClass.MivoLio
                 maxQueue = conn.PeldevioSelectField(@"SELECT MAX(CAST(c.qnumber AS SIGNED)) AS cc 
                     FROM lab_queue_call c  
                     INNER JOIN lab_gen_queue q ON q.id=c.queue_call_id  
-                    WHERE c.room_code='" + roomCode + @"' AND c.date=CURDATE() AND q.status_id='4' 
+                    WHERE c.room_code='" + EscapeSql(roomCode) + @"' AND c.date=CURDATE() AND q.status_id='4' 
                     AND q.date=CURDATE();", "cc");
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT q.* 
                     FROM lab_gen_queue q 
                     INNER JOIN lab_queue_call c ON c.queue_call_id=q.id 
-                    WHERE c.room_code ='" + roomCode + @"' AND c.date=CURDATE() AND q.status_id='4' 
-                    AND CAST(q.vn AS SIGNED) >='" + queue2Nd + @"' 
+                    WHERE c.room_code ='" + EscapeSql(roomCode) + @"' AND c.date=CURDATE() AND q.status_id='4' 
+                    AND CAST(q.vn AS SIGNED) >='" + EscapeSql(queue2Nd) + @"' 
                     ORDER BY CAST(q.vn AS SIGNED) LIMIT 6;");
 
                 foreach (DataRow dr in conn.dataSql.Rows)
@@ -773,8 +778,8 @@ namespace SharedClass.MivoLio
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                         FROM lab_queue_call c 
                         INNER JOIN lab_gen_queue q ON q.vn=c.vn 
-                        WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"'  
-                        AND c.queue_call_id > '" + _queueCallId + @"' 
+                        WHERE c.date=CURDATE() AND c.room_code='" + EscapeSql(roomCode) + @"'  
+                        AND c.queue_call_id > '" + EscapeSql(_queueCallId) + @"' 
                         ORDER BY c.queue_call_id LIMIT 1;"
                     , "queue_call_id");
 
@@ -792,8 +797,8 @@ namespace SharedClass.MivoLio
                    LEFT JOIN room wr on c.room_code = wr.room_code 
                    LEFT JOIN lab_gen_queue wqp on wqp.id = c.queue_call_id 
                    WHERE c.date = curdate() 
-                   AND c.room_code = '" + roomCode + @"' 
-                   AND c.service_name IN('" + C1 + @"','" + C2 + @"','" + C3 + @"','" + C4 + @"','" + C5 + @"')
+                   AND c.room_code = '" + EscapeSql(roomCode) + @"' 
+                   AND c.service_name IN('" + EscapeSql(C1) + @"','" + EscapeSql(C2) + @"','" + EscapeSql(C3) + @"','" + EscapeSql(C4) + @"','" + EscapeSql(C5) + @"')
                    ORDER BY c.time DESC LIMIT 1 ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
