@@ -6,7 +6,7 @@ namespace SharedClass.MivoLio
 
         public string GetMonthNameByMonthCode(string monthCode)
         {
-            return conn.PeldevioSelectField("SELECT m.month_name FROM month m WHERE m.month_code='" + monthCode + @"'; ", "month_name");
+            return conn.PeldevioSelectField("SELECT m.month_name FROM month m WHERE m.month_code='" + (monthCode == null ? null : monthCode.Replace("\\", "\\\\").Replace("'", "''")) + @"'; ", "month_name");
         }
     }
 }
