@@ -172,9 +172,10 @@ namespace SharedClass.MivoLio
             List<SharedNhsoInsuranceInArea> sharedNhsoInsuranceInAreas = new List<SharedNhsoInsuranceInArea>();
 
             conn.dataSql = conn.PeldevioGetDataSql(@"
-                SELECT n.* FROM nhso_insurance_in_area n
-                INNER JOIN nhso_hospital_in_area_template nh ON nh.template_id = n.template_id
-                WHERE n.template_id ='" + SqlValue(templateId) + @"' GROUP BY n.insurance_code
+                SELECT n.main_inscl, n.sub_inscl, n.insurance_code FROM nhso_insurance_in_area n
+                WHERE n.id IN (SELECT MIN(x.id) FROM nhso_insurance_in_area x
+                INNER JOIN nhso_hospital_in_area_template nh ON nh.template_id = x.template_id
+                WHERE x.template_id ='" + SqlValue(templateId) + @"' GROUP BY x.insurance_code)
             ");
             foreach (DataRow r in conn.dataSql.Rows)
             {
