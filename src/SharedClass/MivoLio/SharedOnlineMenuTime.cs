@@ -416,7 +416,7 @@ namespace SharedClass.MivoLio
 
         public Int32 SumMenuTimeByMenuDetailsId(String menuDetailsId)
         {
-            return Int32.Parse(conn.PeldevioSelectField("SELECT sum(limited_service) AS limited_time FROM online_menu_time WHERE menu_details_id = '" + conn.ReplaceStringToSql(menuDetailsId) + "' AND status_delete_menu ='0'; ", "limited_time"));
+            return Int32.Parse(conn.PeldevioSelectField("SELECT IFNULL(sum(limited_service),0) AS limited_time FROM online_menu_time WHERE menu_details_id = '" + conn.ReplaceStringToSql(menuDetailsId) + "' AND status_delete_menu ='0'; ", "limited_time"));
         }
     }
 }
