@@ -47,6 +47,7 @@ namespace SharedClass.MivoLio
             if (string.IsNullOrEmpty(menuTimeId))
             {
                 message="ไม่พบ ID Time";
+                return message;
             }
 
             conn.PeldevioSqlCommand("DELETE FROM online_menu_time_open WHERE menu_time_id='" + EscapeSql(menuTimeId) + "'; ");
