@@ -364,7 +364,7 @@ namespace SharedClass.MivoLio
             string onlineQueueId = conn.PeldevioSelectField(@"
                 SELECT q.online_queue_id 
                 FROM online_queue q 
-                WHERE q.cid='"+conn.ReplaceStringToSql(cid) + "' " + @"
+                WHERE q.cid='"+conn.ReplaceStringToSql(cid) + "' AND q.status_visit_code='N' " + @"
                 ORDER BY q.online_queue_id DESC LIMIT 1;", "online_queue_id");
             conn.PeldevioSqlCommand("UPDATE online_queue SET status_visit_code='D' WHERE online_queue_id='"+onlineQueueId+"'; ");
             if (!string.IsNullOrEmpty(conn.PeldevioSelectField(@"
