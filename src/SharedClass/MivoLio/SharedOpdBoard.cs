@@ -79,6 +79,8 @@ namespace SharedClass.MivoLio
                 sharedOpdBoard.OrderByQueue = bool.Parse(row["orderbyqueue"].ToString());
                 sharedOpdBoard.Quantity = bool.Parse(row["quantity"].ToString());
                 sharedOpdBoard.AptQueue = bool.Parse(row["aptqueue"].ToString());
+                sharedOpdBoard.AllQueue = bool.Parse(row["allqueue"].ToString());
+                sharedOpdBoard.PopupCall = bool.Parse(row["popup_call"].ToString());
             }
 
             return sharedOpdBoard;
