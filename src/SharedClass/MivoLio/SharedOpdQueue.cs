@@ -1387,7 +1387,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     search1 = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + @"%' ";
-                    searchGroup = " group by q.category_name AND q.qnumber ";
+                    searchGroup = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -2514,9 +2514,9 @@ namespace SharedClass.MivoLio
                     '" + categoryName + @"',
                     " + qn + @",
                     '" + cid + @"',
-                    '" + pname + @"',
-                    '" + fname + @"',
-                    '" + lname + @"',
+                    '" + conn.ReplaceStringToSql(pname) + @"',
+                    '" + conn.ReplaceStringToSql(fname) + @"',
+                    '" + conn.ReplaceStringToSql(lname) + @"',
                     '" + sex + @"',
                     '" + date + @"',
                     '" + curTime + @"',
@@ -2838,6 +2838,7 @@ namespace SharedClass.MivoLio
             SharedClass.His.SharedPatient sharedPatient = new SharedClass.His.SharedPatient();
             try
             {
+                hn = conn.ReplaceStringToSql(hn);
                 if (conn.StatusDbPostgreSql)
                 {
                     conn.dataSql = conn.PostHisGetDataSql("SELECT DATE_PART('year', AGE(birthday)) AS y, DATE_PART('month', AGE(birthday)) AS m,DATE_PART('day', AGE(birthday)) AS d FROM patient WHERE hn='" + hn + @"'; ");
