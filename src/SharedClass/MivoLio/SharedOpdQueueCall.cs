@@ -231,7 +231,7 @@ namespace SharedClass.MivoLio
                          FROM opd_queue_call c 
                          INNER JOIN template_service_room sr ON sr.template_service_id=c.template_service_id 
                          INNER JOIN opd_queue q ON q.vn=c.vn
-                         WHERE c.date=CURDATE() AND c.template_service_id='" + templateServiceId + @"' AND c.queue_call_id>'" + _queueCallId + @"' 
+                         WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + @"' AND c.queue_call_id>'" + SqlEscape(_queueCallId) + @"' 
                          ORDER BY c.queue_call_id LIMIT 1;", "queue_call_id");
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
@@ -244,7 +244,7 @@ namespace SharedClass.MivoLio
                     FROM opd_queue_call c 
                     INNER JOIN template_service_room sr ON sr.template_service_id=c.template_service_id 
                     INNER JOIN opd_queue q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.template_service_id='" + templateServiceId + "'" + nQueueCallId +
+                    WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + "'" + nQueueCallId +
                     @" ORDER BY c.queue_call_id DESC LIMIT 1;");
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -294,7 +294,7 @@ namespace SharedClass.MivoLio
                          FROM opd_queue_call c 
                          INNER JOIN template_service_room sr ON sr.template_service_id=c.template_service_id 
                          INNER JOIN opd_queue q ON q.vn=c.vn
-                         WHERE c.date=CURDATE() AND c.template_service_id='" + templateServiceId + @"' AND c.queue_call_id>'" + _queueCallId + @"' 
+                         WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + @"' AND c.queue_call_id>'" + SqlEscape(_queueCallId) + @"' 
                          ORDER BY c.queue_call_id LIMIT 1; ", "queue_call_id");
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
@@ -307,7 +307,7 @@ namespace SharedClass.MivoLio
                     FROM opd_queue_call c 
                     INNER JOIN template_service_room sr ON sr.template_service_id=c.template_service_id 
                     INNER JOIN opd_queue q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.template_service_id='" + templateServiceId + "'" + nQueueCallId +
+                    WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + "'" + nQueueCallId +
                     @" ORDER BY c.queue_call_id DESC LIMIT 1; ");
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -957,7 +957,6 @@ namespace SharedClass.MivoLio
             {
                 SharedPatientData _sharedPatientData = new SharedPatientData();
                 SharedTemplateService _sharedTemplateService = new SharedTemplateService();
-                _sharedTemplateService = _sharedTemplateService.GetTemplateServiceByTemplateServiceId(templateServiceId);
 
                 string nQueueCallId = "";
 
@@ -985,6 +984,7 @@ namespace SharedClass.MivoLio
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
+                    _sharedTemplateService = _sharedTemplateService.GetTemplateServiceByTemplateServiceId(row["template_service_id"].ToString());
 
                     string queueType = _sharedPatientData.GetQueueTypeByVn(row["vn"].ToString(), row["category_name"].ToString(), row["qnumber"].ToString());
                     string oQueue = conn.HisSelectField(@"SELECT o.oqueue AS Qn FROM ovst o where o.vn = '" + row["vn"].ToString() + @"';", "Qn");
@@ -1014,6 +1014,11 @@ namespace SharedClass.MivoLio
             return soc;
         }
 
+        private static string SqlEscape(string value)
+        {
+            return value?.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         public void DeleteOpdQueueCall()
         {
             conn.PeldevioSqlCommand(@"DELETE FROM opd_queue_call WHERE date!=CURDATE() AND queue_call_id <> '0';");
@@ -1029,15 +1034,15 @@ namespace SharedClass.MivoLio
 
                 if (!string.IsNullOrEmpty(_opdQueue.Vn) && conn.HospitalCode != "11219" && conn.HospitalCode != "10799")
                 {
-                    condition = conn.HospitalCode == "11277" ? $" AND template_service_id = '{templateServiceId}'" : "";
+                    condition = conn.HospitalCode == "11277" ? $" AND template_service_id = '{SqlEscape(templateServiceId)}'" : "";
                     conn.PeldevioSqlCommand(@"
-                        DELETE FROM opd_queue_call WHERE vn='" + vn + $"' AND queue_call_id<>'0' {condition};" +
+                        DELETE FROM opd_queue_call WHERE vn='" + SqlEscape(vn) + $"' AND queue_call_id<>'0' {condition};" +
                         @"INSERT INTO opd_queue_call(hn, vn, template_service_id, room_code, service_name, category_name, qnumber, date, time) VALUES(
                         '" + _opdQueue.Hn + @"',
                         '" + _opdQueue.Vn + @"',
-                        " + templateServiceId + @",
+                        '" + SqlEscape(templateServiceId) + @"',
                         '" + _opdQueue.RoomCode + @"',
-                        '" + serviceName + @"',
+                        '" + SqlEscape(serviceName) + @"',
                         '" + _opdQueue.CategoryName + @"',
                         " + _opdQueue.Qnumber + @",
                         CURDATE(),
@@ -1058,13 +1063,13 @@ namespace SharedClass.MivoLio
                     _opdQueue = _opdQueue.GetSharedOpdQueueByVnAndRoomCode(vn, roomCode);
 
                     conn.PeldevioSqlCommand(@"
-                        DELETE FROM opd_queue_call WHERE vn='" + vn + @"' AND queue_call_id<>'0';
+                        DELETE FROM opd_queue_call WHERE vn='" + SqlEscape(vn) + @"' AND queue_call_id<>'0';
                         INSERT INTO opd_queue_call(hn, vn, template_service_id, room_code, service_name, category_name, qnumber, date, time) VALUES(
                         '" + _opdQueue.Hn + @"',
                         '" + _opdQueue.Vn + @"',
-                        " + templateServiceId + @",
+                        '" + SqlEscape(templateServiceId) + @"',
                         '" + _sharedTemplateServiceBtn.RoomCode + @"',
-                        '" + serviceName + @"',
+                        '" + SqlEscape(serviceName) + @"',
                         '" + _opdQueue.CategoryName + @"',
                         " + _opdQueue.Qnumber + @",
                         CURDATE(),
