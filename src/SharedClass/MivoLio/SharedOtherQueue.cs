@@ -280,15 +280,23 @@ namespace SharedClass.MivoLio
                     SharedOtherRoom sharedOtherRoom = new SharedOtherRoom();
                     sharedOtherRoom = sharedOtherRoom.GetOtherRoom(sharedOtherKiosk.RoomCode);
 
-                    string qnumber = GenQueue(sharedOtherKiosk.RoomCode);
-                    string _queueType = sharedOtherRoom.CategoryName + GetFormatQnumber(qnumber, sharedOtherRoom.QueueLenght);
-                    conn.PeldevioSqlCommand(@"INSERT INTO other_queue(room_code, date, qnumber, queue_type, time, status_id) VALUES(
+                    string qnumber = "";
+                    string _queueType = "";
+                    string inserted = "0";
+                    while (inserted == "0")
+                    {
+                        qnumber = GenQueue(sharedOtherKiosk.RoomCode);
+                        _queueType = sharedOtherRoom.CategoryName + GetFormatQnumber(qnumber, sharedOtherRoom.QueueLenght);
+                        inserted = conn.PeldevioSelectField(@"INSERT INTO other_queue(room_code, date, qnumber, queue_type, time, status_id) SELECT
                         '" + conn.ReplaceStringToSql(sharedOtherKiosk.RoomCode) + @"',
                         CURDATE(),
                         " + qnumber + @",
                         '" + conn.ReplaceStringToSql(_queueType) + @"',
                         CURTIME(),
-                        1);");
+                        1 FROM DUAL WHERE NOT EXISTS(SELECT 1 FROM other_queue q
+                        WHERE q.room_code='" + conn.ReplaceStringToSql(sharedOtherKiosk.RoomCode) + @"' AND q.date=CURDATE() AND q.qnumber=" + qnumber + @");
+                        SELECT ROW_COUNT() AS cc;", "cc");
+                    }
 
                     SharedOtherKiosk kiosk = new SharedOtherKiosk();
                     kiosk.UpdateQnumber(computerName, sharedOtherKiosk.RoomCode, qnumber);
