@@ -143,7 +143,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql("SELECT u.*,CONCAT(p.prename_name,u.fname,' ',u.lname) AS fullname,g.group_name,p.prename_name FROM peldevio_user u" +
                     " LEFT JOIN prename p ON p.prename_code=u.prename_code" +
                     " INNER JOIN peldevio_group_user g ON g.group_id=u.group_id" +
-                    " WHERE u.open='1' AND u.user_id='" + userId + "';");
+                    " WHERE u.open='1' AND u.user_id='" + conn.ReplaceStringToSql(userId) + "';");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     list.UserId = row["user_id"].ToString();
@@ -200,14 +200,14 @@ namespace SharedClass.MivoLio
 
         public string GetCidByUserId(string userId)
         {
-            string cid = conn.PeldevioSelectField("SELECT u.cid FROM peldevio_user u WHERE u.user_id='" + userId + "'; ", "cid");
+            string cid = conn.PeldevioSelectField("SELECT u.cid FROM peldevio_user u WHERE u.user_id='" + conn.ReplaceStringToSql(userId) + "'; ", "cid");
 
             return cid;
         }
 
         public string GetUserNameByUserId(string userId)
         {
-            string userName = conn.PeldevioSelectField("SELECT u.username FROM peldevio_user u WHERE u.user_id='" + userId + "'; ", "username");
+            string userName = conn.PeldevioSelectField("SELECT u.username FROM peldevio_user u WHERE u.user_id='" + conn.ReplaceStringToSql(userId) + "'; ", "username");
 
             return userName;
         }
@@ -243,7 +243,7 @@ namespace SharedClass.MivoLio
             {
                 data = "Confirm Password ไม่ถูกต้อง";
             }
-            else if (string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.username='" + conn.ReplaceStringToSql(username) + "' AND u.user_id!='" + userId + "'; ", "user_id")))
+            else if (string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.username='" + conn.ReplaceStringToSql(username) + "' AND u.user_id!='" + conn.ReplaceStringToSql(userId ?? "") + "'; ", "user_id")))
             {
                 string passwordT = conn.GetMD5(password);
                 if (string.IsNullOrEmpty(userId))
@@ -262,7 +262,7 @@ namespace SharedClass.MivoLio
                         pw = "password='" + passwordT + "',";
                     }
                     Update(username, pw, prenameCode, fname, lname, groupId, cid, userId);
-                    if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.username='" + conn.ReplaceStringToSql(username) + "' AND u.user_id='" + userId + "';", "user_id")))
+                    if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.username='" + conn.ReplaceStringToSql(username) + "' AND u.user_id='" + conn.ReplaceStringToSql(userId) + "';", "user_id")))
                     {
                         data = "Success";
                     }
@@ -281,11 +281,11 @@ namespace SharedClass.MivoLio
             conn.PeldevioSqlCommand(@"INSERT INTO peldevio_user(username,password,prename_code,fname,lname,group_id,cid) VALUES(
                 '" + conn.ReplaceStringToSql(userName) + @"',
                 '" + password + @"',
-                '" + prenameCode + @"',
+                '" + conn.ReplaceStringToSql(prenameCode ?? "") + @"',
                 '" + conn.ReplaceStringToSql(fname) + @"',
                 '" + conn.ReplaceStringToSql(lname) + @"',
-                " + groupId + @",
-                '" + cid + @"');
+                '" + conn.ReplaceStringToSql(groupId ?? "") + @"',
+                '" + conn.ReplaceStringToSql(cid ?? "") + @"');
             ");
         }
 
@@ -336,10 +336,10 @@ namespace SharedClass.MivoLio
             else if (!string.IsNullOrEmpty(userId))
             {
                 string password = conn.GetMD5(passwordOld);
-                if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.password='" + password + "' AND u.user_id='" + userId + "';", "user_id")))
+                if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.password='" + password + "' AND u.user_id='" + conn.ReplaceStringToSql(userId) + "';", "user_id")))
                 {
                     string pw = conn.GetMD5(passwordNew);
-                    conn.PeldevioSqlCommand("UPDATE peldevio_user SET password='" + pw + "' WHERE user_id='" + userId + "';");
+                    conn.PeldevioSqlCommand("UPDATE peldevio_user SET password='" + pw + "' WHERE user_id='" + conn.ReplaceStringToSql(userId) + "';");
                     data = "Success";
                 }
                 else
@@ -360,17 +360,17 @@ namespace SharedClass.MivoLio
             conn.PeldevioSqlCommand("UPDATE peldevio_user SET " +
                 "username='" + conn.ReplaceStringToSql(userName) + "'," +
                 password +
-                "prename_code='" + prenameCode + "'," +
+                "prename_code='" + conn.ReplaceStringToSql(prenameCode ?? "") + "'," +
                 "fname='" + conn.ReplaceStringToSql(fname) + "'," +
                 "lname='" + conn.ReplaceStringToSql(lname) + "'," +
-                "group_id=" + groupId + "," +
-                "cid='" + cid + "'" +
-                " WHERE user_id='" + userId + "';");
+                "group_id='" + conn.ReplaceStringToSql(groupId ?? "") + "'," +
+                "cid='" + conn.ReplaceStringToSql(cid ?? "") + "'" +
+                " WHERE user_id='" + conn.ReplaceStringToSql(userId ?? "") + "';");
         }
 
         public void DeletePeldevioUserByUserId(string userId)
         {
-            conn.PeldevioSqlCommand("UPDATE peldevio_user SET open=0 WHERE user_id='" + userId + "'; ");
+            conn.PeldevioSqlCommand("UPDATE peldevio_user SET open=0 WHERE user_id='" + conn.ReplaceStringToSql(userId) + "'; ");
         }
         #endregion
     }
