@@ -62,7 +62,7 @@ namespace SharedClass.MivoLio
             SharedPeldevioUserService list = new SharedPeldevioUserService();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT n.* FROM peldevio_user_service n WHERE n.user_id='" + userId + "'; ");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT n.* FROM peldevio_user_service n WHERE n.user_id='" + EscapeSql(userId) + "'; ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     list.UserId = row["user_id"].ToString();
@@ -84,7 +84,7 @@ namespace SharedClass.MivoLio
 
         public string GetUserIdByUserId(string userId)
         {
-            string uId = conn.PeldevioSelectField("SELECT user_id FROM peldevio_user_service WHERE user_id='" + userId + "'; ", "user_id");
+            string uId = conn.PeldevioSelectField("SELECT user_id FROM peldevio_user_service WHERE user_id='" + EscapeSql(userId) + "'; ", "user_id");
             
             return uId;
         }
@@ -95,11 +95,11 @@ namespace SharedClass.MivoLio
             list = list.GetPeldevioUserServiceByUserId(userId);
             if (string.IsNullOrEmpty(list.UserId) && !string.IsNullOrEmpty(userId))
             {
-                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,page_request) VALUES(" + userId + ",'" + page + "');");
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,page_request) VALUES('" + EscapeSql(userId) + "','" + EscapeSql(page) + "');");
             }
             else if (!string.IsNullOrEmpty(list.UserId) && !string.IsNullOrEmpty(userId))
             {
-                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET page_request='" + page + "' WHERE user_id='" + userId + "';");
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET page_request='" + EscapeSql(page) + "' WHERE user_id='" + EscapeSql(userId) + "';");
             }
         }
 
@@ -107,11 +107,11 @@ namespace SharedClass.MivoLio
         {
             if (string.IsNullOrEmpty(GetUserIdByUserId(userId)))
             {
-                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,room_code) VALUES(" + userId + ",'" + roomCode + "');");
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,room_code) VALUES('" + EscapeSql(userId) + "','" + EscapeSql(roomCode) + "');");
             }
             else
             {
-                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_code='" + roomCode + "' WHERE user_id='" + userId + "'; ");
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_code='" + EscapeSql(roomCode) + "' WHERE user_id='" + EscapeSql(userId) + "'; ");
             }
         }
 
@@ -124,11 +124,11 @@ namespace SharedClass.MivoLio
             }
             if (string.IsNullOrEmpty(userid))
             {
-                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,status_id) VALUES(" + userId + "," + statusId + ");");
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,status_id) VALUES('" + EscapeSql(userId) + "','" + EscapeSql(statusId) + "');");
             }
             else
             {
-                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET status_id=" + statusId + " WHERE user_id='" + userId + "'; ");
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET status_id='" + EscapeSql(statusId) + "' WHERE user_id='" + EscapeSql(userId) + "'; ");
             }
         }
 
@@ -145,7 +145,7 @@ namespace SharedClass.MivoLio
             }
             else
             {
-                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_diag_id=" + conn.ReplaceInsertIntNull(roomDiagId) + " WHERE user_id='" + userId + "'; ");
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_diag_id=" + conn.ReplaceInsertIntNull(roomDiagId) + " WHERE user_id='" + EscapeSql(userId) + "'; ");
             }
         }
 
@@ -153,18 +153,24 @@ namespace SharedClass.MivoLio
         {
             if (string.IsNullOrEmpty(GetUserIdByUserId(userId)))
             {
-                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,room_template) VALUES(" + userId + ",'" + roomTemplate + "');");
+                conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,room_template) VALUES('" + EscapeSql(userId) + "','" + EscapeSql(roomTemplate) + "');");
             }
             else
             {
-                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_template='" + roomTemplate + "' WHERE user_id='" + userId + "'; ");
+                conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET room_template='" + EscapeSql(roomTemplate) + "' WHERE user_id='" + EscapeSql(userId) + "'; ");
             }
         }
 
         public void UpdateAlertQueueEr(string userId, bool status) {
-            conn.PeldevioSqlCommand($"UPDATE `peldevio_user_service` SET `alert_queue_er` = {status} WHERE `user_id` ='{userId}';");
+            conn.PeldevioSqlCommand($"UPDATE `peldevio_user_service` SET `alert_queue_er` = {status} WHERE `user_id` ='{EscapeSql(userId)}';");
         }
 
+
+        private static string EscapeSql(string value)
+        {
+            if (value == null) return null;
+            return value.Replace("\\", "\\\\").Replace("'", "''");
+        }
 
         #endregion
     }
