@@ -469,7 +469,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     sql = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + "%' ";
-                    sqlGroup = " group by q.category_name AND q.qnumber ";
+                    sqlGroup = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -597,7 +597,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     sql = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + "%' ";
-                    sqlGroup = " group by q.category_name AND q.qnumber ";
+                    sqlGroup = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -661,7 +661,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     sql = " AND q.category_name ='" + conn.ReplaceStringToSql(search) + "' ";
-                    sqlGroup = " group by q.category_name AND q.qnumber ";
+                    sqlGroup = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -718,7 +718,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     sql = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + "%' ";
-                    sqlGroup = " group by q.category_name AND q.qnumber ";
+                    sqlGroup = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -777,7 +777,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     sql = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + "%' ";
-                    sqlGroup = " group by q.category_name AND q.qnumber ";
+                    sqlGroup = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
@@ -1784,19 +1784,19 @@ namespace SharedClass.MivoLio
                         }
                         conn.PeldevioSqlCommand(@"INSERT INTO pharmacy_queue(vn, hn,room_code, category_name, qnumber, cid, pname, fname, lname, 
                                     sex, date, time, visit_time, status_id) VALUES(
-                                    '" + r.Vn + @"',
-                                    '" + r.Hn + @"',
-                                    '" + roomCode + @"',
-                                    '" + r.CategoryName + @"',
+                                    '" + conn.ReplaceStringToSql(r.Vn) + @"',
+                                    '" + conn.ReplaceStringToSql(r.Hn) + @"',
+                                    '" + conn.ReplaceStringToSql(roomCode) + @"',
+                                    '" + conn.ReplaceStringToSql(r.CategoryName) + @"',
                                     " + r.Qnumber + @",
-                                    '" + r.Cid + @"',
-                                    '" + r.Pname + @"',
-                                    '" + r.Fname + @"',
-                                    '" + r.Lname + @"',
-                                    '" + r.Sex + @"',
+                                    '" + conn.ReplaceStringToSql(r.Cid) + @"',
+                                    '" + conn.ReplaceStringToSql(r.Pname) + @"',
+                                    '" + conn.ReplaceStringToSql(r.Fname) + @"',
+                                    '" + conn.ReplaceStringToSql(r.Lname) + @"',
+                                    '" + conn.ReplaceStringToSql(r.Sex) + @"',
                                     CURDATE(),
-                                    '" + orderTime + @"',
-                                    '" + r.VisitTime + @"',
+                                    '" + conn.ReplaceStringToSql(orderTime) + @"',
+                                    '" + conn.ReplaceStringToSql(r.VisitTime) + @"',
                                     1);");
                     }
                 }
@@ -1900,21 +1900,21 @@ namespace SharedClass.MivoLio
                         
                         conn.PeldevioSqlCommand(@"INSERT INTO pharmacy_queue(vn, hn, room_code,category_name, qnumber, cid, pname, fname, lname, 
                             sex, date, time, visit_time, status_id, run_queue,status_pharmacy) VALUES(
-                            '" + sharedOvst.Vn + @"',
-                            '" + sharedOvst.Hn + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Vn) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Hn) + @"',
                             '" + conn.ReplaceStringToSql(roomCode) + @"',
-                            '" + categoryName + @"',
+                            '" + conn.ReplaceStringToSql(categoryName) + @"',
                             " + qnumber + @",
-                            '" + sharedOvst.Cid + @"',
-                            '" + sharedOvst.Pname + @"',
-                            '" + sharedOvst.Fname + @"',
-                            '" + sharedOvst.Lname + @"',
-                            '" + sharedOvst.Sex + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Cid) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Pname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Fname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Lname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Sex) + @"',
                             CURDATE(),
                             CURTIME(),
-                            '" + sharedOvst.VstTime + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.VstTime) + @"',
                             1,
-                            '" + sharedPriorityRx.PharmacyConditionId + "','1');"
+                            '" + conn.ReplaceStringToSql(sharedPriorityRx.PharmacyConditionId) + "','1');"
                         );
                         string timeInsert = conn.GetCurDatePeldevio();
                         string test2Insert = conn.GetCurTimePeldevio();
@@ -2113,19 +2113,19 @@ namespace SharedClass.MivoLio
                         categoryName = openSystem + sharedPriorityRx.CategoryName;
                         conn.PeldevioSqlCommand(@"INSERT INTO pharmacy_queue_genq(vn, hn, room_code,category_name, qnumber, cid, pname, fname, lname, 
                             sex, date, time, visit_time, status_id , run_queue) VALUES(
-                            '" + sharedOvst.Vn + @"',
-                            '" + sharedOvst.Hn + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Vn) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Hn) + @"',
                             '" + conn.ReplaceStringToSql(roomCode) + @"',
-                            '" + categoryName + @"',
+                            '" + conn.ReplaceStringToSql(categoryName) + @"',
                             " + qnumber + @",
-                            '" + sharedOvst.Cid + @"',
-                            '" + sharedOvst.Pname + @"',
-                            '" + sharedOvst.Fname + @"',
-                            '" + sharedOvst.Lname + @"',
-                            '" + sharedOvst.Sex + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Cid) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Pname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Fname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Lname) + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.Sex) + @"',
                             CURDATE(),
                             CURTIME(),
-                            '" + sharedOvst.VstTime + @"',
+                            '" + conn.ReplaceStringToSql(sharedOvst.VstTime) + @"',
                             1,
                             '" + runQueue + @"');"
                         );
@@ -2169,7 +2169,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     sql = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + "%' ";
-                    sqlGroup = " group by q.category_name AND q.qnumber ";
+                    sqlGroup = " group by q.category_name, q.qnumber ";
                 }
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT q.* ,s.status_name,
