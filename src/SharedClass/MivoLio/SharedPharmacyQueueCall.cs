@@ -320,8 +320,8 @@ namespace SharedClass.MivoLio
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                         FROM pharmacy_queue_call c 
                         INNER JOIN pharmacy_queue q ON q.vn=c.vn AND q.status_open_vn='1'
-                        WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' AND q.status_id='2' 
-                        AND c.queue_call_id > '" + _queueCallId + @"' 
+                        WHERE c.date=CURDATE() AND c.room_code='" + SqlText(roomCode) + @"' AND q.status_id='2' 
+                        AND c.queue_call_id > '" + SqlText(_queueCallId) + @"' 
                         ORDER BY c.time DESC LIMIT 1;", "queue_call_id");
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
@@ -367,7 +367,7 @@ namespace SharedClass.MivoLio
                         LEFT JOIN sound_service s ON s.room_code=c.room_code 
                         LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                         LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                        WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallId + @" 
+                        WHERE c.date=CURDATE() AND c.room_code='" + SqlText(roomCode) + @"' " + queueCallId + @" 
                         GROUP BY q.vn
                         ORDER BY time DESC; ");
                 }
@@ -379,7 +379,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
                     LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                     LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallId + @" 
+                    WHERE c.date=CURDATE() AND c.room_code='" + SqlText(roomCode) + @"' " + queueCallId + @" 
                     GROUP BY q.vn
                     ORDER BY c.time DESC; ");
                 }              
@@ -1093,7 +1093,7 @@ namespace SharedClass.MivoLio
                      AND q.status_id='2' AND q.status_open_vn='1'
                      LEFT JOIN sound_service s ON s.room_code=c.room_code 
                      WHERE c.date=CURDATE()
-                     AND c.room_code='" + roomCode + @"' AND c.service_name ='" + counter + @"'
+                     AND c.room_code='" + SqlText(roomCode) + @"' AND c.service_name ='" + SqlText(counter) + @"'
                      ORDER BY c.time DESC;");
                 }
                 else
@@ -1104,7 +1104,7 @@ namespace SharedClass.MivoLio
                      AND q.status_id='2' AND q.status_open_vn='1'
                      LEFT JOIN sound_service s ON s.room_code=c.room_code 
                      WHERE c.date=CURDATE()
-                     AND c.room_code='" + roomCode + @"' AND c.service_name ='" + counter + @"'
+                     AND c.room_code='" + SqlText(roomCode) + @"' AND c.service_name ='" + SqlText(counter) + @"'
                      ORDER BY c.time DESC;");
                 }
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -1130,6 +1130,7 @@ namespace SharedClass.MivoLio
                                 SoundService = r["sound"].ToString()
                             });
                             i_rows++;
+                            continue;
                         }
                     }
                     if (i_rows < 21)
@@ -1627,7 +1628,7 @@ namespace SharedClass.MivoLio
                     FROM pharmacy_queue_call c
                     INNER JOIN pharmacy_queue q ON q.vn = c.vn
                     INNER JOIN sound_service s ON s.room_code = c.room_code
-                    WHERE c.queue_call_id = '" + queueCallId + @"'
+                    WHERE c.queue_call_id = '" + SqlText(queueCallId) + @"'
                     LIMIT 1;
                 ");
 
@@ -1882,10 +1883,10 @@ namespace SharedClass.MivoLio
 
                 if (!string.IsNullOrEmpty(_sharedPharmacyQueue.Vn))
                 {
-                    conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call WHERE vn='" + vn + @"' AND queue_call_id<>'0';
+                    conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call WHERE vn='" + SqlText(vn) + @"' AND queue_call_id<>'0';
                          INSERT INTO pharmacy_queue_call(hn, vn, room_code, service_name, category_name, qnumber, date, time)
-                        VALUES('" + _sharedPharmacyQueue.Hn + @"','" + _sharedPharmacyQueue.Vn + @"','" + roomCode + @"','"
-                                 + serviceName + @"','" + _sharedPharmacyQueue.CategoryName + @"'," + _sharedPharmacyQueue.Qnumber + @",CURDATE(),CURTIME());");
+                        VALUES('" + _sharedPharmacyQueue.Hn + @"','" + _sharedPharmacyQueue.Vn + @"','" + SqlText(roomCode) + @"','"
+                                 + SqlText(serviceName) + @"','" + _sharedPharmacyQueue.CategoryName + @"'," + _sharedPharmacyQueue.Qnumber + @",CURDATE(),CURTIME());");
 
                     _sharedPharmacyQueue.UpdateStatusId(_sharedPharmacyQueue.Vn, "2");
 
@@ -1910,10 +1911,10 @@ namespace SharedClass.MivoLio
 
                 if (!string.IsNullOrEmpty(_sharedPharmacyQueue.Vn))
                 {
-                    conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call_genq WHERE vn='" + vn + @"' AND queue_call_id<>'0';
+                    conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call_genq WHERE vn='" + SqlText(vn) + @"' AND queue_call_id<>'0';
                          INSERT INTO pharmacy_queue_call_genq(hn, vn, room_code, service_name, category_name, qnumber, date, time)
-                        VALUES('" + _sharedPharmacyQueue.Hn + @"','" + _sharedPharmacyQueue.Vn + @"','" + roomCode + @"','"
-                                 + serviceName + @"','" + _sharedPharmacyQueue.CategoryName + @"'," + _sharedPharmacyQueue.Qnumber + @",CURDATE(),CURTIME());");
+                        VALUES('" + _sharedPharmacyQueue.Hn + @"','" + _sharedPharmacyQueue.Vn + @"','" + SqlText(roomCode) + @"','"
+                                 + SqlText(serviceName) + @"','" + _sharedPharmacyQueue.CategoryName + @"'," + _sharedPharmacyQueue.Qnumber + @",CURDATE(),CURTIME());");
 
                     _sharedPharmacyQueue.UpdateStatusIdGenq(_sharedPharmacyQueue.Vn, "2");
 
@@ -1929,9 +1930,14 @@ namespace SharedClass.MivoLio
 
         }
 
+        private static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         public void Delete(string vn, string roomCode)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call WHERE vn='" + vn + @"' AND room_code='" + roomCode + @"'; ");
+            conn.PeldevioSqlCommand(@"DELETE FROM pharmacy_queue_call WHERE vn='" + SqlText(vn) + @"' AND room_code='" + SqlText(roomCode) + @"'; ");
         }
 
         public void UpdateCallFinanceQueue(string vn, string roomCode, string statusPharmacy)
