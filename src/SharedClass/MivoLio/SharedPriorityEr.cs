@@ -95,7 +95,7 @@ namespace SharedClass.MivoLio
             SharedPriorityEr priorityEr = new SharedPriorityEr();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT p.*,pc.color_code FROM priority_er p INNER JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id ORDER BY p.priority_er_id;");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT p.*,pc.color_code FROM priority_er p INNER JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id WHERE p.priority_er_id = '" + EscapeSql(priorityId) + @"' ORDER BY p.priority_er_id;");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     priorityEr.PriorityErId = row["priority_er_id"].ToString();
