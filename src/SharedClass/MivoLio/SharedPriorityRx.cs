@@ -407,8 +407,8 @@ namespace SharedClass.MivoLio
             {
                 if (string.IsNullOrEmpty(priorityColorId))
                     priorityColorId = "5";//ไม่ระบุ สี
-                // The update matches on the old id alone, not on room_code. Every row with that id
-                // is rewritten into this room, whichever room it was in.
+                // The update matches on the old id within this room only, so rows with the same id
+                // in other rooms are left as they were.
                 if (string.IsNullOrEmpty(priorityRxIdOld))
                 {
                     conn.PeldevioSqlCommand(@"
@@ -427,7 +427,7 @@ namespace SharedClass.MivoLio
                                 priority_color_id='" + EscapeSql(priorityColorId) + @"',
                                 category_name='" + EscapeSql(categoryName) + @"',
                                 room_code='" + EscapeSql(roomCode) + @"'
-                                WHERE priority_rx_id='" + EscapeSql(priorityRxIdOld) + @"';
+                                WHERE priority_rx_id='" + EscapeSql(priorityRxIdOld) + @"' AND room_code='" + EscapeSql(roomCode) + @"';
                             ");
                 }
             }
@@ -568,8 +568,8 @@ namespace SharedClass.MivoLio
                 }
                 else
                 {
-                    // The WHERE clause filters on the old id only. Rows with the same id in other
-                    // rooms are also updated and moved to this room.
+                    // The WHERE clause filters on the old id within this room. Rows with the same id
+                    // in other rooms are left as they were.
                     conn.PeldevioSqlCommand(@"UPDATE priority_rx SET 
                             priority_rx_id='" + EscapeSql(priorityRxId) + @"',
                             priority_name='" + EscapeSql(priorityName) + @"',
@@ -577,7 +577,7 @@ namespace SharedClass.MivoLio
                             category_name='" + EscapeSql(categoryName) + @"',
                             pharmacy_condition_id='" + EscapeSql(conditionId) + @"',
                             room_code='" + EscapeSql(roomCode) + @"'
-                            WHERE priority_rx_id='" + EscapeSql(priorityRxIdOld) + @"';
+                            WHERE priority_rx_id='" + EscapeSql(priorityRxIdOld) + @"' AND room_code='" + EscapeSql(roomCode) + @"';
                         ");
                 }
             }
