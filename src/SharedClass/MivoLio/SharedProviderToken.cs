@@ -15,7 +15,7 @@ namespace SharedClass.MivoLio
         public bool IsExpired()
         {
             // refresh ล่วงหน้า 5 นาที
-            return DateTime.Now >= ExpireAt.AddMinutes(-5);
+            return DateTime.Now.AddMinutes(5) >= ExpireAt;
         }
     }
 }
