@@ -156,7 +156,7 @@ namespace SharedClass.MivoLio
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* 
                     FROM template_board_all t 
-                    WHERE t.template_board_all_id = " + templateId + ";");
+                    WHERE t.template_board_all_id = '" + conn.ReplaceStringToSql(templateId) + "';");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -187,6 +187,8 @@ namespace SharedClass.MivoLio
             {
                 templateName = conn.ReplaceStringToSql(templateName);
                 message = conn.ReplaceStringToSql(message);
+                templateBoardAllId = conn.ReplaceStringToSql(templateBoardAllId);
+                boardstyle = conn.ReplaceStringToSql(boardstyle);
 
                 if (string.IsNullOrEmpty(templateName))
                 {
@@ -236,8 +238,8 @@ namespace SharedClass.MivoLio
         public void UpdateTemplateBoardAll(string TemplateId, string sound)
         {
             conn.PeldevioSqlCommand(@"UPDATE template_board_all SET 
-                read_sound=" + sound + @"
-                WHERE template_board_all_id='" + TemplateId + "'; ");
+                read_sound='" + conn.ReplaceStringToSql(sound) + @"'
+                WHERE template_board_all_id='" + conn.ReplaceStringToSql(TemplateId) + "'; ");
         }
 
         /// <summary>
@@ -246,6 +248,7 @@ namespace SharedClass.MivoLio
         /// <param name="templateId"></param>
         public void Delete(string templateId)
         {
+            templateId = conn.ReplaceStringToSql(templateId);
             conn.PeldevioSqlCommand(@"DELETE FROM template_board_all WHERE template_board_all_id='" + templateId + @"';
                 DELETE FROM template_board_all_room WHERE template_board_all_id='" + templateId + @"'; ");
         }
