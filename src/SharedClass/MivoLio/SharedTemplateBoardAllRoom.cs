@@ -73,7 +73,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* ,r.room_name
                     FROM template_board_all_room t 
                     INNER JOIN room r ON r.room_code=t.room_code
-                    WHERE t.template_board_all_id='" + templateId + @"'; ");
+                    WHERE t.template_board_all_id='" + EscapeSql(templateId) + @"'; ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     templateBoardAllRooms.Add(new SharedTemplateBoardAllRoom
@@ -114,10 +114,10 @@ namespace SharedClass.MivoLio
                 // ตรวจสอบด้วยว่ามีห้องนี้อยู่ใน template นี้หรือยัง
 
 
-                if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT r.template_board_all_id FROM template_board_all_room r WHERE r.room_code='" + roomCode + "' AND r.template_board_all_id='" + templateId + "'; ", "template_board_all_id")))
+                if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT r.template_board_all_id FROM template_board_all_room r WHERE r.room_code='" + EscapeSql(roomCode) + "' AND r.template_board_all_id='" + EscapeSql(templateId) + "'; ", "template_board_all_id")))
                 {
                     conn.PeldevioSqlCommand("INSERT INTO template_board_all_room(template_board_all_id,room_code) " +
-                        "VALUES(" + templateId + ",'" + roomCode + "')");
+                        "VALUES('" + EscapeSql(templateId) + "','" + EscapeSql(roomCode) + "')");
 
                 }
                 else
@@ -140,7 +140,12 @@ namespace SharedClass.MivoLio
         /// <param name="roomCode"></param>
         public void Delete(string templateId, string roomCode)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM template_board_all_room WHERE template_board_all_id='" + templateId + "' AND room_code='" + roomCode + @"'; ");
+            conn.PeldevioSqlCommand(@"DELETE FROM template_board_all_room WHERE template_board_all_id='" + EscapeSql(templateId) + "' AND room_code='" + EscapeSql(roomCode) + @"'; ");
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
     }
