@@ -153,7 +153,7 @@ namespace SharedClass.MivoLio
         }
         public string GetTemplateKioskNameById(string templateId)
         {
-            string sql = @"SELECT k.template FROM kiosk_template k where k.id='" + templateId + @"';";
+            string sql = @"SELECT k.template FROM kiosk_template k where k.id='" + EscapeSqlValue(templateId) + @"';";
             return conn.PeldevioSelectField(sql, "template");
         }
 
@@ -165,14 +165,14 @@ namespace SharedClass.MivoLio
         {
             try
             {
-                string templateId = conn.PeldevioSelectField(@"SELECT kt.template FROM kiosk_template kt WHERE kt.template='" + templateName + @"';", "template");
+                string templateId = conn.PeldevioSelectField(@"SELECT kt.template FROM kiosk_template kt WHERE kt.template='" + EscapeSqlValue(templateName) + @"';", "template");
                 if (string.IsNullOrEmpty(templateId))
                 {
-                    conn.PeldevioSqlCommand(@"INSERT INTO kiosk_template(template,date_time) VALUES('" + templateName + "',current_timestamp());");
+                    conn.PeldevioSqlCommand(@"INSERT INTO kiosk_template(template,date_time) VALUES('" + EscapeSqlValue(templateName) + "',current_timestamp());");
                 }
                 else
                 {
-                    conn.PeldevioSqlCommand(@"UPDATE kiosk_template SET template='" + templateName + @"',date_time=current_timestamp() WHERE template='" + templateId + @"';");
+                    conn.PeldevioSqlCommand(@"UPDATE kiosk_template SET template='" + EscapeSqlValue(templateName) + @"',date_time=current_timestamp() WHERE template='" + EscapeSqlValue(templateId) + @"';");
                 }
 
             }
@@ -184,9 +184,14 @@ namespace SharedClass.MivoLio
 
         public void DeleteTemplateById(string templateKioskId)
         {
-            conn.PeldevioSqlCommand("DELETE FROM kiosk_template WHERE id='" + templateKioskId + @"';");
-            conn.PeldevioSqlCommand("DELETE FROM kiosk_department WHERE kiosk_template_id='" + templateKioskId + @"';");
-            conn.PeldevioSqlCommand("DELETE FROM kiosk_menu WHERE kiosk_template_id='" + templateKioskId + @"';");
+            conn.PeldevioSqlCommand("DELETE FROM kiosk_template WHERE id='" + EscapeSqlValue(templateKioskId) + @"';");
+            conn.PeldevioSqlCommand("DELETE FROM kiosk_department WHERE kiosk_template_id='" + EscapeSqlValue(templateKioskId) + @"';");
+            conn.PeldevioSqlCommand("DELETE FROM kiosk_menu WHERE kiosk_template_id='" + EscapeSqlValue(templateKioskId) + @"';");
+        }
+
+        private static string EscapeSqlValue(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
