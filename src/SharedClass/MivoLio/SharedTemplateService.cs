@@ -184,7 +184,7 @@ namespace SharedClass.MivoLio
 
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* FROM template_service t WHERE t.template_name='" + templateName + "';");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* FROM template_service t WHERE t.template_name='" + conn.ReplaceStringToSql(templateName) + "';");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -214,7 +214,7 @@ namespace SharedClass.MivoLio
             {
                 msg = "กรุณาระบุชื่อจุดบริการรวม";
             }
-            else if (!string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT t.template_service_id FROM template_service t WHERE t.template_name='" + templateName + "' AND t.template_service_id!='" + templateId + @"'; ", "template_service_id")))
+            else if (!string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT t.template_service_id FROM template_service t WHERE t.template_name='" + conn.ReplaceStringToSql(templateName) + "' AND t.template_service_id!='" + templateId + @"'; ", "template_service_id")))
             {
                 msg = "มีชื่อจุดบริการนี้อยู่แล้ว";
             }
@@ -223,12 +223,12 @@ namespace SharedClass.MivoLio
                 if (string.IsNullOrEmpty(templateId))
                 {
                     // Insert
-                    conn.PeldevioSqlCommand(@"INSERT INTO template_service(template_name) VALUES('" + templateName + @"');");
+                    conn.PeldevioSqlCommand(@"INSERT INTO template_service(template_name) VALUES('" + conn.ReplaceStringToSql(templateName) + @"');");
                 }
                 else
                 {
                     // Update
-                    conn.PeldevioSqlCommand(@"UPDATE template_service SET template_name='" + templateName + @"' WHERE template_service_id='" + templateId + @"'; ");
+                    conn.PeldevioSqlCommand(@"UPDATE template_service SET template_name='" + conn.ReplaceStringToSql(templateName) + @"' WHERE template_service_id='" + templateId + @"'; ");
                 }
             }
             return msg;
@@ -263,19 +263,19 @@ namespace SharedClass.MivoLio
         {
 
 
-            conn.PeldevioSqlCommand("DELETE FROM template_service_room WHERE template_service_id='" + templateServiceId + @"' AND room_code='" + roomCode + @"'; ");
+            conn.PeldevioSqlCommand("DELETE FROM template_service_room WHERE template_service_id='" + templateServiceId + @"' AND room_code='" + conn.ReplaceStringToSql(roomCode) + @"'; ");
         }
 
         // update 
 
         public void UpdateSound(string templateServiceId, string sound)
         {
-            conn.PeldevioSqlCommand("UPDATE template_service SET sound='" + sound + @"' WHERE template_service_id='" + templateServiceId + @"'; ");
+            conn.PeldevioSqlCommand("UPDATE template_service SET sound='" + conn.ReplaceStringToSql(sound) + @"' WHERE template_service_id='" + templateServiceId + @"'; ");
         }
 
         public void UpdateMessage(string templateServiceId, string message)
         {
-            conn.PeldevioSqlCommand("UPDATE template_service SET message='" + message + @"' WHERE template_service_id='" + templateServiceId + @"'; ");
+            conn.PeldevioSqlCommand("UPDATE template_service SET message='" + conn.ReplaceStringToSql(message) + @"' WHERE template_service_id='" + templateServiceId + @"'; ");
         }
 
         /// <summary>
