@@ -71,7 +71,7 @@ namespace SharedClass.MivoLio
 
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* FROM template_service_btn t WHERE t.template_service_id='" + templateServiceId + "' ORDER BY t.service_name; ");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* FROM template_service_btn t WHERE t.template_service_id='" + EscapeSql(templateServiceId) + "' ORDER BY t.service_name; ");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -102,7 +102,7 @@ namespace SharedClass.MivoLio
 
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* FROM template_service_btn t WHERE t.template_service_id='" + templateServiceId + "' AND t.service_name='" + templateServiceName + "'ORDER BY t.service_name; ");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* FROM template_service_btn t WHERE t.template_service_id='" + EscapeSql(templateServiceId) + "' AND t.service_name='" + EscapeSql(templateServiceName) + "'ORDER BY t.service_name; ");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -140,10 +140,10 @@ namespace SharedClass.MivoLio
                 {
                     msg = ("กรุณาระบุ ชื่อปุ่มเรียกคิว");
                 }
-                else if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT t.service_name FROM template_service_btn t WHERE t.template_service_id='" + templateServiceId + "' AND t.service_name='" + serviceName + "' AND t.room_code='" + roomCode + "'; ", "service_name")))
+                else if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT t.service_name FROM template_service_btn t WHERE t.template_service_id='" + EscapeSql(templateServiceId) + "' AND t.service_name='" + EscapeSql(serviceName) + "' AND t.room_code='" + EscapeSql(roomCode) + "'; ", "service_name")))
                 {
                     conn.PeldevioSqlCommand("INSERT INTO template_service_btn(template_service_id,service_name,room_code) " +
-                        "VALUES(" + templateServiceId + ",'" + serviceName + "','" + roomCode + "');");
+                        "VALUES('" + EscapeSql(templateServiceId) + "','" + EscapeSql(serviceName) + "','" + EscapeSql(roomCode) + "');");
                 }
                 else
                 {
@@ -165,7 +165,7 @@ namespace SharedClass.MivoLio
         /// <param name="serviceName"></param>
         public void DeleteTemplateServiceBtn(string templateServiceId, string serviceName)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM template_service_btn WHERE template_service_id='" + templateServiceId + "' AND service_name='" + serviceName + @"'; ");
+            conn.PeldevioSqlCommand(@"DELETE FROM template_service_btn WHERE template_service_id='" + EscapeSql(templateServiceId) + "' AND service_name='" + EscapeSql(serviceName) + @"'; ");
         }
 
         /// <summary>
@@ -174,7 +174,12 @@ namespace SharedClass.MivoLio
         /// <param name="templateServiceId"></param>
         public void DeleteTemplateServiceBtnByTemplateServiceId(string templateServiceId)
         {
-            conn.PeldevioSqlCommand(@"DELETE FROM template_service_btn WHERE template_service_id='" + templateServiceId + @"'; ");
+            conn.PeldevioSqlCommand(@"DELETE FROM template_service_btn WHERE template_service_id='" + EscapeSql(templateServiceId) + @"'; ");
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
 
