@@ -13,6 +13,11 @@ namespace SharedClass.MivoLio
         private string roomName;
         private string categoryName;
 
+        private static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+        }
+
         /// <summary>
         /// ไอดี template
         /// </summary>
@@ -87,10 +92,10 @@ namespace SharedClass.MivoLio
 
             else if (string.IsNullOrEmpty(templateServiceId))
                 msg = ("กรุณาระบุ Template");
-            else if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT t.room_code FROM template_service_room t WHERE t.template_service_id='" + templateServiceId + "' AND t.room_code='" + roomCode + "'; ", "room_code")))
+            else if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT t.room_code FROM template_service_room t WHERE t.template_service_id='" + SqlText(templateServiceId) + "' AND t.room_code='" + SqlText(roomCode) + "'; ", "room_code")))
             {
                 conn.PeldevioSqlCommand("INSERT INTO template_service_room(template_service_id,room_code) " +
-                    "VALUES(" + templateServiceId + ",'" + roomCode + "');");
+                    "VALUES('" + SqlText(templateServiceId) + "','" + SqlText(roomCode) + "');");
             }
             else
             {
@@ -107,7 +112,7 @@ namespace SharedClass.MivoLio
         /// <param name="templateServiceId"></param>
         public void DeleteRoomByTemplateServiceId(string templateServiceId)
         {
-            conn.PeldevioSqlCommand("DELETE FROM template_service_room WHERE template_service_id='" + templateServiceId + "'; ");
+            conn.PeldevioSqlCommand("DELETE FROM template_service_room WHERE template_service_id='" + SqlText(templateServiceId) + "'; ");
         }
 
         /// <summary>
@@ -117,7 +122,7 @@ namespace SharedClass.MivoLio
         /// <param name="roomCode"></param>
         public void DeleteRoom(string templateServiceId, string roomCode)
         {
-            conn.PeldevioSqlCommand("DELETE FROM template_service_room WHERE template_service_id='" + templateServiceId + "' AND room_code='" + roomCode + @"'; ");
+            conn.PeldevioSqlCommand("DELETE FROM template_service_room WHERE template_service_id='" + SqlText(templateServiceId) + "' AND room_code='" + SqlText(roomCode) + @"'; ");
         }
 
         /// <summary>
@@ -133,7 +138,7 @@ namespace SharedClass.MivoLio
             {
                 conn.dataSql = conn.PeldevioGetDataSql("SELECT t.*,r.room_name FROM template_service_room t " +
                     "INNER JOIN room r ON r.room_code=t.room_code " +
-                    "WHERE t.template_service_id='" + templateServiceId + "' ORDER BY r.room_name;"
+                    "WHERE t.template_service_id='" + SqlText(templateServiceId) + "' ORDER BY r.room_name;"
                     );
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -170,7 +175,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT r.category_name 
                     FROM template_service_room tsr
                     LEFT JOIN room r ON r.room_code = tsr.room_code
-                    WHERE tsr.template_service_id = '" + templateServiceId + "'");
+                    WHERE tsr.template_service_id = '" + SqlText(templateServiceId) + "'");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -202,7 +207,7 @@ namespace SharedClass.MivoLio
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT r.room_code,r.room_name 
                     FROM template_service_room tsr
                     LEFT JOIN room r ON r.room_code = tsr.room_code
-                    WHERE tsr.template_service_id = '" + templateServiceId + "'");
+                    WHERE tsr.template_service_id = '" + SqlText(templateServiceId) + "'");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
