@@ -110,6 +110,8 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(templateSoundName))
                 {
                     templateSoundName = conn.ReplaceStringToSql(templateSoundName);
+                    if (!string.IsNullOrEmpty(templateSoundOld))
+                        templateSoundOld = conn.ReplaceStringToSql(templateSoundOld);
 
                     if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT ts.template FROM template_sound ts WHERE ts.template='" + templateSoundName + "' AND ts.template!='" + templateSoundOld + @"'; ", "template")))
                     {
@@ -158,6 +160,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(templateSoundId))
                 {
                     templateSoundId = conn.ReplaceStringToSql(templateSoundId);
+                    roomCode = conn.ReplaceStringToSql(roomCode);
 
                     if (string.IsNullOrEmpty(conn.PeldevioSelectField(@"SELECT tsd.template_id FROM template_sound_detail tsd  WHERE tsd.template_id='" + templateSoundId + "' AND tsd.room_code ='" + roomCode + @"'; ", "template_id")))
                     {
@@ -194,6 +197,7 @@ namespace SharedClass.MivoLio
 
             try
             {
+                templateSoundId = conn.ReplaceStringToSql(templateSoundId);
                 conn.dataSql = conn.PeldevioGetDataSql(@"
                    SELECT r.*,tsd.id FROM room r
                    LEFT JOIN template_sound_detail tsd ON tsd.room_code = r.room_code
@@ -219,6 +223,7 @@ namespace SharedClass.MivoLio
 
         public void DeleteTemplateSoundName(string templateSoundName)
         {
+            templateSoundName = conn.ReplaceStringToSql(templateSoundName);
             conn.PeldevioSqlCommand("DELETE FROM template_sound WHERE id='" + templateSoundName + @"';");
             conn.PeldevioSqlCommand("DELETE FROM template_sound_detail WHERE template_id='" + templateSoundName + @"';");
 
@@ -226,6 +231,8 @@ namespace SharedClass.MivoLio
 
         public void DeleteTemplateSoundDetail(string room, string templateSoundID)
         {
+            templateSoundID = conn.ReplaceStringToSql(templateSoundID);
+            room = conn.ReplaceStringToSql(room);
             conn.PeldevioSqlCommand("DELETE FROM template_sound_detail WHERE template_id='" + templateSoundID + @"' AND room_code ='" + room + @"';");
         }
     }
