@@ -305,7 +305,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(searchPt))
                 {
                     sqlWhere = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(searchPt) + "%' ";
-                    groupBy = " group by q.category_name AND q.qnumber ";
+                    groupBy = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {

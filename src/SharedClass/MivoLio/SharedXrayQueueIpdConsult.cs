@@ -65,7 +65,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(search))
                 {
                     _whereQueueOld = " AND CONCAT(q.hn,q.an,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + "%' ";
-                    _groupBy = " group by q.category_name AND q.qnumber ";
+                    _groupBy = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
