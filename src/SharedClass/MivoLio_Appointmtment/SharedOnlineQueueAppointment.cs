@@ -245,7 +245,7 @@ namespace SharedClass.MivoLio_Appointmtment
                  @"
                 SELECT q.online_queue_id 
                 FROM online_queue q 
-                WHERE q.cid='" + cid + "' AND q.date_service ='" + dateService + "' AND q.docter_code ='"+ doctercode + "' " +
+                WHERE q.cid='" + cid + "' AND q.date_service ='" + dateService + "' AND q.docter_code ='"+ doctercode + "' AND q.status_visit_code='N' " +
                 "ORDER BY q.online_queue_id DESC LIMIT 1;", "online_queue_id");
                 conn.PeldevioSqlCommand("UPDATE online_queue SET status_visit_code='D' WHERE online_queue_id='" + oldid + "'; ");
                 if (!string.IsNullOrEmpty(conn.PeldevioSelectField(
