@@ -11,10 +11,10 @@ namespace SharedClass.His
         public void InsertOvstFinance(String vn, String pttype, String computerName)
         {
             String sql = @"INSERT INTO ovst_finance(vn,finance_status,department_type,check_pttype) VALUES(
-                '" + vn + @"',
+                '" + conn.ReplaceStringToSql(vn) + @"',
                 1,
                 'OPD',
-                '" + pttype + @"');";
+                '" + conn.ReplaceStringToSql(pttype) + @"');";
 
             conn.InsertTableHis(sql, computerName);
         }

@@ -75,7 +75,7 @@ namespace SharedClass.His
                     conn.dataSql = conn.HisGetDataSql(@"
                             SELECT p.* 
                             FROM pttype_service_charge p 
-                            WHERE p.pttype='" + pttype + @"' AND p.visit_type='O';
+                            WHERE p.pttype='" + conn.ReplaceStringToSql(pttype) + @"' AND p.visit_type='O';
                             ");
                 }
                 else
@@ -90,7 +90,7 @@ namespace SharedClass.His
                     conn.dataSql = conn.HisGetDataSql(@"
                         SELECT p.* 
                         FROM pttype_service_charge p 
-                        WHERE p.pttype='" + pttype + @"' AND visit_type='" + visitTypeIOY + @"';
+                        WHERE p.pttype='" + conn.ReplaceStringToSql(pttype) + @"' AND visit_type='" + visitTypeIOY + @"';
                         ");
                 }
 
