@@ -183,6 +183,8 @@ namespace PeldevioTests
             Func<string> list = () => string.Join(",", api.GetErQueuesByRoomCode(room).Select(q => q.QueueType + ":" + q.StatusId));
             Assert.Equal(category + "2:1," + category + "1:1", list());
             Assert.Equal(category + "2:1", WithLimit(1, list));
+            // A search lists every matching queue, one row each.
+            Assert.Equal(2, er.GetSharedErQueuesAllByRoomCode(room, category, "").Count);
 
             SharedErQueue found = api.GetSharedErQueueByHnOrQueueAndRoomCode(category + "1", room, false);
             Assert.Equal("นายหนึ่ง ทดสอบ", found.Fullname);
@@ -286,6 +288,7 @@ namespace PeldevioTests
             ApiXrayQueue api = new ApiXrayQueue();
             Func<string> list = () => string.Join(",", WithLimit(1000, api.GetXrayQueuesWait).Where(q => q.CategoryName == category).Select(q => q.QueueType + ":" + q.StatusId));
             Assert.Equal(category + "1:1," + category + "2:1", list());
+            Assert.Equal(2, new SharedXrayQueue().GetSharedXrayQueuesAll("", category).Count);
             string vn = api.GetXrayQueueByHnOrQueue(category + "1", false).Vn;
             Assert.True(new ApiXrayQueueCall().UpdateCallQueue(vn, room, "ช่อง 1").IsSuccessful);
             Assert.Equal("2", api.GetXrayQueueByVn(vn1).StatusId);

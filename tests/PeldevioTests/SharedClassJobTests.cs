@@ -88,6 +88,12 @@ namespace PeldevioTests
             Assert.Equal("นายทดสอบ คิว", byHn.Fullname);
             Assert.Equal("1", byHn.StatusId);
             Assert.Equal(hn, lab.GetLabQueueByHnOrQueue(category + "12", false).Hn);
+            // A surname with an apostrophe reaches the lab queue too.
+            string vn2 = Digits(12);
+            OpdQueue(vn2, Digits(7), room, category, 13);
+            conn.PeldevioSqlCommand("UPDATE opd_queue SET lname=@p1 WHERE vn=@p0;", vn2, "โอ'ไบรอัน");
+            lab.InsertSharedLabQueue(vn2, room, today, "09:31:00");
+            Assert.Equal("นายทดสอบ โอ'ไบรอัน", lab.GetSharedLabQueueByVn(vn2).Fullname);
         }
 
         [Fact]
@@ -122,6 +128,11 @@ namespace PeldevioTests
             Assert.Equal(cid, conn.HisSelectField("SELECT p.cid FROM patient p WHERE p.hn=@p0 AND p.fname='บัตร';", "cid", hn));
             Assert.Contains("'" + hn + "'", conn.HisSelectField("SELECT r.`sql` FROM replicate_log r WHERE r.client=@p0 AND r.`sql` LIKE 'INSERT INTO patient %';", "sql", computer));
             Assert.Equal("", new SharedHnLock().GetHn(hn).Hn);
+            // A card's subdistrict named like its district gets the subdistrict's code.
+            string chw = "T" + Digits(6);
+            conn.HisSqlCommand(@"INSERT INTO thaiaddress(chwpart,amppart,tmbpart,codetype,name) VALUES(@p0,'01','00','2','บางปะกง');
+                INSERT INTO thaiaddress(chwpart,amppart,tmbpart,codetype,name) VALUES(@p0,'01','03','3','บางปะกง');", chw);
+            Assert.Equal("03", new SharedThaiAddress().GetTambonCodeByName("ตำบลบางปะกง", chw, "01"));
         }
 
         [Fact]
@@ -262,6 +273,15 @@ namespace PeldevioTests
         }
 
         [Fact]
+        public void OnlineQueueCancelLeavesAServedVisitAsItIs()
+        {
+            string cid = "5" + Digits(12);
+            conn.PeldevioSqlCommand("INSERT INTO online_queue(cid,date_service,status_visit_code) VALUES(@p0,CURDATE(),'Y');", cid);
+            Assert.False(new SharedOnlineQueue().CancelQueueByCid(cid));
+            Assert.Equal("Y", conn.PeldevioSelectField("SELECT q.status_visit_code FROM online_queue q WHERE q.cid=@p0;", "status_visit_code", cid));
+        }
+
+        [Fact]
         public void PeldevioUserAddedLogsInWithItsPassword()
         {
             string username = "u" + Digits(8);
@@ -301,6 +321,15 @@ namespace PeldevioTests
             SharedXrayHead head = Assert.Single(new SharedXrayHead().GetSharedXrayHeadsAll(), h => h.Vn == vn);
             Assert.Equal(cid, head.Cid);
             Assert.Equal("020", head.DepartmentCode);
+        }
+
+        [Fact]
+        public void LabOrderDetailCountsOrdersAndConfirmed()
+        {
+            string number = Digits(8);
+            conn.HisSqlCommand("INSERT INTO lab_order(lab_order_number,lab_items_code,confirm) VALUES(@p0,1,'Y'),(@p0,2,'N');", number);
+            SharedLabOrder detail = new SharedLabOrder().GetStatusLabDetailByLabOrderNumber(number);
+            Assert.Equal(new[] { "2", "1", "1" }, new[] { detail.CountLabOrder, detail.CountLabNoConfirm, detail.CountLabConfirm });
         }
 
         [Fact]
