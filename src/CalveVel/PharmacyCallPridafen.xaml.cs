@@ -160,9 +160,16 @@ namespace CalveVel
         {
             SharedServiceClient.Peldevio.ApiClientService apiClientService = new SharedServiceClient.Peldevio.ApiClientService();
 
-            if (ServicePointCbo.SelectedIndex > 0)
+            try
             {
-                apiClientService.UpdateServiceName(COMPUTER_NAME, ServicePointCbo.SelectedItem.ToString());
+                if (ServicePointCbo.SelectedIndex > 0)
+                {
+                    apiClientService.UpdateServiceName(COMPUTER_NAME, ServicePointCbo.SelectedItem.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 

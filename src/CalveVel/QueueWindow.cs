@@ -146,9 +146,16 @@ namespace CalveVel
 
         protected void ServicePointCbo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (ServicePointCbo.SelectedIndex > 0)
+            try
             {
-                apiClientService.UpdateServiceName(ClassTod.ComputerName, ServicePointCbo.SelectedItem.ToString());
+                if (ServicePointCbo.SelectedIndex > 0)
+                {
+                    apiClientService.UpdateServiceName(ClassTod.ComputerName, ServicePointCbo.SelectedItem.ToString());
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
         }
 
