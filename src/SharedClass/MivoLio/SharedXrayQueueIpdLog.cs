@@ -60,7 +60,7 @@ namespace SharedClass.MivoLio
         public void Insert(string an,string hn,string ward,string xn,string category_name,string qnumber,string cid,string pname,
             string fname,string lname,string sex,string statusId,string statusOpenVn)
         {
-            if (string.IsNullOrEmpty(GetVn(an)))
+            if (string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT q.an FROM xray_queue_ipd_consult_log q WHERE q.an='" + EscapeSql(an) + "'; ", "an")))
             {
                 string _updateTime = "";
                 switch (statusId)
