@@ -12,6 +12,15 @@ namespace SharedClass.MivoLio
             return value == null ? null : MySqlHelper.EscapeString(value);
         }
 
+        private static string QuoteOrNull(string value)
+        {
+            if (value == null || string.Equals(value.Trim(), "NULL", System.StringComparison.OrdinalIgnoreCase))
+            {
+                return "NULL";
+            }
+            return "'" + MySqlHelper.EscapeString(value) + "'";
+        }
+
         public void InsertLog()
         {
             SharedXrayQueue sgq = new SharedXrayQueue();
@@ -91,7 +100,7 @@ namespace SharedClass.MivoLio
                     '{Escape(hn)}',
                     '{Escape(roomCode)}',
                     '{Escape(categoryName)}',
-                    {qnumber},
+                    {QuoteOrNull(qnumber)},
                     '{Escape(cid)}',
                     '{Escape(pname)}',
                     '{Escape(fname)}',
@@ -100,10 +109,10 @@ namespace SharedClass.MivoLio
                     '{Escape(date)}',
                     '{Escape(time)}',
                     '{Escape(visitTime)}',
-                    {statusId},
-                    {statusOpenVn},
-                    {timeCall},
-                    {timeSuccess});
+                    {QuoteOrNull(statusId)},
+                    {QuoteOrNull(statusOpenVn)},
+                    {QuoteOrNull(timeCall)},
+                    {QuoteOrNull(timeSuccess)});
                 ");
             }
         }
