@@ -39,7 +39,7 @@ namespace SharedClass.MivoLio
 
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.priority,t.type FROM xray_type t WHERE t.priority='" + id + "' AND t.room='" + room + "' LIMIT 1;");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.priority,t.type FROM xray_type t WHERE t.priority='" + conn.ReplaceStringToSql(id) + "' AND t.room='" + conn.ReplaceStringToSql(room) + "' LIMIT 1;");
 
                 foreach (System.Data.DataRow row in conn.dataSql.Rows)
                 {
