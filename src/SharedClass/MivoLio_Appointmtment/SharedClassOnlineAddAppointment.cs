@@ -106,7 +106,7 @@ namespace SharedClass.MivoLio_Appointmtment
         {
             string cc = "";
             // The lookup has no status_delete_menu filter, so a soft-deleted row for the same key
-            // is updated rather than duplicated, but its delete flag stays set.
+            // is updated rather than duplicated, and its delete flag is cleared.
             string id = conn.PeldevioSelectField("SELECT id FROM online_menu_details WHERE menu_id = '" + SqlText.Escape(menuId) + @"' AND menu_docter_id ='" + SqlText.Escape(menuDocterId) + @"' AND date ='" + SqlText.Escape(date) + @"';", "id");
             if (string.IsNullOrEmpty(id))
             {
@@ -125,12 +125,13 @@ namespace SharedClass.MivoLio_Appointmtment
             else
             {
                 // Matches by id, so all key columns are rewritten to the same values and only
-                // limited_number changes.
+                // limited_number and the delete flag change.
                 conn.PeldevioSqlCommand(@"UPDATE online_menu_details SET
                 menu_id = '" + SqlText.Escape(menuId) + @"', 
                 menu_docter_id = '" + SqlText.Escape(menuDocterId) + @"', 
                 date = '" + SqlText.Escape(date) + @"',
-                limited_number = '" + SqlText.Escape(limitedNumber) + @"'
+                limited_number = '" + SqlText.Escape(limitedNumber) + @"',
+                status_delete_menu = '0'
                 WHERE id = '" + SqlText.Escape(id) + "';");
 
                 if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT id FROM online_menu_details WHERE id = '" + SqlText.Escape(id) + @"' AND menu_docter_id ='" + SqlText.Escape(menuDocterId) + @"' AND date ='" + SqlText.Escape(date) + @"' LIMIT 1; ", "id")))
