@@ -39,8 +39,8 @@ namespace SharedClass.MivoLio_Appointmtment
             if (string.IsNullOrEmpty(id))
             {
                 
-                conn.PeldevioSqlCommand("INSERT INTO online_room_appointment(menu_name, room_code, date) " +
-                    "VALUES('" + menuName + "','" + roomCode + "',CURDATE());");
+                conn.PeldevioSqlCommand("INSERT INTO online_room_appointment(menu_id, menu_name, room_code, date) " +
+                    "VALUES('" + menuId + "','" + menuName + "','" + roomCode + "',CURDATE());");
                 
 
                 adminArticle.Message = "success";
@@ -129,7 +129,7 @@ namespace SharedClass.MivoLio_Appointmtment
                 if (status_qn == "1")
                 {
 
-                    sql = " AND (r.category_name IS NOT NULL OR r.category_name !='') ";
+                    sql = " AND (r.category_name IS NOT NULL AND r.category_name !='') ";
                 }
                 menuId = conn.ReplaceStringToSql(menuId);
                 conn.dataSql = conn.PeldevioGetDataSql(
