@@ -468,7 +468,7 @@ namespace SharedClass.MivoLio
                     string countQueueWait = "0";
                     if (dr["status_id"].ToString() == "1")
                     {
-                        countQueueWait = CountGenQueueWaitByVn(dr["_time"].ToString(), dr["qnumber"].ToString(), dr["_visit_time"].ToString());
+                        countQueueWait = CountGenQueueWaitByVn(dr["room_code"].ToString(), dr["priority"].ToString(), dr["_time"].ToString(), dr["qnumber"].ToString(), dr["_visit_time"].ToString());
                     }
 
                     sharedXrayQueue.Hn = dr["hn"].ToString();
@@ -932,7 +932,7 @@ namespace SharedClass.MivoLio
                     string countQueueWait = "0";
                     if (dr["status_id"].ToString() == "1")
                     {
-                        countQueueWait = CountGenQueueWaitByVn(dr["_time"].ToString(), dr["qnumber"].ToString(), dr["_visit_time"].ToString());
+                        countQueueWait = CountGenQueueWaitByVn(dr["room_code"].ToString(), dr["priority"].ToString(), dr["_time"].ToString(), dr["qnumber"].ToString(), dr["_visit_time"].ToString());
                     }
 
                     sharedXrayQueue.Id = dr["id"].ToString();
@@ -960,15 +960,16 @@ namespace SharedClass.MivoLio
             return sharedXrayQueue;
         }
 
-        public string CountGenQueueWaitByVn(string time, string qnumber, string visitTime)
+        public string CountGenQueueWaitByVn(string roomCode, string priority, string time, string qnumber, string visitTime)
         {
             return conn.PeldevioSelectField(@"
                     SELECT COUNT(*) AS cc
                     FROM xray_gen_queue q 
-                    WHERE q.status_id='1' AND q.date=CURDATE()
-                    AND (q.time < '" + time + @"' 
-                    OR (q.time='" + time + "' AND q.qnumber < '" + qnumber + @"')
-                    OR (q.time='" + time + "' AND q.qnumber = '" + qnumber + "' AND q.visit_time<'" + visitTime + @"')
+                    WHERE q.status_id='1' AND q.date=CURDATE() AND q.room_code='" + conn.ReplaceStringToSql(roomCode) + @"'
+                    AND (q.priority < '" + priority + @"' 
+                    OR (q.priority='" + priority + "' AND q.time < '" + time + @"')
+                    OR (q.priority='" + priority + "' AND q.time='" + time + "' AND q.qnumber < '" + qnumber + @"')
+                    OR (q.priority='" + priority + "' AND q.time='" + time + "' AND q.qnumber = '" + qnumber + "' AND q.visit_time<'" + visitTime + @"')
                     );", "cc");
         }
 
