@@ -743,7 +743,7 @@ namespace SharedClass.MivoLio
                     string countQueueWait = "0";
                     if (row["status_id"].ToString() == "1")
                     {
-                        countQueueWait = CountGenQueueWaitByVn(row["_time"].ToString(),
+                        countQueueWait = CountGenQueueWaitByVn(row["room_code"].ToString(), row["priority"].ToString(), row["_time"].ToString(),
                             row["qnumber"].ToString(), row["_visit_time"].ToString());
                     }
                     data.Id = row["id"].ToString();
@@ -898,15 +898,16 @@ namespace SharedClass.MivoLio
             return ret;
         }
 
-        public string CountGenQueueWaitByVn(string time, string qnumber, string visitTime)
+        public string CountGenQueueWaitByVn(string roomCode, string priority, string time, string qnumber, string visitTime)
         {
             string ret = conn.PeldevioSelectField(@"
                     SELECT COUNT(*) AS cc
                     FROM lab_gen_queue q 
-                    WHERE q.status_id='1' AND q.date=CURDATE()
-                    AND (q.time < '" + time + @"' 
-                    OR (q.time='" + time + @"' AND q.qnumber < '" + qnumber + @"')
-                    OR (q.time='" + time + @"' AND q.qnumber = '" + qnumber + @"' AND q.visit_time<'" + visitTime + @"')
+                    WHERE q.status_id='1' AND q.date=CURDATE() AND q.room_code='" + conn.ReplaceStringToSql(roomCode) + @"'
+                    AND (q.priority < '" + priority + @"' 
+                    OR (q.priority='" + priority + @"' AND q.time < '" + time + @"')
+                    OR (q.priority='" + priority + @"' AND q.time='" + time + @"' AND q.qnumber < '" + qnumber + @"')
+                    OR (q.priority='" + priority + @"' AND q.time='" + time + @"' AND q.qnumber = '" + qnumber + @"' AND q.visit_time<'" + visitTime + @"')
                     );", "cc");
             return ret;
         }
@@ -1269,7 +1270,7 @@ namespace SharedClass.MivoLio
                     string countQueueWait = "0";
                     if (row["status_id"].ToString() == "1")
                     {
-                        countQueueWait = CountGenQueueWaitByVn(row["_time"].ToString(),
+                        countQueueWait = CountGenQueueWaitByVn(row["room_code"].ToString(), row["priority"].ToString(), row["_time"].ToString(),
                             row["qnumber"].ToString(), row["_visit_time"].ToString());
                     }
                     data.Id = row["id"].ToString();
