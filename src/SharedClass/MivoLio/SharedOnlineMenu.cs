@@ -234,7 +234,7 @@ namespace SharedClass.MivoLio
                 String condistionSystem = "";
                 if (statusSystemNameQueue == "1")
                 {
-                    condistionSystem = " AND (r.category_name IS NOT NULL OR r.category_name !='') ";
+                    condistionSystem = " AND (r.category_name IS NOT NULL AND r.category_name !='') ";
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(""
                     +"\r\n                    SELECT o.*,r.room_name,r.category_name "
