@@ -252,6 +252,7 @@ namespace PeldevioTests
             new SharedLabQueue().InsertSharedLabQueue(vn, room, today, "08:00:00");
             conn.PeldevioSqlCommand("INSERT INTO lab_type(room,type,name,priority) VALUES(@p0,@p1,'เจาะเลือด',1);", room, type);
             Assert.Equal("", new SharedLabQueue().InsertLabGenQueue(vn, "1", room));
+            conn.PeldevioSqlCommand("INSERT INTO lab_gen_queue(vn,room_code,qnumber,date,time,visit_time,status_id,priority) VALUES(@p0,@p1,1,CURDATE(),'00:00:00','00:00:00',1,1);", Digits(12), "O" + room);
 
             Assert.Contains(new ApiRoom().GetLabRoom(), r => r.RoomCode == room);
             ChooseRoom(room);
@@ -261,6 +262,7 @@ namespace PeldevioTests
             Assert.Equal(type + conn.GetFormatQnumber("1"), row.QueueType);
             Assert.Single(api.GetSharedLabQueueWaitByRoomAndType(room, type, hn));
             SharedLabQueue item = api.GetSharedLabQueueByVn(row.Vn, row.Id);
+            Assert.Equal("0", item.CountQueueWait);
             Assert.True(new ApiLabQueueCall().UpdateCallGenQueue(item.Vn, room, room, "ช่อง 1", item.Id).IsSuccessful);
             Assert.Equal("2", api.GetSharedLabQueueByVn(vn, row.Id).StatusId);
             Assert.Equal(vn, Assert.Single(new SharedLabQueueCall().GetQueueGenCallByRoomCode(room, "")).Vn);
@@ -310,6 +312,7 @@ namespace PeldevioTests
             XrayQueue(vn, hn, category, 4);
             conn.PeldevioSqlCommand("INSERT INTO xray_type(room,type,name,priority) VALUES(@p0,@p1,'ปอด',1);", room, type);
             Assert.Equal("", new SharedXrayQueue().InsertXrayGenQueue(vn, "1", room));
+            conn.PeldevioSqlCommand("INSERT INTO xray_gen_queue(vn,room_code,qnumber,date,time,visit_time,status_id,priority) VALUES(@p0,@p1,1,CURDATE(),'00:00:00','00:00:00',1,1);", Digits(12), "O" + room);
 
             Assert.Contains(new ApiRoom().GetXrayRoom(), r => r.RoomCode == room);
             ChooseRoom(room);
@@ -319,6 +322,7 @@ namespace PeldevioTests
             Assert.Equal(type + conn.GetFormatQnumber("1"), row.QueueType);
             Assert.Single(api.GetSharedXrayQueueWaitByRoomAndType(room, type, hn));
             SharedXrayQueue item = api.GetSharedXrayQueueByVn(row.Vn, row.Id);
+            Assert.Equal("0", item.CountQueueWait);
             Assert.True(new ApiXrayQueueCall().UpdateCallGenQueue(item.Vn, room, room, "ช่อง 1", item.Id).IsSuccessful);
             Assert.Equal("2", api.GetSharedXrayQueueByVn(vn, row.Id).StatusId);
             Assert.True(api.UpdateGenQueueStatusId(vn, room, "4", row.Id).IsSuccessful);

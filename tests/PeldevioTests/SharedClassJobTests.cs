@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using SharedClass;
 using SharedClass.His;
 using SharedClass.MivoLio;
+using SharedClass.MivoLio_Appointmtment;
 using SharedClass.PeldevioSetting;
 using SharedClass.TdxPassRecord;
 using SharedClass.Util.ProcessUtils;
@@ -279,6 +280,14 @@ namespace PeldevioTests
             conn.PeldevioSqlCommand("INSERT INTO online_queue(cid,date_service,status_visit_code) VALUES(@p0,CURDATE(),'Y');", cid);
             Assert.False(new SharedOnlineQueue().CancelQueueByCid(cid));
             Assert.Equal("Y", conn.PeldevioSelectField("SELECT q.status_visit_code FROM online_queue q WHERE q.cid=@p0;", "status_visit_code", cid));
+        }
+
+        [Fact]
+        public void OnlineRoomAppointmentIsSavedUnderItsMenuId()
+        {
+            string menuId = Digits(8), room = "R" + Digits(6);
+            Assert.Equal("success", new SharedOnlineRoomAppointment().InserOnlineRoomAppointment(menuId, "นัดตรวจ", room).Message);
+            Assert.Equal(room, new SharedOnlineRoomAppointment().GetOnlineRoomAppointmentBymenuId(menuId).RoomCode);
         }
 
         [Fact]
