@@ -1,4 +1,4 @@
--- HIS database (MariaDB): the tables and columns that SharedClass reads and writes through the His* methods of SharedConnectData, with the reference rows the jobs need.
+-- HIS database (MariaDB): the tables and columns that SharedClass reads and writes through the His* methods of SharedConnectData, with the reference rows the program needs.
 CREATE TABLE clinic (
   clinic VARCHAR(255),
   name VARCHAR(255),

@@ -1,5 +1,5 @@
 -- Queue database ("Peldevio", MariaDB): the tables and columns the client code uses, the functions its SQL calls,
--- and the reference rows the jobs need. Load into an empty database: mariadb peldevio < db/peldevio.sql
+-- and the reference rows the program needs. Load into an empty database: mariadb peldevio < db/peldevio.sql
 
 -- GET_NUMBER(name) hands out 1, 2, 3... per name (queue numbers per day and category).
 CREATE TABLE get_number (

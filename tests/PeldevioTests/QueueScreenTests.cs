@@ -15,8 +15,8 @@ using static PeldevioTests.SharedClassJobTests;
 
 namespace PeldevioTests
 {
-    // JOBS.md items 1-8 and 15: each screen's calls in its order, from SelectQueue to its windows, through the
-    // service stand-in (or SharedClass where the screen calls it); then the client's error paths.
+    // Each queue screen's calls in its order, from SelectQueue to its windows, through the service stand-in (or
+    // SharedClass where the screen calls it), and the database check; then the client's error paths.
     public class QueueScreenTests
     {
         private SharedConnectData conn = new SharedConnectData();
@@ -79,7 +79,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job1SelectQueueListsSystemsAndSavesTheChoiceForThisComputer()
+        public void SelectQueueListsSystemsAndSavesTheChoiceForThisComputer()
         {
             Assert.True(new ApiCheckConnect().GetSharedDataCheckConnect().Status);
             Assert.Equal("00000", new ApiOpdConfig().OpdConfigGetHospital().HospitalCode);
@@ -94,7 +94,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job2OpdQueueListsTemplateQueuesAndCallsWaitsAndFinishesThem()
+        public void OpdQueueListsTemplateQueuesAndCallsWaitsAndFinishesThem()
         {
             string category = "C" + Digits(6), room = NewRoom(category), vn1 = Digits(12), vn2 = Digits(12), hn1 = Digits(7), templateName;
             OpdQueue(vn1, hn1, room, category, 1);
@@ -132,7 +132,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job3OpdDiagRoomListsItsPatientsMarksAppointmentsAndCallsNextThenByVisit()
+        public void OpdDiagRoomListsItsPatientsMarksAppointmentsAndCallsNextThenByVisit()
         {
             string category = "D" + Digits(6), room = NewRoom(category), vn1 = Digits(12), vn2 = Digits(12), templateName;
             OpdQueue(vn1, Digits(7), room, category, 1);
@@ -167,7 +167,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job4ErQueueCallsByQueueNumberAndHnWaitsTheLockedVisitAndFinishes()
+        public void ErQueueCallsByQueueNumberAndHnWaitsTheLockedVisitAndFinishes()
         {
             string category = "E" + Digits(6), room = NewRoom(category, er: true), vn1 = Digits(12), vn2 = Digits(12), hn2 = Digits(7);
             SharedErQueue er = new SharedErQueue();
@@ -217,7 +217,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job5LabQueueCallsToTheChosenRoomWaitsAndFinishes()
+        public void LabQueueCallsToTheChosenRoomWaitsAndFinishes()
         {
             string category = "L" + Digits(6), room = NewRoom(category, lab: true), vn1 = Digits(12), vn2 = Digits(12), hn2 = Digits(7);
             OpdQueue(vn1, Digits(7), room, category, 1);
@@ -245,7 +245,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job6LabGenQueueListsTheRoomsTypeQueuesAndCallsWaitsAndFinishesById()
+        public void LabGenQueueListsTheRoomsTypeQueuesAndCallsWaitsAndFinishesById()
         {
             string category = "G" + Digits(6), room = NewRoom(category, lab: true), type = "K" + Digits(5), vn = Digits(12), hn = Digits(7);
             OpdQueue(vn, hn, room, category, 3);
@@ -279,7 +279,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job7XrayQueueCallsToTheChosenRoomWaitsAndFinishes()
+        public void XrayQueueCallsToTheChosenRoomWaitsAndFinishes()
         {
             string category = "X" + Digits(6), room = NewRoom(category, xray: true), vn1 = Digits(12), vn2 = Digits(12), hn2 = Digits(7);
             XrayQueue(vn1, Digits(7), category, 1);
@@ -306,7 +306,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job8XrayGenQueueListsTheRoomsTypeQueuesAndCallsWaitsAndFinishesById()
+        public void XrayGenQueueListsTheRoomsTypeQueuesAndCallsWaitsAndFinishesById()
         {
             string category = "Y" + Digits(6), room = NewRoom(category, xray: true), type = "Z" + Digits(5), vn = Digits(12), hn = Digits(7);
             XrayQueue(vn, hn, category, 4);
@@ -332,7 +332,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job15DatabaseCheckIsTrueWithTheDatabaseUpAndFalseWithItDown()
+        public void DatabaseCheckIsTrueWithTheDatabaseUpAndFalseWithItDown()
         {
             Type connectData = Assembly.Load("CalveVel").GetType("CalveVel.Peldevio.ConnectData", true);
             Func<bool> check = () => (bool)connectData.GetMethod("CheckDBPeldevioConn").Invoke(Activator.CreateInstance(connectData, true), null);

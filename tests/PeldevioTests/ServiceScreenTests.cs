@@ -12,8 +12,8 @@ using static PeldevioTests.SharedClassJobTests;
 
 namespace PeldevioTests
 {
-    // JOBS.md items 9-14: each screen's calls in its order through the service stand-in (or SharedClass where the
-    // screen calls it); items 16-17: the HIS look-ups and the report form items over the service.
+    // Each screen's calls in its order through the service stand-in (or SharedClass where the screen calls it);
+    // then the HIS look-ups and the report form items over the service.
     public class ServiceScreenTests
     {
         private SharedConnectData conn = new SharedConnectData();
@@ -57,7 +57,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job9FinanceQueueCallsByQueueNumberAndHnWaitsAndFinishes()
+        public void FinanceQueueCallsByQueueNumberAndHnWaitsAndFinishes()
         {
             string category = "F" + Digits(6), room = NewRoom("finance_room", category), vn1 = Digits(12), vn2 = Digits(12), hn2 = Digits(7);
             Queue("finance_queue", vn1, Digits(7), room, category, 1);
@@ -83,7 +83,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job10PharmacyQueueCallsByPaddedQueueNumberAndHnInTheRoomWaitsAndFinishes()
+        public void PharmacyQueueCallsByPaddedQueueNumberAndHnInTheRoomWaitsAndFinishes()
         {
             string category = "P" + Digits(6), room = NewRoom("rx_room", category), vn1 = Digits(12), vn2 = Digits(12), hn2 = Digits(7);
             Queue("pharmacy_queue", vn1, Digits(7), room, category, 1);
@@ -112,7 +112,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job10NkAndTelbeTiaListsShowTheChosenRoomsQueuesOnly()
+        public void NkAndTelbeTiaListsShowTheChosenRoomsQueuesOnly()
         {
             string category = "N" + Digits(6), room1 = NewRoom("rx_room", category), room2 = NewRoom("rx_room", category), vn1 = Digits(12), vn2 = Digits(12);
             Queue("pharmacy_queue", vn1, Digits(7), room1, category, 1);
@@ -135,7 +135,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job10PharmacyGenQueueListsTheRoomsTypesAndCallsWaitsAndFinishes()
+        public void PharmacyGenQueueListsTheRoomsTypesAndCallsWaitsAndFinishes()
         {
             string category = "G" + Digits(6), room = NewRoom("rx_room", category), vn = Digits(12), hn = Digits(7);
             Queue("pharmacy_queue_genq", vn, hn, room, category, 5);
@@ -156,7 +156,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job11PridafenCallFindsEachBoxByHnOrQueueNumberAndCallsItToTheCounter()
+        public void PridafenCallFindsEachBoxByHnOrQueueNumberAndCallsItToTheCounter()
         {
             string category = "D" + Digits(6), room = NewRoom("rx_room", category), vn1 = Digits(12), vn2 = Digits(12), hn1 = Digits(7);
             Queue("pharmacy_queue_pridafen", vn1, hn1, room, category, 7);
@@ -178,7 +178,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job12DentalScreeningCallsWaitsSendsToADentalRoomAndFinishes()
+        public void DentalScreeningCallsWaitsSendsToADentalRoomAndFinishes()
         {
             string category = "S" + Digits(6), room = NewRoom("dental_room", category), vn1 = Digits(12), vn2 = Digits(12), hn2 = Digits(7);
             OpdQueue(vn1, Digits(7), room, category, 1);
@@ -206,7 +206,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job13DentalDiagRoomIsRestoredForThisComputerAndCallsWaitsAndFinishes()
+        public void DentalDiagRoomIsRestoredForThisComputerAndCallsWaitsAndFinishes()
         {
             string category = "T" + Digits(6), room = NewRoom("dental_room", category), vn1 = Digits(12), vn2 = Digits(12), hn2 = Digits(7);
             OpdQueue(vn1, Digits(7), room, category, 1);
@@ -234,7 +234,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job14OtherQueueCallsATicketThenTheNextWhichFinishesTheFirstThenWaitsAndFinishes()
+        public void OtherQueueCallsATicketThenTheNextWhichFinishesTheFirstThenWaitsAndFinishes()
         {
             string room = "R" + Digits(7);
             Room(room, "O");
@@ -260,7 +260,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job16HisLookUpsOverTheServiceReadThePatientsVisitRows()
+        public void HisLookUpsOverTheServiceReadThePatientsVisitRows()
         {
             string hn = Digits(7), cid = "1" + Digits(12), vn = Digits(12), pc = "C" + Digits(8), login = "u" + Digits(8);
             Patient(hn, cid);
@@ -292,7 +292,7 @@ namespace PeldevioTests
         }
 
         [Fact]
-        public void Job17ReportFormItemsComeFromTheServiceReportLinkOnly()
+        public void ReportFormItemsComeFromTheServiceReportLinkOnly()
         {
             string shipped = conn.PeldevioSelectField("SELECT list FROM system_setting WHERE setting_name='service_report';", "list");
             try

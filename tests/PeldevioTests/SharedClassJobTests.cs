@@ -14,7 +14,7 @@ using Xunit;
 
 namespace PeldevioTests
 {
-    // JOBS.md items 18-27: each job's SharedClass methods end to end on rows the test makes, then the rules they rest on.
+    // Each library job's SharedClass methods end to end on rows the test makes, then the rules they rest on.
     public class SharedClassJobTests
     {
         private SharedConnectData conn = new SharedConnectData();
