@@ -16,7 +16,7 @@ namespace PeldevioService
 {
     class Program
     {
-        static object V(Action action)
+        static object Run(Action action)
         {
             action();
             return null;
@@ -25,164 +25,164 @@ namespace PeldevioService
         /// <summary>
         /// Form items of the report service for one form design, from form_items.json beside the program.
         /// </summary>
-        static IEnumerable<JObject> FormItems(Func<string, string> a)
+        static IEnumerable<JObject> FormItems(Func<string, string> arg)
         {
             return JArray.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "form_items.json")))
-                .Children<JObject>().Where(i => (string)i["FormDesignId"] == a("formDesignId"));
+                .Children<JObject>().Where(i => (string)i["FormDesignId"] == arg("formDesignId"));
         }
 
         /// <summary>
-        /// Path as the client calls it, to the SharedClass call that answers it; a() reads a query or body value.
+        /// Path as the client calls it, to the SharedClass call that answers it; arg() reads a query or body value.
         /// </summary>
         static readonly Dictionary<string, Func<Func<string, string>, object>> Api = new Dictionary<string, Func<Func<string, string>, object>>(StringComparer.OrdinalIgnoreCase)
         {
             // HIS
-            ["api/GetCountMedByVn"] = a => new SharedOpitemrece().GetCountMedByVn(a("vn")),
-            ["api/GetVnStatByVn"] = a => new SharedVnStat().GetVnStatByVn(a("vn")),
-            ["OpdConfigGetHospital"] = a => new SharedOpdConfig().GetHospiatal(),
-            ["api/GetOappByVn"] = a => new SharedOapp().GetOappByVn(a("vn")),
-            ["api/GetOappiByOappId"] = a => new SharedOapp().GetSharedOappByOappId(a("oappId")),
-            ["api/GetSharedSlotOappByVn"] = a => new SharedOapp().GetSharedSlotOappByVn(a("vn")),
-            ["api/VnLockGetVnByComputerName"] = a => new SharedVnLock().GetVnByComputerName(a("computerName")),
-            ["api/GetVnCallQueueByComputerName"] = a => new SharedRxOperator().GetVnCallQueueByComputerName(a("computerName"), a("rxOperatorId")),
-            ["api/PatientGetPatientByHn"] = a => new SharedPatient().GetSharedPatientByHn(a("hn")),
-            ["api/GetSharedPatientByHnOrCid"] = a => new SharedPatient().GetSharedPatientByHnOrCid(a("search")),
-            ["api/GetHnDigit"] = a => new SharedSysVar().GetHnDigit(),
-            ["api/GetVnAscByHn"] = a => new SharedOvst().GetVnAscByHn(a("hn")),
-            ["GetOvstByVn"] = a => new SharedOvst().GetSharedOvstByVn(a("vn")),
+            ["api/GetCountMedByVn"] = arg => new SharedOpitemrece().GetCountMedByVn(arg("vn")),
+            ["api/GetVnStatByVn"] = arg => new SharedVnStat().GetVnStatByVn(arg("vn")),
+            ["OpdConfigGetHospital"] = arg => new SharedOpdConfig().GetHospiatal(),
+            ["api/GetOappByVn"] = arg => new SharedOapp().GetOappByVn(arg("vn")),
+            ["api/GetOappiByOappId"] = arg => new SharedOapp().GetSharedOappByOappId(arg("oappId")),
+            ["api/GetSharedSlotOappByVn"] = arg => new SharedOapp().GetSharedSlotOappByVn(arg("vn")),
+            ["api/VnLockGetVnByComputerName"] = arg => new SharedVnLock().GetVnByComputerName(arg("computerName")),
+            ["api/GetVnCallQueueByComputerName"] = arg => new SharedRxOperator().GetVnCallQueueByComputerName(arg("computerName"), arg("rxOperatorId")),
+            ["api/PatientGetPatientByHn"] = arg => new SharedPatient().GetSharedPatientByHn(arg("hn")),
+            ["api/GetSharedPatientByHnOrCid"] = arg => new SharedPatient().GetSharedPatientByHnOrCid(arg("search")),
+            ["api/GetHnDigit"] = arg => new SharedSysVar().GetHnDigit(),
+            ["api/GetVnAscByHn"] = arg => new SharedOvst().GetVnAscByHn(arg("hn")),
+            ["GetOvstByVn"] = arg => new SharedOvst().GetSharedOvstByVn(arg("vn")),
             // The client reads one visit: the first of the day.
-            ["GetVnAllByHn"] = a => new SharedOvst().GetVnAllByHn(a("hn")).FirstOrDefault() ?? new SharedOvst(),
+            ["GetVnAllByHn"] = arg => new SharedOvst().GetVnAllByHn(arg("hn")).FirstOrDefault() ?? new SharedOvst(),
             // Settings, rooms, templates
-            ["api/SystemSettingGetSystemSettingAll"] = a => new SharedSystemSetting().GetSharedSystemSettingAll(),
-            ["api/GetStatus"] = a => new SharedSystemSetting().GetStatus(a("settingName")),
-            ["api/GetList"] = a => new SharedSystemSetting().GetList(a("settingName")),
-            ["api/GetPharmacySystem"] = a => new SharedSystemSetting().GetPharmacySystemId(),
-            ["api/TemplateServiceRoomGetCategoryNameByTemplateServiceId"] = a => new SharedTemplateServiceRoom().GetTemplateServiceRoomGetCategoryNameByTemplateServiceId(a("templateServiceId")),
-            ["api/TemplateServiceRoomGetRoomCodeByTemplateServiceId"] = a => new SharedTemplateServiceRoom().GetTemplateServiceRoomGetRoomCodeByTemplateServiceId(a("templateServiceId")),
-            ["api/SystemQueueGetSystemQueuesAll"] = a => new SharedSystemQueue().GetSharedSystemQueuesAll(),
-            ["api/RoomGetErRoom"] = a => new SharedRoom().GetErRoom(),
-            ["api/RoomGetLabRoom"] = a => new SharedRoom().GetLabRoom(),
-            ["api/RoomGetLabStatus"] = a => new SharedRoom().GetLabStatus(),
-            ["api/RoomGetXrayRoom"] = a => new SharedRoom().GetXrayRoom(),
-            ["api/RoomGetXrayStatus"] = a => new SharedRoom().GetXrayStatus(),
-            ["api/RoomGetFinanceRoom"] = a => new SharedRoom().GetFinanceRoom(),
-            ["api/RoomGetPharmacyRoom"] = a => new SharedRoom().GetPharmacyRoom(),
-            ["api/RoomGetRoomByRoomName"] = a => new SharedRoom().GetRoomByRoomName(a("roomName")),
-            ["api/GetRoomDental"] = a => new SharedRoom().GetRoomDental(),
-            ["api/GetRoomAll"] = a => new SharedRoom().GetRoomAll(),
-            ["api/RoomGetTypeLabRoom"] = a => new SharedRoom().GetTypeLabRoom(a("roomCode")),
-            ["api/RoomGetTypeXrayRoom"] = a => new SharedRoom().GetTypeXrayRoom(a("roomCode")),
-            ["api/TemplateServiceBtnGetTemplateServiceBtnsByTemplateServiceId"] = a => new SharedTemplateServiceBtn().GetTemplateServiceBtnsByTemplateServiceId(a("templateServiceId")),
-            ["GetRoomDiags"] = a => new SharedRoomDiag().GetRoomDiags(a("templateId")),
-            ["api/ServicePointGetServiePointByRoomCode"] = a => new SharedServicePoint().GetServiePointByRoomCode(a("roomCode")),
-            ["api/StatusGetPharmacyStatus"] = a => new SharedServicePoint().GetPharmacyStatus(),
-            ["api/TemplateServiceGetTemplateServicesAll"] = a => new SharedTemplateService().GetTemplateServicesAll(),
-            ["api/TemplateServiceGetTemplateServiceByTemplateName"] = a => new SharedTemplateService().GetTemplateServiceByTemplateName(a("templateName")),
-            ["api/GetRoomDentals"] = a => new SharedRoomDental().GetRoomDentals(a("roomCode")),
-            ["api/GetRoomDentalAll"] = a => new SharedRoomDental().GetRoomDentalAll(),
-            ["api/GetPriorityRxByPharmacyConditionId"] = a => new SharedPriorityRx().GetPriorityRxByPharmacyConditionId(a("pharmacyConditionId")),
-            ["GetPriorityRxes"] = a => new SharedPriorityRx().GetPriorityRxesAll(),
-            ["GetPriorityRxByPharmacyRoomCode"] = a => new SharedPriorityRx().GetPriorityRxesAllByRoomCode(a("roomCode")),
-            ["api/GetPriorityRxByPharmacyConditionIdAndRoomCode"] = a => new SharedPriorityRx().GetPriorityRxByPharmacyConditionIdAndRoomCode(a("pharmacyConditionId"), a("roomCode")),
-            ["api/CheckConnectGetSharedDataCheckConnect"] = a => new SharedDataCheckConnect().GetSharedDataCheckConnect(),
+            ["api/SystemSettingGetSystemSettingAll"] = arg => new SharedSystemSetting().GetSharedSystemSettingAll(),
+            ["api/GetStatus"] = arg => new SharedSystemSetting().GetStatus(arg("settingName")),
+            ["api/GetList"] = arg => new SharedSystemSetting().GetList(arg("settingName")),
+            ["api/GetPharmacySystem"] = arg => new SharedSystemSetting().GetPharmacySystemId(),
+            ["api/TemplateServiceRoomGetCategoryNameByTemplateServiceId"] = arg => new SharedTemplateServiceRoom().GetTemplateServiceRoomGetCategoryNameByTemplateServiceId(arg("templateServiceId")),
+            ["api/TemplateServiceRoomGetRoomCodeByTemplateServiceId"] = arg => new SharedTemplateServiceRoom().GetTemplateServiceRoomGetRoomCodeByTemplateServiceId(arg("templateServiceId")),
+            ["api/SystemQueueGetSystemQueuesAll"] = arg => new SharedSystemQueue().GetSharedSystemQueuesAll(),
+            ["api/RoomGetErRoom"] = arg => new SharedRoom().GetErRoom(),
+            ["api/RoomGetLabRoom"] = arg => new SharedRoom().GetLabRoom(),
+            ["api/RoomGetLabStatus"] = arg => new SharedRoom().GetLabStatus(),
+            ["api/RoomGetXrayRoom"] = arg => new SharedRoom().GetXrayRoom(),
+            ["api/RoomGetXrayStatus"] = arg => new SharedRoom().GetXrayStatus(),
+            ["api/RoomGetFinanceRoom"] = arg => new SharedRoom().GetFinanceRoom(),
+            ["api/RoomGetPharmacyRoom"] = arg => new SharedRoom().GetPharmacyRoom(),
+            ["api/RoomGetRoomByRoomName"] = arg => new SharedRoom().GetRoomByRoomName(arg("roomName")),
+            ["api/GetRoomDental"] = arg => new SharedRoom().GetRoomDental(),
+            ["api/GetRoomAll"] = arg => new SharedRoom().GetRoomAll(),
+            ["api/RoomGetTypeLabRoom"] = arg => new SharedRoom().GetTypeLabRoom(arg("roomCode")),
+            ["api/RoomGetTypeXrayRoom"] = arg => new SharedRoom().GetTypeXrayRoom(arg("roomCode")),
+            ["api/TemplateServiceBtnGetTemplateServiceBtnsByTemplateServiceId"] = arg => new SharedTemplateServiceBtn().GetTemplateServiceBtnsByTemplateServiceId(arg("templateServiceId")),
+            ["GetRoomDiags"] = arg => new SharedRoomDiag().GetRoomDiags(arg("templateId")),
+            ["api/ServicePointGetServiePointByRoomCode"] = arg => new SharedServicePoint().GetServiePointByRoomCode(arg("roomCode")),
+            ["api/StatusGetPharmacyStatus"] = arg => new SharedServicePoint().GetPharmacyStatus(),
+            ["api/TemplateServiceGetTemplateServicesAll"] = arg => new SharedTemplateService().GetTemplateServicesAll(),
+            ["api/TemplateServiceGetTemplateServiceByTemplateName"] = arg => new SharedTemplateService().GetTemplateServiceByTemplateName(arg("templateName")),
+            ["api/GetRoomDentals"] = arg => new SharedRoomDental().GetRoomDentals(arg("roomCode")),
+            ["api/GetRoomDentalAll"] = arg => new SharedRoomDental().GetRoomDentalAll(),
+            ["api/GetPriorityRxByPharmacyConditionId"] = arg => new SharedPriorityRx().GetPriorityRxByPharmacyConditionId(arg("pharmacyConditionId")),
+            ["GetPriorityRxes"] = arg => new SharedPriorityRx().GetPriorityRxesAll(),
+            ["GetPriorityRxByPharmacyRoomCode"] = arg => new SharedPriorityRx().GetPriorityRxesAllByRoomCode(arg("roomCode")),
+            ["api/GetPriorityRxByPharmacyConditionIdAndRoomCode"] = arg => new SharedPriorityRx().GetPriorityRxByPharmacyConditionIdAndRoomCode(arg("pharmacyConditionId"), arg("roomCode")),
+            ["api/CheckConnectGetSharedDataCheckConnect"] = arg => new SharedDataCheckConnect().GetSharedDataCheckConnect(),
             // Client service (per computer)
-            ["api/ClientServiceGetClientServiceByComputerName"] = a => new SharedClientService().GetClientServiceByComputerName(a("computerName")),
-            ["api/ClientServiceGetClientServiceDentalByComputerName"] = a => new SharedClientService().GetClientServiceDentalByComputerName(a("computerName")),
-            ["api/ClientServiceUpdateRoomCode"] = a => V(() => new SharedClientService().UpdateRoomCode(a("computerName"), a("roomCode"))),
-            ["api/ClientServiceUpdateServiceName"] = a => V(() => new SharedClientService().UpdateServiceName(a("computerName"), a("serviceName"))),
-            ["api/ClientServiceUpdateServiceQueueId"] = a => V(() => new SharedClientService().UpdateServiceQueueId(a("computerName"), a("serviceQueueId"))),
-            ["api/ClientServiceUpdateTemplateServiceId"] = a => V(() => new SharedClientService().UpdateTemplateServiceId(a("computerName"), a("templateServiceId"))),
-            ["api/ClientServiceUpdateUseHn"] = a => V(() => new SharedClientService().UpdateUseHn(a("computerName"), bool.Parse(a("useHn")))),
-            ["api/ClientServicePutUpdateRoomDiagId"] = a => V(() => new SharedClientService().UpdateRoomDiagId(a("computerName"), a("roomDiagId"))),
+            ["api/ClientServiceGetClientServiceByComputerName"] = arg => new SharedClientService().GetClientServiceByComputerName(arg("computerName")),
+            ["api/ClientServiceGetClientServiceDentalByComputerName"] = arg => new SharedClientService().GetClientServiceDentalByComputerName(arg("computerName")),
+            ["api/ClientServiceUpdateRoomCode"] = arg => Run(() => new SharedClientService().UpdateRoomCode(arg("computerName"), arg("roomCode"))),
+            ["api/ClientServiceUpdateServiceName"] = arg => Run(() => new SharedClientService().UpdateServiceName(arg("computerName"), arg("serviceName"))),
+            ["api/ClientServiceUpdateServiceQueueId"] = arg => Run(() => new SharedClientService().UpdateServiceQueueId(arg("computerName"), arg("serviceQueueId"))),
+            ["api/ClientServiceUpdateTemplateServiceId"] = arg => Run(() => new SharedClientService().UpdateTemplateServiceId(arg("computerName"), arg("templateServiceId"))),
+            ["api/ClientServiceUpdateUseHn"] = arg => Run(() => new SharedClientService().UpdateUseHn(arg("computerName"), bool.Parse(arg("useHn")))),
+            ["api/ClientServicePutUpdateRoomDiagId"] = arg => Run(() => new SharedClientService().UpdateRoomDiagId(arg("computerName"), arg("roomDiagId"))),
             // OPD
-            ["api/OpdQueueGetOpdQueueByHnOrQnumber"] = a => new SharedOpdQueue().GetOpdQueueByHnOrQnumber(a("search"), a("roomCode"), bool.Parse(a("useHn"))),
-            ["api/OpdQueueGetOpdQueueByVnAndRoomCode"] = a => new SharedOpdQueue().GetSharedOpdQueueByVnAndRoomCode(a("vn"), a("roomCode")),
-            ["api/OpdQueueGetQueueDental"] = a => new SharedOpdQueue().GetQueueDental(a("roomCode"), a("search"), a("statusId")),
-            ["api/OpdQueueGetSharedOpdQueueByHnOrQueueAndTemplateServiceId"] = a => new SharedOpdQueue().GetSharedOpdQueueByHnOrQueueAndTemplateServiceId(a("search"), a("templateServiceId"), bool.Parse(a("useHn"))),
-            ["api/OpdQueueGetSharedOpdQueueByVnAndTemplateServiceId"] = a => new SharedOpdQueue().GetSharedOpdQueueByVnAndTemplateServiceId(a("vn"), a("templateServiceId")),
-            ["api/OpdQueueGetSharedOpdQueuesWait"] = a => new SharedOpdQueue().GetSharedOpdQueuesWait(a("templateServiceId"), a("typeSlot"), a("typeQueue"), a("typeRoom")),
-            ["api/OpdQueueUpdateStatusId"] = a => V(() => new SharedOpdQueue().UpdateStatusId(a("vn"), a("roomCode"), a("statusId"))),
-            ["api/OpdQueueCallUpdateCallQueue"] = a => V(() => new SharedOpdQueueCall().UpdateCallQueue(a("vn"), a("roomCode"), a("templateServiceId"), a("serviceName"))),
-            ["api/OpdQueueDiagGetOpdQueueDiags"] = a => new SharedOpdQueueDiag().GetOpdQueueDiags(a("roomDiagId"), a("search"), a("statusId")),
-            ["api/OpdQueueDiagPutUpdateStatus"] = a => V(() => new SharedOpdQueueDiag().UpdateStatus(a("vn"), a("statusId"))),
-            ["api/OpdQueueDiagCallPostOpdQueueDiagCallCallQueue"] = a => V(() => new SharedOpdQueueDiagCall().Insert(a("vn"))),
-            ["api/OpdQueueDiagCallPostOpdQueueDiagCallCallQueueNext"] = a => V(() => new SharedOpdQueueDiagCall().InsertCallQueueNext(a("roomDiagId"))),
+            ["api/OpdQueueGetOpdQueueByHnOrQnumber"] = arg => new SharedOpdQueue().GetOpdQueueByHnOrQnumber(arg("search"), arg("roomCode"), bool.Parse(arg("useHn"))),
+            ["api/OpdQueueGetOpdQueueByVnAndRoomCode"] = arg => new SharedOpdQueue().GetSharedOpdQueueByVnAndRoomCode(arg("vn"), arg("roomCode")),
+            ["api/OpdQueueGetQueueDental"] = arg => new SharedOpdQueue().GetQueueDental(arg("roomCode"), arg("search"), arg("statusId")),
+            ["api/OpdQueueGetSharedOpdQueueByHnOrQueueAndTemplateServiceId"] = arg => new SharedOpdQueue().GetSharedOpdQueueByHnOrQueueAndTemplateServiceId(arg("search"), arg("templateServiceId"), bool.Parse(arg("useHn"))),
+            ["api/OpdQueueGetSharedOpdQueueByVnAndTemplateServiceId"] = arg => new SharedOpdQueue().GetSharedOpdQueueByVnAndTemplateServiceId(arg("vn"), arg("templateServiceId")),
+            ["api/OpdQueueGetSharedOpdQueuesWait"] = arg => new SharedOpdQueue().GetSharedOpdQueuesWait(arg("templateServiceId"), arg("typeSlot"), arg("typeQueue"), arg("typeRoom")),
+            ["api/OpdQueueUpdateStatusId"] = arg => Run(() => new SharedOpdQueue().UpdateStatusId(arg("vn"), arg("roomCode"), arg("statusId"))),
+            ["api/OpdQueueCallUpdateCallQueue"] = arg => Run(() => new SharedOpdQueueCall().UpdateCallQueue(arg("vn"), arg("roomCode"), arg("templateServiceId"), arg("serviceName"))),
+            ["api/OpdQueueDiagGetOpdQueueDiags"] = arg => new SharedOpdQueueDiag().GetOpdQueueDiags(arg("roomDiagId"), arg("search"), arg("statusId")),
+            ["api/OpdQueueDiagPutUpdateStatus"] = arg => Run(() => new SharedOpdQueueDiag().UpdateStatus(arg("vn"), arg("statusId"))),
+            ["api/OpdQueueDiagCallPostOpdQueueDiagCallCallQueue"] = arg => Run(() => new SharedOpdQueueDiagCall().Insert(arg("vn"))),
+            ["api/OpdQueueDiagCallPostOpdQueueDiagCallCallQueueNext"] = arg => Run(() => new SharedOpdQueueDiagCall().InsertCallQueueNext(arg("roomDiagId"))),
             // Dental
-            ["api/DentalQueueGetDentalQueueByVn"] = a => new SharedDentalQueue().GetDentalQueueByVn(a("vn")),
-            ["api/DentalQueueGetDentalQueueDiag"] = a => new SharedDentalQueue().GetQueueDental(a("roomDentalId"), a("search"), a("statusId")),
-            ["api/DentalQueueGetVnByHnOrQnumber"] = a => new SharedDentalQueue().GetVnByHnOrQnumber(a("search"), a("roomDentalId"), bool.Parse(a("useHn"))),
-            ["api/DentalQueuePostInsertDentalQueue"] = a => V(() => new SharedDentalQueue().Insert(a("vn"), a("menuChildId"), a("roomCode"))),
-            ["api/DentalQueuePutUpdateStatusId"] = a => V(() => new SharedDentalQueue().UpdateStatusId(a("vn"), a("statusId"))),
-            ["api/DentalQueueCallPostCallQueueDentalDiag"] = a => V(() => new SharedDentalQueueCall().Insert(a("vn"), a("roomDentalId"), a("serviceName"))),
+            ["api/DentalQueueGetDentalQueueByVn"] = arg => new SharedDentalQueue().GetDentalQueueByVn(arg("vn")),
+            ["api/DentalQueueGetDentalQueueDiag"] = arg => new SharedDentalQueue().GetQueueDental(arg("roomDentalId"), arg("search"), arg("statusId")),
+            ["api/DentalQueueGetVnByHnOrQnumber"] = arg => new SharedDentalQueue().GetVnByHnOrQnumber(arg("search"), arg("roomDentalId"), bool.Parse(arg("useHn"))),
+            ["api/DentalQueuePostInsertDentalQueue"] = arg => Run(() => new SharedDentalQueue().Insert(arg("vn"), arg("menuChildId"), arg("roomCode"))),
+            ["api/DentalQueuePutUpdateStatusId"] = arg => Run(() => new SharedDentalQueue().UpdateStatusId(arg("vn"), arg("statusId"))),
+            ["api/DentalQueueCallPostCallQueueDentalDiag"] = arg => Run(() => new SharedDentalQueueCall().Insert(arg("vn"), arg("roomDentalId"), arg("serviceName"))),
             // ER
-            ["api/ErQueueGetErQueueByVnAndRoomCode"] = a => new SharedErQueue().GetSharedErQueueByVnAndRoomCode(a("vn"), a("roomCode")),
-            ["api/ErQueueGetErQueuesByRoomCode"] = a => new SharedErQueue().GetErQueuesByRoomCode(a("roomCode")),
-            ["api/ErQueueGetSharedErQueueByHnOrQueueAndRoomCode"] = a => new SharedErQueue().GetSharedErQueueByHnOrQueueAndRoomCode(a("search"), a("roomCode"), bool.Parse(a("useHn"))),
-            ["api/ErQueueUpdateStatusId"] = a => V(() => new SharedErQueue().UpdateStatusId(a("vn"), a("roomCode"), a("statusId"))),
-            ["api/ErQueueCallUpdateCallQueue"] = a => V(() => new SharedErQueueCall().UpdateCallQueue(a("vn"), a("roomCode"), a("serviceName"))),
+            ["api/ErQueueGetErQueueByVnAndRoomCode"] = arg => new SharedErQueue().GetSharedErQueueByVnAndRoomCode(arg("vn"), arg("roomCode")),
+            ["api/ErQueueGetErQueuesByRoomCode"] = arg => new SharedErQueue().GetErQueuesByRoomCode(arg("roomCode")),
+            ["api/ErQueueGetSharedErQueueByHnOrQueueAndRoomCode"] = arg => new SharedErQueue().GetSharedErQueueByHnOrQueueAndRoomCode(arg("search"), arg("roomCode"), bool.Parse(arg("useHn"))),
+            ["api/ErQueueUpdateStatusId"] = arg => Run(() => new SharedErQueue().UpdateStatusId(arg("vn"), arg("roomCode"), arg("statusId"))),
+            ["api/ErQueueCallUpdateCallQueue"] = arg => Run(() => new SharedErQueueCall().UpdateCallQueue(arg("vn"), arg("roomCode"), arg("serviceName"))),
             // Finance
-            ["api/FinanceQueueGetFinanceQueueByHnOrQueue"] = a => new SharedFinanceQueue().GetFinanceQueueByHnOrQueue(a("search"), bool.Parse(a("useHn"))),
-            ["api/FinanceQueueGetFinanceQueueByVn"] = a => new SharedFinanceQueue().GetFinanceQueueByVn(a("vn")),
-            ["api/FinanceQueueGetFinanceQueuesWaitAppByRoom"] = a => new SharedFinanceQueue().FinanceQueueGetFinanceQueuesWaitAppByRoom(a("roomCode")),
-            ["api/FinanceQueueUpdateStatusId"] = a => V(() => new SharedFinanceQueue().UpdateStatusId(a("vn"), a("statusId"))),
-            ["api/FinanceQueueCallUpdateCallQueue"] = a => V(() => new SharedFinanceQueueCall().UpdateCallQueue(a("vn"), a("roomCode"), a("serviceName"))),
+            ["api/FinanceQueueGetFinanceQueueByHnOrQueue"] = arg => new SharedFinanceQueue().GetFinanceQueueByHnOrQueue(arg("search"), bool.Parse(arg("useHn"))),
+            ["api/FinanceQueueGetFinanceQueueByVn"] = arg => new SharedFinanceQueue().GetFinanceQueueByVn(arg("vn")),
+            ["api/FinanceQueueGetFinanceQueuesWaitAppByRoom"] = arg => new SharedFinanceQueue().FinanceQueueGetFinanceQueuesWaitAppByRoom(arg("roomCode")),
+            ["api/FinanceQueueUpdateStatusId"] = arg => Run(() => new SharedFinanceQueue().UpdateStatusId(arg("vn"), arg("statusId"))),
+            ["api/FinanceQueueCallUpdateCallQueue"] = arg => Run(() => new SharedFinanceQueueCall().UpdateCallQueue(arg("vn"), arg("roomCode"), arg("serviceName"))),
             // Lab
-            ["api/LabQueueGetLabQueuesWait"] = a => new SharedLabQueue().GetLabQueuesWait(),
-            ["api/LabQueueGetLabQueueByHnOrQueue"] = a => new SharedLabQueue().GetLabQueueByHnOrQueue(a("search"), bool.Parse(a("useHn"))),
-            ["api/LabQueueGetLabQueueByVn"] = a => new SharedLabQueue().GetSharedLabQueueByVn(a("vn")),
-            ["api/LabQueueGetSharedLabQueueByVn"] = a => new SharedLabQueue().GetSharedLabGenQueueByVn(a("vn"), a("id")),
-            ["api/LabQueueGetSharedLabQueueWaitByRoomAndType"] = a => new SharedLabQueue().GetSharedLabQueueWaitByRoomAndType(a("roomCode"), a("type"), a("search")),
-            ["api/LabQueueUpdateStatusId"] = a => V(() => new SharedLabQueue().UpdateStatusId(a("vn"), a("statusId"))),
-            ["api/LabQueueUpdateStatusIdByGenQ"] = a => V(() => new SharedLabQueue().UpdateStatusIdByGenQ(a("vn"), a("statusId"), a("id"))),
-            ["api/LabQueueCallUpdateCallQueue"] = a => V(() => new SharedLabQueueCall().UpdateCallQueue(a("vn"), a("roomCode"), a("serviceName"))),
-            ["api/LabQueueCallUpdateCallGenQueue"] = a => V(() => new SharedLabQueueCall().UpdateCallGenQueue(a("vn"), a("roomCode"), a("serviceName"), a("id"))),
+            ["api/LabQueueGetLabQueuesWait"] = arg => new SharedLabQueue().GetLabQueuesWait(),
+            ["api/LabQueueGetLabQueueByHnOrQueue"] = arg => new SharedLabQueue().GetLabQueueByHnOrQueue(arg("search"), bool.Parse(arg("useHn"))),
+            ["api/LabQueueGetLabQueueByVn"] = arg => new SharedLabQueue().GetSharedLabQueueByVn(arg("vn")),
+            ["api/LabQueueGetSharedLabQueueByVn"] = arg => new SharedLabQueue().GetSharedLabGenQueueByVn(arg("vn"), arg("id")),
+            ["api/LabQueueGetSharedLabQueueWaitByRoomAndType"] = arg => new SharedLabQueue().GetSharedLabQueueWaitByRoomAndType(arg("roomCode"), arg("type"), arg("search")),
+            ["api/LabQueueUpdateStatusId"] = arg => Run(() => new SharedLabQueue().UpdateStatusId(arg("vn"), arg("statusId"))),
+            ["api/LabQueueUpdateStatusIdByGenQ"] = arg => Run(() => new SharedLabQueue().UpdateStatusIdByGenQ(arg("vn"), arg("statusId"), arg("id"))),
+            ["api/LabQueueCallUpdateCallQueue"] = arg => Run(() => new SharedLabQueueCall().UpdateCallQueue(arg("vn"), arg("roomCode"), arg("serviceName"))),
+            ["api/LabQueueCallUpdateCallGenQueue"] = arg => Run(() => new SharedLabQueueCall().UpdateCallGenQueue(arg("vn"), arg("roomCode"), arg("serviceName"), arg("id"))),
             // X-ray
-            ["api/XrayQueueGetXrayQueuesWait"] = a => new SharedXrayQueue().GetSharedXrayQueuesWaitApp(),
-            ["api/XrayQueueGetXrayQueueByHnOrQueue"] = a => new SharedXrayQueue().GetXrayQueueByHnOrQueue(a("search"), bool.Parse(a("useHn"))),
-            ["api/XrayQueueGetXrayQueueByVn"] = a => new SharedXrayQueue().GetSharedXrayQueueByVn(a("vn")),
-            ["api/XrayQueueGetXrayGenQueueByVnDesc"] = a => new SharedXrayQueue().GetSharedXrayGenQueueByVnDesc(a("vn")),
-            ["api/XrayQueueUpdateStatusId"] = a => V(() => new SharedXrayQueue().UpdateStatusId(a("vn"), a("statusId"))),
-            ["api/XrayGenQueueByHnOrQueue"] = a => new SharedXrayQueue().GetSharedXrayGenQueueByHnOrQueue(a("hn")),
-            ["api/OpdQueueGetXrayQueueByVn"] = a => new SharedXrayQueue().GetSharedXrayGenQueueByVn(a("vn"), a("id")),
-            ["api/GenQueueXrayTypy"] = a => new SharedXrayQueue().GetGenQueueXrayTypy(a("roomCode")),
-            ["api/OpdQueueGetXrayStatusGenByRoom"] = a => new SharedXrayQueue().GetSharedXrayGenStatusByRoom(a("roomCode"), a("id")),
-            ["api/PostInsertXrayQueue"] = a => new SharedXrayQueue().InsertXrayGenQueue(a("vn"), a("priorityRxId"), a("roomCode")),
-            ["api/OpdQueueGetXrayQueueWaitByRoomAndType"] = a => new SharedXrayQueue().GetSharedXrayQueueWaitByRoomAndType(a("roomCode"), a("tpye"), a("search")),
-            ["api/XrayQueueGenUpdateStatusId"] = a => V(() => new SharedXrayQueue().UpdateStatusIdByGenQ(a("vn"), a("statusId"), a("id"))),
-            ["api/XrayQueueCallUpdateCallQueue"] = a => V(() => new SharedXrayQueueCall().UpdateCallQueue(a("vn"), a("roomCode"), a("serviceName"))),
-            ["api/XrayQueueUpdateCallQueue"] = a => V(() => new SharedXrayQueueCall().UpdateCallGenQueue(a("vn"), a("roomCode"), a("serviceName"), a("id"))),
+            ["api/XrayQueueGetXrayQueuesWait"] = arg => new SharedXrayQueue().GetSharedXrayQueuesWaitApp(),
+            ["api/XrayQueueGetXrayQueueByHnOrQueue"] = arg => new SharedXrayQueue().GetXrayQueueByHnOrQueue(arg("search"), bool.Parse(arg("useHn"))),
+            ["api/XrayQueueGetXrayQueueByVn"] = arg => new SharedXrayQueue().GetSharedXrayQueueByVn(arg("vn")),
+            ["api/XrayQueueGetXrayGenQueueByVnDesc"] = arg => new SharedXrayQueue().GetSharedXrayGenQueueByVnDesc(arg("vn")),
+            ["api/XrayQueueUpdateStatusId"] = arg => Run(() => new SharedXrayQueue().UpdateStatusId(arg("vn"), arg("statusId"))),
+            ["api/XrayGenQueueByHnOrQueue"] = arg => new SharedXrayQueue().GetSharedXrayGenQueueByHnOrQueue(arg("hn")),
+            ["api/OpdQueueGetXrayQueueByVn"] = arg => new SharedXrayQueue().GetSharedXrayGenQueueByVn(arg("vn"), arg("id")),
+            ["api/GenQueueXrayTypy"] = arg => new SharedXrayQueue().GetGenQueueXrayTypy(arg("roomCode")),
+            ["api/OpdQueueGetXrayStatusGenByRoom"] = arg => new SharedXrayQueue().GetSharedXrayGenStatusByRoom(arg("roomCode"), arg("id")),
+            ["api/PostInsertXrayQueue"] = arg => new SharedXrayQueue().InsertXrayGenQueue(arg("vn"), arg("priorityRxId"), arg("roomCode")),
+            ["api/OpdQueueGetXrayQueueWaitByRoomAndType"] = arg => new SharedXrayQueue().GetSharedXrayQueueWaitByRoomAndType(arg("roomCode"), arg("tpye"), arg("search")),
+            ["api/XrayQueueGenUpdateStatusId"] = arg => Run(() => new SharedXrayQueue().UpdateStatusIdByGenQ(arg("vn"), arg("statusId"), arg("id"))),
+            ["api/XrayQueueCallUpdateCallQueue"] = arg => Run(() => new SharedXrayQueueCall().UpdateCallQueue(arg("vn"), arg("roomCode"), arg("serviceName"))),
+            ["api/XrayQueueUpdateCallQueue"] = arg => Run(() => new SharedXrayQueueCall().UpdateCallGenQueue(arg("vn"), arg("roomCode"), arg("serviceName"), arg("id"))),
             // Pharmacy
-            ["api/PharmacyQueueGetPharmacyQueuesByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueuesAll(a("search"), a("statusId"), a("roomCode")),
-            ["api/PharmacyQueueGetPharmacyQueuesNkByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueuesNkAll(a("search"), a("statusId"), a("roomCode")),
-            ["api/PharmacyQueueGetPharmacyQueuesTelbeTiaByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueuesAllTelbeTia(a("search"), a("statusId"), a("roomCode")),
-            ["api/PharmacyQueueGetPharmacyQueueByHnOrQueue"] = a => new SharedPharmacyQueue().GetPharmacyQueueByHnOrQueue(a("search"), bool.Parse(a("useHn")), a("roomCode")),
-            ["api/PharmacyQueueGetPharmacyQueueByVn"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueueByVn(a("vn")),
-            ["api/PharmacyQueueGetPharmacyGenQueuesByRoomCode"] = a => new SharedPharmacyQueue().GetSharedPharmacyGenQueuesAll(a("search"), a("statusId"), a("roomCode")),
-            ["api/PharmacyQueueGetPharmacyGenQueueByHnOrQueue"] = a => new SharedPharmacyQueue().GetPharmacyGenQueueByHnOrQueue(a("search"), bool.Parse(a("useHn"))),
-            ["api/PharmacyQueueGetPharmacyGenQueueByVn"] = a => new SharedPharmacyQueue().GetSharedPharmacyQueueByVnGenq(a("vn")),
-            ["api/PharmacyQueueUpdateStatusId"] = a => V(() => new SharedPharmacyQueue().UpdateStatusId(a("vn"), a("statusId"))),
-            ["api/PharmacyQueueUpdateStatusIdGenq"] = a => V(() => new SharedPharmacyQueue().UpdateStatusIdGenq(a("vn"), a("statusId"))),
-            ["api/PharmacyQueueCallUpdateCallQueue"] = a => V(() => new SharedPharmacyQueueCall().UpdateCallQueue(a("vn"), a("roomCode"), a("serviceName"))),
-            ["api/PharmacyQueueCallUpdateCallGenQueue"] = a => V(() => new SharedPharmacyQueueCall().UpdateCallQueueGen(a("vn"), a("roomCode"), a("serviceName"))),
+            ["api/PharmacyQueueGetPharmacyQueuesByRoomCode"] = arg => new SharedPharmacyQueue().GetSharedPharmacyQueuesAll(arg("search"), arg("statusId"), arg("roomCode")),
+            ["api/PharmacyQueueGetPharmacyQueuesNkByRoomCode"] = arg => new SharedPharmacyQueue().GetSharedPharmacyQueuesNkAll(arg("search"), arg("statusId"), arg("roomCode")),
+            ["api/PharmacyQueueGetPharmacyQueuesTelbeTiaByRoomCode"] = arg => new SharedPharmacyQueue().GetSharedPharmacyQueuesAllTelbeTia(arg("search"), arg("statusId"), arg("roomCode")),
+            ["api/PharmacyQueueGetPharmacyQueueByHnOrQueue"] = arg => new SharedPharmacyQueue().GetPharmacyQueueByHnOrQueue(arg("search"), bool.Parse(arg("useHn")), arg("roomCode")),
+            ["api/PharmacyQueueGetPharmacyQueueByVn"] = arg => new SharedPharmacyQueue().GetSharedPharmacyQueueByVn(arg("vn")),
+            ["api/PharmacyQueueGetPharmacyGenQueuesByRoomCode"] = arg => new SharedPharmacyQueue().GetSharedPharmacyGenQueuesAll(arg("search"), arg("statusId"), arg("roomCode")),
+            ["api/PharmacyQueueGetPharmacyGenQueueByHnOrQueue"] = arg => new SharedPharmacyQueue().GetPharmacyGenQueueByHnOrQueue(arg("search"), bool.Parse(arg("useHn"))),
+            ["api/PharmacyQueueGetPharmacyGenQueueByVn"] = arg => new SharedPharmacyQueue().GetSharedPharmacyQueueByVnGenq(arg("vn")),
+            ["api/PharmacyQueueUpdateStatusId"] = arg => Run(() => new SharedPharmacyQueue().UpdateStatusId(arg("vn"), arg("statusId"))),
+            ["api/PharmacyQueueUpdateStatusIdGenq"] = arg => Run(() => new SharedPharmacyQueue().UpdateStatusIdGenq(arg("vn"), arg("statusId"))),
+            ["api/PharmacyQueueCallUpdateCallQueue"] = arg => Run(() => new SharedPharmacyQueueCall().UpdateCallQueue(arg("vn"), arg("roomCode"), arg("serviceName"))),
+            ["api/PharmacyQueueCallUpdateCallGenQueue"] = arg => Run(() => new SharedPharmacyQueueCall().UpdateCallQueueGen(arg("vn"), arg("roomCode"), arg("serviceName"))),
             // Pharmacy Pridafen
-            ["GetPridafenQueues"] = a => new SharedPharmacyPridafenQueue().GetPridafenQueues(),
-            ["GetPridafenQueueByHnOrQueue"] = a => new SharedPharmacyPridafenQueue().GetPridafenQueueByHnOrQueue(a("search"), bool.Parse(a("useHn"))),
-            ["api/GetPridafenByVn"] = a => new SharedPharmacyPridafenQueue().GetPridafenByVn(a("vn")),
-            ["PostPharmacyPridafenQueueUpdateStatusId"] = a => V(() => new SharedPharmacyPridafenQueue().UpdateStatusId(a("vn"), a("statusId"))),
-            ["api/GetPharmacyQueuePridafenByVn"] = a => new SharedPharmacyPridafenQueue().GetPharmacyQueuePridafenByVn(a("vn")),
-            ["api/PostInsertPharmacyQueueYomarch"] = a => new SharedPharmacyPridafenQueue().InsertPharmacyQueueYomarch(a("vn"), a("roomMainDep"), a("roomCode")),
-            ["api/PharmacyQueueGetPharmacyPridafenQueueByHnOrQueue"] = a => new SharedPharmacyPridafenQueue().GetPharmacyPridafenQueueByHnOrQueue(a("search"), bool.Parse(a("useHn"))),
-            ["PostPharmacyPridafenCallInsert"] = a => V(() => new SharedPharmacyPridafenCall().Insert(a("vn"), a("serviceName"))),
-            ["api/PharmacyQueuePridafenCallUpdateCallQueue"] = a => V(() => new SharedPharmacyPridafenCall().UpdateCallQueue(a("vn"), a("roomCode"), a("serviceName"))),
+            ["GetPridafenQueues"] = arg => new SharedPharmacyPridafenQueue().GetPridafenQueues(),
+            ["GetPridafenQueueByHnOrQueue"] = arg => new SharedPharmacyPridafenQueue().GetPridafenQueueByHnOrQueue(arg("search"), bool.Parse(arg("useHn"))),
+            ["api/GetPridafenByVn"] = arg => new SharedPharmacyPridafenQueue().GetPridafenByVn(arg("vn")),
+            ["PostPharmacyPridafenQueueUpdateStatusId"] = arg => Run(() => new SharedPharmacyPridafenQueue().UpdateStatusId(arg("vn"), arg("statusId"))),
+            ["api/GetPharmacyQueuePridafenByVn"] = arg => new SharedPharmacyPridafenQueue().GetPharmacyQueuePridafenByVn(arg("vn")),
+            ["api/PostInsertPharmacyQueueYomarch"] = arg => new SharedPharmacyPridafenQueue().InsertPharmacyQueueYomarch(arg("vn"), arg("roomMainDep"), arg("roomCode")),
+            ["api/PharmacyQueueGetPharmacyPridafenQueueByHnOrQueue"] = arg => new SharedPharmacyPridafenQueue().GetPharmacyPridafenQueueByHnOrQueue(arg("search"), bool.Parse(arg("useHn"))),
+            ["PostPharmacyPridafenCallInsert"] = arg => Run(() => new SharedPharmacyPridafenCall().Insert(arg("vn"), arg("serviceName"))),
+            ["api/PharmacyQueuePridafenCallUpdateCallQueue"] = arg => Run(() => new SharedPharmacyPridafenCall().UpdateCallQueue(arg("vn"), arg("roomCode"), arg("serviceName"))),
             // Other
-            ["api/OtherQueueGetOtherQueuesByRoomCode"] = a => new SharedOtherQueue().GetOtherQueuesByRoomCode(a("roomCode"), a("search"), a("statusId")),
-            ["api/OtherQueuePutOtherQueueUpdateStatus"] = a => V(() => new SharedOtherQueue().UpdateStatus(a("roomCode"), a("qnumber"), a("statusId"))),
-            ["api/OtherQueueCallPostOtherQueueCallInsert"] = a => V(() => new SharedOtherQueueCall().Insert(a("roomCode"), a("qnumber"), new SharedOtherQueue().GetQueueByQunmber(a("roomCode"), a("qnumber")).QueueType, a("serviceName"))),
-            ["api/OtherQueueCallPostOtherQueueCallQueueNext"] = a => V(() => new SharedOtherQueueCall().CallQueueNext(a("roomCode"), a("serviceName"))),
+            ["api/OtherQueueGetOtherQueuesByRoomCode"] = arg => new SharedOtherQueue().GetOtherQueuesByRoomCode(arg("roomCode"), arg("search"), arg("statusId")),
+            ["api/OtherQueuePutOtherQueueUpdateStatus"] = arg => Run(() => new SharedOtherQueue().UpdateStatus(arg("roomCode"), arg("qnumber"), arg("statusId"))),
+            ["api/OtherQueueCallPostOtherQueueCallInsert"] = arg => Run(() => new SharedOtherQueueCall().Insert(arg("roomCode"), arg("qnumber"), new SharedOtherQueue().GetQueueByQunmber(arg("roomCode"), arg("qnumber")).QueueType, arg("serviceName"))),
+            ["api/OtherQueueCallPostOtherQueueCallQueueNext"] = arg => Run(() => new SharedOtherQueueCall().CallQueueNext(arg("roomCode"), arg("serviceName"))),
             // Report service (link: system setting service_report)
-            ["GetFormItemsByFormDesignId"] = a => FormItems(a),
-            ["GetFormItemsByFormDesignIdAndPage"] = a => FormItems(a).Where(i => (string)i["Page"] == a("page") && ((string)i["Vn"] ?? a("vn")) == a("vn")),
-            ["GetPageByFormDesignId"] = a => FormItems(a).GroupBy(i => (string)i["Page"]).Select(g => g.First()),
+            ["GetFormItemsByFormDesignId"] = arg => FormItems(arg),
+            ["GetFormItemsByFormDesignIdAndPage"] = arg => FormItems(arg).Where(i => (string)i["Page"] == arg("page") && ((string)i["Vn"] ?? arg("vn")) == arg("vn")),
+            ["GetPageByFormDesignId"] = arg => FormItems(arg).GroupBy(i => (string)i["Page"]).Select(g => g.First()),
         };
 
         static void Main(string[] args)
@@ -197,34 +197,34 @@ namespace PeldevioService
             }
         }
 
-        static void Answer(HttpListenerContext c)
+        static void Answer(HttpListenerContext context)
         {
             string text = "";
             Func<Func<string, string>, object> call;
-            if (Api.TryGetValue(c.Request.Url.AbsolutePath.Trim('/'), out call))
+            if (Api.TryGetValue(context.Request.Url.AbsolutePath.Trim('/'), out call))
             {
                 try
                 {
-                    var query = HttpUtility.ParseQueryString(c.Request.Url.Query);
-                    string body = new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                    var query = HttpUtility.ParseQueryString(context.Request.Url.Query);
+                    string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
                     JObject json = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
                     text = JsonConvert.SerializeObject(call(n => query[n] ?? (string)json.GetValue(n, StringComparison.OrdinalIgnoreCase)));
                 }
                 catch (Exception ex)
                 {
-                    c.Response.StatusCode = 500;
-                    c.Response.StatusDescription = ex.Message.Replace("\r", " ").Replace("\n", " ");
+                    context.Response.StatusCode = 500;
+                    context.Response.StatusDescription = ex.Message.Replace("\r", " ").Replace("\n", " ");
                     text = ex.Message;
                 }
             }
             else
             {
-                c.Response.StatusCode = 404;
+                context.Response.StatusCode = 404;
             }
             byte[] bytes = Encoding.UTF8.GetBytes(text);
-            c.Response.ContentType = "application/json; charset=utf-8";
-            c.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            c.Response.Close();
+            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
         }
     }
 }
