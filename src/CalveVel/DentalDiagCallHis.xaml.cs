@@ -38,10 +38,10 @@ namespace CalveVel
         /// back.
         /// </summary>
         private void BackBtn_Click(object sender, RoutedEventArgs e) {
-            var dentalQueueSc = new DentalQueueDiag {
+            var dentalQueueDiag = new DentalQueueDiag {
                 SystemQueueTxtb = {Text = systemQueue}
             };
-            dentalQueueSc.Show();
+            dentalQueueDiag.Show();
             Close();
         }
 

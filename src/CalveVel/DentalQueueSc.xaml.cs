@@ -56,10 +56,9 @@ namespace CalveVel
             {
                 if (string.IsNullOrEmpty(_computer))
                 {
-                    string getComputerName = System.Environment.MachineName;
                     // Split always yields at least one element, even for a name without dots, so
                     // index 0 is always present.
-                    _computer = getComputerName.Split('.')[0].ToString();
+                    _computer = System.Environment.MachineName.Split('.')[0].ToString();
                 }
                 return _computer;
             }
@@ -378,8 +377,8 @@ namespace CalveVel
             {
                 if (ServicePointCbo.SelectedIndex > 0 && !string.IsNullOrEmpty(vn))
                 {
-                    var queue = apiOpdQueueCall.UpdateCallQueue(vn, RoomCode, "0", ServicePointCbo.SelectedItem.ToString());
-                    if (queue.IsSuccessful)
+                    var response = apiOpdQueueCall.UpdateCallQueue(vn, RoomCode, "0", ServicePointCbo.SelectedItem.ToString());
+                    if (response.IsSuccessful)
                     {
                         MessageTxtb.Text = "บันทึกเรียบร้อย";
                         LoadListQueue();
@@ -387,7 +386,7 @@ namespace CalveVel
                     else
                     {
                         // A failed call shows the HTTP status description, not the response body.
-                        MessageBox.Show(queue.StatusDescription);
+                        MessageBox.Show(response.StatusDescription);
                     }
                 }
                 else if (ServicePointCbo.SelectedIndex <= 0)
@@ -453,11 +452,11 @@ namespace CalveVel
                 if (!string.IsNullOrEmpty(RoomCode))
                 {
                     // Split on '_' always returns at least one element, so this check always
-                    // passes. vn[1] relies on the "Btn_" prefix set in LoadListQueue.
-                    string[] vn = button.Name.ToString().Split('_');
-                    if (vn.Length > 0)
+                    // passes. nameParts[1] relies on the "Btn_" prefix set in LoadListQueue.
+                    string[] nameParts = button.Name.ToString().Split('_');
+                    if (nameParts.Length > 0)
                     {
-                        CallQueueByVn(vn[1].ToString());
+                        CallQueueByVn(nameParts[1].ToString());
                     }
                     else
                     {
@@ -499,8 +498,8 @@ namespace CalveVel
                     if (row.StatusId == "2") //เรียกคิวเเล้ว
                     {
                         //update ให้เป็น รอเรียกอีกครั้ง
-                        var queue = apiOpdQueue.UpdateStatusId(row.Vn, row.RoomCode, "4");
-                        if (queue.IsSuccessful)
+                        var response = apiOpdQueue.UpdateStatusId(row.Vn, row.RoomCode, "4");
+                        if (response.IsSuccessful)
                         {
                             MessageTxtb.Text = "บันทึกเรียบร้อย";
                             SearchPtTxtb.Text = "";
@@ -510,7 +509,7 @@ namespace CalveVel
                         {
                             // This path shows the raw response body, while CallQueueByVn shows the
                             // status description.
-                            MessageBox.Show(queue.Content.ToString());
+                            MessageBox.Show(response.Content.ToString());
                         }
                     }
                     else
@@ -573,10 +572,10 @@ namespace CalveVel
                 {
                     // Relies on the "ButtonCallWait_" name prefix. Only the second segment is
                     // used.
-                    string[] vn = button.Name.Split('_');
-                    if (vn.Length > 0)
+                    string[] nameParts = button.Name.Split('_');
+                    if (nameParts.Length > 0)
                     {
-                        CallQueueWaitByVn(vn[1].ToString());
+                        CallQueueWaitByVn(nameParts[1].ToString());
                     }
                     else
                     {
@@ -674,10 +673,10 @@ namespace CalveVel
                 if (!string.IsNullOrEmpty(RoomCode))
                 {
                     // Relies on the "BtnSuccess_" name prefix set in LoadListQueue.
-                    string[] vn = button.Name.Split('_');
-                    if (vn.Length > 0)
+                    string[] nameParts = button.Name.Split('_');
+                    if (nameParts.Length > 0)
                     {
-                        OpenSendQueue(vn[1].ToString());
+                        OpenSendQueue(nameParts[1].ToString());
                     }
                     else
                     {
@@ -701,8 +700,8 @@ namespace CalveVel
         private void BackBtn_Click(object sender, RoutedEventArgs e)
         {
             DispatcherTimer.Stop();
-            SelectQueue callPatientSc = new SelectQueue();
-            callPatientSc.Show();
+            SelectQueue selectQueue = new SelectQueue();
+            selectQueue.Show();
             this.Close();
         }
 

@@ -45,14 +45,14 @@ namespace CalveVel
                     {
                         //update status waits_id = 3 สำเร็จ
                         SharedServiceClient.Peldevio.ApiOpdQueue apiOpdQueue = new SharedServiceClient.Peldevio.ApiOpdQueue();
-                        var queue = apiOpdQueue.UpdateStatusId(Vn, RoomCode, "3");
-                        if (queue.IsSuccessful)
+                        var response = apiOpdQueue.UpdateStatusId(Vn, RoomCode, "3");
+                        if (response.IsSuccessful)
                         {
                             this.Close();
                         }
                         else
                         {
-                            MessageBox.Show(queue.Content.ToString());
+                            MessageBox.Show(response.Content.ToString());
                         }
                     }
                 }
@@ -81,14 +81,14 @@ namespace CalveVel
                     string menuChildId = ((ComboBoxItem)RoomDentalCbo.SelectedItem).Tag.ToString();
                     // Creates a new dental queue entry for the visit, with the current room as the
                     // sender. The current room's status is not changed here.
-                    var queue = apiDentalQueue.PostInsertDentalQueue(Vn, menuChildId, RoomCode);
-                    if (queue.IsSuccessful)
+                    var response = apiDentalQueue.PostInsertDentalQueue(Vn, menuChildId, RoomCode);
+                    if (response.IsSuccessful)
                     {
                         this.Close();
                     }
                     else
                     {
-                        MessageBox.Show(queue.StatusDescription);
+                        MessageBox.Show(response.StatusDescription);
                     }
                 }
                 else

@@ -685,9 +685,9 @@ namespace CalveVel
             if (!string.IsNullOrEmpty(RoomCode))
             {
                 // The VN is taken from a Name of the form "statuser_<VN>".
-                string[] versionVn = button.Name.Split('_');
+                string[] nameParts = button.Name.Split('_');
 
-                StatusEr statusPt = new StatusEr(RoomCode, versionVn[1]);
+                StatusEr statusPt = new StatusEr(RoomCode, nameParts[1]);
                 statusPt.Show();
             }
             else

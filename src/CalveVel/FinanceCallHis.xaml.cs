@@ -51,8 +51,8 @@ namespace CalveVel
             if (!string.IsNullOrEmpty(Vn))
             {
                 ApiFinanceQueue apiFinanceQueue = new ApiFinanceQueue();
-                SharedFinanceQueue GetByVn = apiFinanceQueue.GetFinanceQueueByVn(Vn);
-                HnTxtb.Text = GetByVn.Hn;
+                SharedFinanceQueue financeQueue = apiFinanceQueue.GetFinanceQueueByVn(Vn);
+                HnTxtb.Text = financeQueue.Hn;
 
             }
             else
@@ -76,10 +76,10 @@ namespace CalveVel
             MessageTxtb.Text = "";
             string Vn = apiVnLock.GetVnByComputerName(COMPUTER_NAME);
             ApiFinanceQueue apiFinanceQueue = new ApiFinanceQueue();
-            SharedFinanceQueue GetByVn = apiFinanceQueue.GetFinanceQueueByVn(Vn);
+            SharedFinanceQueue financeQueue = apiFinanceQueue.GetFinanceQueueByVn(Vn);
             // This checks the Vn of the returned record rather than the locked Vn, so a locked
             // visit that has no finance queue entry is also rejected.
-            if (string.IsNullOrEmpty(GetByVn.Vn))
+            if (string.IsNullOrEmpty(financeQueue.Vn))
             {
                 MessageBox.Show("ไม่พบ Vn");
                 return;
@@ -98,7 +98,7 @@ namespace CalveVel
             if (response.IsSuccessful)
             {
                 MessageTxtb.Text = "บันทึกเรียบร้อย";
-                HnTxtb.Text = GetByVn.Hn;
+                HnTxtb.Text = financeQueue.Hn;
             }
             else
             {
@@ -111,8 +111,8 @@ namespace CalveVel
             MessageTxtb.Text = "";
             string Vn = apiVnLock.GetVnByComputerName(COMPUTER_NAME);
             ApiFinanceQueue apiFinanceQueue = new ApiFinanceQueue();
-            SharedFinanceQueue GetByVn = apiFinanceQueue.GetFinanceQueueByVn(Vn);
-            if (string.IsNullOrEmpty(GetByVn.Vn))
+            SharedFinanceQueue financeQueue = apiFinanceQueue.GetFinanceQueueByVn(Vn);
+            if (string.IsNullOrEmpty(financeQueue.Vn))
             {
                 MessageBox.Show("ไม่พบ Vn");
                 return;
@@ -120,7 +120,7 @@ namespace CalveVel
 
             // A repeat call is allowed only while the status is "2", and it moves the visit to
             // status "4".
-            if(GetByVn.StatusId != "2")
+            if(financeQueue.StatusId != "2")
             {
                 MessageBox.Show("สถานะผู้ป่วยยังไม่ถูกเรียกคิว");
                 return;
@@ -128,11 +128,11 @@ namespace CalveVel
 
             // This uses the Vn from the fetched record, while the close-call handler passes the
             // locked Vn.
-            var response = apiFinanceQueue.UpdateStatusId(GetByVn.Vn, "4");
+            var response = apiFinanceQueue.UpdateStatusId(financeQueue.Vn, "4");
             if (response.IsSuccessful)
             {
                 MessageTxtb.Text = "บันทึกเรียบร้อย";
-                HnTxtb.Text = GetByVn.Hn;
+                HnTxtb.Text = financeQueue.Hn;
             }
             else
             {
@@ -145,8 +145,8 @@ namespace CalveVel
             MessageTxtb.Text = "";
             string Vn = apiVnLock.GetVnByComputerName(COMPUTER_NAME);
             ApiFinanceQueue apiFinanceQueue = new ApiFinanceQueue();
-            SharedFinanceQueue GetByVn = apiFinanceQueue.GetFinanceQueueByVn(Vn);
-            if (string.IsNullOrEmpty(GetByVn.Vn))
+            SharedFinanceQueue financeQueue = apiFinanceQueue.GetFinanceQueueByVn(Vn);
+            if (string.IsNullOrEmpty(financeQueue.Vn))
             {
                 MessageBox.Show("ไม่พบ Vn");
                 return;
@@ -160,7 +160,7 @@ namespace CalveVel
                 if (response.IsSuccessful)
                 {
                     MessageTxtb.Text = "บันทึกเรียบร้อย";
-                    HnTxtb.Text = GetByVn.Hn;
+                    HnTxtb.Text = financeQueue.Hn;
                 }
                 else
                 {

@@ -213,8 +213,8 @@ namespace CalveVel
                         textBlock.FontSize = 14;
                         // The HN prefix is shown only when the setting is exactly "1"; any other
                         // value, including empty, hides it.
-                        string qText = Showhn == "1" ? q.Hn + "::" : "";
-                        textBlock.Text = qText + q.QueueType + " " + q.Fullname ;
+                        string prefixHn = Showhn == "1" ? q.Hn + "::" : "";
+                        textBlock.Text = prefixHn + q.QueueType + " " + q.Fullname ;
                         mainStackPanel.Children.Add(textBlock);
 
                         Button buttonCall = new Button();
@@ -318,8 +318,8 @@ namespace CalveVel
                 // the Vn alone.
                 sharedQueue = apiLabQueue.GetSharedLabQueueByVn(vn, id);
                 ApiLabQueueCall apiLabQueueCall = new ApiLabQueueCall();
-                var isSuccess = apiLabQueueCall.UpdateCallGenQueue(sharedQueue.Vn, RoomCode, RoomCode,ServicePointCbo.SelectedItem.ToString(), sharedQueue.Id);
-                if (isSuccess.IsSuccessful)
+                var response = apiLabQueueCall.UpdateCallGenQueue(sharedQueue.Vn, RoomCode, RoomCode,ServicePointCbo.SelectedItem.ToString(), sharedQueue.Id);
+                if (response.IsSuccessful)
                 {
                     MessageTxtb.Text = "บันทึกเรียบร้อย";
                     LoadListQueue(RoomCode,ServiceTypeCbo.SelectedItem.ToString());
@@ -328,7 +328,7 @@ namespace CalveVel
                 {
                     // Content can be null on a failed request with no body, in which case ToString
                     // throws.
-                    MessageBox.Show(isSuccess.Content.ToString());
+                    MessageBox.Show(response.Content.ToString());
                 }
                 return;
             }
@@ -436,8 +436,8 @@ namespace CalveVel
                 try
                 {
                     // Setting status "4" marks the queue to be called again later.
-                    var isSuccess = apiLabQueue.UpdateStatusIdByGenQ(sharedQueue.Vn, RoomCode, "4", sharedQueue.Id);
-                    if (isSuccess.IsSuccessful)
+                    var response = apiLabQueue.UpdateStatusIdByGenQ(sharedQueue.Vn, RoomCode, "4", sharedQueue.Id);
+                    if (response.IsSuccessful)
                     {
                         MessageTxtb.Text = "บันทึกเรียบร้อย";
                         SearchPtTxtb.Text = "";
@@ -445,7 +445,7 @@ namespace CalveVel
                     }
                     else
                     {
-                        MessageBox.Show(isSuccess.Content.ToString());
+                        MessageBox.Show(response.Content.ToString());
                     }
 
                 }
@@ -540,8 +540,8 @@ namespace CalveVel
                 sharedQueue = apiLabQueue.GetSharedLabQueueByVn(vn, id);
                 // Status "3" marks the queue done. Such rows should then drop out of the waiting
                 // list on reload.
-                var isSuccess = apiLabQueue.UpdateStatusIdByGenQ(sharedQueue.Vn, RoomCode, "3", sharedQueue.Id);
-                if (isSuccess.IsSuccessful)
+                var response = apiLabQueue.UpdateStatusIdByGenQ(sharedQueue.Vn, RoomCode, "3", sharedQueue.Id);
+                if (response.IsSuccessful)
                 {
                     MessageTxtb.Text = "บันทึกเรียบร้อย";
                     SearchPtTxtb.Text = "";
@@ -549,7 +549,7 @@ namespace CalveVel
                 }
                 else
                 {
-                    MessageBox.Show(isSuccess.Content.ToString());
+                    MessageBox.Show(response.Content.ToString());
                 }
             }           
         }

@@ -148,8 +148,8 @@ namespace CalveVel
                 this.StackList.Children.Clear();
                 if (!string.IsNullOrEmpty(RoomCode))
                 {
-                    var sharedOtherQueueById = apiOtherQueue.GetOtherQueuesByRoomCode(RoomCode);
-                    foreach (var details in sharedOtherQueueById)
+                    var otherQueues = apiOtherQueue.GetOtherQueuesByRoomCode(RoomCode);
+                    foreach (var details in otherQueues)
                     {
                         StackPanel stackPanel = new StackPanel();
                         stackPanel.Orientation = System.Windows.Controls.Orientation.Horizontal;

@@ -383,11 +383,11 @@ namespace CalveVel
         }
 
         /// <summary>
-        /// Calls one visit to the selected counter; hnTxtb is the box number "1" to "5" and picks
+        /// Calls one visit to the selected counter; boxNumber is the box number "1" to "5" and picks
         /// which box to clear when the call succeeds. Any other value calls the visit but clears
         /// nothing.
         /// </summary>
-        private void CallQueueByVn(string vn, string roomCode, string hnTxtb)
+        private void CallQueueByVn(string vn, string roomCode, string boxNumber)
         {
             // Clears the success text first, so a failed call does not leave "saved" showing from
             // an earlier entry in the same batch.
@@ -411,27 +411,27 @@ namespace CalveVel
                     // stays on screen and can be retried with the next Call.
                     if (response.IsSuccessful)
                     {
-                        if (hnTxtb == "1")
+                        if (boxNumber == "1")
                         {
                             HnTxtb.Text = "";
                         }
 
-                        if (hnTxtb == "2")
+                        if (boxNumber == "2")
                         {
                             HnTxtb2.Text = "";
                         }
 
-                        if (hnTxtb == "3")
+                        if (boxNumber == "3")
                         {
                             HnTxtb3.Text = "";
                         }
 
-                        if (hnTxtb == "4")
+                        if (boxNumber == "4")
                         {
                             HnTxtb4.Text = "";
                         }
 
-                        if (hnTxtb == "5")
+                        if (boxNumber == "5")
                         {
                             HnTxtb5.Text = "";
                         }

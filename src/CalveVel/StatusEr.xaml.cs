@@ -146,7 +146,7 @@ namespace CalveVel
             string[] keys = cb1.Name.Split('_');
             // StatusTime must contain a colon, and the part after the first colon is taken as
             // minutes. For example, "00:15" gives "15". With no colon, index 1 throws.
-            string[] time22 = cb1.DataContext.ToString().Split(':');
+            string[] statusTimeParts = cb1.DataContext.ToString().Split(':');
 
             int index = _id.IndexOf(keys[1]);
             if (index >= 0)
@@ -157,7 +157,7 @@ namespace CalveVel
             if (value1)
             {
                 _id.Add(keys[1]);
-                time.Add(time22[1]);
+                time.Add(statusTimeParts[1]);
             }
         }
         private void UpdateCheckOut(string checkout)
@@ -200,17 +200,17 @@ namespace CalveVel
 
                 // If a row already exists for this Vn, status and room, it is updated through its
                 // status_id. Otherwise a new row is inserted.
-                string countstatus = conn.PeldevioSelectField(@"SELECT e.status_id AS id FROM service_time_er e where e.vn = '" + EscapeSql(vn) + @"' 
+                string existingStatusId = conn.PeldevioSelectField(@"SELECT e.status_id AS id FROM service_time_er e where e.vn = '" + EscapeSql(vn) + @"' 
                     AND e.status_er_id = '" + EscapeSql(statusId) + "' AND room_code='" + EscapeSql(roomCode) + "';", "id");
 
-                if (!string.IsNullOrEmpty(countstatus))
+                if (!string.IsNullOrEmpty(existingStatusId))
                 {
 
                     conn.PeldevioSqlCommand(@"UPDATE service_time_er SET status_er_id='" + EscapeSql(statusId) + @"',
                     time_out='" + timeneo.ToString("HH:mm:ss") + "',checkout='" + EscapeSql(checkout) + @"'
                     WHERE 
                     room_code='" + EscapeSql(roomCode) + @"' 
-                    AND status_id='" + EscapeSql(countstatus) + @"';");
+                    AND status_id='" + EscapeSql(existingStatusId) + @"';");
 
                 }
                 else

@@ -18,8 +18,8 @@ namespace CalveVel.Peldevio
             // one to reach the matching room.
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetErRoom();
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetErRoom();
             foreach (var data in datas)
             {
                 // Only the name is added, with no code in a Tag, so the caller has to map the
@@ -37,8 +37,8 @@ namespace CalveVel.Peldevio
             comboBox.Items.Clear();
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetLabRoom();
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetLabRoom();
             foreach (var data in datas)
             {
                 comboBox.Items.Insert(cTag, data.RoomName);
@@ -52,8 +52,8 @@ namespace CalveVel.Peldevio
             comboBox.Items.Clear();
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetXrayRoom();
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetXrayRoom();
             foreach (var data in datas)
             {
                 comboBox.Items.Insert(cTag, data.RoomName);
@@ -67,8 +67,8 @@ namespace CalveVel.Peldevio
             comboBox.Items.Clear();
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetFinanceRoom();
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetFinanceRoom();
             foreach (var data in datas)
             {
                 comboBox.Items.Insert(cTag, data.RoomName);
@@ -82,8 +82,8 @@ namespace CalveVel.Peldevio
             comboBox.Items.Clear();
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetPharmacyRoom();
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetPharmacyRoom();
             foreach (var data in datas)
             {
                 comboBox.Items.Insert(cTag, data.RoomName);
@@ -97,10 +97,10 @@ namespace CalveVel.Peldevio
             comboBox.Items.Clear();
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
+            ApiRoom apiRoom = new ApiRoom();
             // These rooms are sorted by name before display, so index order differs from the order
             // the service returns.
-            var datas = apiUser.GetRoomDental().OrderBy(o => (o.RoomName)).ToList();
+            var datas = apiRoom.GetRoomDental().OrderBy(o => (o.RoomName)).ToList();
             ComboBoxItem ComboBoxItem;
             foreach (var data in datas)
             {
@@ -122,8 +122,8 @@ namespace CalveVel.Peldevio
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int i = 1;
 
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetRoomAll();
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetRoomAll();
 
             foreach (var data in datas)
             {
@@ -147,8 +147,8 @@ namespace CalveVel.Peldevio
             comboBox.Items.Clear();
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetTypeLabRoom(roomCode);
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetTypeLabRoom(roomCode);
             foreach (var data in datas)
             {
                 comboBox.Items.Insert(cTag, data.RoomName);
@@ -165,8 +165,8 @@ namespace CalveVel.Peldevio
             comboBox.Items.Clear();
             comboBox.Items.Insert(0, "กรุณาเลือก");
             int cTag = 1;
-            ApiRoom apiUser = new ApiRoom();
-            var datas = apiUser.GetTypeXrayRoom(roomCode);
+            ApiRoom apiRoom = new ApiRoom();
+            var datas = apiRoom.GetTypeXrayRoom(roomCode);
             foreach (var data in datas)
             {
                 comboBox.Items.Insert(cTag, data.RoomName);

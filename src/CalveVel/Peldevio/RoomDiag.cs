@@ -21,8 +21,8 @@ namespace CalveVel.Peldevio
             {
                 cbo.Items.Clear();
                 int cTag = 0;
-                var apiSWs = apiRoomDiag.GetSharedRoomDiags(templateId);
-                foreach (var a in apiSWs)
+                var roomDiags = apiRoomDiag.GetSharedRoomDiags(templateId);
+                foreach (var a in roomDiags)
                 {
                     ComboBoxItem cb = new ComboBoxItem();
                     cb.Tag = a.RoomDiagId;
