@@ -32,10 +32,10 @@ namespace SharedServiceClient.Peldevio
         {
             try
             {
-                string baseDirectory = Path.Combine(sharedPeldevioSetting.GetPathAssembly(), "peldevio_service.json");
-                if (File.Exists(baseDirectory))
+                string settingsFilePath = Path.Combine(sharedPeldevioSetting.GetPathAssembly(), "peldevio_service.json");
+                if (File.Exists(settingsFilePath))
                 {
-                    using (StreamReader file = File.OpenText(baseDirectory))
+                    using (StreamReader file = File.OpenText(settingsFilePath))
                     using (JsonTextReader reader = new JsonTextReader(file))
                     {
                         JObject o2 = (JObject)JToken.ReadFrom(reader);

@@ -16,13 +16,13 @@ namespace SharedServiceClient.Peldevio
         /// </summary>
         protected List<SharedPriorityRx> GetList(string link)
         {
-            List<SharedPriorityRx> restSharps = new List<SharedPriorityRx>();
+            List<SharedPriorityRx> priorityRxes = new List<SharedPriorityRx>();
             try
             {
                 var response = classApi.GetRestponse(link);
                 if (response.IsSuccessful)
                 {
-                    restSharps = JsonConvert.DeserializeObject<List<SharedPriorityRx>>(response.Content);
+                    priorityRxes = JsonConvert.DeserializeObject<List<SharedPriorityRx>>(response.Content);
                 }
             }
             catch (Exception ex)
@@ -32,7 +32,7 @@ namespace SharedServiceClient.Peldevio
                 throw new Exception(ex.Message);
             }
 
-            return restSharps;
+            return priorityRxes;
         }
         /// <summary>
         /// Unlike GetList, this does not check the status code, so an error body is passed straight

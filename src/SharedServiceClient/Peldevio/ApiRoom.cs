@@ -19,7 +19,7 @@ namespace SharedServiceClient.Peldevio
         /// </summary>
         List<SharedRoom> GetListObject(string link)
         {
-            List<SharedRoom> sharedFinances = new List<SharedRoom>();
+            List<SharedRoom> rooms = new List<SharedRoom>();
             try
             {
 
@@ -29,7 +29,7 @@ namespace SharedServiceClient.Peldevio
                 {
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        sharedFinances = JsonConvert.DeserializeObject<List<SharedRoom>>(response.Content);
+                        rooms = JsonConvert.DeserializeObject<List<SharedRoom>>(response.Content);
 
                     }
                 }
@@ -39,7 +39,7 @@ namespace SharedServiceClient.Peldevio
                 throw new Exception(ex.Message);
             }
 
-            return sharedFinances;
+            return rooms;
         }
         /// <summary>
         /// Returns a new empty SharedRoom, not null, when the room is not found or the status is

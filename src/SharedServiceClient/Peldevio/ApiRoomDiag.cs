@@ -17,14 +17,14 @@ namespace SharedServiceClient.Peldevio
 
         protected List<SharedRoomDiag> GetList(string link)
         {
-            List<SharedRoomDiag> restSharps = new List<SharedRoomDiag>();
+            List<SharedRoomDiag> roomDiags = new List<SharedRoomDiag>();
             try
             {
                 var response = classApi.GetRestponse(link);
                 // If the response is not successful, the empty list is returned.
                 if (response.IsSuccessful)
                 {
-                    restSharps = JsonConvert.DeserializeObject<List<SharedRoomDiag>>(response.Content);
+                    roomDiags = JsonConvert.DeserializeObject<List<SharedRoomDiag>>(response.Content);
                 }
             }
             catch (Exception ex)
@@ -32,7 +32,7 @@ namespace SharedServiceClient.Peldevio
                 throw new Exception(ex.Message);
             }
 
-            return restSharps;
+            return roomDiags;
         }
         public List<SharedRoomDiag> GetSharedRoomDiags(string templateId)
         {

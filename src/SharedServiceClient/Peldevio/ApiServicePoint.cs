@@ -20,7 +20,7 @@ namespace SharedServiceClient.Peldevio
         /// </summary>
         List<SharedServicePoint> GetListObject(string link)
         {
-            List<SharedServicePoint> sharedFinances = new List<SharedServicePoint>();
+            List<SharedServicePoint> servicePoints = new List<SharedServicePoint>();
             try
             {
                 var response = classApi.GetRestponse(link);
@@ -28,7 +28,7 @@ namespace SharedServiceClient.Peldevio
                 {
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        sharedFinances = JsonConvert.DeserializeObject<List<SharedServicePoint>>(response.Content);
+                        servicePoints = JsonConvert.DeserializeObject<List<SharedServicePoint>>(response.Content);
 
                     }
                 }
@@ -38,7 +38,7 @@ namespace SharedServiceClient.Peldevio
                 throw new Exception(ex.Message);
             }
 
-            return sharedFinances;
+            return servicePoints;
         }
         /// <summary>
         /// Returns a new empty SharedServicePoint when the call fails with a non-OK status.

@@ -15,7 +15,7 @@ namespace SharedServiceClient.Peldevio
 
         public List<SharedSystemQueue> GetSharedSystemQueuesAll()
         {
-            List<SharedSystemQueue> restSharps = new List<SharedSystemQueue>();
+            List<SharedSystemQueue> systemQueues = new List<SharedSystemQueue>();
             ApiPeldevioSetting apiPeldevioSetting = new ApiPeldevioSetting();
             if (!string.IsNullOrEmpty(apiPeldevioSetting.GetFileJson().LinkServiceClient))
             {
@@ -23,10 +23,10 @@ namespace SharedServiceClient.Peldevio
                 // Returns an empty list for any unsuccessful response.
                 if (serponse.IsSuccessful)
                 {
-                    restSharps = JsonConvert.DeserializeObject<List<SharedSystemQueue>>(serponse.Content);
+                    systemQueues = JsonConvert.DeserializeObject<List<SharedSystemQueue>>(serponse.Content);
                 }
             }
-            return restSharps;
+            return systemQueues;
         }
     }
 }

@@ -35,14 +35,14 @@ namespace SharedServiceClient.Peldevio
         /// </summary>
         public string GetStatus(string settingName)
         {
-            string restSharps = "";
+            string status = "";
 
             var response = classApi.GetRestponse("api/GetStatus?settingName=" + settingName);
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                restSharps = JsonConvert.DeserializeObject<string>(response.Content);
+                status = JsonConvert.DeserializeObject<string>(response.Content);
             }
-            return restSharps;
+            return status;
         }
 
         /// <summary>
@@ -50,14 +50,14 @@ namespace SharedServiceClient.Peldevio
         /// </summary>
         public string GetList(string settingName)
         {
-            string restSharps = "";
+            string value = "";
 
             var response = classApi.GetRestponse("api/GetList?settingName=" + settingName);
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                restSharps = JsonConvert.DeserializeObject<string>(response.Content);
+                value = JsonConvert.DeserializeObject<string>(response.Content);
             }
-            return restSharps;
+            return value;
         }
 
         public string GetPharmacySystem()

@@ -20,13 +20,13 @@ namespace SharedServiceClient.Peldevio
         /// </summary>
         List<SharedXrayQueue> GetListObject(string link)
         {
-            List<SharedXrayQueue> dataUser = new List<SharedXrayQueue>();
+            List<SharedXrayQueue> xrayQueues = new List<SharedXrayQueue>();
             try
             {
                 var response = classApi.GetRestponse(link);
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    dataUser = JsonConvert.DeserializeObject<List<SharedXrayQueue>>(response.Content);
+                    xrayQueues = JsonConvert.DeserializeObject<List<SharedXrayQueue>>(response.Content);
                 }
                 else
                 {
@@ -37,7 +37,7 @@ namespace SharedServiceClient.Peldevio
             {
                 conn.WriteLog(ex.ToString());
             }
-            return dataUser;
+            return xrayQueues;
         }
 
         /// <summary>
@@ -46,14 +46,14 @@ namespace SharedServiceClient.Peldevio
         /// </summary>
         SharedXrayQueue GetObject(string link)
         {
-            SharedXrayQueue dataUser = new SharedXrayQueue();
+            SharedXrayQueue xrayQueue = new SharedXrayQueue();
             try
             {
                 var response = classApi.GetRestponse(link);
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    dataUser = JsonConvert.DeserializeObject<SharedXrayQueue>(response.Content);
+                    xrayQueue = JsonConvert.DeserializeObject<SharedXrayQueue>(response.Content);
                 }
                 else
                 {
@@ -64,7 +64,7 @@ namespace SharedServiceClient.Peldevio
             {
                 conn.WriteLog(ex.ToString());
             }
-            return dataUser;
+            return xrayQueue;
         }
 
         public List<SharedXrayQueue> GetXrayQueuesWait()
