@@ -225,7 +225,7 @@ namespace SharedClass.His
         /// </summary>
         public List<SharedLabAppHead> GetLabAppHeadModelAllByHn(String hn, String oappId)
         {
-            List<SharedLabAppHead> vsm = new List<SharedLabAppHead>();
+            List<SharedLabAppHead> labAppHeads = new List<SharedLabAppHead>();
             try
             {
                 // CURDATE() uses the database server's date, not this machine's. The IS NULL
@@ -241,7 +241,7 @@ namespace SharedClass.His
                     // Each result object also builds its own SharedConnectData through the field
                     // initializer. DBNull columns become empty strings through ToString. A missing
                     // column throws and ends the loop early.
-                    vsm.Add(new SharedLabAppHead
+                    labAppHeads.Add(new SharedLabAppHead
                     {
                         LabAppOrderNumber= dr["lab_app_order_number"].ToString(),
                         FormName = dr["form_name"].ToString(),
@@ -264,7 +264,7 @@ namespace SharedClass.His
             {
                 conn.WriteLog("" + ex);
             }
-            return vsm;
+            return labAppHeads;
         }
         /// <summary>
         /// Uses the same filter as GetLabAppHeadModelAllByHn but without oapp_id. The count can

@@ -168,7 +168,7 @@ namespace SharedClass.His
         /// </summary>
         public List<SharedLabAppOrder> GetSharedLabAppOrdersAllByLabAppOrderNumber(String labAppOrderNumber)
         {
-            List<SharedLabAppOrder> vsm = new List<SharedLabAppOrder>();
+            List<SharedLabAppOrder> labAppOrders = new List<SharedLabAppOrder>();
             try
             {
                 // LEFT JOIN keeps items that have no lab_items entry. For those items the name,
@@ -185,7 +185,7 @@ namespace SharedClass.His
                     // Every column read here must be in the result set. A missing one throws
                     // inside the loop and truncates the list. Each new object also creates its own
                     // SharedConnectData.
-                    vsm.Add(new SharedLabAppOrder
+                    labAppOrders.Add(new SharedLabAppOrder
                         {
                             LabItemsCode = dr["lab_items_code"].ToString(),
                             LabOrderResult = dr["lab_order_result"].ToString(),
@@ -204,7 +204,7 @@ namespace SharedClass.His
             {
                 conn.WriteLog("" + ex);
             }
-            return vsm;
+            return labAppOrders;
         }
     }
 }

@@ -111,7 +111,7 @@ namespace SharedClass.His
         /// </summary>
         public List<SharedLabAppOrderService> GetSharedLabAppOrderServicesAllByLabAppOrderNumber(String labAppOrderNumber)
         {
-            List<SharedLabAppOrderService> vsm = new List<SharedLabAppOrderService>();
+            List<SharedLabAppOrderService> labAppOrderServices = new List<SharedLabAppOrderService>();
             try
             {
                 conn.dataSql = conn.HisGetDataSql(@"
@@ -123,7 +123,7 @@ namespace SharedClass.His
                 {
                     // Price is kept as the column's string form, so any numeric use must parse it.
                     // DBNull values become empty strings.
-                    vsm.Add(new SharedLabAppOrderService
+                    labAppOrderServices.Add(new SharedLabAppOrderService
                     {
                         LabOrderType = dr["lab_order_type"].ToString(),
                         LabCode = dr["lab_code"].ToString(),
@@ -138,7 +138,7 @@ namespace SharedClass.His
             {
                 conn.WriteLog("" + ex);
             }
-            return vsm;
+            return labAppOrderServices;
         }
     }
 }

@@ -83,10 +83,10 @@ namespace SharedClass.His
                         SharedClass.MivoLio.SharedLabStatus sharedLabStatus = new SharedClass.MivoLio.SharedLabStatus();
                         // In this branch the visit is pending as long as any head still has
                         // lab_perform_status_id '1'. Finding no such head means finished.
-                        string x1 = conn.HisSelectField(@"SELECT h.lab_order_number 
+                        string pendingHead = conn.HisSelectField(@"SELECT h.lab_order_number 
                                 FROM lab_head h 
                                 WHERE h.vn='" + EscapeSql(vn) + "' AND h.lab_perform_status_id='1' LIMIT 1;", "lab_order_number");
-                        if (String.IsNullOrEmpty(x1))
+                        if (String.IsNullOrEmpty(pendingHead))
                         {
                             shared.StatusLabSuccess = "Y";
                             shared.StatusLab = sharedLabStatus.GetStatusLabById("2");
@@ -128,11 +128,11 @@ namespace SharedClass.His
                         SharedClass.MivoLio.SharedLabStatus sharedLabStatus = new SharedClass.MivoLio.SharedLabStatus();
                         // This is the default rule. One unconfirmed lab_order line under any head
                         // of the visit makes the whole visit pending.
-                        string x2 = conn.HisSelectField(@"SELECT h.lab_order_number 
+                        string pendingHead = conn.HisSelectField(@"SELECT h.lab_order_number 
                         FROM lab_head h 
                         INNER JOIN lab_order o ON o.lab_order_number=h.lab_order_number 
                         WHERE h.vn='" + EscapeSql(vn) + "' AND o.confirm='N' LIMIT 1;", "lab_order_number");
-                        if (String.IsNullOrEmpty(x2))
+                        if (String.IsNullOrEmpty(pendingHead))
                         {
                             shared.StatusLabSuccess = "Y";
                             shared.StatusLab = sharedLabStatus.GetStatusLabById("2");
@@ -159,7 +159,7 @@ namespace SharedClass.His
         {
             // The result stays empty on PostgreSQL and whenever the query fails, so callers cannot
             // tell "no lab heads" apart from "not computed".
-            string lastEdtDatetime = "";
+            string signature = "";
             if (!conn.StatusDbPostgreSql)
             {
                 SharedOvst sharedOvst = new SharedOvst();
@@ -186,7 +186,7 @@ namespace SharedClass.His
                             // would make this cast throw, and the catch below would leave the
                             // result empty.
                             byte[] byteIn = (byte[])dr["sig"];
-                            lastEdtDatetime = System.Text.Encoding.UTF8.GetString(byteIn).ToString().Trim();
+                            signature = System.Text.Encoding.UTF8.GetString(byteIn).ToString().Trim();
                         }
                     }
                 }
@@ -195,7 +195,7 @@ namespace SharedClass.His
                     conn.WriteLog(ex.ToString());
                 }
             }
-            return lastEdtDatetime;
+            return signature;
         }
 
         /// <summary>
@@ -674,7 +674,7 @@ namespace SharedClass.His
                     // insert result. A non-empty result from InsertTableHis is treated as an error
                     // text, which triggers a one-second pause.
                     getSerial = serial.GetSerialNumberLock("lab_order_number", computerName);
-                    string x = conn.InsertTableHis(@"INSERT INTO lab_head(lab_order_number,doctor_code,lab_items_group_code,vn,lab_head_remark,hn,order_date,report_date,reporter_name,report_time,confirm_specimen,confirm_report,department,form_name,sub_group_list,order_time,confirm_charge_money,finance_lab_confirm,lab_perform_status_id,lab_room_id,notify_depcode,lab_priority_id,anonymous_request,clinic,order_department,spclty,batch_number,order_computer_name) VALUES(" +
+                    string insertError = conn.InsertTableHis(@"INSERT INTO lab_head(lab_order_number,doctor_code,lab_items_group_code,vn,lab_head_remark,hn,order_date,report_date,reporter_name,report_time,confirm_specimen,confirm_report,department,form_name,sub_group_list,order_time,confirm_charge_money,finance_lab_confirm,lab_perform_status_id,lab_room_id,notify_depcode,lab_priority_id,anonymous_request,clinic,order_department,spclty,batch_number,order_computer_name) VALUES(" +
                         "" + getSerial + "," +
                         "'" + EscapeSql(doctorCode) + "'," +
                         "" + conn.ReplaceInsertIntNull(labItemsGroupCode) + "," +
@@ -701,8 +701,8 @@ namespace SharedClass.His
                         "0," +
                         "'" + EscapeSql(computerName) + "');", computerName);
                     // checkStatus is set only when the insert returned no error text.
-                    checkStatus = String.IsNullOrEmpty(x);
-                    if (!String.IsNullOrEmpty(x))
+                    checkStatus = String.IsNullOrEmpty(insertError);
+                    if (!String.IsNullOrEmpty(insertError))
                     {
                         countSerial = countSerial + 1;
                         System.Threading.Thread.Sleep(1000);
@@ -762,16 +762,16 @@ namespace SharedClass.His
             SharedSerial serial = new SharedSerial();
             department = conn.HospitalCode == "11383" ? conn.HisSelectField(@"SELECT l.department FROM lab_app_head l where l.oapp_id = '" + EscapeSql(oappId) + @"';", "department") : department;
             string possibleLabId = "";
-            string x = "";
+            string insertError = "";
             int count1 = 0;
             // The serial is taken before the existence check, so this method consumes a number
             // even when it inserts nothing.
             possibleLabId = serial.GetSerialNumber("lab_order_number", computerName);
 
-            bool statusLab = String.IsNullOrEmpty(GetLabOrderNumber(possibleLabId));
-            if (statusLab)
+            bool labNumberFree = String.IsNullOrEmpty(GetLabOrderNumber(possibleLabId));
+            if (labNumberFree)
             {
-                x = conn.InsertTableHis(@"INSERT INTO lab_head(lab_order_number,doctor_code,lab_items_group_code,vn,lab_head_remark,hn,order_date,report_date,reporter_name,report_time,confirm_specimen,confirm_report,department,form_name,sub_group_list,order_time,confirm_charge_money,finance_lab_confirm,lab_perform_status_id,lab_room_id,notify_depcode,lab_priority_id,anonymous_request,clinic,order_department,spclty,batch_number,order_computer_name) VALUES(" +
+                insertError = conn.InsertTableHis(@"INSERT INTO lab_head(lab_order_number,doctor_code,lab_items_group_code,vn,lab_head_remark,hn,order_date,report_date,reporter_name,report_time,confirm_specimen,confirm_report,department,form_name,sub_group_list,order_time,confirm_charge_money,finance_lab_confirm,lab_perform_status_id,lab_room_id,notify_depcode,lab_priority_id,anonymous_request,clinic,order_department,spclty,batch_number,order_computer_name) VALUES(" +
                         "" + possibleLabId + "," +
                         "'" + EscapeSql(doctorCode) + "'," +
                         "" + conn.ReplaceInsertIntNull(labItemsGroupCode) + "," +
@@ -873,8 +873,7 @@ namespace SharedClass.His
         /// </summary>
         public string GetLabOrderNumber(string labOrderNumber)
         {
-            string x = conn.HisSelectField(@"SELECT l.lab_order_number as number FROM hos.lab_head l where l.lab_order_number ='"+ EscapeSql(labOrderNumber) + @"';", "number");
-            return x;
+            return conn.HisSelectField(@"SELECT l.lab_order_number as number FROM hos.lab_head l where l.lab_order_number ='"+ EscapeSql(labOrderNumber) + @"';", "number");
         }
     }
 }

@@ -358,8 +358,8 @@ namespace SharedClass.His
                     item.QNo = row["q_no"].ToString();
                     item.QDoctor = row["q_doctor"].ToString();
 
-                    string ss = row["q_doctor"].ToString() + "-" + row["q_no"].ToString();
-                    sharedMivolioTrackOvst.UpdateQueueHisStatus(row["vn"].ToString(), ss);
+                    string queueType = row["q_doctor"].ToString() + "-" + row["q_no"].ToString();
+                    sharedMivolioTrackOvst.UpdateQueueHisStatus(row["vn"].ToString(), queueType);
                 }
             }
             catch (Exception ex)
@@ -462,9 +462,7 @@ namespace SharedClass.His
 
         public string GetRoomCodeOappById(string oappId)
         {
-            string result = "";
-            result = conn.HisSelectField("SELECT o.depcode FROM oapp o where o.nextdate = curdate() AND o.hn='" + EscapeSql(oappId) + "';", "depcode");
-            return result;
+            return conn.HisSelectField("SELECT o.depcode FROM oapp o where o.nextdate = curdate() AND o.hn='" + EscapeSql(oappId) + "';", "depcode");
         }
 
         public void UpdatePatientVisit(string oappId, string vn, string computerName)

@@ -14,18 +14,18 @@ namespace SharedClass.His
             string lastDep)
         {
             SharedSerial sharedSerial = new SharedSerial();
-            string qnum = "";
+            string sendlistId = "";
             if (conn.StatusDbPostgreSql)
             {
-                qnum = conn.PostHisSelectField("SELECT COALESCE(MAX(r.opd_regist_sendlist_id + 1),1) AS qnum FROM opd_regist_sendlist r;", "qnum");
+                sendlistId = conn.PostHisSelectField("SELECT COALESCE(MAX(r.opd_regist_sendlist_id + 1),1) AS qnum FROM opd_regist_sendlist r;", "qnum");
             }
             else
             {
-                qnum = sharedSerial.GetSerialNumber("opd_regist_sendlist_id", computerName);
+                sendlistId = sharedSerial.GetSerialNumber("opd_regist_sendlist_id", computerName);
             }
             string sql = @"INSERT INTO opd_regist_sendlist (opd_regist_sendlist_id,vn,staff,send_to_depcode,
                   send_datetime,send_from_depcode,send_to_spclty) VALUES (
-                  " + qnum + @",
+                  " + sendlistId + @",
                   '" + EscapeSqlText(vn) + @"',
                   '" + EscapeSqlText(staff) + @"',
                   '" + EscapeSqlText(roomCode) + @"',

@@ -37,8 +37,8 @@ namespace SharedClass.His
             string res = "";
             if (!conn.StatusDbPostgreSql)
             {
-                SharedOvst opdscren = new SharedOvst();
-                string columnAll = opdscren.GetColumnsAllByTable("opdscreen");
+                SharedOvst sharedOvst = new SharedOvst();
+                string columnAll = sharedOvst.GetColumnsAllByTable("opdscreen");
 
                 try
                 {

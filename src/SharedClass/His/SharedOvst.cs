@@ -686,15 +686,15 @@ namespace SharedClass.His
             SharedOvst sharedOvst = new SharedOvst();
             try
             {
-                var person_vaccine_id = "";
+                var vaccineIdCondition = "";
                 int a = 1;
-                if (conn.HospitalCode == "11443") { person_vaccine_id = "in('45','47','48','51','53','54') "; }
+                if (conn.HospitalCode == "11443") { vaccineIdCondition = "in('45','47','48','51','53','54') "; }
 
                 conn.dataSql = conn.HisGetDataSql(@"SELECT pv.vaccine_name
                     FROM ovst o                                   
                     INNER JOIN ovst_vaccine ov on o.vn=ov.vn         
                     INNER JOIN person_vaccine pv on pv.person_vaccine_id=ov.person_vaccine_id 
-                    WHERE o.hn='" + EscapeSql(hn) + "' and ov.person_vaccine_id " + person_vaccine_id + @"
+                    WHERE o.hn='" + EscapeSql(hn) + "' and ov.person_vaccine_id " + vaccineIdCondition + @"
                     ORDER BY o.vstdate ASC");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -822,21 +822,21 @@ namespace SharedClass.His
                     var sharedRoom = new SharedRoom();
                     sharedRoom = sharedRoom.GetRoomByRoomCode(roomCodeX);
                     string categoryNameX = sharedRoom.CategoryName;
-                    string priorityIdX = priorityId;
-                    string priorityIdx = priorityId;
+                    string erPriorityId = priorityId;
+                    string queuePriorityId = priorityId;
                     if (sharedRoom.ErRoom == "True")
                     {
-                        priorityIdx = "0";
-                        if (string.IsNullOrEmpty(priorityIdX)) { priorityIdX = "5"; }
+                        queuePriorityId = "0";
+                        if (string.IsNullOrEmpty(erPriorityId)) { erPriorityId = "5"; }
                     }
-                    else if (string.IsNullOrEmpty(priorityIdx))
+                    else if (string.IsNullOrEmpty(queuePriorityId))
                     {
-                        priorityIdx = "0";
+                        queuePriorityId = "0";
                     }
 
                     //เก็บ VN ที่ออกเพื่อส่งไปพิมพ์บัตรคิวที่หลัง (สำหรับเครื่องที่ไม่สามารถ Print ใน Kisok ได้)
                     var sharedMivolioTrackOvst = new SharedMivolioTrackOvst();
-                    sharedMivolioTrackOvst.InsertMivolioTrackOvst(vnNew, roomCodeX, priorityIdx);
+                    sharedMivolioTrackOvst.InsertMivolioTrackOvst(vnNew, roomCodeX, queuePriorityId);
 
                     string uId = systemSetting.RegistUser;
                     if (systemSetting.KioskLogin == "1")
@@ -846,7 +846,7 @@ namespace SharedClass.His
                     }
                     string registRoom = systemSetting.RegistRoom;
                     string vstGuId = conn.GetUuId();
-                    string ovstist = "00";
+                    string ovstost = "00";
                     string vDateUs = conn.GetNowUsDbHis();
                     string vDate = conn.GetCurDateUsDbHis();
                     string vTime = conn.GetCurTimeDbHis();
@@ -883,7 +883,7 @@ namespace SharedClass.His
 
                     conn.InsertTableHis("INSERT INTO ovst(hos_guid, vn, hn, vstdate, vsttime, hospmain, hospsub, oqueue, ovstist, ovstost, pttype, pttypeno, spclty," +
                         "hcode, cur_dep, cur_dep_busy, last_dep, cur_dep_time,pt_subtype, main_dep, main_dep_queue, visit_type, node_id,waiting, has_insurance, staff, pt_priority) " +
-                        "VALUES('" + vstGuId + "','" + vnNew + "','" + EscapeSql(hn) + "','" + vDate + "','" + vTime + "','" + nhso.HospitalMain + "','" + nhso.HospitalSub + "'," + oQueue + ",'" + comingType + "','" + ovstist + "','" + pttype + "','" + nhso.CardId + "','" + departmentCodeX + "','" + config.HospitalCode + "','" + roomCodeX + "','N','" + registRoom + "','" + vTime + "',0,'" + roomCodeX + "'," + depQueue + ",'" + visitType + "','','Y','N','" + uId + "'," + priorityIdx + ");", computerName);
+                        "VALUES('" + vstGuId + "','" + vnNew + "','" + EscapeSql(hn) + "','" + vDate + "','" + vTime + "','" + nhso.HospitalMain + "','" + nhso.HospitalSub + "'," + oQueue + ",'" + comingType + "','" + ovstost + "','" + pttype + "','" + nhso.CardId + "','" + departmentCodeX + "','" + config.HospitalCode + "','" + roomCodeX + "','N','" + registRoom + "','" + vTime + "',0,'" + roomCodeX + "'," + depQueue + ",'" + visitType + "','','Y','N','" + uId + "'," + queuePriorityId + ");", computerName);
                     var sharedGenOvstKey = new SharedGenOvstKey();
                     if (checkGenKeyOvst == "1")
                     {
@@ -1007,14 +1007,14 @@ namespace SharedClass.His
                         }
                         sharedPatient = sharedPatient.GetSharedPatientByHn(hn);
                         var sharedOpdQueue = new SharedOpdQueue();
-                        sharedOpdQueue.InsertOpdQueue(vnNew, hn, roomCodeX, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, priorityIdx, vDate, vTime, categoryNameX, oQueue, walkId, oappId, categoryNameDental);
+                        sharedOpdQueue.InsertOpdQueue(vnNew, hn, roomCodeX, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, queuePriorityId, vDate, vTime, categoryNameX, oQueue, walkId, oappId, categoryNameDental);
                         if (sharedRoom.ErRoom == "True")
                         {
                             sharedOpdQueue = sharedOpdQueue.GetSharedOpdQueueByVnAndRoomCode(vnNew, roomCodeX);
                             if (!string.IsNullOrEmpty(sharedOpdQueue.Vn))
                             {
                                 var sharedErQueue = new SharedErQueue();
-                                sharedErQueue.InsertSharedErQueue(sharedOpdQueue.Vn, sharedOpdQueue.Hn, sharedOpdQueue.RoomCode, sharedOpdQueue.CategoryName, sharedOpdQueue.Qnumber, sharedOpdQueue.Cid, sharedOpdQueue.Pname, sharedOpdQueue.Fname, sharedOpdQueue.Lname, sharedOpdQueue.Sex, sharedOpdQueue.VisitTime, priorityIdX);
+                                sharedErQueue.InsertSharedErQueue(sharedOpdQueue.Vn, sharedOpdQueue.Hn, sharedOpdQueue.RoomCode, sharedOpdQueue.CategoryName, sharedOpdQueue.Qnumber, sharedOpdQueue.Cid, sharedOpdQueue.Pname, sharedOpdQueue.Fname, sharedOpdQueue.Lname, sharedOpdQueue.Sex, sharedOpdQueue.VisitTime, erPriorityId);
                             }
                         }
                         if (conn.HospitalCode == "10699" && !string.IsNullOrEmpty(oappId))
@@ -1024,7 +1024,7 @@ namespace SharedClass.His
                             sharedRoomMap = sharedRoomMap.GetRoomScByRoomDiag(roomCodeX);
                             if (!string.IsNullOrEmpty(sharedRoomMap.RoomSc))
                             {
-                                sharedOpdQueue.InsertOpdQueue(vnNew, hn, sharedRoomMap.RoomSc, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, priorityIdx, vDate, vTime, sharedRoomMap.CategoryName, oQueue, walkId, "", "");
+                                sharedOpdQueue.InsertOpdQueue(vnNew, hn, sharedRoomMap.RoomSc, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, queuePriorityId, vDate, vTime, sharedRoomMap.CategoryName, oQueue, walkId, "", "");
                             }
                         }
                     }
@@ -1061,29 +1061,29 @@ namespace SharedClass.His
                     sharedOvst = sharedOvst.GetSharedOvstByVn(vn);
                     var sharedRoom = new SharedRoom();
                     var shared = sharedRoom.GetRoomByRoomCode(roomCode);
-                    string priorityIdX = priorityId;
-                    string priorityIdx = priorityId;
+                    string erPriorityId = priorityId;
+                    string queuePriorityId = priorityId;
                     if (shared.ErRoom == "True")
                     {
-                        priorityIdx = "0";
-                        if (string.IsNullOrEmpty(priorityIdX)) { priorityIdX = "5"; }
+                        queuePriorityId = "0";
+                        if (string.IsNullOrEmpty(erPriorityId)) { erPriorityId = "5"; }
                     }
-                    else if (string.IsNullOrEmpty(priorityIdx))
+                    else if (string.IsNullOrEmpty(queuePriorityId))
                     {
-                        priorityIdx = "0";
+                        queuePriorityId = "0";
                     }
 
                     sharedPatient = sharedPatient.GetSharedPatientByHn(hn);
                     output = roomCode;
                     var sharedOpdQueue = new SharedOpdQueue();
-                    sharedOpdQueue.InsertOpdQueue(vn, hn, roomCode, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, priorityIdx, sharedOvst.VstDate, sharedOvst.vstTime, categoryName, sharedOvst.Oqueue, "", oappId, categoryNameDental);
+                    sharedOpdQueue.InsertOpdQueue(vn, hn, roomCode, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, queuePriorityId, sharedOvst.VstDate, sharedOvst.vstTime, categoryName, sharedOvst.Oqueue, "", oappId, categoryNameDental);
                     if (shared.ErRoom == "True")
                     {
                         sharedOpdQueue = sharedOpdQueue.GetSharedOpdQueueByVnAndRoomCode(vn, roomCode);
                         if (!string.IsNullOrEmpty(sharedOpdQueue.Vn))
                         {
                             var sharedErQueue = new SharedErQueue();
-                            sharedErQueue.InsertSharedErQueue(sharedOpdQueue.Vn, sharedOpdQueue.Hn, sharedOpdQueue.RoomCode, sharedOpdQueue.CategoryName, sharedOpdQueue.Qnumber, sharedOpdQueue.Cid, sharedOpdQueue.Pname, sharedOpdQueue.Fname, sharedOpdQueue.Lname, sharedOpdQueue.Sex, sharedOpdQueue.VisitTime, priorityIdX);
+                            sharedErQueue.InsertSharedErQueue(sharedOpdQueue.Vn, sharedOpdQueue.Hn, sharedOpdQueue.RoomCode, sharedOpdQueue.CategoryName, sharedOpdQueue.Qnumber, sharedOpdQueue.Cid, sharedOpdQueue.Pname, sharedOpdQueue.Fname, sharedOpdQueue.Lname, sharedOpdQueue.Sex, sharedOpdQueue.VisitTime, erPriorityId);
                         }
                     }
                     var kioskLogPatient = new SharedKioskLogPatient();

@@ -38,7 +38,7 @@ namespace SharedClass.His
 
         public SharedOvstDiag GetOvstDiagByVn(String vn)
         {
-            SharedOvstDiag clear = new SharedOvstDiag();
+            SharedOvstDiag result = new SharedOvstDiag();
 
             try
             {
@@ -50,8 +50,8 @@ namespace SharedClass.His
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    clear.Icd10Name = row["name"].ToString();
-                    clear.icd10Tname = row["tname"].ToString();
+                    result.Icd10Name = row["name"].ToString();
+                    result.icd10Tname = row["tname"].ToString();
                 }
             }
             catch (Exception ex)
@@ -59,7 +59,7 @@ namespace SharedClass.His
                 conn.WriteLog(ex.ToString());
             }
 
-            return clear;
+            return result;
         }
     }
 }

@@ -64,32 +64,31 @@ namespace SharedClass.His
 
         public string GetHn(string hn)
         {
-            string returnValue = conn.HisSelectField("SELECT p.hn FROM patient p WHERE p.hn='" + conn.ReplaceStringToSql(hn) + "'; ", "hn");
-            return returnValue;
+            return conn.HisSelectField("SELECT p.hn FROM patient p WHERE p.hn='" + conn.ReplaceStringToSql(hn) + "'; ", "hn");
         }
 
-        public SharedPatient GetSharedPatientByHnOrCid(string cid)
+        public SharedPatient GetSharedPatientByHnOrCid(string search)
         {
             SharedPatient sharedPatient = new SharedPatient();
             MivoLio.SharedSystemSetting sharedSystemSetting = new MivoLio.SharedSystemSetting();
             sharedSystemSetting.HosxpVersion = sharedSystemSetting.GetList("hosxp_version");
             try
             {
-                string where = " p.hn='" + conn.ReplaceStringToSql(cid) + "' ";
-                if (cid.Length == 13)
+                string where = " p.hn='" + conn.ReplaceStringToSql(search) + "' ";
+                if (search.Length == 13)
                 {
-                    where = " p.cid='" + conn.ReplaceStringToSql(cid) + "' ";
+                    where = " p.cid='" + conn.ReplaceStringToSql(search) + "' ";
                 }
                 else
                 {
                     if (sharedSystemSetting.GetStatus("cut_zero_hn") == "1")
                     {
-                        string hn = conn.GetFormatHn(cid);
+                        string hn = conn.GetFormatHn(search);
                         where = " p.hn='" + conn.ReplaceStringToSql(hn) + "' ";
                     }
                     else
                     {
-                        where = " p.hn='" + conn.ReplaceStringToSql(cid) + "' ";
+                        where = " p.hn='" + conn.ReplaceStringToSql(search) + "' ";
                     }
                 }
 
@@ -425,24 +424,22 @@ namespace SharedClass.His
 
         public string GetHnByCid(string cid)
         {
-            string returnValue = conn.HisSelectField("SELECT p.hn FROM patient p WHERE p.cid='" + conn.ReplaceStringToSql(cid) + "'; ", "hn");
-            return returnValue;
+            return conn.HisSelectField("SELECT p.hn FROM patient p WHERE p.cid='" + conn.ReplaceStringToSql(cid) + "'; ", "hn");
         }
 
         public string GetCidByHn(string hn)
         {
-            string returnValue = conn.HisSelectField("SELECT p.cid FROM patient p WHERE p.hn='" + conn.ReplaceStringToSql(hn) + "'; ", "cid");
-            return returnValue;
+            return conn.HisSelectField("SELECT p.cid FROM patient p WHERE p.hn='" + conn.ReplaceStringToSql(hn) + "'; ", "cid");
         }
 
 
         private string GenHnYear(string computerName)
         {
-            string hnName = conn.GetDateThyyMMdd().Substring(0, 2);
-            string hnLast = conn.HisSelectField("SELECT COALESCE(MAX(p.hn) + 1, 1) AS _hn FROM patient p WHERE p.hn LIKE '" + hnName + "%';", "_hn");
+            string hnYearPrefix = conn.GetDateThyyMMdd().Substring(0, 2);
+            string hnLast = conn.HisSelectField("SELECT COALESCE(MAX(p.hn) + 1, 1) AS _hn FROM patient p WHERE p.hn LIKE '" + hnYearPrefix + "%';", "_hn");
             if (string.IsNullOrEmpty(hnLast) || hnLast == "1")
             {
-                hnLast = hnName + "0000001";
+                hnLast = hnYearPrefix + "0000001";
             }
             SharedHnLock hnLock = new SharedHnLock();
             string hn = "";
@@ -572,14 +569,12 @@ namespace SharedClass.His
 
         public string GetHomeTelByCid(string cid)
         {
-            string returnValue = conn.HisSelectField("SELECT p.hometel FROM patient p WHERE p.cid='" + conn.ReplaceStringToSql(cid) + "'; ", "hometel");
-            return returnValue;
+            return conn.HisSelectField("SELECT p.hometel FROM patient p WHERE p.cid='" + conn.ReplaceStringToSql(cid) + "'; ", "hometel");
         }
 
         public string GetHomeTelByHn(string hn)
         {
-            string returnValue = conn.HisSelectField("SELECT p.hometel FROM patient p WHERE p.hn='" + conn.ReplaceStringToSql(hn) + "'; ", "hometel");
-            return returnValue;
+            return conn.HisSelectField("SELECT p.hometel FROM patient p WHERE p.hn='" + conn.ReplaceStringToSql(hn) + "'; ", "hometel");
         }
 
         public void UpdateTelephone(string hn, string telephone, string computerName)
@@ -782,8 +777,7 @@ namespace SharedClass.His
 
         public string GetLastUpdateByHn(string hn)
         {
-            string returnValue = conn.HisSelectField("SELECT pt.last_update FROM patient pt WHERE pt.hn='" + conn.ReplaceStringToSql(hn) + "' AND pt.last_update < CURRENT_TIMESTAMP - INTERVAL '5' MONTH;", "last_update");
-            return returnValue;
+            return conn.HisSelectField("SELECT pt.last_update FROM patient pt WHERE pt.hn='" + conn.ReplaceStringToSql(hn) + "' AND pt.last_update < CURRENT_TIMESTAMP - INTERVAL '5' MONTH;", "last_update");
         }
     }
 }

@@ -6,9 +6,7 @@ namespace SharedClass.His
 
         public string GetPersonIdByHn(string hn)
         {
-            string result = conn.HisSelectField("SELECT person_id FROM person WHERE patient_link = 'Y' AND patient_hn='" + (hn ?? "").Replace("\\", "\\\\").Replace("'", "''") + "';", "person_id");
-
-            return result;
+            return conn.HisSelectField("SELECT person_id FROM person WHERE patient_link = 'Y' AND patient_hn='" + (hn ?? "").Replace("\\", "\\\\").Replace("'", "''") + "';", "person_id");
         }
 
     }

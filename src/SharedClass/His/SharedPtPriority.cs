@@ -41,11 +41,7 @@ namespace SharedClass.His
 
         public string GetPriorityId(string priorityId)
         {
-            string result = "";
-
-            result = conn.HisSelectField("SELECT p.id FROM pt_priority p WHERE p.id='"+ priorityId + "'; ", "id");
-
-            return result;
+            return conn.HisSelectField("SELECT p.id FROM pt_priority p WHERE p.id='"+ priorityId + "'; ", "id");
         }
     }
 }

@@ -101,13 +101,11 @@ namespace SharedClass.His
 
         public string GetInsuranceNameByInsuranceCode(string insuranceCode)
         {
-            string result = conn.HisSelectField("SELECT p.name FROM pttype p WHERE p.pttype='" + EscapeSqlValue(insuranceCode) + "';", "name");
-
-            return result;
+            return conn.HisSelectField("SELECT p.name FROM pttype p WHERE p.pttype='" + EscapeSqlValue(insuranceCode) + "';", "name");
         }
         public SharedPttype GetPttypeByPttypeCode(string pttypeCode)
         {
-            SharedPttype ls = new SharedPttype();
+            SharedPttype pttype = new SharedPttype();
 
             try
             {
@@ -115,17 +113,17 @@ namespace SharedClass.His
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    ls.PttypeCode = row["pttype"].ToString();
-                    ls.PttypeName = row["name"].ToString();
-                    ls.Paidst = row["paidst"].ToString();
-                    ls.FeeCode = row["fee_code"].ToString();
-                    ls.FeeCode2 = row["fee_code2"].ToString();
-                    ls.FeeCodePaidst = row["fee_code_paidst"].ToString();
-                    ls.FeeCode2Paidst = row["fee_code2_paidst"].ToString();
-                    ls.DoctorFee = row["doctor_fee"].ToString();
-                    ls.PriceType = row["price_type"].ToString();
-                    ls.Pcode = row["pcode"].ToString();
-                    ls.ChargeDfPerday = row["charge_df_perday"].ToString();
+                    pttype.PttypeCode = row["pttype"].ToString();
+                    pttype.PttypeName = row["name"].ToString();
+                    pttype.Paidst = row["paidst"].ToString();
+                    pttype.FeeCode = row["fee_code"].ToString();
+                    pttype.FeeCode2 = row["fee_code2"].ToString();
+                    pttype.FeeCodePaidst = row["fee_code_paidst"].ToString();
+                    pttype.FeeCode2Paidst = row["fee_code2_paidst"].ToString();
+                    pttype.DoctorFee = row["doctor_fee"].ToString();
+                    pttype.PriceType = row["price_type"].ToString();
+                    pttype.Pcode = row["pcode"].ToString();
+                    pttype.ChargeDfPerday = row["charge_df_perday"].ToString();
                 }
 
 
@@ -136,14 +134,12 @@ namespace SharedClass.His
             }
 
 
-            return ls;
+            return pttype;
         }
 
         public string GetHipdataCodeByPttypeCode(string pttypeCode)
         {
-            string hipdataCode = conn.HisSelectField("SELECT p.hipdata_code FROM pttype p WHERE p.pttype='" + EscapeSqlValue(pttypeCode) + "';", "hipdata_code");
-
-            return hipdataCode;
+            return conn.HisSelectField("SELECT p.hipdata_code FROM pttype p WHERE p.pttype='" + EscapeSqlValue(pttypeCode) + "';", "hipdata_code");
         }
 
         private static string EscapeSqlValue(string value)

@@ -12,11 +12,9 @@ namespace SharedClass.His
         public string GetExpireDateByHn(string hn)
         {
 
-            string expireDate = conn.HisSelectField(
+            return conn.HisSelectField(
                 "SELECT if(p.expiredate > curdate(),'N','Y') AS expiredate FROM pttypeno p where p.hn = '" + EscapeSql(hn) + "' order by p.expiredate desc limit 1;"
                 , "expiredate");
-
-            return expireDate;
         }
 
         public void Insert(string computerName, string hn, string pttype, string expireDate,

@@ -20,16 +20,16 @@ namespace SharedClass.His
         public string GetSerialNumberLock(string name,string computerName)
         {
             string serialNumber = "";
-            string labHead = "0";
+            string existingCount = "0";
             do
             {
                 //อ่าน serial_number ปัจจุบัน
                 serialNumber = conn.HisSelectField("SELECT GET_SERIALNUMBER('" + name + "') AS cc;", "cc");
 
                 //ตรวจสอบว่ามี lab_order_number นี้หรือยัง
-                labHead = conn.HisSelectField("select count(*) as cc from lab_head where lab_order_number = '" + serialNumber + "';", "cc");
+                existingCount = conn.HisSelectField("select count(*) as cc from lab_head where lab_order_number = '" + serialNumber + "';", "cc");
             }
-            while (int.Parse(labHead) > 0);
+            while (int.Parse(existingCount) > 0);
 
             string sqlCommand = "UPDATE serial SET serial_no=" + serialNumber + " WHERE name='" + name + "';";
             SharedReplicateLog sharedReplicateLog = new SharedReplicateLog();

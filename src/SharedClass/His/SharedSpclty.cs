@@ -59,16 +59,12 @@ namespace SharedClass.His
         public string GetSpNameByDpmCode(string dpmCode)
         {
 
-            string result = conn.HisSelectField("SELECT s.spname FROM spclty s where s.spclty = '" + (dpmCode ?? "").Replace("\\", "\\\\").Replace("'", "''") + "';","spname");
-
-            return result;
+            return conn.HisSelectField("SELECT s.spname FROM spclty s where s.spclty = '" + (dpmCode ?? "").Replace("\\", "\\\\").Replace("'", "''") + "';","spname");
         }
 
         public string GetSpclty(string spclty)
         {
-            string result = conn.HisSelectField("SELECT spname FROM spclty WHERE spclty ='" + conn.ReplaceStringToSql(spclty) + "'","spname");
-
-            return result;
+            return conn.HisSelectField("SELECT spname FROM spclty WHERE spclty ='" + conn.ReplaceStringToSql(spclty) + "'","spname");
         }
     }
 }

@@ -61,9 +61,7 @@ namespace SharedClass.His
 
         public string GetAutoServiceTimeHoliday()
         {
-            string status = conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv WHERE sys_name = 'auto_service_time_holiday';", "sys_value");
-
-            return status;
+            return conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv WHERE sys_name = 'auto_service_time_holiday';", "sys_value");
         }
 
         public string GetDoctorFeeIcodeInTime()
@@ -96,8 +94,7 @@ namespace SharedClass.His
 
         public string GetDoctorFeeIcodeOutTime()
         {
-            string doctorFeeIcode2 = conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv WHERE sv.sys_name='doctor_fee_icode2';", "sys_value");
-            return doctorFeeIcode2;
+            return conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv WHERE sv.sys_name='doctor_fee_icode2';", "sys_value");
         }
 
         public string GetDoctorFeeIcodeOutTimeMidnight()
@@ -105,17 +102,13 @@ namespace SharedClass.His
             SharedVisitType sharedVisitType = new SharedVisitType();
             string result = sharedVisitType.GetVisitTypeModelOutTimeMidnight();
 
-            string icode = conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv  WHERE sv.sys_name='doctor_fee_icode2' AND CURRENT_TIME() BETWEEN '00:00:00' AND '" + result + "';", "sys_value");
-
-            return icode;
+            return conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv  WHERE sv.sys_name='doctor_fee_icode2' AND CURRENT_TIME() BETWEEN '00:00:00' AND '" + result + "';", "sys_value");
         }
 
 
         public string GetDoctorFeeIcode2()
         {
-            string icode = conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv WHERE sv.sys_name='doctor_fee_icode2';", "sys_value");
-
-            return icode;
+            return conn.HisSelectField("SELECT sv.sys_value FROM sys_var sv WHERE sv.sys_name='doctor_fee_icode2';", "sys_value");
         }
 
 

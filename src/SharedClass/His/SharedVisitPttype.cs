@@ -6,9 +6,9 @@ namespace SharedClass.His
 
         public void InsertVisitPttype(string vn, string pttype, string startDate, string expireDate, string hospitalMain, string hospitalSub, string pttypeNo, string computerName, string cid)
         {
-            var Shared = new SharedClass.MivoLio.SharedSystemSetting();
+            var sharedSystemSetting = new SharedClass.MivoLio.SharedSystemSetting();
 
-            string statusNhsoAuthCode = Shared.GetStatus("authen_code");
+            string statusNhsoAuthCode = sharedSystemSetting.GetStatus("authen_code");
 
             string claimDataCode = "NULL";
             string claimDataType = "NULL";
@@ -239,40 +239,40 @@ namespace SharedClass.His
 
         public void UpdateClaimVisitPttype(string vn, string claimCode, string claimServiceCode)
         {
-            SharedClass.MivoLio.SharedNhsoClaim _shared = new SharedClass.MivoLio.SharedNhsoClaim();
+            SharedClass.MivoLio.SharedNhsoClaim nhsoClaim = new SharedClass.MivoLio.SharedNhsoClaim();
 
-            _shared = _shared.GetNhsoClaimByVn(vn);
+            nhsoClaim = nhsoClaim.GetNhsoClaimByVn(vn);
 
             if (this.conn.HospitalCode == "11261") // Claim_Code 
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',claim_code ='" + _shared.authenCode + "',pttype_note='PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + nhsoClaim.authenCode + "',claim_code ='" + nhsoClaim.authenCode + "',pttype_note='PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
                 return;
             }
 
             if (this.conn.HospitalCode == "10876")
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + nhsoClaim.authenCode + "',Auth_DateTime = '" + nhsoClaim.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
                 return;
 
             }
 
             if (this.conn.HospitalCode == "11129")
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',claim_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + nhsoClaim.authenCode + "',claim_code = '" + nhsoClaim.authenCode + "',Auth_DateTime = '" + nhsoClaim.invoiceDate + "',pttype_note = 'PG0060001' WHERE vn='" + EscapeSql(vn) + "';");
                 return;
 
             }
 
             if (this.conn.HospitalCode == "10807")
             {
-                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + "',Auth_DateTime = '" + _shared.invoiceDate + "' WHERE vn='" + EscapeSql(vn) + "';");
+                this.conn.HisSqlCommand("UPDATE visit_pttype SET auth_code = '" + nhsoClaim.authenCode + "',Auth_DateTime = '" + nhsoClaim.invoiceDate + "' WHERE vn='" + EscapeSql(vn) + "';");
 
                 return;
 
             }
             else
             {
-                this.conn.HisSqlCommand(@"UPDATE visit_pttype SET auth_code = '" + _shared.authenCode + @"',claim_code = '" + _shared.authenCode + @"',pttype_note = '" + EscapeSql(claimServiceCode) + @"',confirm_and_locked = 'Y'  WHERE vn='" + EscapeSql(vn) + @"';");
+                this.conn.HisSqlCommand(@"UPDATE visit_pttype SET auth_code = '" + nhsoClaim.authenCode + @"',claim_code = '" + nhsoClaim.authenCode + @"',pttype_note = '" + EscapeSql(claimServiceCode) + @"',confirm_and_locked = 'Y'  WHERE vn='" + EscapeSql(vn) + @"';");
 
             }
         }

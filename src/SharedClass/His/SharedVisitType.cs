@@ -39,13 +39,13 @@ namespace SharedClass.His
 
         public string GetVisitTypeInTime()
         {
-            SharedSysVar Shared = new SharedSysVar();
-            string autoServiceTimeHoliday = Shared.GetAutoServiceTimeHoliday();
+            SharedSysVar sharedSysVar = new SharedSysVar();
+            string autoServiceTimeHoliday = sharedSysVar.GetAutoServiceTimeHoliday();
 
 
-            SharedHolidayDate _shared = new SharedHolidayDate();
+            SharedHolidayDate sharedHolidayDate = new SharedHolidayDate();
 
-            string dateHoliday = _shared.GetDateHoliday();
+            string dateHoliday = sharedHolidayDate.GetDateHoliday();
 
             if (autoServiceTimeHoliday == "Y" && !string.IsNullOrEmpty(dateHoliday))
             {

@@ -66,11 +66,11 @@ namespace SharedClass.PeldevioSetting
         {
             try
             {
-                string baseDirectory = GetPathAssembly();
-                baseDirectory = baseDirectory += "\\peldevio_constring.json";
-                if (File.Exists(baseDirectory))
+                string settingsFilePath = GetPathAssembly();
+                settingsFilePath = settingsFilePath += "\\peldevio_constring.json";
+                if (File.Exists(settingsFilePath))
                 {
-                    using (StreamReader file = File.OpenText(baseDirectory))
+                    using (StreamReader file = File.OpenText(settingsFilePath))
                     using (JsonTextReader reader = new JsonTextReader(file))
                     {
                         JObject o2 = (JObject)JToken.ReadFrom(reader);
