@@ -46,11 +46,11 @@ namespace SharedClass.MivoLio
         /// </summary>
         public string Insert(string boardName, string boardNameOld)
         {
-            string removeVal = "";
+            string errorMessage = "";
 
             if (String.IsNullOrEmpty(boardName))
             {
-                removeVal = "กรุณาระบุ ชื่อบอร์ด";
+                errorMessage = "กรุณาระบุ ชื่อบอร์ด";
             }
             else
             {
@@ -77,11 +77,11 @@ namespace SharedClass.MivoLio
                 }
                 else
                 {
-                    removeVal = "มีชื่อนี้อยู่แล้ว";
+                    errorMessage = "มีชื่อนี้อยู่แล้ว";
                 }
             }
 
-            return removeVal;
+            return errorMessage;
         }
 
         /// <summary>

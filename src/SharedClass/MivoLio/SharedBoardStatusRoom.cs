@@ -211,15 +211,15 @@ namespace SharedClass.MivoLio
         /// </summary>
         public string Insert(string boardName, string roomCode)
         {
-            string removeText = "";
+            string errorMessage = "";
 
             if (String.IsNullOrEmpty(boardName))
             {
-                removeText = "กรุณาระบุ บอร์ด";
+                errorMessage = "กรุณาระบุ บอร์ด";
             }
             else if (String.IsNullOrEmpty(roomCode))
             {
-                removeText = "กรุณาระบุ ห้อง";
+                errorMessage = "กรุณาระบุ ห้อง";
             }
             else
             {
@@ -233,11 +233,11 @@ namespace SharedClass.MivoLio
                 }
                 else
                 {
-                    removeText = "มีห้องนี้ในระบบแล้ว";
+                    errorMessage = "มีห้องนี้ในระบบแล้ว";
                 }
             }
 
-            return removeText;
+            return errorMessage;
         }
 
         /// <summary>

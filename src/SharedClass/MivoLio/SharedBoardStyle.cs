@@ -628,14 +628,14 @@ namespace SharedClass.MivoLio
         /// Looks up one style by name. If no row matches, the result is a fresh object with zero
         /// sizes and null strings, so callers should check StyleId or StyleName before using it.
         /// </summary>
-        public SharedBoardStyle getBoardStyleByName(string boardName)
+        public SharedBoardStyle getBoardStyleByName(string styleName)
         {
             SharedBoardStyle shareBoardStyle = new SharedBoardStyle();
             try
             {
-                // LIKE treats % and _ in boardName as wildcards, so one name can match several
+                // LIKE treats % and _ in styleName as wildcards, so one name can match several
                 // rows.
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT * FROM board_style WHERE style_name Like '" + SqlText(boardName) + "';");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT * FROM board_style WHERE style_name Like '" + SqlText(styleName) + "';");
                 // When several rows match, each one replaces the last, and the style returned is
                 // the final row the query yields.
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -696,13 +696,13 @@ namespace SharedClass.MivoLio
         /// area. Each rule is added only when its value is set: a size above zero or a non-empty
         /// string. Each rule ends with !important.
         /// </summary>
-        public SharedBoardStyle getBoardStyleById(int boardId)
+        public SharedBoardStyle getBoardStyleById(int styleId)
         {
             SharedBoardStyle shareBoardStyle = new SharedBoardStyle();
             try
             {
                 // The id is an int, so it goes into the SQL text as a number.
-                conn.dataSql = conn.PeldevioGetDataSql($"SELECT * FROM board_style WHERE id = {boardId};");
+                conn.dataSql = conn.PeldevioGetDataSql($"SELECT * FROM board_style WHERE id = {styleId};");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     shareBoardStyle = new SharedBoardStyle

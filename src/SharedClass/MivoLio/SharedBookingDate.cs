@@ -26,7 +26,7 @@ namespace SharedClass.MivoLio
         /// </summary>
         public SharedBookingDate GetSharedBookingDate()
         {
-            SharedBookingDate runqueues = new SharedBookingDate();
+            SharedBookingDate bookingDate = new SharedBookingDate();
 
             try
             {
@@ -38,10 +38,10 @@ namespace SharedClass.MivoLio
             
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    runqueues.booking_Date_Id = row["booking_date_id"].ToString();
-                    runqueues.Booking_Date_Room = row["booking_date_room"].ToString();
-                    runqueues.Booking_Date_Runqueue = row["booking_date_runqueue"].ToString();
-                    runqueues.Booking_Date = row["bookingdate_"].ToString();
+                    bookingDate.booking_Date_Id = row["booking_date_id"].ToString();
+                    bookingDate.Booking_Date_Room = row["booking_date_room"].ToString();
+                    bookingDate.Booking_Date_Runqueue = row["booking_date_runqueue"].ToString();
+                    bookingDate.Booking_Date = row["bookingdate_"].ToString();
 
 
                 }
@@ -52,7 +52,7 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return runqueues;
+            return bookingDate;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace SharedClass.MivoLio
         /// </summary>
         public SharedBookingDate GetSharedBookingDateByRoomCodeAndDate(string roomCode,string date)
         {
-            SharedBookingDate runqueues = new SharedBookingDate();
+            SharedBookingDate bookingDate = new SharedBookingDate();
 
             try
             {
@@ -73,9 +73,9 @@ namespace SharedClass.MivoLio
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    runqueues.Booking_Date_Room = row["booking_date_room"].ToString();
-                    runqueues.Booking_Date_Runqueue = row["booking_date_runqueue"].ToString();
-                    runqueues.Booking_Date = row["bookingdate_"].ToString();
+                    bookingDate.Booking_Date_Room = row["booking_date_room"].ToString();
+                    bookingDate.Booking_Date_Runqueue = row["booking_date_runqueue"].ToString();
+                    bookingDate.Booking_Date = row["bookingdate_"].ToString();
 
                 }
 
@@ -85,7 +85,7 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return runqueues;
+            return bookingDate;
         }
 
         /// <summary>

@@ -198,52 +198,52 @@ namespace SharedClass.MivoLio
             return lists;
         }
         public SharedBookingQueue GetSharedBookingQueueByVn(string vn)
-        { SharedBookingQueue lists = new SharedBookingQueue();
+        { SharedBookingQueue bookingQueue = new SharedBookingQueue();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,bq.vn,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.vn = '" + SqlText(vn) + "';");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
-                    lists.BookingId = v["booking_queue_id"].ToString();
-                    lists.Vn = v["vn"].ToString();
-                    lists.ApmDate = v["apmdate_"].ToString();
-                    lists.QueueType = v["queue_type"].ToString();
-                    lists.Qnumber = v["qnumber"].ToString();
+                    bookingQueue.BookingId = v["booking_queue_id"].ToString();
+                    bookingQueue.Vn = v["vn"].ToString();
+                    bookingQueue.ApmDate = v["apmdate_"].ToString();
+                    bookingQueue.QueueType = v["queue_type"].ToString();
+                    bookingQueue.Qnumber = v["qnumber"].ToString();
                     sharedRoom = sharedRoom.GetRoomByRoomCode(v["room_code"].ToString());
-                    lists.CategoryName = sharedRoom.CategoryName;
-                    lists.RoomCode = v["room_code"].ToString();
-                    lists.DurationId = v["duration_id"].ToString();
+                    bookingQueue.CategoryName = sharedRoom.CategoryName;
+                    bookingQueue.RoomCode = v["room_code"].ToString();
+                    bookingQueue.DurationId = v["duration_id"].ToString();
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return lists;
+            return bookingQueue;
         }
         public SharedBookingQueue GetSharedBookingQueueByOappId(string oappId)
         {
-            SharedBookingQueue lists = new SharedBookingQueue();
+            SharedBookingQueue bookingQueue = new SharedBookingQueue();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql("SELECT bq.*,bq.vn,DATE_FORMAT(bq.apm_date,'%Y-%m-%d') AS apmdate_ FROM booking_queue bq WHERE bq.oapp_id = '" + SqlText(oappId) + "';");
                 foreach (System.Data.DataRow v in conn.dataSql.Rows)
                 {
-                    lists.BookingId = v["booking_queue_id"].ToString();
-                    lists.Vn = v["vn"].ToString();
-                    lists.ApmDate = v["apmdate_"].ToString();
-                    lists.QueueType = v["queue_type"].ToString();
-                    lists.Qnumber = v["qnumber"].ToString();
+                    bookingQueue.BookingId = v["booking_queue_id"].ToString();
+                    bookingQueue.Vn = v["vn"].ToString();
+                    bookingQueue.ApmDate = v["apmdate_"].ToString();
+                    bookingQueue.QueueType = v["queue_type"].ToString();
+                    bookingQueue.Qnumber = v["qnumber"].ToString();
                     sharedRoom = sharedRoom.GetRoomByRoomCode(v["room_code"].ToString());
-                    lists.CategoryName = sharedRoom.CategoryName;
-                    lists.RoomCode = v["room_code"].ToString();
+                    bookingQueue.CategoryName = sharedRoom.CategoryName;
+                    bookingQueue.RoomCode = v["room_code"].ToString();
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return lists;
+            return bookingQueue;
         }
         public int CountRunQueue(string roomCode,string apm_Date,string durationId)
         {
@@ -331,7 +331,7 @@ namespace SharedClass.MivoLio
 
                 string count = CountQueueNumber(roomCode, Apm_date, duration_id);
                 string categoryPrefix = sharedRoom.CategoryName;
-                string queueStatus = categoryPrefix + count;
+                string newQueueType = categoryPrefix + count;
 
                 conn.PeldevioSqlCommand(@"INSERT INTO booking_queue(duration_id,room_code,department_code,oapp_id,hn,vn,cid,date,time,
                     apm_date,apm_time_start,apm_time_end,pname,fname,lname,queue_type,qnumber,app_user) 
@@ -350,7 +350,7 @@ namespace SharedClass.MivoLio
                         '" + SqlText(sharedPatient.Pname) + @"',
                         '" + SqlText(sharedPatient.Fname) + @"',
                         '" + SqlText(sharedPatient.Lname) + @"',
-                        '" + SqlText(queueStatus) + @"',
+                        '" + SqlText(newQueueType) + @"',
                         '" + SqlText(count) + @"',
                         '" + SqlText(appUser) + "');");
 

@@ -125,12 +125,12 @@ namespace SharedClass.MivoLio
             return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
-        public SharedCodeOnlineInformation InserCodeOnlineInformation(string cid,string fullname,string phoneEdit,string addressEdit,string StatusId, string occupationEdit,string Chwpart, string Amppart,string Tmbpart,string Addrpart,string Moopart)
+        public SharedCodeOnlineInformation InserCodeOnlineInformation(string cid,string fullname,string phoneEdit,string addressEdit,string statusEdit, string occupationEdit,string Chwpart, string Amppart,string Tmbpart,string Addrpart,string Moopart)
         {
             SharedCodeOnlineInformation sharedCodeOnlineInformation = new SharedCodeOnlineInformation();
             if (string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT cid FROM online_information WHERE cid = '" + EscapeSql(cid) + "'", "cid")))
             {
-                conn.PeldevioSqlCommand("INSERT INTO online_information(cid, fullname, date, time, status_id,phone_edit,address_edit,status_edit,occupation_edit,chwpart,amppart,tmbpart,addrpart,moopart) VALUES('" + EscapeSql(cid) + "','" + EscapeSql(fullname) + "',CURDATE(),CURTIME(),'1','" + EscapeSql(phoneEdit) + "','" + EscapeSql(addressEdit) + "','" + EscapeSql(StatusId) + "','" + EscapeSql(occupationEdit) + "','" + EscapeSql(Chwpart) + "','" + EscapeSql(Amppart) + "','" + EscapeSql(Tmbpart) + "','" + EscapeSql(Addrpart) + "','" + EscapeSql(Moopart) + "');");
+                conn.PeldevioSqlCommand("INSERT INTO online_information(cid, fullname, date, time, status_id,phone_edit,address_edit,status_edit,occupation_edit,chwpart,amppart,tmbpart,addrpart,moopart) VALUES('" + EscapeSql(cid) + "','" + EscapeSql(fullname) + "',CURDATE(),CURTIME(),'1','" + EscapeSql(phoneEdit) + "','" + EscapeSql(addressEdit) + "','" + EscapeSql(statusEdit) + "','" + EscapeSql(occupationEdit) + "','" + EscapeSql(Chwpart) + "','" + EscapeSql(Amppart) + "','" + EscapeSql(Tmbpart) + "','" + EscapeSql(Addrpart) + "','" + EscapeSql(Moopart) + "');");
 
                 sharedCodeOnlineInformation.Message = "success";
             }
@@ -144,7 +144,7 @@ namespace SharedClass.MivoLio
                 status_id = '1', 
                 phone_edit = '" + EscapeSql(phoneEdit) + @"',
                 address_edit = '" + EscapeSql(addressEdit) + @"',
-                status_edit = '" + EscapeSql(StatusId) + @"',
+                status_edit = '" + EscapeSql(statusEdit) + @"',
                 occupation_edit = '" + EscapeSql(occupationEdit) + @"',
                 chwpart = '" + EscapeSql(Chwpart) + @"' ,
                 amppart = '" + EscapeSql(Amppart) + @"' ,

@@ -47,7 +47,7 @@ namespace SharedClass.MivoLio
             string whereSql = "";
             if (!string.IsNullOrEmpty(_queueCallId))
             {
-                string num1 = conn.PeldevioSelectField(@"
+                string nextQueueCallId = conn.PeldevioSelectField(@"
                         SELECT c.queue_call_id 
                         FROM dental_queue_call c 
                         INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"' 
@@ -56,21 +56,21 @@ namespace SharedClass.MivoLio
                         ORDER BY c.queue_call_id LIMIT 1; 
                     ", "queue_call_id");
 
-                if (!string.IsNullOrEmpty(num1))
+                if (!string.IsNullOrEmpty(nextQueueCallId))
                 {
-                    whereSql = " AND c.queue_call_id <= '" + num1 + "' ";
+                    whereSql = " AND c.queue_call_id <= '" + nextQueueCallId + "' ";
                 }
             }
             int countQueue = 0;
-            string whereSqlLimitQueue = " ";
+            string roomFilterSql = " ";
             if (!string.IsNullOrEmpty(roomDentalId))
             {
-                whereSqlLimitQueue = " AND c.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"'";
+                roomFilterSql = " AND c.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"'";
             }
             conn.dataSql = conn.PeldevioGetDataSql(@"
                     SELECT c.*,q.pname,q.fname,q.lname ,pc.color_code
                     FROM dental_queue_call c 
-                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'" + whereSqlLimitQueue + @" 
+                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'" + roomFilterSql + @" 
                     INNER JOIN dental_queue q ON q.vn=c.vn AND q.room_dental_id=c.room_dental_id
                     LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
@@ -116,15 +116,15 @@ namespace SharedClass.MivoLio
                 string whereSql = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
-                    string num1 = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
+                    string nextQueueCallId = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                          FROM dental_queue_call c 
                          INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'
                          INNER JOIN dental_queue q ON q.vn=c.vn 
                          WHERE c.date=CURDATE() AND c.queue_call_id>'" + MySqlHelper.EscapeString(_queueCallId ?? "") + @"' 
                          ORDER BY c.queue_call_id LIMIT 1; ", "queue_call_id");
-                    if (!string.IsNullOrEmpty(num1))
+                    if (!string.IsNullOrEmpty(nextQueueCallId))
                     {
-                        whereSql = " AND c.queue_call_id = '" + num1 + "' ";
+                        whereSql = " AND c.queue_call_id = '" + nextQueueCallId + "' ";
                     }
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(@"
@@ -167,15 +167,15 @@ namespace SharedClass.MivoLio
                 string whereSql = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
-                    string num1 = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
+                    string nextQueueCallId = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
                          FROM dental_queue_call c 
                          INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'  AND c.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"'
                          INNER JOIN dental_queue q ON q.vn=c.vn 
                          WHERE c.date=CURDATE() AND c.queue_call_id>'" + MySqlHelper.EscapeString(_queueCallId ?? "") + @"' 
                          ORDER BY c.queue_call_id LIMIT 1; ", "queue_call_id");
-                    if (!string.IsNullOrEmpty(num1))
+                    if (!string.IsNullOrEmpty(nextQueueCallId))
                     {
-                        whereSql = " AND c.queue_call_id = '" + num1 + "' ";
+                        whereSql = " AND c.queue_call_id = '" + nextQueueCallId + "' ";
                     }
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(@"
@@ -219,16 +219,16 @@ namespace SharedClass.MivoLio
                 {
                     whereSql = " AND c.room_dental_id='" + MySqlHelper.EscapeString(roomDentalId ?? "") + @"'";
                 }
-                string num1 = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc 
+                string overCountText = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc 
                     FROM dental_queue_call c
                     INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'
                     INNER JOIN dental_queue q ON q.vn=c.vn AND q.room_dental_id=c.room_dental_id
                     WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id='4';", "cc");
-                if (string.IsNullOrEmpty(num1))
+                if (string.IsNullOrEmpty(overCountText))
                 {
-                    num1 = "0";
+                    overCountText = "0";
                 }
-                int queueCount = int.Parse(num1);
+                int queueCount = int.Parse(overCountText);
                 if (string.IsNullOrEmpty(queueCallId2nd))
                 {
                     queueCallId2nd = "0";

@@ -38,7 +38,7 @@ namespace SharedClass.MivoLio
         /// </summary>
         public SharedErBoard GetErBoardByErBoardId(string erBoardId)
         {
-            SharedErBoard rows = new SharedErBoard();
+            SharedErBoard board = new SharedErBoard();
             try
             {
                 erBoardId = conn.ReplaceStringToSql(erBoardId ?? "");
@@ -47,17 +47,17 @@ namespace SharedClass.MivoLio
                     WHERE e.er_board_id='"+erBoardId+@"';");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    rows.ErBoardId = row["er_board_id"].ToString();
-                    rows.BoardName = row["board_name"].ToString();
-                    rows.VisibleStatus = row["visible_status"].ToString();
-                    rows.ShowQueue = row["show_queue"].ToString();
-                    rows.CutLname = row["cut_lname"].ToString();
-                    rows.Sizepriority = row["size_priority"].ToString();
-                    rows.SeparateName = row["separatename"].ToString();
+                    board.ErBoardId = row["er_board_id"].ToString();
+                    board.BoardName = row["board_name"].ToString();
+                    board.VisibleStatus = row["visible_status"].ToString();
+                    board.ShowQueue = row["show_queue"].ToString();
+                    board.CutLname = row["cut_lname"].ToString();
+                    board.Sizepriority = row["size_priority"].ToString();
+                    board.SeparateName = row["separatename"].ToString();
                     // Throws if board_style_id is NULL or not an integer, which aborts the whole
                     // read.
-                    rows.BoardStyleId = int.Parse( row["board_style_id"].ToString() );
-                    rows.ReadSound = row["read_sound"].ToString();
+                    board.BoardStyleId = int.Parse( row["board_style_id"].ToString() );
+                    board.ReadSound = row["read_sound"].ToString();
                 }
             }
             catch (Exception ex)
@@ -66,7 +66,7 @@ namespace SharedClass.MivoLio
                 // lost.
                 throw new Exception(ex.Message);
             }
-            return rows;
+            return board;
         }
 
         /// <summary>

@@ -745,19 +745,19 @@ namespace SharedClass.MivoLio
             {
                 SharedLabHead slh = new SharedLabHead();
                 SharedXrayHead sxh = new SharedXrayHead();
-                string strNot = "";
+                string whereSql = "";
                 string groupBy = "";
                 if (!string.IsNullOrEmpty(search))
                 {
-                    strNot += " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + this.conn.ReplaceStringToSql(search) + "%' ";
+                    whereSql += " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + this.conn.ReplaceStringToSql(search) + "%' ";
                     groupBy = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
-                    strNot += " AND q.status_id!='3' ";
+                    whereSql += " AND q.status_id!='3' ";
                     if (statusId == "3")
                     {
-                        strNot = " AND q.status_id='3' ";
+                        whereSql = " AND q.status_id='3' ";
                     }
                 }
                 this.conn.dataSql = this.conn.PeldevioGetDataSql(@"SELECT q.*,s.status_name,p.priority_name,pc.color_code,s.css_color,
@@ -767,7 +767,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN priority_er p ON p.priority_er_id=q.priority_er_id  
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id
                     LEFT JOIN service_status_er se ON se.status_id = q.status_er_id
-                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_code='" + this.SqlValue(roomCode) + "' " + strNot + " " + groupBy + @"
+                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_code='" + this.SqlValue(roomCode) + "' " + whereSql + " " + groupBy + @"
                     ORDER BY q.status_id DESC,q.priority_er_id,q.time,q.qnumber,q.visit_time LIMIT 60;");
                 foreach (DataRow dr in this.conn.dataSql.Rows)
                 {
@@ -1471,7 +1471,7 @@ namespace SharedClass.MivoLio
         /// <returns>string</returns>
         public string GetCountErQueue(string priorityErId, string roomCode, string roomAll)
         {
-            string ip = "";
+            string queueCount = "";
             try
             {
                 string roomCodeSql = " AND q.room_code='" + this.SqlValue(roomCode) + "' ";
@@ -1480,7 +1480,7 @@ namespace SharedClass.MivoLio
                     roomCodeSql = "";
                 }
 
-                ip = this.conn.PeldevioSelectField(@"SELECT count(*) AS cc 
+                queueCount = this.conn.PeldevioSelectField(@"SELECT count(*) AS cc 
                     FROM er_queue q  
                     INNER JOIN priority_er p ON p.priority_er_id=q.priority_er_id  
                     WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id !='3' " + roomCodeSql + " AND p.priority_er_id='" + this.SqlValue(priorityErId) + "';", "cc");
@@ -1490,7 +1490,7 @@ namespace SharedClass.MivoLio
             {
                 this.conn.WriteLog(ex.ToString());
             }
-            return ip;
+            return queueCount;
         }
 
         /// <summary>

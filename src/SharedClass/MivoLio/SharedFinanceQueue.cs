@@ -935,27 +935,27 @@ namespace SharedClass.MivoLio
                     ");
                 foreach (DataRow rowSql in conn.dataSql.Rows)
                 {
-                    string vn2 = sharedVnStat.CheckStatusPaymoneyByVn(rowSql["vn"].ToString());
+                    string statusPay = sharedVnStat.CheckStatusPaymoneyByVn(rowSql["vn"].ToString());
 
                     // เช็ค EDC
-                    string vn3 = "N";
+                    string edcApproved = "N";
                     if (!conn.StatusDbPostgreSql)
                     {
-                        vn3 = conn.HisSelectField("SELECT if(count(*) = 0,'N','Y') AS approval FROM ktb_edc_transaction k where k.vn = '" + conn.ReplaceStringToSql(rowSql["vn"].ToString()) + "' AND date(k.transaction_date) = curdate();", "approval");
+                        edcApproved = conn.HisSelectField("SELECT if(count(*) = 0,'N','Y') AS approval FROM ktb_edc_transaction k where k.vn = '" + conn.ReplaceStringToSql(rowSql["vn"].ToString()) + "' AND date(k.transaction_date) = curdate();", "approval");
                     }
                     else
                     {
-                        vn3 = "N";
+                        edcApproved = "N";
                     }
 
                     // เช็ค SSS ใบเสร็จกรมบัญชี
-                    string vn4 = "N";
+                    string sssApproved = "N";
                     if (conn.HospitalCode == "11275")
                     {
-                        vn4 = conn.HisSelectField("SELECT if(sss_approval_code is null,'N','Y') AS approval FROM rcpt_debt r where r.vn = '" + conn.ReplaceStringToSql(rowSql["vn"].ToString()) + "' AND date(r.debt_date) = curdate();", "approval");
+                        sssApproved = conn.HisSelectField("SELECT if(sss_approval_code is null,'N','Y') AS approval FROM rcpt_debt r where r.vn = '" + conn.ReplaceStringToSql(rowSql["vn"].ToString()) + "' AND date(r.debt_date) = curdate();", "approval");
                     }
 
-                    if (vn2 == "Y" || vn3 == "Y" || vn4 == "Y")
+                    if (statusPay == "Y" || edcApproved == "Y" || sssApproved == "Y")
                     {
                         UpdateStatusId(rowSql["vn"].ToString(), "3");
                     }

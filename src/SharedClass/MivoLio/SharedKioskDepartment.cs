@@ -105,13 +105,13 @@ namespace SharedClass.MivoLio
         public string InsertKioskDepartment(string departmentCode, string templatekioskid)
         {
             string textWarning = "";
-            string import = "";
+            string templateFilter = "";
             if (!string.IsNullOrEmpty(templatekioskid))
             {
-                import = "AND k.kiosk_template_id = '" + EscapeSql(templatekioskid) + "'";
+                templateFilter = "AND k.kiosk_template_id = '" + EscapeSql(templatekioskid) + "'";
             }
             templatekioskid = string.IsNullOrEmpty(templatekioskid) ? "0" : templatekioskid;
-            string _department_code = conn.PeldevioSelectField("SELECT k.department_code FROM kiosk_department k WHERE k.department_code='" + EscapeSql(departmentCode) + "' " + import + " ; ", "department_code");
+            string _department_code = conn.PeldevioSelectField("SELECT k.department_code FROM kiosk_department k WHERE k.department_code='" + EscapeSql(departmentCode) + "' " + templateFilter + " ; ", "department_code");
             if (string.IsNullOrEmpty(_department_code))
             {
                 conn.PeldevioSqlCommand("INSERT INTO kiosk_department(kiosk_template_id,department_code) VALUES('" + EscapeSql(templatekioskid) + "','" + EscapeSql(departmentCode) + "');");
@@ -127,8 +127,8 @@ namespace SharedClass.MivoLio
         public string InsertKioskTemplateDepartment(string departmentCode, string templatekioskid)
         {
             string textWarning = "";
-            string _department_code = conn.PeldevioSelectField("SELECT k.kiosk_template_id FROM kiosk_template_department k WHERE k.department_code='" + EscapeSql(departmentCode) + "' AND k.kiosk_template_id = '" + EscapeSql(templatekioskid) + "'; ", "kiosk_template_id");
-            if (string.IsNullOrEmpty(_department_code))
+            string existingTemplateId = conn.PeldevioSelectField("SELECT k.kiosk_template_id FROM kiosk_template_department k WHERE k.department_code='" + EscapeSql(departmentCode) + "' AND k.kiosk_template_id = '" + EscapeSql(templatekioskid) + "'; ", "kiosk_template_id");
+            if (string.IsNullOrEmpty(existingTemplateId))
             {
                 conn.PeldevioSqlCommand("INSERT INTO kiosk_template_department(kiosk_template_id,department_code) VALUES('" + EscapeSql(templatekioskid) + "','" + EscapeSql(departmentCode) + "');");
             }

@@ -27,8 +27,7 @@ namespace SharedClass.MivoLio
         public List<SharedKioskHospitalInside> GetKioskHospitalInsidesAll(string conString)
         {
             List<SharedKioskHospitalInside> list = new List<SharedKioskHospitalInside>();
-            string _conString = conString;
-            conn.dataSql = conn.MyGetDataSql("SELECT h.* FROM kiosk_hospital_inside h;", _conString);
+            conn.dataSql = conn.MyGetDataSql("SELECT h.* FROM kiosk_hospital_inside h;", conString);
             foreach (DataRow row in conn.dataSql.Rows)
             {
                 list.Add(new SharedKioskHospitalInside

@@ -383,27 +383,27 @@ namespace SharedClass.MivoLio
                 SharedSystemSetting systemSetting = new SharedSystemSetting();
 
                 string dayFormat = conn.PeldevioSelectField("SELECT DATE_FORMAT(CURDATE(), '%a') AS cc;", "cc");
-                string strSearch = " AND r.category_name!='' AND r.category_name IS NOT NULL ";
+                string categoryFilter = " AND r.category_name!='' AND r.category_name IS NOT NULL ";
                 if (SystemQn == "1")//คิวแบบ สั้น
                 {
-                    strSearch = "";
+                    categoryFilter = "";
                 }
-                string strSearch2 = "AND (k.kiosk_template_id is null OR k.kiosk_template_id ='0') ";
+                string templateFilter = "AND (k.kiosk_template_id is null OR k.kiosk_template_id ='0') ";
                 if (!string.IsNullOrEmpty(templatekiosk))
                 {
-                    strSearch2 = "AND k.kiosk_template_id='" + SqlText(templatekiosk) + "'";
+                    templateFilter = "AND k.kiosk_template_id='" + SqlText(templatekiosk) + "'";
                 }
-                string runmenu = systemSetting.GetStatus("KioskMenuByRoomCode") == "1" ? "ORDER BY k.room_code ASC" : "ORDER BY k.run_menu";
+                string orderBy = systemSetting.GetStatus("KioskMenuByRoomCode") == "1" ? "ORDER BY k.room_code ASC" : "ORDER BY k.run_menu";
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.*,r.room_name,c.color_css   
                     FROM kiosk_menu k 
-                    INNER JOIN room r ON r.room_code=k.room_code " + strSearch + @" 
+                    INNER JOIN room r ON r.room_code=k.room_code " + categoryFilter + @" 
                     INNER JOIN kiosk_menu_open o ON o.kiosk_menu_id=k.kiosk_menu_id 
                     INNER JOIN kiosk_day d ON d.day_code=o.day_code AND d.day_format='" + dayFormat + @"' 
                     LEFT JOIN kiosk_menu_color c ON c.color_code=k.color_code 
-                    WHERE k.department_code='" + SqlText(departmentCode) + @"' " + strSearch2 + @" 
+                    WHERE k.department_code='" + SqlText(departmentCode) + @"' " + templateFilter + @" 
                     AND CURTIME() BETWEEN k.time_open AND k.time_close 
-                    " + runmenu + @";
+                    " + orderBy + @";
                 ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
@@ -465,27 +465,27 @@ namespace SharedClass.MivoLio
                 SharedSystemSetting systemSetting = new SharedSystemSetting();
                 string dayFormat = conn.PeldevioSelectField("SELECT DATE_FORMAT(CURDATE(), '%a') AS cc;", "cc");
 
-                string strSearch = " AND r.category_name!='' AND r.category_name IS NOT NULL ";
+                string categoryFilter = " AND r.category_name!='' AND r.category_name IS NOT NULL ";
                 if (SystemQn == "1")//คิวแบบ สั้น
                 {
-                    strSearch = "";
+                    categoryFilter = "";
                 }
-                string strSearch2 = "AND (k.kiosk_template_id is null OR k.kiosk_template_id ='0')";
+                string templateFilter = "AND (k.kiosk_template_id is null OR k.kiosk_template_id ='0')";
                 if (!string.IsNullOrEmpty(templatekiosk))
                 {
-                    strSearch2 = "AND k.kiosk_template_id ='"+ SqlText(templatekiosk) + "'";
+                    templateFilter = "AND k.kiosk_template_id ='"+ SqlText(templatekiosk) + "'";
                 }
-                string runmenu = systemSetting.GetStatus("runMenuKiosk")=="1" ? " ORDER BY k.run_menu " : " ORDER BY k.kiosk_menu_id ";
-                string runmenu2 = systemSetting.GetStatus("KioskMenuByRoomCode") == "1" ? " ORDER BY k.room_code ASC" : runmenu;
+                string defaultOrderBy = systemSetting.GetStatus("runMenuKiosk")=="1" ? " ORDER BY k.run_menu " : " ORDER BY k.kiosk_menu_id ";
+                string orderBy = systemSetting.GetStatus("KioskMenuByRoomCode") == "1" ? " ORDER BY k.room_code ASC" : defaultOrderBy;
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT k.*,r.room_name,c.color_css  
                     FROM kiosk_menu k 
-                    INNER JOIN room r ON r.room_code=k.room_code " + strSearch + @" 
+                    INNER JOIN room r ON r.room_code=k.room_code " + categoryFilter + @" 
                     INNER JOIN kiosk_menu_open o ON o.kiosk_menu_id=k.kiosk_menu_id 
                     INNER JOIN kiosk_day d ON d.day_code=o.day_code AND d.day_format='" + dayFormat + @"' 
                     LEFT JOIN kiosk_menu_color c ON c.color_code=k.color_code 
-                    WHERE CURTIME() BETWEEN k.time_open AND k.time_close " + strSearch2 + @"
-                    " + runmenu2 + @";
+                    WHERE CURTIME() BETWEEN k.time_open AND k.time_close " + templateFilter + @"
+                    " + orderBy + @";
                 ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
