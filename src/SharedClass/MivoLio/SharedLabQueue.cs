@@ -886,7 +886,7 @@ namespace SharedClass.MivoLio
 
         public string CountQueueWaitByVn(string priorityOpdId, string time, string qnumber, string visitTime)
         {
-            string ret = conn.PeldevioSelectField(@"
+            return conn.PeldevioSelectField(@"
                     SELECT COUNT(*) AS cc
                     FROM lab_queue q 
                     WHERE q.status_id='1' AND q.date=CURDATE()
@@ -895,12 +895,11 @@ namespace SharedClass.MivoLio
                     OR (q.time='" + time + @"' AND q.priority_opd_id='" + priorityOpdId + @"' AND q.qnumber < '" + qnumber + @"')
                     OR (q.time='" + time + @"' AND q.priority_opd_id='" + priorityOpdId + @"' AND q.qnumber='" + qnumber + @"' AND q.visit_time<'" + visitTime + @"') 
                     );", "cc");
-            return ret;
         }
 
         public string CountGenQueueWaitByVn(string roomCode, string priority, string time, string qnumber, string visitTime)
         {
-            string ret = conn.PeldevioSelectField(@"
+            return conn.PeldevioSelectField(@"
                     SELECT COUNT(*) AS cc
                     FROM lab_gen_queue q 
                     WHERE q.status_id='1' AND q.date=CURDATE() AND q.room_code='" + conn.ReplaceStringToSql(roomCode) + @"'
@@ -909,7 +908,6 @@ namespace SharedClass.MivoLio
                     OR (q.priority='" + priority + @"' AND q.time='" + time + @"' AND q.qnumber < '" + qnumber + @"')
                     OR (q.priority='" + priority + @"' AND q.time='" + time + @"' AND q.qnumber = '" + qnumber + @"' AND q.visit_time<'" + visitTime + @"')
                     );", "cc");
-            return ret;
         }
 
         public List<SharedLabQueue> GetQueueLog()
@@ -960,21 +958,18 @@ namespace SharedClass.MivoLio
 
         public string CountQueueAll()
         {
-            string ret = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc FROM lab_queue q WHERE q.date=CURDATE(); ", "cc");
-            return ret;
+            return conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc FROM lab_queue q WHERE q.date=CURDATE(); ", "cc");
         }
 
         public string CountQueueSuccess()
         {
-            string ret = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc FROM lab_queue q WHERE q.date=CURDATE() AND q.status_id='3'; ", "cc");
-            return ret;
+            return conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc FROM lab_queue q WHERE q.date=CURDATE() AND q.status_id='3'; ", "cc");
 
         }
 
         public string CountQueueWaitQty()
         {
-            string ret = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc FROM lab_queue q WHERE q.date=CURDATE() AND q.status_id!='3'; ", "cc");
-            return ret;
+            return conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc FROM lab_queue q WHERE q.date=CURDATE() AND q.status_id!='3'; ", "cc");
         }
 
 

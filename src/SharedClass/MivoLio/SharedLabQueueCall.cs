@@ -358,7 +358,7 @@ namespace SharedClass.MivoLio
 
         public SharedLabQueueCall GetSoundQueue(string roomCode, string _queueCallId)
         {
-            SharedLabQueueCall SharedLabQueueCalls = new SharedLabQueueCall();
+            SharedLabQueueCall sharedLabQueueCall = new SharedLabQueueCall();
 
             try
             {
@@ -395,18 +395,18 @@ namespace SharedClass.MivoLio
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
 
-                    SharedLabQueueCalls.QueueCallId = dr["queue_call_id"].ToString();
-                    SharedLabQueueCalls.Vn = dr["vn"].ToString();
-                    SharedLabQueueCalls.Hn = dr["hn"].ToString();
-                    SharedLabQueueCalls.CategoryName = dr["category_name"].ToString();
-                    SharedLabQueueCalls.Qnumber = dr["qnumber"].ToString();
-                    SharedLabQueueCalls.QueueType = sharedPatientData.GetQueueTypeByVn(dr["vn"].ToString(), dr["category_name"].ToString(), dr["qnumber"].ToString());
-                    SharedLabQueueCalls.Pname = dr["pname"].ToString();
-                    SharedLabQueueCalls.Fname = dr["fname"].ToString();
-                    SharedLabQueueCalls.Lname = dr["lname"].ToString();
-                    SharedLabQueueCalls.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
-                    SharedLabQueueCalls.SoundService = soundService;
-                    SharedLabQueueCalls.ServiceName = dr["service_name"].ToString();
+                    sharedLabQueueCall.QueueCallId = dr["queue_call_id"].ToString();
+                    sharedLabQueueCall.Vn = dr["vn"].ToString();
+                    sharedLabQueueCall.Hn = dr["hn"].ToString();
+                    sharedLabQueueCall.CategoryName = dr["category_name"].ToString();
+                    sharedLabQueueCall.Qnumber = dr["qnumber"].ToString();
+                    sharedLabQueueCall.QueueType = sharedPatientData.GetQueueTypeByVn(dr["vn"].ToString(), dr["category_name"].ToString(), dr["qnumber"].ToString());
+                    sharedLabQueueCall.Pname = dr["pname"].ToString();
+                    sharedLabQueueCall.Fname = dr["fname"].ToString();
+                    sharedLabQueueCall.Lname = dr["lname"].ToString();
+                    sharedLabQueueCall.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
+                    sharedLabQueueCall.SoundService = soundService;
+                    sharedLabQueueCall.ServiceName = dr["service_name"].ToString();
                 }
 
 
@@ -417,12 +417,12 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return SharedLabQueueCalls;
+            return sharedLabQueueCall;
         }
 
         public SharedLabQueueCall GetSoundQueueGenLab(string roomCode, string _queueCallId)
         {
-            SharedLabQueueCall SharedLabQueueCalls = new SharedLabQueueCall();
+            SharedLabQueueCall sharedLabQueueCall = new SharedLabQueueCall();
 
             try
             {
@@ -442,19 +442,19 @@ namespace SharedClass.MivoLio
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
 
-                    SharedLabQueueCalls.QueueCallId = dr["queue_call_id"].ToString();
-                    SharedLabQueueCalls.Vn = dr["vn"].ToString();
-                    SharedLabQueueCalls.Hn = dr["hn"].ToString();
-                    SharedLabQueueCalls.CategoryName = dr["category_name"].ToString();
-                    SharedLabQueueCalls.Qnumber = dr["qnumber"].ToString();
-                    SharedLabQueueCalls.QueueType = dr["category_name"].ToString() + dr["queue_type"].ToString();
-                    SharedLabQueueCalls.Pname = dr["pname"].ToString();
-                    SharedLabQueueCalls.Fname = dr["fname"].ToString();
-                    SharedLabQueueCalls.Lname = dr["lname"].ToString();
-                    SharedLabQueueCalls.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
-                    SharedLabQueueCalls.SoundService = soundService;
-                    SharedLabQueueCalls.ServiceName = dr["service_name"].ToString();
-                    SharedLabQueueCalls.Time = dr["_time"].ToString();
+                    sharedLabQueueCall.QueueCallId = dr["queue_call_id"].ToString();
+                    sharedLabQueueCall.Vn = dr["vn"].ToString();
+                    sharedLabQueueCall.Hn = dr["hn"].ToString();
+                    sharedLabQueueCall.CategoryName = dr["category_name"].ToString();
+                    sharedLabQueueCall.Qnumber = dr["qnumber"].ToString();
+                    sharedLabQueueCall.QueueType = dr["category_name"].ToString() + dr["queue_type"].ToString();
+                    sharedLabQueueCall.Pname = dr["pname"].ToString();
+                    sharedLabQueueCall.Fname = dr["fname"].ToString();
+                    sharedLabQueueCall.Lname = dr["lname"].ToString();
+                    sharedLabQueueCall.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
+                    sharedLabQueueCall.SoundService = soundService;
+                    sharedLabQueueCall.ServiceName = dr["service_name"].ToString();
+                    sharedLabQueueCall.Time = dr["_time"].ToString();
 
 
                 }
@@ -467,7 +467,7 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return SharedLabQueueCalls;
+            return sharedLabQueueCall;
         }
 
         public List<SharedLabQueueCall> GetLabCallQueuesOverByRoomCode(string roomCode, string queueCallId2nd)

@@ -23,8 +23,8 @@ namespace SharedClass.MivoLio
             {
                 if (string.IsNullOrEmpty(_successAuto))
                 {
-                    SharedSystemSetting his = new SharedSystemSetting();
-                    _successAuto = his.GetStatus("success_auto");
+                    SharedSystemSetting systemSetting = new SharedSystemSetting();
+                    _successAuto = systemSetting.GetStatus("success_auto");
                 }
 
                 return _successAuto;

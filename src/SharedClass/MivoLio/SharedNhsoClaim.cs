@@ -62,13 +62,13 @@ namespace SharedClass.MivoLio
             {
                 if (!string.IsNullOrEmpty(startDate))
                 {
-                    DateTime dt10 = DateTime.ParseExact(startDate, "dd/MM/yyyy", null);
-                    startDate = dt10.ToString("yyyy-MM-dd");
+                    DateTime startDateValue = DateTime.ParseExact(startDate, "dd/MM/yyyy", null);
+                    startDate = startDateValue.ToString("yyyy-MM-dd");
                     string condition = "n.date = '" + startDate + "' ";
                     if (!string.IsNullOrEmpty(endDate))
                     {
-                        DateTime dt12 = DateTime.ParseExact(endDate, "dd/MM/yyyy", null);
-                        endDate = dt12.ToString("yyyy-MM-dd");
+                        DateTime endDateValue = DateTime.ParseExact(endDate, "dd/MM/yyyy", null);
+                        endDate = endDateValue.ToString("yyyy-MM-dd");
                         condition = "n.date between '" + startDate + "' AND '" + endDate + "' ";
                     }
                     if (!string.IsNullOrEmpty(hn))
@@ -88,14 +88,14 @@ namespace SharedClass.MivoLio
                     foreach (DataRow row in conn.dataSql.Rows)
                     {
                         sharedPatient = sharedPatient.GetSharedPatientByHn(row["hn"].ToString());
-                        string statusCancelxx = "";
+                        string statusCancelIconHtml = "";
                         if (row["cancel"].ToString() == "False")
                         {
-                            statusCancelxx = "<i class='fa fa-check' style='color:green;'></i>";
+                            statusCancelIconHtml = "<i class='fa fa-check' style='color:green;'></i>";
                         }
                         else
                         {
-                            statusCancelxx = "<i class='fa fa-close' style='color:red;'></i>";
+                            statusCancelIconHtml = "<i class='fa fa-close' style='color:red;'></i>";
                         }
                         SharedNhsoClaimList.Add(new SharedNhsoClaim
                         {
@@ -115,7 +115,7 @@ namespace SharedClass.MivoLio
                             fullname = sharedPatient.Fullname,
                             cancelDate = row["_cancelDate"].ToString(),
                             recorderName = sharedDoctor.GetDoctorNameByCid(row["recorder_pid"].ToString()),
-                            statusCancelIcon = statusCancelxx,
+                            statusCancelIcon = statusCancelIconHtml,
                             recorderCancelCid = row["canceler_cid"].ToString(),
                             recorderCancelName = sharedDoctor.GetDoctorNameByCid(row["canceler_cid"].ToString()),
                         });
@@ -171,7 +171,7 @@ namespace SharedClass.MivoLio
         }
         public string InsertClaim(SharedNhsoClaim sharedNhsoClaim, long seq, string authenCode, string dataError, string hn)
         {
-            string Sql = "";
+            string result = "";
             try 
             {
                 string serviceDate = "";
@@ -181,7 +181,7 @@ namespace SharedClass.MivoLio
                 }
                 if (seq != 0)
                 {
-                    Sql = conn.PeldevioSqlCommand($@"
+                    result = conn.PeldevioSqlCommand($@"
                     INSERT INTO nhso_claim_log (claim_seq,authencode,transaction_id,vn,cid,recorder_pid,date,time,dataerror,hn,service_date)
                         VALUES(
                         {seq},
@@ -201,11 +201,11 @@ namespace SharedClass.MivoLio
             {
                 conn.WriteLog(e.ToString());
             }
-            return Sql;
+            return result;
         }
         public string UpdateCancelClaim(long seq,string cancelerCid,string reponseJson)
         {
-            string Sql = "";
+            string result = "";
             try
             {
                 SharedClass.His.SharedOpdUser sharedOpdUser = new SharedClass.His.SharedOpdUser();
@@ -216,7 +216,7 @@ namespace SharedClass.MivoLio
                 }
                 if (seq != 0)
                 {
-                    Sql = conn.PeldevioSqlCommand(string.Format("UPDATE nhso_claim_log SET cancel = true,cancel_date = now(),canceler_cid = '{0}' WHERE claim_seq = '{1}' AND nhso_claim_log_id > 0;", EscapeSql(cancelerCid), seq));
+                    result = conn.PeldevioSqlCommand(string.Format("UPDATE nhso_claim_log SET cancel = true,cancel_date = now(),canceler_cid = '{0}' WHERE claim_seq = '{1}' AND nhso_claim_log_id > 0;", EscapeSql(cancelerCid), seq));
                     SharedClass.His.SharedNhsoConfirmPrivilege sharedNhsoConfirmPrivilege = new SharedClass.His.SharedNhsoConfirmPrivilege();
                     sharedNhsoConfirmPrivilege.UpdateNhsoConfirmPrivilegeCancel(seq, reponseJson, sharedOpdUser.OfficerDoctorCode);
                 }
@@ -225,7 +225,7 @@ namespace SharedClass.MivoLio
             {
                 conn.WriteLog(e.ToString());
             }
-            return Sql;
+            return result;
         }
 
 

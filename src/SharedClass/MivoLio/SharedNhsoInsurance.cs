@@ -549,35 +549,35 @@ namespace SharedClass.MivoLio
             SharedClass.His.SharedPttype sharedPttype = new SharedClass.His.SharedPttype();
             SharedKioskNhsoPttype sharedKiosk = new SharedKioskNhsoPttype();
             List<SharedKioskNhsoPttype> list = sharedKiosk.GetKioskNhsoPttypesAll(conString);
-            foreach(SharedKioskNhsoPttype dtList in list)
+            foreach(SharedKioskNhsoPttype kioskPttype in list)
             {
-                string checkMainAndSub = conn.PeldevioSelectField("\r\n                    SELECT n.nhso_insurance_id \r\n                    FROM nhso_insurance n \r\n                    WHERE n.main_inscl='" + conn.ReplaceStringToSql(dtList.NhsoMainInscl) + "' AND n.sub_inscl='" + conn.ReplaceStringToSql(dtList.NhsoSubInscl) + "'; ", "nhso_insurance_id");
+                string checkMainAndSub = conn.PeldevioSelectField("\r\n                    SELECT n.nhso_insurance_id \r\n                    FROM nhso_insurance n \r\n                    WHERE n.main_inscl='" + conn.ReplaceStringToSql(kioskPttype.NhsoMainInscl) + "' AND n.sub_inscl='" + conn.ReplaceStringToSql(kioskPttype.NhsoSubInscl) + "'; ", "nhso_insurance_id");
                 if (string.IsNullOrEmpty(checkMainAndSub))
                 {
-                    string checkRegionType = "";
-                    switch (dtList.RegionType)
+                    string nhsoCheckId = "";
+                    switch (kioskPttype.RegionType)
                     {
                         case "01":
-                            checkRegionType = "3";
+                            nhsoCheckId = "3";
                             break;
                         case "02":
-                            checkRegionType = "3";
+                            nhsoCheckId = "3";
                             break;
                         case "03":
-                            checkRegionType = "1";
+                            nhsoCheckId = "1";
                             break;
                         case "04":
-                            checkRegionType = "2";
+                            nhsoCheckId = "2";
                             break;
                         case "05":
-                            checkRegionType = "3";
+                            nhsoCheckId = "3";
                             break;
                         case "06":
-                            checkRegionType = "3";
+                            nhsoCheckId = "3";
                             break;
                     }
-                    sharedPttype = sharedPttype.GetPttypeByPttypeCode(dtList.Pttype);
-                    InsertInsurance(dtList.NhsoMainInscl, dtList.NhsoSubInscl, dtList.NhsoName,dtList.Pttype,sharedPttype.PttypeName,checkRegionType,dtList.PttypeOutSide,dtList.PttypeOutSideProvince, dtList.SetHospital,"");
+                    sharedPttype = sharedPttype.GetPttypeByPttypeCode(kioskPttype.Pttype);
+                    InsertInsurance(kioskPttype.NhsoMainInscl, kioskPttype.NhsoSubInscl, kioskPttype.NhsoName,kioskPttype.Pttype,sharedPttype.PttypeName,nhsoCheckId,kioskPttype.PttypeOutSide,kioskPttype.PttypeOutSideProvince, kioskPttype.SetHospital,"");
 
                 }
             }

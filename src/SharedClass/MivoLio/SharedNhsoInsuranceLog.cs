@@ -303,13 +303,13 @@ namespace SharedClass.MivoLio
             {
                 string subInscl = conn.PeldevioSelectField("SELECT n.sub_inscl FROM nhso_insurance n where n.insurance_code = '" + EscapeSql(pttypeCode) + "';", "sub_inscl");
 
-                string[] sumSubInscl = new string[] {"B1","B2","B3","B4","B5","B6",
+                string[] civilServantSubInscls = new string[] {"B1","B2","B3","B4","B5","B6",
                     "C1","C2","C3","C4","C5","C6",
                     "O1","O2","O3","O4","O5","O7",
                     "L1","L2","L3","L4","L5","L6","L9"};
                 if (!String.IsNullOrEmpty(subInscl))
                 {
-                    foreach (string s in sumSubInscl)
+                    foreach (string s in civilServantSubInscls)
                     {
                         if (subInscl == s)
                         {

@@ -29,9 +29,7 @@ namespace SharedClass.MivoLio
 
         public string GetPath()
         {
-            var path = @"";
-
-            return path;
+            return @"";
         }
 
         /// <summary>

@@ -55,16 +55,16 @@ namespace SharedClass.MivoLio
             return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
-        public string InsertTableOnlineHoliday(string menuId, string dateEnd)
+        public string InsertTableOnlineHoliday(string menuId, string holidayDate)
         {
             string message = "";
             if (string.IsNullOrEmpty(menuId))
             {
                 message = "กรุณาระบุ menuId";
             }
-            else if (string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT o.id FROM online_holiday o WHERE o.holiday_date='" + EscapeSql(dateEnd) + "' AND o.menu_id='" + EscapeSql(menuId) + "' LIMIT 1;", "id")))
+            else if (string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT o.id FROM online_holiday o WHERE o.holiday_date='" + EscapeSql(holidayDate) + "' AND o.menu_id='" + EscapeSql(menuId) + "' LIMIT 1;", "id")))
             {
-                conn.PeldevioSqlCommand("INSERT INTO online_holiday(menu_id, holiday_date) VALUES('" + EscapeSql(menuId) + "','" + EscapeSql(dateEnd) + "');");
+                conn.PeldevioSqlCommand("INSERT INTO online_holiday(menu_id, holiday_date) VALUES('" + EscapeSql(menuId) + "','" + EscapeSql(holidayDate) + "');");
             }
             else
             {
@@ -99,9 +99,9 @@ namespace SharedClass.MivoLio
             return SharedOnlineHolidayList;
         }
 
-        public void Delete(string conditionCheckId, string MenuId)
+        public void Delete(string holidayId, string MenuId)
         {
-            conn.PeldevioSqlCommand("DELETE FROM online_holiday WHERE id='" + EscapeSql(conditionCheckId) + "' AND menu_id='" + EscapeSql(MenuId) + "'; ");
+            conn.PeldevioSqlCommand("DELETE FROM online_holiday WHERE id='" + EscapeSql(holidayId) + "' AND menu_id='" + EscapeSql(MenuId) + "'; ");
         }
     }
 }

@@ -294,9 +294,9 @@ namespace SharedClass.MivoLio
             onlineMenuDetails.DeleteOnlineMenuDetailsAllByMenuId(menuId);
             SharedOnlineMenuTime onlineMenuTime = new SharedOnlineMenuTime();
             onlineMenuTime.DeleteOnlineMenuTimeAllByMenuId(menuId);
-            String stcc;
-            stcc = conn.PeldevioSelectField("SELECT status_delete_menu AS cc FROM online_menu WHERE menu_id = '" + conn.ReplaceStringToSql(menuId) + "'", "cc");
-            if (stcc == "1")
+            String statusDeleteMenu;
+            statusDeleteMenu = conn.PeldevioSelectField("SELECT status_delete_menu AS cc FROM online_menu WHERE menu_id = '" + conn.ReplaceStringToSql(menuId) + "'", "cc");
+            if (statusDeleteMenu == "1")
             {
                 shared.Message = "success";
             }

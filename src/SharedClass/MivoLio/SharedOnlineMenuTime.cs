@@ -310,9 +310,9 @@ namespace SharedClass.MivoLio
         {
             SharedOnlineMenuTime shared = new SharedOnlineMenuTime();
             conn.PeldevioSqlCommand("UPDATE online_menu_time SET status_delete_menu='1' WHERE menu_time_id='" + conn.ReplaceStringToSql(menuTimeId) + "'; ");
-            String stcc;
-            stcc = conn.PeldevioSelectField("SELECT status_delete_menu AS cc FROM online_menu_time WHERE menu_time_id='" + conn.ReplaceStringToSql(menuTimeId) + "'", "cc");
-            if (stcc == "1")
+            String statusDeleteMenu;
+            statusDeleteMenu = conn.PeldevioSelectField("SELECT status_delete_menu AS cc FROM online_menu_time WHERE menu_time_id='" + conn.ReplaceStringToSql(menuTimeId) + "'", "cc");
+            if (statusDeleteMenu == "1")
             {
                 shared.Message = "success";
             }

@@ -67,12 +67,12 @@ namespace SharedClass.MivoLio
         {
             conn.PeldevioSqlCommand("INSERT INTO online_menu_time_open(menu_time_id, day_code) VALUES('" + EscapeSql(menuTimeId) + "','" + EscapeSql(dayCode) + "');");
         }
-        public List<SharedOnlineMenuTimeOpen> GetOnlineMenuOpens(string menu_id)
+        public List<SharedOnlineMenuTimeOpen> GetOnlineMenuOpens(string menuTimeId)
         {
             var SharedOnlineMenuTimeOpens = new List<SharedOnlineMenuTimeOpen>();
             try
             {
-                conn.dataSql = conn.PeldevioGetDataSql("SELECT o.* FROM online_menu_time_open o WHERE o.menu_time_id='" + EscapeSql(menu_id) + "';");
+                conn.dataSql = conn.PeldevioGetDataSql("SELECT o.* FROM online_menu_time_open o WHERE o.menu_time_id='" + EscapeSql(menuTimeId) + "';");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     SharedOnlineMenuTimeOpens.Add(new SharedOnlineMenuTimeOpen
@@ -88,9 +88,9 @@ namespace SharedClass.MivoLio
             }
             return SharedOnlineMenuTimeOpens;
         }
-        public void DeleteOnlineMenuOpen(string menuId)
+        public void DeleteOnlineMenuOpen(string menuTimeId)
         {
-            conn.PeldevioSqlCommand("DELETE FROM online_menu_time_open WHERE menu_time_id='" + EscapeSql(menuId) + "';  ");
+            conn.PeldevioSqlCommand("DELETE FROM online_menu_time_open WHERE menu_time_id='" + EscapeSql(menuTimeId) + "';  ");
         }
 
     }

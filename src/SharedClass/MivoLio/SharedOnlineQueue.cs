@@ -206,15 +206,15 @@ namespace SharedClass.MivoLio
             System.Collections.Generic.List<SharedOnlineQueue> sharedOnlineQueues = new System.Collections.Generic.List<SharedOnlineQueue>();
             try
             {
-                string allmenu = "";
+                string menuFilter = "";
                 if (!string.IsNullOrEmpty(menuId))
                 {
-                    allmenu = "AND q.menu_id = '"+ conn.ReplaceStringToSql(menuId) +"' ";
+                    menuFilter = "AND q.menu_id = '"+ conn.ReplaceStringToSql(menuId) +"' ";
                 }
-                string allMenuTime = "";
+                string menuTimeFilter = "";
                 if (!string.IsNullOrEmpty(menuTime))
                 {
-                    allMenuTime = "AND q.menu_time_id = '" + conn.ReplaceStringToSql(menuTime) + "' ";
+                    menuTimeFilter = "AND q.menu_time_id = '" + conn.ReplaceStringToSql(menuTime) + "' ";
                 }
                 string dateService = "CURDATE()";
                 if (!string.IsNullOrEmpty(dateSearch))
@@ -236,7 +236,7 @@ namespace SharedClass.MivoLio
                                                                                "INNER JOIN online_menu m ON m.menu_id=q.menu_id " +
                                                                                "WHERE q.date_service ="+ dateService + " " +
                                                                                     search+" "+
-                                                                                    allmenu +" "+ allMenuTime+
+                                                                                    menuFilter +" "+ menuTimeFilter+
                                                                              "ORDER BY q.date_service,q.online_queue_id; ");
                 foreach (System.Data.DataRow row in conn.dataSql.Rows)
                 {

@@ -777,10 +777,10 @@ namespace SharedClass.MivoLio
 
         public int CountQueueByRoomCode(string roomCode)
         {
-            string qn = conn.PeldevioSelectField("SELECT COUNT(*) AS cc FROM opd_queue q WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_code='" + roomCode + @"' ;", "cc");
-            if (!string.IsNullOrEmpty(qn))
+            string count = conn.PeldevioSelectField("SELECT COUNT(*) AS cc FROM opd_queue q WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_code='" + roomCode + @"' ;", "cc");
+            if (!string.IsNullOrEmpty(count))
             {
-                return int.Parse(qn);
+                return int.Parse(count);
             }
             return 0;
         }
@@ -2274,7 +2274,7 @@ namespace SharedClass.MivoLio
             try
             {
                 SharedOpdQueue sharedOpdQueueOld = new SharedOpdQueue();
-                SharedOpdQueue sharedOpdQueueOld1 = new SharedOpdQueue();
+                SharedOpdQueue generatedQueue = new SharedOpdQueue();
                 sharedOpdQueueOld = sharedOpdQueueOld.GetSharedOpdQueueByVn(vn);
                 SharedClass.His.SharedPatient sharedPatient = new SharedClass.His.SharedPatient();
                 sharedPatient = sharedPatient.GetSharedPatientByHn(hn);
@@ -2389,20 +2389,20 @@ namespace SharedClass.MivoLio
                     {
                         if (!string.IsNullOrEmpty(categoryNameDental))
                         {
-                            sharedOpdQueueOld1 = GetQnumberDental(date, roomCode, qn, vn, hn, "0", oappId, categoryNameDental);
+                            generatedQueue = GetQnumberDental(date, roomCode, qn, vn, hn, "0", oappId, categoryNameDental);
                             if (conn.HospitalCode == "11126" && categoryName != "OA")
                             {
-                                categoryName = group_age + sharedOpdQueueOld1.CategoryName;
+                                categoryName = group_age + generatedQueue.CategoryName;
                             }
                             else if (conn.HospitalCode == "11205" && categoryName != "AO")
                             {
-                                categoryName = group_age + sharedOpdQueueOld1.CategoryName;
+                                categoryName = group_age + generatedQueue.CategoryName;
                             }
                             else
                             {
-                                categoryName = group_age + sharedOpdQueueOld1.CategoryName;
+                                categoryName = group_age + generatedQueue.CategoryName;
                             }
-                            qn = sharedOpdQueueOld1.Qnumber;
+                            qn = generatedQueue.Qnumber;
                         }
                         else
                         {
@@ -2414,20 +2414,20 @@ namespace SharedClass.MivoLio
                             {
                                 categoryName = "AO";
                             }
-                            sharedOpdQueueOld1 = GetQnumber(date, categoryName, roomCode, qn, vn, walkId, hn, "0", oappId);
-                            if (conn.HospitalCode == "11126" && categoryName != "OA" && sharedOpdQueueOld1.CategoryName != "OA")
+                            generatedQueue = GetQnumber(date, categoryName, roomCode, qn, vn, walkId, hn, "0", oappId);
+                            if (conn.HospitalCode == "11126" && categoryName != "OA" && generatedQueue.CategoryName != "OA")
                             {
-                                categoryName = group_age + sharedOpdQueueOld1.CategoryName;
+                                categoryName = group_age + generatedQueue.CategoryName;
                             }
-                            else if (conn.HospitalCode == "11205" && categoryName != "AO" && sharedOpdQueueOld1.CategoryName != "AO")
+                            else if (conn.HospitalCode == "11205" && categoryName != "AO" && generatedQueue.CategoryName != "AO")
                             {
-                                categoryName = group_age + sharedOpdQueueOld1.CategoryName;
+                                categoryName = group_age + generatedQueue.CategoryName;
                             }
                             else
                             {
-                                categoryName = group_age + sharedOpdQueueOld1.CategoryName;
+                                categoryName = group_age + generatedQueue.CategoryName;
                             }
-                            qn = sharedOpdQueueOld1.Qnumber;
+                            qn = generatedQueue.Qnumber;
                         }
                     }
                     if (opd_system_id == "7" && !string.IsNullOrEmpty(oappId))
@@ -2441,19 +2441,19 @@ namespace SharedClass.MivoLio
                         }
                         else
                         {
-                            sharedOpdQueueOld1 = GetQnumber(date, categoryName, roomCode, qn, vn, walkId, hn, "0", oappId);
-                            categoryName = group_age + sharedOpdQueueOld1.CategoryName;
-                            qn = sharedOpdQueueOld1.Qnumber;
+                            generatedQueue = GetQnumber(date, categoryName, roomCode, qn, vn, walkId, hn, "0", oappId);
+                            categoryName = group_age + generatedQueue.CategoryName;
+                            qn = generatedQueue.Qnumber;
                         }
                     }
                 }
                 qn = conn.ReplaceNullToZero(qn);
 
-                bool intout1 = int.TryParse(sharedPatient.AgeYear, out int intABC1);
-                bool intout2 = int.TryParse(sharedPatient.AgeMount, out int intABC2);
+                bool hasAgeYear = int.TryParse(sharedPatient.AgeYear, out int ageYear);
+                bool hasAgeMonth = int.TryParse(sharedPatient.AgeMount, out int ageMonth);
                 if (conn.HospitalCode == "11280")
                 {
-                    if (intout1 && intABC1 >= 70 || (intout1 && intABC1 == 0) && intout2 && intABC2 <= 6)//มากกว่าเท่ากับ 70
+                    if (hasAgeYear && ageYear >= 70 || (hasAgeYear && ageYear == 0) && hasAgeMonth && ageMonth <= 6)//มากกว่าเท่ากับ 70
                     {
                         ptPriority = "1";
                     }
@@ -2462,7 +2462,7 @@ namespace SharedClass.MivoLio
                         ptPriority = "0";
                     }
                 }
-                else if (conn.HospitalCode == "11379" && intout1 && intABC1 >= 70)
+                else if (conn.HospitalCode == "11379" && hasAgeYear && ageYear >= 70)
                 {
                     ptPriority = "1";
                 }
@@ -2875,7 +2875,7 @@ namespace SharedClass.MivoLio
 
         public string GetHnGroupConcat(string roomCode)
         {
-            string str1 = "''";
+            string hnList = "''";
             try
             {
                 int i = 0;
@@ -2888,11 +2888,11 @@ namespace SharedClass.MivoLio
                 {
                     if (i == 0)
                     {
-                        str1 = "'" + r["hn"].ToString() + "'";
+                        hnList = "'" + r["hn"].ToString() + "'";
                     }
                     else
                     {
-                        str1 = str1 + ",'" + r["hn"].ToString() + "'";
+                        hnList = hnList + ",'" + r["hn"].ToString() + "'";
                     }
                     i++;
                 }
@@ -2901,7 +2901,7 @@ namespace SharedClass.MivoLio
             {
                 conn.WriteLog(ex.ToString());
             }
-            return str1;
+            return hnList;
         }
     }
 }

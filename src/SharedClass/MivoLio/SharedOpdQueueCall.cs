@@ -547,7 +547,7 @@ namespace SharedClass.MivoLio
             {
                 SharedOpdQueue sharedOpdQueue = new SharedOpdQueue();
                 SharedPatientData _sharedPatientData = new SharedPatientData();
-                string pt = sharedSystemSetting.GetList("opd_board_id") == "2" ? " LIMIT 1" : " LIMIT 6";
+                string limitClause = sharedSystemSetting.GetList("opd_board_id") == "2" ? " LIMIT 1" : " LIMIT 6";
                 int Count = int.Parse((sharedSystemSetting.GetList("opd_board_id") == "8" ? "3" : "6").ToString());
 
                 string nQueueCallId = "";
@@ -583,7 +583,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
                     WHERE c.date=CURDATE()  AND q.status_id='2' " + nQueueCallId +
                     @" group by c.vn 
-                    ORDER BY c.queue_call_id DESC " + pt + @"; 
+                    ORDER BY c.queue_call_id DESC " + limitClause + @"; 
                  ");
                 }
                 else if (conn.HospitalCode == "10799")
@@ -597,7 +597,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
                     WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + nQueueCallId +
-                    @" ORDER BY c.queue_call_id DESC " + pt + @"; 
+                    @" ORDER BY c.queue_call_id DESC " + limitClause + @"; 
                  ");
                 }
                 else
@@ -611,7 +611,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
                     WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + nQueueCallId +
-                    @" ORDER BY c.queue_call_id DESC " + pt + @"; 
+                    @" ORDER BY c.queue_call_id DESC " + limitClause + @"; 
                  ");
                 }
 
@@ -781,7 +781,7 @@ namespace SharedClass.MivoLio
 
                 string nQueueCallId = "";
 
-                string pt = sharedTemplateBoardAll.Board_Style_Id == "2" ? " LIMIT 1" : " LIMIT 10";
+                string limitClause = sharedTemplateBoardAll.Board_Style_Id == "2" ? " LIMIT 1" : " LIMIT 10";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -806,7 +806,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code AND q.status_id='2' 
                     INNER JOIN template_service sr ON sr.template_service_id=c.template_service_id 
                     WHERE c.date=CURDATE() " + nQueueCallId +
-                    @"ORDER BY c.queue_call_id DESC " + pt + @";
+                    @"ORDER BY c.queue_call_id DESC " + limitClause + @";
                 ");
 
                 foreach (DataRow row in conn.dataSql.Rows)

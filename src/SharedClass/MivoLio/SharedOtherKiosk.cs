@@ -75,15 +75,15 @@ namespace SharedClass.MivoLio
             SharedDataPrintSlip shared = new SharedDataPrintSlip();
             try
             {
-                SharedOtherKiosk shared1 = GetOtherKioskByComputerName(computerName);
-                if (!string.IsNullOrEmpty(shared1.Qnumber))
+                SharedOtherKiosk otherKiosk = GetOtherKioskByComputerName(computerName);
+                if (!string.IsNullOrEmpty(otherKiosk.Qnumber))
                 {
                     UpdateQnumberNull(computerName);
-                    SharedOtherQueue shar2 = new SharedOtherQueue();
-                    shar2 = shar2.GetDataPrint(shared1.RoomCode, shared1.Qnumber);
+                    SharedOtherQueue otherQueue = new SharedOtherQueue();
+                    otherQueue = otherQueue.GetDataPrint(otherKiosk.RoomCode, otherKiosk.Qnumber);
 
-                    shared.QueueType = shar2.QueueType;
-                    shared.RoomName = shar2.RoomName;
+                    shared.QueueType = otherQueue.QueueType;
+                    shared.RoomName = otherQueue.RoomName;
                 }
 
             }
