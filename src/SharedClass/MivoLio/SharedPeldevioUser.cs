@@ -137,7 +137,7 @@ namespace SharedClass.MivoLio
 
         public SharedPeldevioUser GetPeldevioUserByUserId(string userId)
         {
-            SharedPeldevioUser list = new SharedPeldevioUser();
+            SharedPeldevioUser user = new SharedPeldevioUser();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql("SELECT u.*,CONCAT(p.prename_name,u.fname,' ',u.lname) AS fullname,g.group_name,p.prename_name FROM peldevio_user u" +
@@ -146,17 +146,17 @@ namespace SharedClass.MivoLio
                     " WHERE u.open='1' AND u.user_id='" + conn.ReplaceStringToSql(userId) + "';");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    list.UserId = row["user_id"].ToString();
-                    list.Username = row["username"].ToString();
-                    list.Password = row["password"].ToString();
-                    list.PrenameCode = row["prename_code"].ToString();
-                    list.PrenameName = row["prename_name"].ToString();
-                    list.Fname = row["fname"].ToString();
-                    list.Lname = row["lname"].ToString();
-                    list.Cid = row["cid"].ToString();
-                    list.GroupId = row["group_id"].ToString();
-                    list.GroupName = row["group_name"].ToString();
-                    list.Fullname = row["prename_name"].ToString() + row["fname"].ToString() + " " + row["lname"].ToString();
+                    user.UserId = row["user_id"].ToString();
+                    user.Username = row["username"].ToString();
+                    user.Password = row["password"].ToString();
+                    user.PrenameCode = row["prename_code"].ToString();
+                    user.PrenameName = row["prename_name"].ToString();
+                    user.Fname = row["fname"].ToString();
+                    user.Lname = row["lname"].ToString();
+                    user.Cid = row["cid"].ToString();
+                    user.GroupId = row["group_id"].ToString();
+                    user.GroupName = row["group_name"].ToString();
+                    user.Fullname = row["prename_name"].ToString() + row["fname"].ToString() + " " + row["lname"].ToString();
                 }
             }
             catch (Exception ex)
@@ -164,22 +164,22 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return list;
+            return user;
         }
 
         public SharedPeldevioUser CheckLoginByUsernameAndPassword(string username, string password)
         {
-            SharedPeldevioUser list = new SharedPeldevioUser();
+            SharedPeldevioUser user = new SharedPeldevioUser();
             try
             {
                 if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password))
                 {
                     string passwordT = conn.GetMD5(password);
-                    list.UserId = conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.username='" + conn.ReplaceStringToSql(username) + "' AND u.password='" + passwordT + "';", "user_id");
-                    list.StatusLogin = false;
-                    if (!string.IsNullOrEmpty(list.UserId))
+                    user.UserId = conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.username='" + conn.ReplaceStringToSql(username) + "' AND u.password='" + passwordT + "';", "user_id");
+                    user.StatusLogin = false;
+                    if (!string.IsNullOrEmpty(user.UserId))
                     {
-                        list.StatusLogin = true;
+                        user.StatusLogin = true;
                     }
                 }
             }
@@ -188,28 +188,22 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return list;
+            return user;
         }
 
         public string GetUserIdByUsername(string userName)
         {
-            string userId = conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.username='" + conn.ReplaceStringToSql(userName) + "'; ", "user_id");
-
-            return userId;
+            return conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.username='" + conn.ReplaceStringToSql(userName) + "'; ", "user_id");
         }
 
         public string GetCidByUserId(string userId)
         {
-            string cid = conn.PeldevioSelectField("SELECT u.cid FROM peldevio_user u WHERE u.user_id='" + conn.ReplaceStringToSql(userId) + "'; ", "cid");
-
-            return cid;
+            return conn.PeldevioSelectField("SELECT u.cid FROM peldevio_user u WHERE u.user_id='" + conn.ReplaceStringToSql(userId) + "'; ", "cid");
         }
 
         public string GetUserNameByUserId(string userId)
         {
-            string userName = conn.PeldevioSelectField("SELECT u.username FROM peldevio_user u WHERE u.user_id='" + conn.ReplaceStringToSql(userId) + "'; ", "username");
-
-            return userName;
+            return conn.PeldevioSelectField("SELECT u.username FROM peldevio_user u WHERE u.user_id='" + conn.ReplaceStringToSql(userId) + "'; ", "username");
         }
 
         public string InsertPeldevioUser(string username, string password, string confirmPassword, string prenameCode, string fname, string lname, string groupId, string cid, string userId)

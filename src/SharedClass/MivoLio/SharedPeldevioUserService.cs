@@ -59,19 +59,19 @@ namespace SharedClass.MivoLio
         #region Function/Procedure
         public SharedPeldevioUserService GetPeldevioUserServiceByUserId(string userId)
         {
-            SharedPeldevioUserService list = new SharedPeldevioUserService();
+            SharedPeldevioUserService userService = new SharedPeldevioUserService();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql("SELECT n.* FROM peldevio_user_service n WHERE n.user_id='" + EscapeSql(userId) + "'; ");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    list.UserId = row["user_id"].ToString();
-                    list.RoomCode = row["room_code"].ToString();
-                    list.StatusId = row["status_id"].ToString();
-                    list.PageRequest = row["page_request"].ToString();
-                    list.RoomDiagId = row["room_diag_id"].ToString();
-                    list.RoomTemplate = row["room_template"].ToString();
-                    list.AlertQueueEr = (bool)row["alert_queue_er"];
+                    userService.UserId = row["user_id"].ToString();
+                    userService.RoomCode = row["room_code"].ToString();
+                    userService.StatusId = row["status_id"].ToString();
+                    userService.PageRequest = row["page_request"].ToString();
+                    userService.RoomDiagId = row["room_diag_id"].ToString();
+                    userService.RoomTemplate = row["room_template"].ToString();
+                    userService.AlertQueueEr = (bool)row["alert_queue_er"];
                 }
             }
             catch (Exception ex)
@@ -79,25 +79,23 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return list;
+            return userService;
         }
 
         public string GetUserIdByUserId(string userId)
         {
-            string uId = conn.PeldevioSelectField("SELECT user_id FROM peldevio_user_service WHERE user_id='" + EscapeSql(userId) + "'; ", "user_id");
-            
-            return uId;
+            return conn.PeldevioSelectField("SELECT user_id FROM peldevio_user_service WHERE user_id='" + EscapeSql(userId) + "'; ", "user_id");
         }
 
         public void UpdatePageRequest(string userId, string page)
         {
-            SharedPeldevioUserService list = new SharedPeldevioUserService();
-            list = list.GetPeldevioUserServiceByUserId(userId);
-            if (string.IsNullOrEmpty(list.UserId) && !string.IsNullOrEmpty(userId))
+            SharedPeldevioUserService userService = new SharedPeldevioUserService();
+            userService = userService.GetPeldevioUserServiceByUserId(userId);
+            if (string.IsNullOrEmpty(userService.UserId) && !string.IsNullOrEmpty(userId))
             {
                 conn.PeldevioSqlCommand("INSERT INTO peldevio_user_service(user_id,page_request) VALUES('" + EscapeSql(userId) + "','" + EscapeSql(page) + "');");
             }
-            else if (!string.IsNullOrEmpty(list.UserId) && !string.IsNullOrEmpty(userId))
+            else if (!string.IsNullOrEmpty(userService.UserId) && !string.IsNullOrEmpty(userId))
             {
                 conn.PeldevioSqlCommand("UPDATE peldevio_user_service SET page_request='" + EscapeSql(page) + "' WHERE user_id='" + EscapeSql(userId) + "';");
             }

@@ -143,10 +143,10 @@ namespace SharedClass.MivoLio
             code = conn.ReplaceStringToSql(code);
             conn.PeldevioSqlCommand("DELETE FROM pharmacy_condition_id_1 WHERE condition_check_id='" + conditionCheckId + "' AND code='" + code + "'; ");
         }
-        public void DeleteRoom(string code)
+        public void DeleteRoom(string conditionId)
         {
-            code = conn.ReplaceStringToSql(code);
-            conn.PeldevioSqlCommand("DELETE FROM pharmacy_condition_room WHERE condition_id='" + code + "';");
+            conditionId = conn.ReplaceStringToSql(conditionId);
+            conn.PeldevioSqlCommand("DELETE FROM pharmacy_condition_room WHERE condition_id='" + conditionId + "';");
         }
         public List<SharedPharmacyConditionId1> GetConditionType(string CodeId)
         {

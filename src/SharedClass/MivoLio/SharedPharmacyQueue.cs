@@ -1358,7 +1358,7 @@ namespace SharedClass.MivoLio
                 switch (pharmacyConditionId)
                 {
                     case "1":
-                        if (!string.IsNullOrEmpty(GetCountSet(roomCode, "2")))
+                        if (!string.IsNullOrEmpty(GetWaitingCategoryByCondition(roomCode, "2")))
                         {
                             maxCondition = "2";
                         }
@@ -1368,7 +1368,7 @@ namespace SharedClass.MivoLio
                         }
                         break;
                     case "2":
-                        if (!string.IsNullOrEmpty(GetCountSet(roomCode, "3")))
+                        if (!string.IsNullOrEmpty(GetWaitingCategoryByCondition(roomCode, "3")))
                         {
                             maxCondition = "3";
                         }
@@ -1378,7 +1378,7 @@ namespace SharedClass.MivoLio
                         }
                         break;
                     case "3":
-                        if (!string.IsNullOrEmpty(GetCountSet(roomCode, "4")))
+                        if (!string.IsNullOrEmpty(GetWaitingCategoryByCondition(roomCode, "4")))
                         {
                             maxCondition = "4";
                         }
@@ -1388,7 +1388,7 @@ namespace SharedClass.MivoLio
                         }
                         break;
                     case "4":
-                        if (!string.IsNullOrEmpty(GetCountSet(roomCode, "1")))
+                        if (!string.IsNullOrEmpty(GetWaitingCategoryByCondition(roomCode, "1")))
                         {
                             maxCondition = "1";
                         }
@@ -1436,9 +1436,9 @@ namespace SharedClass.MivoLio
             return list;
         }
 
-        private string GetCountSet(string roomCode, string set)
+        private string GetWaitingCategoryByCondition(string roomCode, string pharmacyConditionId)
         {
-            return conn.PeldevioSelectField(@"SELECT pr.category_name AS cc FROM pharmacy_queue q LEFT JOIN priority_rx pr ON pr.category_name=q.category_name WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id='1' AND q.room_code ='" + conn.ReplaceStringToSql(roomCode) + "' AND pr.pharmacy_condition_id ='" + conn.ReplaceStringToSql(set) + "' LIMIT 1;", "cc");
+            return conn.PeldevioSelectField(@"SELECT pr.category_name AS cc FROM pharmacy_queue q LEFT JOIN priority_rx pr ON pr.category_name=q.category_name WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id='1' AND q.room_code ='" + conn.ReplaceStringToSql(roomCode) + "' AND pr.pharmacy_condition_id ='" + conn.ReplaceStringToSql(pharmacyConditionId) + "' LIMIT 1;", "cc");
         }
 
         public List<SharedPharmacyQueue> GetQueueMed3()
@@ -1916,11 +1916,11 @@ namespace SharedClass.MivoLio
                             1,
                             '" + conn.ReplaceStringToSql(sharedPriorityRx.PharmacyConditionId) + "','1');"
                         );
-                        string timeInsert = conn.GetCurDatePeldevio();
-                        string test2Insert = conn.GetCurTimePeldevio();
+                        string insertDate = conn.GetCurDatePeldevio();
+                        string insertTime = conn.GetCurTimePeldevio();
                         SharedPharmacyQueueLog sharedPharmacyQueueLog = new SharedPharmacyQueueLog();
                         sharedPharmacyQueueLog.Insert(sharedOvst.Vn, sharedOvst.Hn, roomCode, categoryName, qnumber, sharedOvst.Cid,
-                            sharedOvst.Pname, sharedOvst.Fname, sharedOvst.Lname, sharedOvst.Sex, timeInsert, test2Insert,
+                            sharedOvst.Pname, sharedOvst.Fname, sharedOvst.Lname, sharedOvst.Sex, insertDate, insertTime,
                             sharedOvst.VstTime, "1", "1", "NULL", "NULL");//timeSuccess = NULL เพราะ เป็นการเพิ่มคิวครั้งเเรก ต้อสถา NULL
                     }
                     else
@@ -2129,12 +2129,12 @@ namespace SharedClass.MivoLio
                             1,
                             '" + runQueue + @"');"
                         );
-                        string timeInsert = conn.GetCurDatePeldevio();
-                        string test2Insert = conn.GetCurTimePeldevio();
+                        string insertDate = conn.GetCurDatePeldevio();
+                        string insertTime = conn.GetCurTimePeldevio();
                         //เพิ่ม log
                         SharedPharmacyQueueLog sharedPharmacyQueueLog = new SharedPharmacyQueueLog();
                         sharedPharmacyQueueLog.InsertGenQueue(sharedOvst.Vn, sharedOvst.Hn, roomCode, categoryName, qnumber, sharedOvst.Cid,
-                            sharedOvst.Pname, sharedOvst.Fname, sharedOvst.Lname, sharedOvst.Sex, timeInsert, test2Insert,
+                            sharedOvst.Pname, sharedOvst.Fname, sharedOvst.Lname, sharedOvst.Sex, insertDate, insertTime,
                             sharedOvst.VstTime, "1", "1", "NULL", "NULL");//timeSuccess = NULL เพราะ เป็นการเพิ่มคิวครั้งเเรก ต้อสถา NULL
                     }
                     else

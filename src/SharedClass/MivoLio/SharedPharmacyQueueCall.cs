@@ -314,7 +314,7 @@ namespace SharedClass.MivoLio
             {
                 SharedPharmacyQueue _sharedPharmacyQueue = new SharedPharmacyQueue();
                 SharedClass.His.SharedOvst _sharedOvst = new SharedClass.His.SharedOvst();
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -325,7 +325,7 @@ namespace SharedClass.MivoLio
                         ORDER BY c.time DESC LIMIT 1;", "queue_call_id");
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
                     }
                 }
 
@@ -367,7 +367,7 @@ namespace SharedClass.MivoLio
                         LEFT JOIN sound_service s ON s.room_code=c.room_code 
                         LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                         LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                        WHERE c.date=CURDATE() AND c.room_code='" + SqlText(roomCode) + @"' " + queueCallId + @" 
+                        WHERE c.date=CURDATE() AND c.room_code='" + SqlText(roomCode) + @"' " + queueCallIdFilter + @" 
                         GROUP BY q.vn
                         ORDER BY time DESC; ");
                 }
@@ -379,7 +379,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
                     LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                     LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                    WHERE c.date=CURDATE() AND c.room_code='" + SqlText(roomCode) + @"' " + queueCallId + @" 
+                    WHERE c.date=CURDATE() AND c.room_code='" + SqlText(roomCode) + @"' " + queueCallIdFilter + @" 
                     GROUP BY q.vn
                     ORDER BY c.time DESC; ");
                 }              
@@ -464,7 +464,7 @@ namespace SharedClass.MivoLio
             {
                 SharedPharmacyQueue _sharedPharmacyQueue = new SharedPharmacyQueue();
                 SharedClass.His.SharedOvst _sharedOvst = new SharedClass.His.SharedOvst();
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -475,7 +475,7 @@ namespace SharedClass.MivoLio
                         ORDER BY c.time DESC LIMIT 1;", "queue_call_id");
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
                     }
                 }
 
@@ -484,7 +484,7 @@ namespace SharedClass.MivoLio
                     FROM pharmacy_queue_call_genq c 
                     INNER JOIN pharmacy_queue_genq q ON q.vn=c.vn AND q.status_id='2' AND q.status_open_vn='1'
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallId + @"
+                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallIdFilter + @"
                     ORDER BY c.time DESC; ");
 
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -536,7 +536,7 @@ namespace SharedClass.MivoLio
                 SharedSoundService _sharedSoundService = new SharedSoundService();
                 string _sound = _sharedSoundService.GetSoundByRoomCode(roomCode);
 
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -548,14 +548,14 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id='" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id='" + _queueCallId2nd + @"' ";
                     }
                 }
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.* ,TIME_FORMAT(c.time,'%H:%i:%s') AS _time
                     FROM pharmacy_queue_call c 
                     INNER JOIN pharmacy_queue q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallId + @"
+                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallIdFilter + @"
                     ORDER BY c.queue_call_id DESC LIMIT 1; ");
 
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -601,7 +601,7 @@ namespace SharedClass.MivoLio
                 SharedSoundService _sharedSoundService = new SharedSoundService();
                 string _sound = _sharedSoundService.GetSoundByRoomCode(roomCode);
 
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -613,14 +613,14 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id='" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id='" + _queueCallId2nd + @"' ";
                     }
                 }
 
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.* ,TIME_FORMAT(c.time,'%H:%i:%s') AS _time
                     FROM pharmacy_queue_call_genq c 
                     INNER JOIN pharmacy_queue_genq q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallId + @"
+                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallIdFilter + @"
                     ORDER BY c.queue_call_id DESC LIMIT 1; ");
 
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -1218,7 +1218,7 @@ namespace SharedClass.MivoLio
             {
                 SharedPharmacyQueue _sharedPharmacyQueue = new SharedPharmacyQueue();
                 SharedClass.His.SharedOvst _sharedOvst = new SharedClass.His.SharedOvst();
-                string queueCallId = "";
+                string queueCallIdFilter = "";
 
                 int iCountRows = 0;
                 if (conn.HospitalCode == "11326" || conn.HospitalCode == "11086" || conn.HospitalCode == "41347")
@@ -1260,7 +1260,7 @@ namespace SharedClass.MivoLio
                                 LEFT JOIN sound_service s ON s.room_code = c.room_code
                                 LEFT JOIN priority_rx pr ON pr.category_name = q.category_name
                                 LEFT JOIN priority_color pc ON pc.priority_color_id = pr.priority_color_id
-                                WHERE c.date = CURDATE() AND c.room_code = '" + roomCode + @"' " + queueCallId + @"
+                                WHERE c.date = CURDATE() AND c.room_code = '" + roomCode + @"' " + queueCallIdFilter + @"
                                 GROUP BY c.service_name
                                 HAVING COUNT(c.service_name) > 0
                                 ORDER BY MAX(c.time) DESC;
@@ -1274,7 +1274,7 @@ namespace SharedClass.MivoLio
                                LEFT JOIN sound_service s ON s.room_code=c.room_code 
                                LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                                LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                               WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallId + @" 
+                               WHERE c.date=CURDATE() AND c.room_code='" + roomCode + @"' " + queueCallIdFilter + @" 
                                GROUP BY c.service_name
                                HAVING COUNT(c.service_name) > 0
                                ORDER BY c.time DESC; ");
@@ -1333,7 +1333,7 @@ namespace SharedClass.MivoLio
             {
                 SharedPharmacyQueue _sharedPharmacyQueue = new SharedPharmacyQueue();
                 SharedClass.His.SharedOvst _sharedOvst = new SharedClass.His.SharedOvst();
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -1344,7 +1344,7 @@ namespace SharedClass.MivoLio
                         ORDER BY c.time DESC LIMIT 1;", "queue_call_id");
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
                     }
                 }
 
@@ -1355,7 +1355,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
                     LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                     LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallId + @"
+                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallIdFilter + @"
                     ORDER BY c.time DESC; ");
 
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -1406,7 +1406,7 @@ namespace SharedClass.MivoLio
             {
                 SharedPharmacyQueue _sharedPharmacyQueue = new SharedPharmacyQueue();
                 SharedClass.His.SharedOvst _sharedOvst = new SharedClass.His.SharedOvst();
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -1417,7 +1417,7 @@ namespace SharedClass.MivoLio
                         ORDER BY c.time DESC LIMIT 1;", "queue_call_id");
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
                     }
                 }
 
@@ -1428,7 +1428,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
                     LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                     LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallId + @"
+                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallIdFilter + @"
                     ORDER BY c.time DESC; ");
 
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -1481,7 +1481,7 @@ namespace SharedClass.MivoLio
             {
                 SharedPharmacyQueue _sharedPharmacyQueue = new SharedPharmacyQueue();
                 SharedClass.His.SharedOvst _sharedOvst = new SharedClass.His.SharedOvst();
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -1492,7 +1492,7 @@ namespace SharedClass.MivoLio
                         ORDER BY c.time DESC LIMIT 1;", "queue_call_id");
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + _queueCallId2nd + @"' ";
                     }
                 }
 
@@ -1504,7 +1504,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN sound_service s ON s.room_code=c.room_code 
                     LEFT JOIN priority_rx pr ON pr.category_name=q.category_name
                     LEFT JOIN priority_color pc ON pc.priority_color_id=pr.priority_color_id
-                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallId + @"
+                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallIdFilter + @"
                     ORDER BY c.time DESC; ");
 
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -1557,7 +1557,7 @@ namespace SharedClass.MivoLio
                 SharedPharmacyQueue _sharedPharmacyQueue = new SharedPharmacyQueue();
                 SharedSoundService _sharedSoundService = new SharedSoundService();
 
-                string queueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string _queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id 
@@ -1569,7 +1569,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(_queueCallId2nd))
                     {
-                        queueCallId = " AND c.queue_call_id='" + _queueCallId2nd + @"' ";
+                        queueCallIdFilter = " AND c.queue_call_id='" + _queueCallId2nd + @"' ";
                     }
                 }
 
@@ -1577,7 +1577,7 @@ namespace SharedClass.MivoLio
                     FROM pharmacy_queue_call c 
                     INNER JOIN pharmacy_queue q ON q.vn=c.vn 
                     INNER JOIN sound_service s ON s.room_code = c.room_code
-                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallId + @"
+                    WHERE c.date=CURDATE() AND c.service_name='" + serviceName + @"' " + queueCallIdFilter + @"
                     ORDER BY c.queue_call_id DESC LIMIT 1; ");
 
                 foreach (DataRow r in conn.dataSql.Rows)
@@ -1951,8 +1951,8 @@ namespace SharedClass.MivoLio
 
                 if (!string.IsNullOrEmpty(_sharedPharmacyQueue.Vn))
                 {
-                    string _countgqvn = conn.PeldevioSelectField("SELECT q.vn FROM finance_queue q WHERE q.vn='" + _sharedPharmacyQueue.Vn + @"'; ", "vn");
-                    if (string.IsNullOrEmpty(_countgqvn) && statusPharmacy != "3")
+                    string financeQueueVn = conn.PeldevioSelectField("SELECT q.vn FROM finance_queue q WHERE q.vn='" + _sharedPharmacyQueue.Vn + @"'; ", "vn");
+                    if (string.IsNullOrEmpty(financeQueueVn) && statusPharmacy != "3")
                     {
                         _sharedFinanceQueue.Insert(_sharedPharmacyQueue.Vn, _sharedPharmacyQueue.Hn, _sharedPharmacyQueue.RoomGenQFi, _sharedPharmacyQueue.CategoryName, _sharedPharmacyQueue.Qnumber,
                             _sharedPharmacyQueue.Cid, _sharedPharmacyQueue.Pname, _sharedPharmacyQueue.Fname, _sharedPharmacyQueue.Lname, _sharedPharmacyQueue.Sex, _sharedPharmacyQueue.VisitTime);

@@ -34,14 +34,14 @@ namespace SharedClass.MivoLio
 
         public void InsertLog()
         {
-            SharedPharmacyQueue pharmacyQueue = new SharedPharmacyQueue();
-            foreach (SharedPharmacyQueue pharmacyQueues in pharmacyQueue.GetQueueLog())
+            SharedPharmacyQueue sharedPharmacyQueue = new SharedPharmacyQueue();
+            foreach (SharedPharmacyQueue pharmacyQueue in sharedPharmacyQueue.GetQueueLog())
             {
-                if (string.IsNullOrEmpty(GetVn(pharmacyQueues.Vn)))
+                if (string.IsNullOrEmpty(GetVn(pharmacyQueue.Vn)))
                 {
                     string callTime = "";
                     string successTimae = "";
-                    switch (pharmacyQueues.StatusId)
+                    switch (pharmacyQueue.StatusId)
                     {
                         case "2":
                             callTime = "CURTIME()";
@@ -63,17 +63,17 @@ namespace SharedClass.MivoLio
                             successTimae = "NULL";
                             break;
                     }
-                    Insert(pharmacyQueues.Vn, pharmacyQueues.Hn, pharmacyQueues.RoomCode, pharmacyQueues.CategoryName, pharmacyQueues.Qnumber,
-                           pharmacyQueues.Cid, pharmacyQueues.Pname, pharmacyQueues.Fname, pharmacyQueues.Lname, pharmacyQueues.Sex,
-                           pharmacyQueues.Date, pharmacyQueues.Time, pharmacyQueues.VisitTime, pharmacyQueues.StatusId, pharmacyQueues.StatusOpenVn,
+                    Insert(pharmacyQueue.Vn, pharmacyQueue.Hn, pharmacyQueue.RoomCode, pharmacyQueue.CategoryName, pharmacyQueue.Qnumber,
+                           pharmacyQueue.Cid, pharmacyQueue.Pname, pharmacyQueue.Fname, pharmacyQueue.Lname, pharmacyQueue.Sex,
+                           pharmacyQueue.Date, pharmacyQueue.Time, pharmacyQueue.VisitTime, pharmacyQueue.StatusId, pharmacyQueue.StatusOpenVn,
                            callTime, successTimae);
                 }
                 else
                 {
                     conn.PeldevioSqlCommand(@"UPDATE pharmacy_queue_log SET 
-                        status_id=" + SqlNumber(pharmacyQueues.StatusId) + @",
-                        status_open_vn=" + SqlNumber(pharmacyQueues.StatusOpenVn) + @"
-                        WHERE vn='" + EscapeSql(pharmacyQueues.Vn) + @"'; 
+                        status_id=" + SqlNumber(pharmacyQueue.StatusId) + @",
+                        status_open_vn=" + SqlNumber(pharmacyQueue.StatusOpenVn) + @"
+                        WHERE vn='" + EscapeSql(pharmacyQueue.Vn) + @"'; 
                     ");
                 }
             }

@@ -166,37 +166,37 @@ namespace SharedClass.MivoLio
 
         public void ImpoertPriorityEr(string erEmergency)
         {
-            SharedErEmergencyType errType = new SharedErEmergencyType();
-            SharedErEmergencyLevel errLevel = new SharedErEmergencyLevel();
+            SharedErEmergencyType erEmergencyType = new SharedErEmergencyType();
+            SharedErEmergencyLevel erEmergencyLevel = new SharedErEmergencyLevel();
             if (erEmergency == "er_emergency_type")
             {
-                foreach (SharedErEmergencyType errTypes in errType.GetErEmergencyTypesAll())
+                foreach (SharedErEmergencyType emergencyType in erEmergencyType.GetErEmergencyTypesAll())
                 {
-                    Update(errTypes.ErEmergencyType, errTypes.ErEmergencyTypeName);
+                    Update(emergencyType.ErEmergencyType, emergencyType.ErEmergencyTypeName);
                 }
             }
             else
             {
-                foreach (SharedErEmergencyLevel errLevels in errLevel.GetErEmergencyLevels())
+                foreach (SharedErEmergencyLevel emergencyLevel in erEmergencyLevel.GetErEmergencyLevels())
                 {
-                    Update(errLevels.ErEmergencyLevelId, errLevels.ErEmergencyLevelName);
+                    Update(emergencyLevel.ErEmergencyLevelId, emergencyLevel.ErEmergencyLevelName);
                 }
             }
 
-            foreach (SharedPriorityEr errs in GetSharedPriorityErsAll())
+            foreach (SharedPriorityEr priorityEr in GetSharedPriorityErsAll())
             {
                 if (erEmergency == "er_emergency_type")
                 {
-                    if (string.IsNullOrEmpty(errType.GetErEmergencyTypeId(errs.PriorityErId)))
+                    if (string.IsNullOrEmpty(erEmergencyType.GetErEmergencyTypeId(priorityEr.PriorityErId)))
                     {
-                        Delete(errs.PriorityErId);
+                        Delete(priorityEr.PriorityErId);
                     }
                 }
                 else
                 {
-                    if (string.IsNullOrEmpty(errLevel.GetErEmergencyLevelId(errs.PriorityErId)))
+                    if (string.IsNullOrEmpty(erEmergencyLevel.GetErEmergencyLevelId(priorityEr.PriorityErId)))
                     {
-                        Delete(errs.PriorityErId);
+                        Delete(priorityEr.PriorityErId);
                     }
                 }
             }

@@ -284,12 +284,11 @@ namespace SharedClass.MivoLio
             return priorityRxList;
         }
 
-        public int GetPriorityIdByPriorityName(string priorityName)
+        public int GetPriorityIdByPriorityName(string categoryName)
         {
-            // Matches on category_name, not priority_name, despite the parameter's name. With no
-            // match the result is 0, and a non-numeric id makes int.Parse throw, since there is no
-            // catch here.
-            string resultStr = conn.PeldevioSelectField(@"SELECT p.priority_rx_id FROM priority_rx p where p.category_name='"+ EscapeSql(priorityName) + "';", "priority_rx_id");
+            // With no match the result is 0, and a non-numeric id makes int.Parse throw, since
+            // there is no catch here.
+            string resultStr = conn.PeldevioSelectField(@"SELECT p.priority_rx_id FROM priority_rx p where p.category_name='"+ EscapeSql(categoryName) + "';", "priority_rx_id");
             resultStr = string.IsNullOrEmpty(resultStr) ? "0" : resultStr;
             return int.Parse(resultStr);
         }

@@ -918,8 +918,8 @@ namespace SharedClass.MivoLio
 
         public void InsertSettingNameInOapp(string settingName, string description)
         {
-            string OldDdl_InStopNhso = conn.PeldevioSelectField(@"SELECT description FROM system_setting WHERE setting_name ='InOapp'", "description");
-            if (OldDdl_InStopNhso == null || OldDdl_InStopNhso == "")
+            string oldInOappDescription = conn.PeldevioSelectField(@"SELECT description FROM system_setting WHERE setting_name ='InOapp'", "description");
+            if (oldInOappDescription == null || oldInOappDescription == "")
             {
                 conn.PeldevioSqlCommand("INSERT INTO system_setting(setting_name,description) VALUES('" + SqlText(settingName) + "','" + SqlText(description) + "');");
             }

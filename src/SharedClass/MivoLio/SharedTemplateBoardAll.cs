@@ -195,11 +195,11 @@ namespace SharedClass.MivoLio
                     throw new Exception("กรุณาระบุ Template");
                 }
 
-                string stampId = conn.PeldevioSelectField(@"SELECT t.template_board_all_id 
+                string duplicateTemplateId = conn.PeldevioSelectField(@"SELECT t.template_board_all_id 
                         FROM template_board_all t 
                         WHERE t.template_name='" + templateName + @"' AND t.template_board_all_id!='" + templateBoardAllId + "'; ", "template_board_all_id");
 
-                if (string.IsNullOrEmpty(stampId))
+                if (string.IsNullOrEmpty(duplicateTemplateId))
                 {
                     if (string.IsNullOrEmpty(templateBoardAllId))
                     {

@@ -165,14 +165,14 @@ namespace SharedClass.MivoLio
         {
             try
             {
-                string templateId = conn.PeldevioSelectField(@"SELECT kt.template FROM kiosk_template kt WHERE kt.template='" + EscapeSqlValue(templateName) + @"';", "template");
-                if (string.IsNullOrEmpty(templateId))
+                string existingTemplateName = conn.PeldevioSelectField(@"SELECT kt.template FROM kiosk_template kt WHERE kt.template='" + EscapeSqlValue(templateName) + @"';", "template");
+                if (string.IsNullOrEmpty(existingTemplateName))
                 {
                     conn.PeldevioSqlCommand(@"INSERT INTO kiosk_template(template,date_time) VALUES('" + EscapeSqlValue(templateName) + "',current_timestamp());");
                 }
                 else
                 {
-                    conn.PeldevioSqlCommand(@"UPDATE kiosk_template SET template='" + EscapeSqlValue(templateName) + @"',date_time=current_timestamp() WHERE template='" + EscapeSqlValue(templateId) + @"';");
+                    conn.PeldevioSqlCommand(@"UPDATE kiosk_template SET template='" + EscapeSqlValue(templateName) + @"',date_time=current_timestamp() WHERE template='" + EscapeSqlValue(existingTemplateName) + @"';");
                 }
 
             }

@@ -221,11 +221,11 @@ namespace SharedClass.MivoLio
             return templateroomsName;
         }
 
-        public void DeleteTemplateSoundName(string templateSoundName)
+        public void DeleteTemplateSoundName(string templateSoundId)
         {
-            templateSoundName = conn.ReplaceStringToSql(templateSoundName);
-            conn.PeldevioSqlCommand("DELETE FROM template_sound WHERE id='" + templateSoundName + @"';");
-            conn.PeldevioSqlCommand("DELETE FROM template_sound_detail WHERE template_id='" + templateSoundName + @"';");
+            templateSoundId = conn.ReplaceStringToSql(templateSoundId);
+            conn.PeldevioSqlCommand("DELETE FROM template_sound WHERE id='" + templateSoundId + @"';");
+            conn.PeldevioSqlCommand("DELETE FROM template_sound_detail WHERE template_id='" + templateSoundId + @"';");
 
         }
 

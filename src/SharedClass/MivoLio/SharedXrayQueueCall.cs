@@ -224,7 +224,7 @@ namespace SharedClass.MivoLio
         }
         public SharedXrayQueueCall GetSoundQueue(string roomCode, string _queueCallId)
         {
-            SharedXrayQueueCall list = new SharedXrayQueueCall();
+            SharedXrayQueueCall queueCall = new SharedXrayQueueCall();
             try
             {
                 SharedXrayQueue lq = new SharedXrayQueue();
@@ -252,29 +252,29 @@ namespace SharedClass.MivoLio
                     ORDER BY c.queue_call_id DESC LIMIT 1; ");
                 foreach (System.Data.DataRow dr in conn.dataSql.Rows)
                 {
-                    list.QueueCallId = dr["queue_call_id"].ToString();
-                    list.Vn = dr["vn"].ToString();
-                    list.Hn = dr["hn"].ToString();
-                    list.CategoryName = dr["category_name"].ToString();
-                    list.Qnumber = dr["qnumber"].ToString();
-                    list.QueueType = sharedPatientData.GetQueueTypeByVn(dr["vn"].ToString(), dr["category_name"].ToString(), dr["qnumber"].ToString());
-                    list.Pname = dr["pname"].ToString();
-                    list.Fname = dr["fname"].ToString();
-                    list.Lname = dr["lname"].ToString();
-                    list.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
-                    list.SoundService = soundService;
-                    list.ServiceName = dr["service_name"].ToString();
+                    queueCall.QueueCallId = dr["queue_call_id"].ToString();
+                    queueCall.Vn = dr["vn"].ToString();
+                    queueCall.Hn = dr["hn"].ToString();
+                    queueCall.CategoryName = dr["category_name"].ToString();
+                    queueCall.Qnumber = dr["qnumber"].ToString();
+                    queueCall.QueueType = sharedPatientData.GetQueueTypeByVn(dr["vn"].ToString(), dr["category_name"].ToString(), dr["qnumber"].ToString());
+                    queueCall.Pname = dr["pname"].ToString();
+                    queueCall.Fname = dr["fname"].ToString();
+                    queueCall.Lname = dr["lname"].ToString();
+                    queueCall.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
+                    queueCall.SoundService = soundService;
+                    queueCall.ServiceName = dr["service_name"].ToString();
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return list;
+            return queueCall;
         }
         public SharedXrayQueueCall GetSoundQueueGenXray(string roomCode, string _queueCallId)
         {
-            SharedXrayQueueCall list = new SharedXrayQueueCall();
+            SharedXrayQueueCall queueCall = new SharedXrayQueueCall();
             try
             {
                 SharedSoundService sst = new SharedSoundService();
@@ -290,26 +290,26 @@ namespace SharedClass.MivoLio
                         ORDER BY c.time DESC LIMIT 1 ");
                 foreach (System.Data.DataRow dr in conn.dataSql.Rows)
                 {
-                    list.QueueCallId = dr["queue_call_id"].ToString();
-                    list.Vn = dr["vn"].ToString();
-                    list.Hn = dr["hn"].ToString();
-                    list.CategoryName = dr["category_name"].ToString();
-                    list.Qnumber = dr["qnumber"].ToString();
-                    list.QueueType = dr["category_name"].ToString() + dr["queue_type"].ToString();
-                    list.Pname = dr["pname"].ToString();
-                    list.Fname = dr["fname"].ToString();
-                    list.Lname = dr["lname"].ToString();
-                    list.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
-                    list.SoundService = soundService;
-                    list.ServiceName = dr["service_name"].ToString();
-                    list.Time = dr["_time"].ToString();
+                    queueCall.QueueCallId = dr["queue_call_id"].ToString();
+                    queueCall.Vn = dr["vn"].ToString();
+                    queueCall.Hn = dr["hn"].ToString();
+                    queueCall.CategoryName = dr["category_name"].ToString();
+                    queueCall.Qnumber = dr["qnumber"].ToString();
+                    queueCall.QueueType = dr["category_name"].ToString() + dr["queue_type"].ToString();
+                    queueCall.Pname = dr["pname"].ToString();
+                    queueCall.Fname = dr["fname"].ToString();
+                    queueCall.Lname = dr["lname"].ToString();
+                    queueCall.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
+                    queueCall.SoundService = soundService;
+                    queueCall.ServiceName = dr["service_name"].ToString();
+                    queueCall.Time = dr["_time"].ToString();
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return list;
+            return queueCall;
         }
         public List<SharedXrayQueueCall> GetXrayCallQueuesOverByRoomCode(string roomCode, string queueCallId2nd)
         {
@@ -542,7 +542,7 @@ namespace SharedClass.MivoLio
         }
         public SharedXrayQueueCall getSoundXrayQueueByCounter(string roomCode, string C1, string C2, string C3, string C4, string C5, string _queueCallId)
         {
-            SharedXrayQueueCall list = new SharedXrayQueueCall();
+            SharedXrayQueueCall queueCall = new SharedXrayQueueCall();
             try
             {
                 SharedSoundService sst = new SharedSoundService();
@@ -573,26 +573,26 @@ namespace SharedClass.MivoLio
                    ORDER BY c.time DESC LIMIT 1 ");
                 foreach (System.Data.DataRow dr in conn.dataSql.Rows)
                 {
-                    list.SoundService = soundService;
-                    list.QueueCallId = dr["queue_call_id"].ToString();
-                    list.Vn = dr["vn"].ToString();
-                    list.Hn = dr["hn"].ToString();
-                    list.CategoryName = dr["category_name"].ToString();
-                    list.Qnumber = dr["qnumber"].ToString();
-                    list.ServiceName = dr["service_name"].ToString();
-                    list.Time = dr["_time"].ToString();
-                    list.Pname = dr["pname"].ToString();
-                    list.Fname = dr["fname"].ToString();
-                    list.Lname = dr["lname"].ToString();
-                    list.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
-                    list.QueueType = dr["category_name"].ToString() + dr["queue_type"].ToString();
+                    queueCall.SoundService = soundService;
+                    queueCall.QueueCallId = dr["queue_call_id"].ToString();
+                    queueCall.Vn = dr["vn"].ToString();
+                    queueCall.Hn = dr["hn"].ToString();
+                    queueCall.CategoryName = dr["category_name"].ToString();
+                    queueCall.Qnumber = dr["qnumber"].ToString();
+                    queueCall.ServiceName = dr["service_name"].ToString();
+                    queueCall.Time = dr["_time"].ToString();
+                    queueCall.Pname = dr["pname"].ToString();
+                    queueCall.Fname = dr["fname"].ToString();
+                    queueCall.Lname = dr["lname"].ToString();
+                    queueCall.Fullname = dr["pname"].ToString() + dr["fname"].ToString() + " " + dr["lname"].ToString();
+                    queueCall.QueueType = dr["category_name"].ToString() + dr["queue_type"].ToString();
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return list;
+            return queueCall;
         }
         #endregion
     }

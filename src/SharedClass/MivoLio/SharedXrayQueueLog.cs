@@ -23,13 +23,13 @@ namespace SharedClass.MivoLio
 
         public void InsertLog()
         {
-            SharedXrayQueue sgq = new SharedXrayQueue();
-            foreach (SharedXrayQueue bb in sgq.GetQueueLog())
+            SharedXrayQueue xrayQueue = new SharedXrayQueue();
+            foreach (SharedXrayQueue queue in xrayQueue.GetQueueLog())
             {
-                if (string.IsNullOrEmpty(conn.PeldevioSelectField($@"SELECT q.vn FROM xray_queue_log q WHERE q.vn='{Escape(bb.Vn)}'; ", "vn")))
+                if (string.IsNullOrEmpty(conn.PeldevioSelectField($@"SELECT q.vn FROM xray_queue_log q WHERE q.vn='{Escape(queue.Vn)}'; ", "vn")))
                 {
                     string _time = "";
-                    switch (bb.StatusId)
+                    switch (queue.StatusId)
                     {
                         case "2":
                             _time = ",CURTIME(),NULL";
@@ -47,32 +47,32 @@ namespace SharedClass.MivoLio
                     conn.PeldevioSqlCommand($@"
                         INSERT INTO xray_queue_log(vn, hn, room_code, category_name, qnumber, cid, pname, fname, lname, sex, date, time, 
                         visit_time, status_id, priority_opd_id, status_open_vn,time_call,time_success) VALUES(
-                        '{Escape(bb.Vn)}',
-                        '{Escape(bb.Hn)}',
-                        {conn.ReplaceInsertStringNull(bb.RoomCode)},
-                        {conn.ReplaceInsertStringNull(bb.CategoryName)},
-                        {bb.Qnumber},
-                        '{Escape(bb.Cid)}',
-                        '{Escape(bb.Pname)}',
-                        '{Escape(bb.Fname)}',
-                        '{Escape(bb.Lname)}',
-                        '{Escape(bb.Sex)}',
-                        '{Escape(bb.Date)}',
-                        '{Escape(bb.Time)}',
-                        '{Escape(bb.VisitTime)}',
-                        {bb.StatusId},
-                        {bb.PriorityOpdId},
-                        {bb.StatusOpenVn}
+                        '{Escape(queue.Vn)}',
+                        '{Escape(queue.Hn)}',
+                        {conn.ReplaceInsertStringNull(queue.RoomCode)},
+                        {conn.ReplaceInsertStringNull(queue.CategoryName)},
+                        {queue.Qnumber},
+                        '{Escape(queue.Cid)}',
+                        '{Escape(queue.Pname)}',
+                        '{Escape(queue.Fname)}',
+                        '{Escape(queue.Lname)}',
+                        '{Escape(queue.Sex)}',
+                        '{Escape(queue.Date)}',
+                        '{Escape(queue.Time)}',
+                        '{Escape(queue.VisitTime)}',
+                        {queue.StatusId},
+                        {queue.PriorityOpdId},
+                        {queue.StatusOpenVn}
                         {_time});
                     ");
                 }
                 else
                 {
                     conn.PeldevioSqlCommand($@"UPDATE xray_queue_log SET 
-                        status_id={bb.StatusId},
-                        priority_opd_id={bb.PriorityOpdId},
-                        status_open_vn={bb.StatusOpenVn}
-                        WHERE vn='{Escape(bb.Vn)}'; 
+                        status_id={queue.StatusId},
+                        priority_opd_id={queue.PriorityOpdId},
+                        status_open_vn={queue.StatusOpenVn}
+                        WHERE vn='{Escape(queue.Vn)}'; 
                     ");
                 }
             }

@@ -104,7 +104,7 @@ namespace SharedClass.MivoLio_Appointmtment
         //Start เพิ่มรับบริการช่วงเวลา
         public string InserOnlineAddAppointment(string menuId, string menuDocterId, string date, string limitedNumber)
         {
-            string cc = "";
+            string resultMessage = "";
             // The lookup has no status_delete_menu filter, so a soft-deleted row for the same key
             // is updated rather than duplicated, and its delete flag is cleared.
             string id = conn.PeldevioSelectField("SELECT id FROM online_menu_details WHERE menu_id = '" + SqlText.Escape(menuId) + @"' AND menu_docter_id ='" + SqlText.Escape(menuDocterId) + @"' AND date ='" + SqlText.Escape(date) + @"';", "id");
@@ -115,11 +115,11 @@ namespace SharedClass.MivoLio_Appointmtment
                 // used.
                 if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT id FROM online_menu_details WHERE menu_id = '" + SqlText.Escape(menuId) + @"' AND menu_docter_id ='" + SqlText.Escape(menuDocterId) + @"' AND date ='" + SqlText.Escape(date) + @"' LIMIT 1; ", "id")))
                 {
-                    cc = "success";
+                    resultMessage = "success";
                 }
                 else
                 {
-                    cc = "บันทึกไม่สำเร็จ";
+                    resultMessage = "บันทึกไม่สำเร็จ";
                 }
             }
             else
@@ -136,14 +136,14 @@ namespace SharedClass.MivoLio_Appointmtment
 
                 if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT id FROM online_menu_details WHERE id = '" + SqlText.Escape(id) + @"' AND menu_docter_id ='" + SqlText.Escape(menuDocterId) + @"' AND date ='" + SqlText.Escape(date) + @"' LIMIT 1; ", "id")))
                 {
-                    cc = "success";
+                    resultMessage = "success";
                 }
                 else
                 {
-                    cc = "อัพเดตไม่สำเร็จ";
+                    resultMessage = "อัพเดตไม่สำเร็จ";
                 }
             }
-            return cc;
+            return resultMessage;
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace SharedClass.MivoLio_Appointmtment
         /// </summary>
         public List<SharedClassOnlineAddAppointment> GetOnlineAddAppointment(string meunId)
         {
-            List<SharedClassOnlineAddAppointment> gc = new List<SharedClassOnlineAddAppointment>();
+            List<SharedClassOnlineAddAppointment> list = new List<SharedClassOnlineAddAppointment>();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT DATE_FORMAT(date,'%Y') AS y_,
@@ -161,7 +161,7 @@ namespace SharedClass.MivoLio_Appointmtment
                     WHERE menu_id ='" + SqlText.Escape(meunId) + @"' AND status_delete_menu='0';");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    gc.Add(new SharedClassOnlineAddAppointment
+                    list.Add(new SharedClassOnlineAddAppointment
                     {
                         MenuId = dr["menu_id"].ToString(),
                         DoctorCode = dr["doctor_code"].ToString(),
@@ -178,14 +178,14 @@ namespace SharedClass.MivoLio_Appointmtment
             {
                 conn.WriteLog(ex.ToString());
             }
-            return gc;
+            return list;
         }
         /// <summary>
         /// If several rows match, the last one wins; with none the object's fields stay null.
         /// </summary>
         public SharedClassOnlineAddAppointment GetOnlineAddAppointmentDocterDate(string menuId,string menuDocterId,string date_)
         {
-            SharedClassOnlineAddAppointment gc = new SharedClassOnlineAddAppointment();
+            SharedClassOnlineAddAppointment result = new SharedClassOnlineAddAppointment();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT id,DATE_FORMAT(date,'%Y-%m-%d') AS date_ ,
@@ -196,27 +196,27 @@ namespace SharedClass.MivoLio_Appointmtment
                     AND date ='" + SqlText.Escape(date_) + @"' AND status_delete_menu='0';");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    gc.Id = dr["id"].ToString();
-                    gc.MenuId = dr["menu_id"].ToString();
-                    gc.MenuDocterId = dr["menu_docter_id"].ToString();
-                    gc.Date = dr["date_"].ToString();
+                    result.Id = dr["id"].ToString();
+                    result.MenuId = dr["menu_id"].ToString();
+                    result.MenuDocterId = dr["menu_docter_id"].ToString();
+                    result.Date = dr["date_"].ToString();
                     // limited_number is aliased as menu_date here, so the alias must match the
                     // column read below.
-                    gc.LimitedNumber = dr["menu_date"].ToString();
+                    result.LimitedNumber = dr["menu_date"].ToString();
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return gc;
+            return result;
         }
         /// <summary>
         /// Only dates strictly after today are returned, so today's row is left out.
         /// </summary>
-        public List<SharedClassOnlineAddAppointment> GetOnlineAddAppointmentByMenuIdDocterCode(string menuId, string docterCode)
+        public List<SharedClassOnlineAddAppointment> GetOnlineAddAppointmentByMenuIdDocterCode(string menuId, string menuDocterId)
         {
-            List<SharedClassOnlineAddAppointment> gc = new List<SharedClassOnlineAddAppointment>();
+            List<SharedClassOnlineAddAppointment> list = new List<SharedClassOnlineAddAppointment>();
             try
             {
                 // The day part uses the bare column name date; it works here because only md is in
@@ -225,12 +225,12 @@ namespace SharedClass.MivoLio_Appointmtment
                     DATE_FORMAT(md.date,'%m') AS m_,DATE_FORMAT(date,'%d') AS d_ ,
                     DATE_FORMAT(md.date,'%Y-%m-%d') AS date_  ,md.*
                     FROM online_menu_details md 
-                    WHERE md.menu_docter_id ='" + SqlText.Escape(docterCode) + @"'
+                    WHERE md.menu_docter_id ='" + SqlText.Escape(menuDocterId) + @"'
                     AND md.menu_id ='" + SqlText.Escape(menuId) + @"' AND md.status_delete_menu='0' 
                     AND md.date > CURDATE();");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    gc.Add(new SharedClassOnlineAddAppointment
+                    list.Add(new SharedClassOnlineAddAppointment
                     {
                         Id = dr["id"].ToString(),
                         MenuId = dr["menu_id"].ToString(),
@@ -249,7 +249,7 @@ namespace SharedClass.MivoLio_Appointmtment
             {
                 conn.WriteLog(ex.ToString());
             }
-            return gc;
+            return list;
         }
         /// <summary>
         /// The doctor code comes from online_menu_docter through a LEFT JOIN, so it is empty when
@@ -257,7 +257,7 @@ namespace SharedClass.MivoLio_Appointmtment
         /// </summary>
         public SharedClassOnlineAddAppointment GetOnlineDocterCodeBymenuId(string menuDocterId, string menuId, string dateService)
         {
-            SharedClassOnlineAddAppointment us = new SharedClassOnlineAddAppointment();
+            SharedClassOnlineAddAppointment result = new SharedClassOnlineAddAppointment();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT d.menu_id,d.menu_docter_id,m.docter_code,d.date,d.limited_number 
@@ -268,24 +268,24 @@ namespace SharedClass.MivoLio_Appointmtment
                     AND d.date ='" + SqlText.Escape(dateService) + @"' AND d.status_delete_menu='0';");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    us.MenuId = dr["menu_id"].ToString();
-                    us.menuDocterId = dr["menu_docter_id"].ToString();
-                    us.doctorCode = dr["docter_code"].ToString();
-                    us.Date = dr["date"].ToString();
-                    us.LimitedNumber = dr["limited_number"].ToString();
+                    result.MenuId = dr["menu_id"].ToString();
+                    result.menuDocterId = dr["menu_docter_id"].ToString();
+                    result.doctorCode = dr["docter_code"].ToString();
+                    result.Date = dr["date"].ToString();
+                    result.LimitedNumber = dr["limited_number"].ToString();
                     string num = dr["limited_number"].ToString();
                     // An empty or NULL limit counts as 0; any other text that is not an integer
                     // throws and is only logged.
                     if (string.IsNullOrEmpty(num))
                         num = "0";
-                    us.LimitedService = int.Parse(num);
+                    result.LimitedService = int.Parse(num);
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return us;
+            return result;
         }
         //END
 
@@ -351,7 +351,7 @@ namespace SharedClass.MivoLio_Appointmtment
         /// </summary>
         public List<SharedDateAppointment> GetDateAppointmentByDocter(string menuDocterId, string menuId)
         {
-            List<SharedDateAppointment> gc = new List<SharedDateAppointment>();
+            List<SharedDateAppointment> list = new List<SharedDateAppointment>();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT id,menu_id,menu_docter_id,
@@ -361,7 +361,7 @@ namespace SharedClass.MivoLio_Appointmtment
                     AND date > CURDATE();");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    gc.Add(new SharedDateAppointment
+                    list.Add(new SharedDateAppointment
                     {
                         Id = dr["id"].ToString(),
                         Date_ = dr["date_"].ToString(),
@@ -373,7 +373,7 @@ namespace SharedClass.MivoLio_Appointmtment
             {
                 conn.WriteLog(ex.ToString());
             }
-            return gc;
+            return list;
         }
     }
 
@@ -552,7 +552,7 @@ namespace SharedClass.MivoLio_Appointmtment
         }
         public List<SharedOnlineDocter> GetOnlineDocterByMenuId(string menuId)
         {
-            List<SharedOnlineDocter> gc = new List<SharedOnlineDocter>();
+            List<SharedOnlineDocter> list = new List<SharedOnlineDocter>();
             try
             {
                 // GROUP BY docter_code gives one row per doctor; if a doctor has more than one
@@ -564,7 +564,7 @@ namespace SharedClass.MivoLio_Appointmtment
                     GROUP BY oa.docter_code");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    gc.Add(new SharedOnlineDocter
+                    list.Add(new SharedOnlineDocter
                     {
                         MenuDocterId = dr["menu_docter_id"].ToString(),
                         DoctorCode = dr["docter_code"].ToString(),
@@ -576,11 +576,11 @@ namespace SharedClass.MivoLio_Appointmtment
             {
                 conn.WriteLog(ex.ToString());
             }
-            return gc;
+            return list;
         }
         public SharedOnlineDocter GetFullNameOnlineDocter(string menuDocterId)
         {
-            SharedOnlineDocter gc = new SharedOnlineDocter();
+            SharedOnlineDocter result = new SharedOnlineDocter();
             try
             {
                 // The WHERE on md turns the LEFT JOIN into an inner match, so with no link no row
@@ -593,24 +593,24 @@ namespace SharedClass.MivoLio_Appointmtment
                 ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    gc.Fullname = dr["name"].ToString();
+                    result.Fullname = dr["name"].ToString();
                 }
             }
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
             }
-            return gc;
+            return result;
         }
         public List<SharedOnlineDocter> GetOnlineDocterAll()
         {
-            List<SharedOnlineDocter> gc = new List<SharedOnlineDocter>();
+            List<SharedOnlineDocter> list = new List<SharedOnlineDocter>();
             try
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT oa.* FROM online_docter oa ");
                 foreach (DataRow dr in conn.dataSql.Rows)
                 {
-                    gc.Add(new SharedOnlineDocter
+                    list.Add(new SharedOnlineDocter
                     {
                         DoctorCode = dr["code"].ToString(),
                         Fullname = dr["name"].ToString()
@@ -621,7 +621,7 @@ namespace SharedClass.MivoLio_Appointmtment
             {
                 conn.WriteLog(ex.ToString());
             }
-            return gc;
+            return list;
         }
         /// <summary>
         /// Copies hospital-system doctors into online_docter: new codes are inserted and existing
@@ -631,10 +631,10 @@ namespace SharedClass.MivoLio_Appointmtment
         {
             try
             {
-                SharedClass.His.SharedDoctor gl = new SharedDoctor();
+                SharedClass.His.SharedDoctor sharedDoctor = new SharedDoctor();
                 // An exception stops the loop and is only logged, so doctors after the failing one
                 // are not imported.
-                foreach (var dct in gl.GetSharedDoctorAll())
+                foreach (var dct in sharedDoctor.GetSharedDoctorAll())
                 {
                     if (!string.IsNullOrEmpty(dct.Code))
                     {

@@ -74,7 +74,7 @@ namespace SharedClass.MivoLio_Appointmtment
         }
         public SharedOnlineInformation GetSharedOnlineInformationByCid(string cid)
         {
-            SharedOnlineInformation list = new SharedOnlineInformation();
+            SharedOnlineInformation information = new SharedOnlineInformation();
 
             try
             {
@@ -85,21 +85,21 @@ namespace SharedClass.MivoLio_Appointmtment
                     FROM online_information WHERE cid ='" + cid + "';");
                 foreach (DataRow item in conn.dataSql.Rows)
                 {
-                    list.Cid = item["cid"].ToString();
-                    list.Fullname = item["fullname"].ToString();
-                    list.Phone_edit = item["phone_edit"].ToString();
-                    list.Status_id = item["status_id"].ToString();
-                    list.Date = item["_date_service"].ToString();
-                    list.Chwpart = item["chwpart"].ToString();
-                    list.Amppart = item["amppart"].ToString();
-                    list.Tmbpart = item["tmbpart"].ToString();
-                    list.Status_edit = item["status_edit"].ToString();
-                    list.Address_edit = item["address_edit"].ToString();
-                    list.Nameadd_edit = item["nameadd_edit"].ToString();
-                    list.Teladd_edit = item["teladd_edit"].ToString();
-                    list.Occupation_edit = item["occupation_edit"].ToString();
-                    list.Addrpart = item["addrpart"].ToString();
-                    list.Moopart = item["moopart"].ToString();
+                    information.Cid = item["cid"].ToString();
+                    information.Fullname = item["fullname"].ToString();
+                    information.Phone_edit = item["phone_edit"].ToString();
+                    information.Status_id = item["status_id"].ToString();
+                    information.Date = item["_date_service"].ToString();
+                    information.Chwpart = item["chwpart"].ToString();
+                    information.Amppart = item["amppart"].ToString();
+                    information.Tmbpart = item["tmbpart"].ToString();
+                    information.Status_edit = item["status_edit"].ToString();
+                    information.Address_edit = item["address_edit"].ToString();
+                    information.Nameadd_edit = item["nameadd_edit"].ToString();
+                    information.Teladd_edit = item["teladd_edit"].ToString();
+                    information.Occupation_edit = item["occupation_edit"].ToString();
+                    information.Addrpart = item["addrpart"].ToString();
+                    information.Moopart = item["moopart"].ToString();
                 }
 
             }
@@ -107,7 +107,7 @@ namespace SharedClass.MivoLio_Appointmtment
             {
                 conn.WriteLog(ex.ToString());
             }
-            return list;
+            return information;
         }
         public void UpdateStatusInformation(string cid)
         {

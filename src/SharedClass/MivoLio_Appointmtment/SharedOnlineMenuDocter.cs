@@ -103,7 +103,7 @@ namespace SharedClass.MivoLio_Appointmtment
         }
         public SharedOnlineMenuDocter DeleteOnlineMenuByMenuId(string menuId,string menuDocterId)
         {
-            SharedOnlineMenuDocter message = new SharedOnlineMenuDocter();
+            SharedOnlineMenuDocter result = new SharedOnlineMenuDocter();
             menuId = conn.ReplaceStringToSql(menuId);
             menuDocterId = conn.ReplaceStringToSql(menuDocterId);
             conn.PeldevioSqlCommand("UPDATE online_menu_docter SET status_delete_menu='1' WHERE menu_id='" + menuId + "' AND menu_docter_id='"+ menuDocterId+ "'; ");
@@ -115,9 +115,9 @@ namespace SharedClass.MivoLio_Appointmtment
             t.DeleteDocterOnlineMenuTimeAllByMenuId(menuId, menuDocterId);
             if (conn.PeldevioSelectField("SELECT status_delete_menu AS cc FROM online_menu_docter WHERE menu_id = '" + menuId + "' AND menu_docter_id='"+ menuDocterId + "'", "cc") == "1")
             {
-                message.Message = "success";
+                result.Message = "success";
             }
-            return message;
+            return result;
         }
     }
 }

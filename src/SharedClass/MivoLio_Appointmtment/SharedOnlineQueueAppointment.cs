@@ -86,12 +86,12 @@ namespace SharedClass.MivoLio_Appointmtment
 
                                 opdQueue = opdQueue.GetQnumber(dateService, online_menu.CategoryName, online_menu.RoomCode, "", "", "1", patien.Hn,"0","");
 
-                                string q = opdQueue.CategoryName;
+                                string newCategoryName = opdQueue.CategoryName;
                                 string qn = opdQueue.Qnumber;
-                                string queues = q + qn;
+                                string newQueueType = newCategoryName + qn;
                                 if (sharedSystemSetting.StatusOpdSystemId == "3")
                                 {
-                                    queues = q + conn.GetFormatQnumber(qn);
+                                    newQueueType = newCategoryName + conn.GetFormatQnumber(qn);
                                 }
                                 menuTimeId = conn.ReplaceStringToSql(menuTimeId);
                                 dateService = conn.ReplaceStringToSql(dateService);
@@ -104,7 +104,7 @@ namespace SharedClass.MivoLio_Appointmtment
                                     "'" + patien.Hn + "'," +
                                     "'" + patien.Cid + "'," +
                                     "'" + conn.ReplaceStringToSql(patien.Fullname) + "'," +
-                                    "'" + q + "'," +
+                                    "'" + newCategoryName + "'," +
                                     "" + qn + "," +
                                     "" + online_menu.MenuId + ", " +
                                     "'" + menuTimeId + "'," +
@@ -112,7 +112,7 @@ namespace SharedClass.MivoLio_Appointmtment
                                     "CURDATE()," +
                                     "CURTIME()," +
                                     "'N'," +
-                                    "'" + queues + "'," +
+                                    "'" + newQueueType + "'," +
                                     "'" + clinicOnlineAddAppointment.DoctorCode + "');");
 
                                 if (!String.IsNullOrEmpty(conn.PeldevioSelectField(@"

@@ -30,7 +30,7 @@ namespace SharedClass.MivoLio_Appointmtment
 
         public SharedOnlineRoomAppointment InserOnlineRoomAppointment(string menuId,string menuName,string roomCode)
         {
-            SharedOnlineRoomAppointment  adminArticle = new SharedOnlineRoomAppointment();
+            SharedOnlineRoomAppointment  result = new SharedOnlineRoomAppointment();
             menuId = conn.ReplaceStringToSql(menuId);
             menuName = conn.ReplaceStringToSql(menuName);
             roomCode = conn.ReplaceStringToSql(roomCode);
@@ -43,7 +43,7 @@ namespace SharedClass.MivoLio_Appointmtment
                     "VALUES('" + menuId + "','" + menuName + "','" + roomCode + "',CURDATE());");
                 
 
-                adminArticle.Message = "success";
+                result.Message = "success";
             }
             else
             {
@@ -54,9 +54,9 @@ namespace SharedClass.MivoLio_Appointmtment
                 "date = CURDATE() " +
                 "WHERE menu_id = '" + id + "';");
 
-                adminArticle.Message = "success";
+                result.Message = "success";
             }
-            return adminArticle;
+            return result;
         }
 
         public List<SharedOnlineRoomAppointment> GetOnlineRoomAppointmentAll()
@@ -92,7 +92,7 @@ namespace SharedClass.MivoLio_Appointmtment
 
         public SharedOnlineRoomAppointment GetOnlineRoomAppointmentBymenuId(string menuId)
         {
-            SharedOnlineRoomAppointment list = new SharedOnlineRoomAppointment();
+            SharedOnlineRoomAppointment roomAppointment = new SharedOnlineRoomAppointment();
             try
             {
                 menuId = conn.ReplaceStringToSql(menuId);
@@ -104,10 +104,10 @@ namespace SharedClass.MivoLio_Appointmtment
                     WHERE da.menu_id='" + menuId + "' ORDER BY da.menu_id\r\n                ");
                 foreach (DataRow item in conn.dataSql.Rows)
                 {
-                    list.menuId = item["menu_id"].ToString();
-                    list.MenuName = item["menu_name"].ToString();
-                    list.RoomCode = item["room_code"].ToString();
-                    list.RoomName = item["room_name"].ToString();
+                    roomAppointment.menuId = item["menu_id"].ToString();
+                    roomAppointment.MenuName = item["menu_name"].ToString();
+                    roomAppointment.RoomCode = item["room_code"].ToString();
+                    roomAppointment.RoomName = item["room_name"].ToString();
                 }
             }
             catch (Exception ex)
@@ -115,12 +115,12 @@ namespace SharedClass.MivoLio_Appointmtment
                 conn.WriteLog(ex.ToString());
             }
 
-            return list;
+            return roomAppointment;
         }
 
         public SharedOnlineRoomAppointment GetOnlineMenuByMenuId(string menuId)
         {
-            SharedOnlineRoomAppointment list = new SharedOnlineRoomAppointment();
+            SharedOnlineRoomAppointment roomAppointment = new SharedOnlineRoomAppointment();
             try
             {
                 SharedSystemSetting sharedSystemSetting = new SharedSystemSetting();
@@ -142,11 +142,11 @@ namespace SharedClass.MivoLio_Appointmtment
 
                 foreach (DataRow item in conn.dataSql.Rows)
                 {
-                    list.MenuId = item["menu_id"].ToString();
-                    list.MenuName = item["menu_name"].ToString();
-                    list.RoomCode = item["room_code"].ToString();
-                    list.RoomName = item["room_name"].ToString();
-                    list.CategoryName = item["category_name"].ToString();
+                    roomAppointment.MenuId = item["menu_id"].ToString();
+                    roomAppointment.MenuName = item["menu_name"].ToString();
+                    roomAppointment.RoomCode = item["room_code"].ToString();
+                    roomAppointment.RoomName = item["room_name"].ToString();
+                    roomAppointment.CategoryName = item["category_name"].ToString();
                 }
                 
 
@@ -156,7 +156,7 @@ namespace SharedClass.MivoLio_Appointmtment
                 this.conn.WriteLog(ex.ToString());
             }
 
-            return list;
+            return roomAppointment;
         }
     }
 }

@@ -63,15 +63,15 @@ namespace SharedClass.MivoLio_Appointmtment
         }
         public SharedOnlineTokenNotify DeleteOnlineTokenNotify(string cid)
         {
-            SharedOnlineTokenNotify message = new SharedOnlineTokenNotify();
+            SharedOnlineTokenNotify result = new SharedOnlineTokenNotify();
             cid = conn.ReplaceStringToSql(cid);
             conn.PeldevioSqlCommand("DELETE FROM online_token_notify WHERE cid ='" + cid + "' AND id > 0;");
 
             if(string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT id FROM online_token_notify WHERE cid ='" + cid + "';", "id")))
             {
-                message.Message = "success";
+                result.Message = "success";
             }
-            return message;
+            return result;
         }
     }
 }

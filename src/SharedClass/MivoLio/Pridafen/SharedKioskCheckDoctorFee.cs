@@ -100,9 +100,9 @@ namespace SharedClass.MivoLio.Pridafen
             }
             return message;
         }
-        public void Delete(string code, string kioskId)
+        public void Delete(string conditionId, string kioskId)
         {
-            conn.PeldevioSqlCommand($@"DELETE FROM kiosk_check_doctorfee where condition_id = '{Escape(code)}' AND kiosk_menu_id ='{Escape(kioskId)}';");
+            conn.PeldevioSqlCommand($@"DELETE FROM kiosk_check_doctorfee where condition_id = '{Escape(conditionId)}' AND kiosk_menu_id ='{Escape(kioskId)}';");
         }
     }
 }

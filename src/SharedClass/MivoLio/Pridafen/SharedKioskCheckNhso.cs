@@ -119,9 +119,9 @@ namespace SharedClass.MivoLio.Pridafen
             return message;
         }
 
-        public void Delete(string code, string kioskId)
+        public void Delete(string conditionId, string kioskId)
         {
-            conn.PeldevioSqlCommand("DELETE FROM kiosk_check_nhso where condition_id = '" + SqlText(code) + "' AND kiosk_menu_id ='" + SqlText(kioskId) + "';");
+            conn.PeldevioSqlCommand("DELETE FROM kiosk_check_nhso where condition_id = '" + SqlText(conditionId) + "' AND kiosk_menu_id ='" + SqlText(kioskId) + "';");
         }
 
 

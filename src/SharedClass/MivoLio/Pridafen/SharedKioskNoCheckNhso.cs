@@ -119,9 +119,9 @@ namespace SharedClass.MivoLio.Pridafen
             return message;
         }
 
-        public void Delete(string code, string kioskId)
+        public void Delete(string conditionId, string kioskId)
         {
-            conn.PeldevioSqlCommand("DELETE FROM kiosk_nocheck_nhso where condition_id = '" + EscapeSql(code) + "' AND kiosk_menu_id ='" + EscapeSql(kioskId) + "';");
+            conn.PeldevioSqlCommand("DELETE FROM kiosk_nocheck_nhso where condition_id = '" + EscapeSql(conditionId) + "' AND kiosk_menu_id ='" + EscapeSql(kioskId) + "';");
         }
 
 
