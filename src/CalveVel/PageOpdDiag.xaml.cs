@@ -51,8 +51,8 @@ namespace CalveVel
                     // TemplateServiceCbo_SelectionChanged.
                     if (TemplateServiceCbo.SelectedIndex > 0)
                     {
-                        RoomDiag roomQueue = new RoomDiag();
-                        roomQueue.LoadRoomDiag(RoomDiagCbo, sharedClientService.TemplateServiceId);
+                        RoomDiag roomDiag = new RoomDiag();
+                        roomDiag.LoadRoomDiag(RoomDiagCbo, sharedClientService.TemplateServiceId);
 
                         if (!string.IsNullOrEmpty(sharedClientService.RoomDiagId))
                         {
@@ -94,8 +94,8 @@ namespace CalveVel
                     // restores it.
                     apiClientService.UpdateTemplateServiceId(ClassTod.ComputerName, sharedTemplateService.TemplateServiceId);
 
-                    RoomDiag RoomQueue = new RoomDiag();
-                    RoomQueue.LoadRoomDiag(RoomDiagCbo, sharedTemplateService.TemplateServiceId);                   
+                    RoomDiag roomDiag = new RoomDiag();
+                    roomDiag.LoadRoomDiag(RoomDiagCbo, sharedTemplateService.TemplateServiceId);                   
                     // Clearing the room id stops the timer refresh until a room is picked in the
                     // newly loaded list.
                     roomDiagId = "";
