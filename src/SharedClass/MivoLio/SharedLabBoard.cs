@@ -76,7 +76,7 @@ namespace SharedClass.MivoLio
         /// Empty or null counters and express are stored as "0" so that no blank values are
         /// written. Failures are logged and not rethrown.
         /// </summary>
-        public void InsertRoomLabCounterByRoom(string roomrx, string Counter1, string Counter2, string Counter3, string Counter4, string Counter5, string userId,string express)
+        public void InsertRoomLabCounterByRoom(string labRoom, string Counter1, string Counter2, string Counter3, string Counter4, string Counter5, string userId,string express)
         {
             try
             {
@@ -104,7 +104,7 @@ namespace SharedClass.MivoLio
                 if (string.IsNullOrEmpty(express)) {
                     express = "0";
                 }
-                conn.PeldevioSqlCommand("INSERT INTO lab_room_counter(lab_room,counter1,counter2,counter3,counter4,counter5,user_id,express_ch) VALUES('" + EscapeSql(roomrx) + "','" + EscapeSql(Counter1) + "','" + EscapeSql(Counter2) + "','" + EscapeSql(Counter3) + "','" + EscapeSql(Counter4) + "','" + EscapeSql(Counter5) + "','" + EscapeSql(userId) + "','"+EscapeSql(express)+"');");
+                conn.PeldevioSqlCommand("INSERT INTO lab_room_counter(lab_room,counter1,counter2,counter3,counter4,counter5,user_id,express_ch) VALUES('" + EscapeSql(labRoom) + "','" + EscapeSql(Counter1) + "','" + EscapeSql(Counter2) + "','" + EscapeSql(Counter3) + "','" + EscapeSql(Counter4) + "','" + EscapeSql(Counter5) + "','" + EscapeSql(userId) + "','"+EscapeSql(express)+"');");
             }
             catch (Exception ex)
             {
@@ -112,10 +112,10 @@ namespace SharedClass.MivoLio
             }
         }
         /// <summary>
-        /// The row is matched on lab_room = id, and lab_room itself can be changed to roomrx.
+        /// The row is matched on lab_room = id, and lab_room itself can be changed to labRoom.
         /// Defaults are applied outside the try, the same as in the insert.
         /// </summary>
-        public void UpdateRoomLabCounterByRoom(string roomrx, string Counter1, string Counter2, string Counter3, string Counter4, string Counter5,string userId,string id,string express)
+        public void UpdateRoomLabCounterByRoom(string labRoom, string Counter1, string Counter2, string Counter3, string Counter4, string Counter5,string userId,string id,string express)
         {
             if (string.IsNullOrEmpty(Counter1))
             {
@@ -144,7 +144,7 @@ namespace SharedClass.MivoLio
             }
             try
             {
-                conn.PeldevioSqlCommand("UPDATE lab_room_counter SET \r\n                    lab_room='"+EscapeSql(roomrx)+"',\r\n                    counter1='"+EscapeSql(Counter1)+"',\r\n                    counter2='"+EscapeSql(Counter2)+"',\r\n                    counter3='"+EscapeSql(Counter3)+"',\r\n                    counter4='"+EscapeSql(Counter4)+"',\r\n                    counter5='"+EscapeSql(Counter5)+"',         \r\n                    user_id='"+EscapeSql(userId)+"',\r\n                    express_ch='"+EscapeSql(express)+"'\r\n                    WHERE lab_room='"+EscapeSql(id)+"';");
+                conn.PeldevioSqlCommand("UPDATE lab_room_counter SET \r\n                    lab_room='"+EscapeSql(labRoom)+"',\r\n                    counter1='"+EscapeSql(Counter1)+"',\r\n                    counter2='"+EscapeSql(Counter2)+"',\r\n                    counter3='"+EscapeSql(Counter3)+"',\r\n                    counter4='"+EscapeSql(Counter4)+"',\r\n                    counter5='"+EscapeSql(Counter5)+"',         \r\n                    user_id='"+EscapeSql(userId)+"',\r\n                    express_ch='"+EscapeSql(express)+"'\r\n                    WHERE lab_room='"+EscapeSql(id)+"';");
             }
             catch (Exception ex)
             {

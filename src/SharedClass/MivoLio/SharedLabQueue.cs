@@ -1175,7 +1175,7 @@ namespace SharedClass.MivoLio
             return listData;
         }
 
-        public List<SharedLabQueue> GetSharedLabRoomCounter(string user, string roomrx)
+        public List<SharedLabQueue> GetSharedLabRoomCounter(string user, string labRoom)
         {
             List<SharedLabQueue> listData = new List<SharedLabQueue>();
             try
@@ -1184,7 +1184,7 @@ namespace SharedClass.MivoLio
                         SELECT wt.lab_room,wt.counter1,wt.counter2,wt.counter3,wt.counter4,wt.counter5  
                         FROM lab_room_counter wt  
                         WHERE wt.user_id='" + user + @"'  
-                        AND wt.lab_room='" + roomrx + @"';");
+                        AND wt.lab_room='" + labRoom + @"';");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
 
@@ -1322,7 +1322,7 @@ namespace SharedClass.MivoLio
         }
 
 
-        public string InsertLabGenQueue(string vn, string priorityRxId, string roomCode)
+        public string InsertLabGenQueue(string vn, string labTypePriority, string roomCode)
         {
             string ret = "";
 
@@ -1330,7 +1330,7 @@ namespace SharedClass.MivoLio
             {
                 ret = "กรุณาระบุ Vn";
             }
-            else if (string.IsNullOrEmpty(priorityRxId))
+            else if (string.IsNullOrEmpty(labTypePriority))
             {
                 ret = "กรุณาระบุ ประเภทคิว";
             }
@@ -1345,7 +1345,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(data.Vn))
                 {
                     SharedLabQueueType sharedLabQueueType = new SharedLabQueueType();
-                    sharedLabQueueType = sharedLabQueueType.GetLabTypeById(priorityRxId, roomCode);
+                    sharedLabQueueType = sharedLabQueueType.GetLabTypeById(labTypePriority, roomCode);
                     string qnumStr = GenQnumber(sharedLabQueueType.Type);
                     string strQnumber = conn.GetFormatQnumber(qnumStr);
                     conn.PeldevioSqlCommand(@"INSERT INTO lab_gen_queue(vn, hn, room_code,category_name, qnumber, cid, pname, fname, lname, 

@@ -585,20 +585,20 @@ namespace SharedClass.MivoLio
             return data;
         }
 
-        public SharedOpdQueue GetSharedOpdQueueByHnOrQueueAndTemplateServiceId(string hn, string templateServiceId, bool useHn)
+        public SharedOpdQueue GetSharedOpdQueueByHnOrQueueAndTemplateServiceId(string search, string templateServiceId, bool useHn)
         {
             SharedOpdQueue data = new SharedOpdQueue();
             try
             {
-                hn = conn.ReplaceStringToSql(hn);
+                search = conn.ReplaceStringToSql(search);
                 string searchString = "";
                 if (useHn)
                 {
-                    searchString = " q.hn='" + hn + @"' ";
+                    searchString = " q.hn='" + search + @"' ";
                 }
                 else
                 {
-                    searchString = " CONCAT(q.category_name,q.qnumber)='" + hn + @"' ";
+                    searchString = " CONCAT(q.category_name,q.qnumber)='" + search + @"' ";
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(@"
                     SELECT q.*,TIME_FORMAT(q.visit_time,'%H:%i:%s') AS _visit_time 
@@ -634,19 +634,19 @@ namespace SharedClass.MivoLio
             try
             {
                 search = conn.ReplaceStringToSql(search);
-                string search1 = "";
+                string searchCondition = "";
                 if (useHn)
                 {
-                    search1 = " q.hn='" + search + @"' ";
+                    searchCondition = " q.hn='" + search + @"' ";
                 }
                 else
                 {
-                    search1 = " CONCAT(q.category_name,q.qnumber)='" + search + @"' ";
+                    searchCondition = " CONCAT(q.category_name,q.qnumber)='" + search + @"' ";
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(@"
                     SELECT q.*,TIME_FORMAT(q.visit_time,'%H:%i:%s') AS _visit_time 
                     FROM opd_queue q 
-                    WHERE " + search1 + @" AND q.room_code='" + roomCode + @"' AND q.date=CURDATE() AND q.status_open_vn='1'
+                    WHERE " + searchCondition + @" AND q.room_code='" + roomCode + @"' AND q.date=CURDATE() AND q.status_open_vn='1'
                     ORDER BY q.time LIMIT 1; ");
                 foreach (DataRow r in conn.dataSql.Rows)
                 {
@@ -1044,24 +1044,24 @@ namespace SharedClass.MivoLio
                 string limitQueue = string.IsNullOrEmpty(sharedClientService.LimitQueue) ? "30" : sharedClientService.LimitQueue;
                 string opdServicePoint = sharedSystemSetting.GetStatus("opd_service_point");
 
-                string limit = " ORDER BY q.status_id DESC,q.priority_opd_id DESC,q.time,q.qnumber LIMIT " + limitQueue;
+                string orderByLimit = " ORDER BY q.status_id DESC,q.priority_opd_id DESC,q.time,q.qnumber LIMIT " + limitQueue;
                 string sql_slot = " AND q.slot_type = '0'";
 
                 if (opdServicePoint == "1")
                 {
-                    limit = " ORDER BY q.status_id DESC,q.priority_peldevio_id ASC,q.time,q.qnumber LIMIT " + limitQueue;
+                    orderByLimit = " ORDER BY q.status_id DESC,q.priority_peldevio_id ASC,q.time,q.qnumber LIMIT " + limitQueue;
                 }
                 else if (sharedOpdBoard.OrderByQueue)
                 {
-                    limit = " ORDER BY q.category_name ASC, q.qnumber ASC,q.priority_peldevio_id ASC,q.time,q.status_id LIMIT " + limitQueue;
+                    orderByLimit = " ORDER BY q.category_name ASC, q.qnumber ASC,q.priority_peldevio_id ASC,q.time,q.status_id LIMIT " + limitQueue;
                 }
                 else if (opd_system_id == "6")
                 {
-                    limit = " ORDER BY q.status_id DESC,q.run_queue ASC, q.qnumber,q.visit_time LIMIT " + limitQueue;
+                    orderByLimit = " ORDER BY q.status_id DESC,q.run_queue ASC, q.qnumber,q.visit_time LIMIT " + limitQueue;
                 }
                 else if (typeSlot == "True")
                 {
-                    limit = " ORDER BY q.status_id DESC,q.slot_type DESC,q.slot_time ASC, q.qnumber,q.visit_time LIMIT " + limitQueue;
+                    orderByLimit = " ORDER BY q.status_id DESC,q.slot_type DESC,q.slot_time ASC, q.qnumber,q.visit_time LIMIT " + limitQueue;
                     sql_slot = " AND q.slot_type = '1'";
                 }
 
@@ -1087,7 +1087,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN service_status s ON s.status_id=q.status_id 
                     WHERE q.date=CURDATE() AND q.status_open_vn='1' AND t.template_service_id='" + templateServiceId + "' " + sql_slot + " " + searchTypeQueue + " " + searchTypeRoom + @"
                     AND q.status_id!='3'
-                    " + limit + @";
+                    " + orderByLimit + @";
                     ");
                 foreach (DataRow r in conn.dataSql.Rows)
                 {
@@ -1382,19 +1382,19 @@ namespace SharedClass.MivoLio
                 SharedClass.His.SharedOapp sharedOapp = new SharedClass.His.SharedOapp();
                 SharedClass.His.SharedLabHead sharedLabHead = new SharedClass.His.SharedLabHead();
                 SharedClass.His.SharedXrayHead sharedXrayHead = new SharedClass.His.SharedXrayHead();
-                string search1 = "";
+                string searchCondition = "";
                 string searchGroup = "";
                 if (!string.IsNullOrEmpty(search))
                 {
-                    search1 = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + @"%' ";
+                    searchCondition = " AND CONCAT(q.hn,q.category_name,q.qnumber,q.fname) LIKE '%" + conn.ReplaceStringToSql(search) + @"%' ";
                     searchGroup = " group by q.category_name, q.qnumber ";
                 }
                 else
                 {
-                    search1 = search1 + " AND q.status_id!='3' ";
+                    searchCondition = searchCondition + " AND q.status_id!='3' ";
                     if (statusId == "3")
                     {
-                        search1 = " AND q.status_id='3' ";
+                        searchCondition = " AND q.status_id='3' ";
                     }
                 }
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT q.*,s.status_name,p.priority_name,pc.color_code,s.css_color ,m.menu_name,
@@ -1407,7 +1407,7 @@ namespace SharedClass.MivoLio
                     LEFT JOIN kiosk_menu m ON m.kiosk_menu_id=l.kiosk_menu_id 
                     LEFT JOIN dental_queue dq ON dq.vn=q.vn
                     LEFT JOIN room_dental rd ON rd.room_dental_id=dq.room_dental_id
-                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_code='" + roomCode + "' " + search1 + " " + searchGroup + @"
+                    WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.room_code='" + roomCode + "' " + searchCondition + " " + searchGroup + @"
                     ORDER BY q.status_id DESC,q.priority_opd_id DESC,q.time,q.qnumber,q.visit_time LIMIT 60;");
                 foreach (DataRow r in conn.dataSql.Rows)
                 {

@@ -223,7 +223,7 @@ namespace SharedClass.MivoLio
                 SharedTemplateService _sharedTemplateService = new SharedTemplateService();
                 _sharedTemplateService = _sharedTemplateService.GetTemplateServiceByTemplateServiceId(templateServiceId);
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -236,7 +236,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -244,7 +244,7 @@ namespace SharedClass.MivoLio
                     FROM opd_queue_call c 
                     INNER JOIN template_service_room sr ON sr.template_service_id=c.template_service_id 
                     INNER JOIN opd_queue q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + "'" + nQueueCallId +
+                    WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + "'" + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC LIMIT 1;");
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -286,7 +286,7 @@ namespace SharedClass.MivoLio
                 SharedTemplateService _sharedTemplateService = new SharedTemplateService();
                 _sharedTemplateService = _sharedTemplateService.GetTemplateServiceByTemplateServiceId(templateServiceId);
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -299,7 +299,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -307,7 +307,7 @@ namespace SharedClass.MivoLio
                     FROM opd_queue_call c 
                     INNER JOIN template_service_room sr ON sr.template_service_id=c.template_service_id 
                     INNER JOIN opd_queue q ON q.vn=c.vn 
-                    WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + "'" + nQueueCallId +
+                    WHERE c.date=CURDATE() AND c.template_service_id='" + SqlEscape(templateServiceId) + "'" + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC LIMIT 1; ");
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -348,7 +348,7 @@ namespace SharedClass.MivoLio
             try
             {
                 SharedOpdQueue sharedOpdQueue = new SharedOpdQueue();
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -363,7 +363,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -374,7 +374,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code
                     INNER JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id 
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
-                    WHERE c.date=CURDATE() AND c.template_service_id='0' AND c.room_code='" + roomCode + "' AND q.status_id='2' " + nQueueCallId +
+                    WHERE c.date=CURDATE() AND c.template_service_id='0' AND c.room_code='" + roomCode + "' AND q.status_id='2' " + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC; 
                  ");
 
@@ -425,7 +425,7 @@ namespace SharedClass.MivoLio
             try
             {
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -439,7 +439,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -448,7 +448,7 @@ namespace SharedClass.MivoLio
                     FROM opd_queue_call c 
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code 
                     LEFT JOIN sound_service s ON s.room_code=c.room_code
-                    WHERE c.date=CURDATE() AND c.template_service_id='0' AND c.room_code='" + roomCode + "' " + nQueueCallId +
+                    WHERE c.date=CURDATE() AND c.template_service_id='0' AND c.room_code='" + roomCode + "' " + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC LIMIT 1; 
                 ");
 
@@ -550,7 +550,7 @@ namespace SharedClass.MivoLio
                 string limitClause = sharedSystemSetting.GetList("opd_board_id") == "2" ? " LIMIT 1" : " LIMIT 6";
                 int Count = int.Parse((sharedSystemSetting.GetList("opd_board_id") == "8" ? "3" : "6").ToString());
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string queueCallId2nd = conn.PeldevioSelectField(@"
@@ -566,7 +566,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -581,7 +581,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN opd_queue q ON q.vn=c.vn 
                     INNER JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
-                    WHERE c.date=CURDATE()  AND q.status_id='2' " + nQueueCallId +
+                    WHERE c.date=CURDATE()  AND q.status_id='2' " + queueCallIdFilter +
                     @" group by c.vn 
                     ORDER BY c.queue_call_id DESC " + limitClause + @"; 
                  ");
@@ -596,7 +596,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=sr.room_code
                     LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
-                    WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + nQueueCallId +
+                    WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC " + limitClause + @"; 
                  ");
                 }
@@ -610,7 +610,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code
                     LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                     LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id 
-                    WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + nQueueCallId +
+                    WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC " + limitClause + @"; 
                  ");
                 }
@@ -678,7 +678,7 @@ namespace SharedClass.MivoLio
             {
                 SharedOpdQueue sharedOpdQueue = new SharedOpdQueue();
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string queueCallId2nd = conn.PeldevioSelectField(@"
@@ -694,7 +694,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -707,7 +707,7 @@ namespace SharedClass.MivoLio
                     AND sr.template_service_id='" + templateServiceId + @"' AND sr.room_code=c.room_code 
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code
                     WHERE c.date=CURDATE() AND q.status_id='2' 
-                    AND q.status_open_vn='1' " + nQueueCallId +
+                    AND q.status_open_vn='1' " + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC; 
                  ");
 
@@ -779,7 +779,7 @@ namespace SharedClass.MivoLio
             {
                 sharedTemplateBoardAll = sharedTemplateBoardAll.GetBoardAllById(templateId);
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 string limitClause = sharedTemplateBoardAll.Board_Style_Id == "2" ? " LIMIT 1" : " LIMIT 10";
 
@@ -795,7 +795,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -805,7 +805,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN template_board_all_room t ON t.room_code=c.room_code AND t.template_board_all_id='" + templateId + @"' 
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code AND q.status_id='2' 
                     INNER JOIN template_service sr ON sr.template_service_id=c.template_service_id 
-                    WHERE c.date=CURDATE() " + nQueueCallId +
+                    WHERE c.date=CURDATE() " + queueCallIdFilter +
                     @"ORDER BY c.queue_call_id DESC " + limitClause + @";
                 ");
 
@@ -841,7 +841,7 @@ namespace SharedClass.MivoLio
 
             try
             {
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -855,7 +855,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -865,7 +865,7 @@ namespace SharedClass.MivoLio
                     INNER JOIN template_board_all_room t ON t.room_code=c.room_code AND t.template_board_all_id='" + templateId + @"' 
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code 
                     INNER JOIN template_service sr ON sr.template_service_id=c.template_service_id 
-                    WHERE c.date=CURDATE() " + nQueueCallId +
+                    WHERE c.date=CURDATE() " + queueCallIdFilter +
                     @"ORDER BY c.queue_call_id DESC LIMIT 1;
                 ");
 
@@ -899,7 +899,7 @@ namespace SharedClass.MivoLio
             try
             {
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     string queueCallId2nd = conn.PeldevioSelectField(@"SELECT c.queue_call_id
@@ -910,7 +910,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -919,7 +919,7 @@ namespace SharedClass.MivoLio
                 INNER JOIN opd_queue q ON q.vn=c.vn AND q.status_id='2' 
                 LEFT JOIN priority_opd p ON p.priority_opd_id=q.priority_opd_id
                 LEFT JOIN priority_color pc ON pc.priority_color_id=p.priority_color_id
-                WHERE c.date=CURDATE() AND c.room_code = '" + roomCode + "' " + nQueueCallId +
+                WHERE c.date=CURDATE() AND c.room_code = '" + roomCode + "' " + queueCallIdFilter +
                 @"ORDER BY c.queue_call_id DESC LIMIT 1;");
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -958,7 +958,7 @@ namespace SharedClass.MivoLio
                 SharedPatientData _sharedPatientData = new SharedPatientData();
                 SharedTemplateService _sharedTemplateService = new SharedTemplateService();
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -971,7 +971,7 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
                     }
                 }
 
@@ -979,7 +979,7 @@ namespace SharedClass.MivoLio
                     FROM opd_queue_call c 
                     INNER JOIN template_service_room sr ON sr.template_service_id=c.template_service_id 
                     INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code 
-                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + "' " + nQueueCallId +
+                    WHERE c.date=CURDATE() AND c.room_code='" + roomCode + "' " + queueCallIdFilter +
                     @" ORDER BY c.queue_call_id DESC LIMIT 1; ");
 
                 foreach (DataRow row in conn.dataSql.Rows)
@@ -1097,7 +1097,7 @@ namespace SharedClass.MivoLio
 
                 _sharedTemplateService.GetTemplateServiceByTemplateServiceId(templateServiceId);
 
-                string nQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
@@ -1105,11 +1105,11 @@ namespace SharedClass.MivoLio
 
                     if (!string.IsNullOrEmpty(queueCallId2nd))
                     {
-                        nQueueCallId = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id = '" + queueCallId2nd + "' ";
                     }
                 }
 
-                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.pname,q.fname,q.lname FROM opd_queue_call c INNER JOIN template_sound_detail sr ON sr.room_code=c.room_code INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code WHERE c.date=CURDATE() AND sr.template_id='" + templateServiceId + @"' " + nQueueCallId + @" ORDER BY c.queue_call_id DESC LIMIT 1; ");
+                conn.dataSql = conn.PeldevioGetDataSql(@"SELECT c.*,q.pname,q.fname,q.lname FROM opd_queue_call c INNER JOIN template_sound_detail sr ON sr.room_code=c.room_code INNER JOIN opd_queue q ON q.vn=c.vn AND q.room_code=c.room_code WHERE c.date=CURDATE() AND sr.template_id='" + templateServiceId + @"' " + queueCallIdFilter + @" ORDER BY c.queue_call_id DESC LIMIT 1; ");
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
