@@ -99,16 +99,16 @@ namespace SharedClass.MivoLio
             List<SharedPeldevioUser> lists = new List<SharedPeldevioUser>();
             try
             {
-                string searchUserT = "";
+                string searchWhere = "";
                 if (searchUser != "")
                 {
-                    searchUserT = " AND CONCAT(u.username,u.fname) LIKE '%" + conn.ReplaceStringToSql(searchUser) + "%' ";
+                    searchWhere = " AND CONCAT(u.username,u.fname) LIKE '%" + conn.ReplaceStringToSql(searchUser) + "%' ";
                 }
 
                 conn.dataSql = conn.PeldevioGetDataSql("SELECT u.*,CONCAT(p.prename_name,u.fname,' ',u.lname) AS fullname,g.group_name,p.prename_name FROM peldevio_user u" +
                     " LEFT JOIN prename p ON p.prename_code=u.prename_code" +
                     " INNER JOIN peldevio_group_user g ON g.group_id=u.group_id" +
-                    " WHERE u.open='1' " + searchUserT + " ORDER BY u.fname;");
+                    " WHERE u.open='1' " + searchWhere + " ORDER BY u.fname;");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
                     lists.Add(new SharedPeldevioUser
@@ -174,8 +174,8 @@ namespace SharedClass.MivoLio
             {
                 if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password))
                 {
-                    string passwordT = conn.GetMD5(password);
-                    user.UserId = conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.username='" + conn.ReplaceStringToSql(username) + "' AND u.password='" + passwordT + "';", "user_id");
+                    string passwordHash = conn.GetMD5(password);
+                    user.UserId = conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.username='" + conn.ReplaceStringToSql(username) + "' AND u.password='" + passwordHash + "';", "user_id");
                     user.StatusLogin = false;
                     if (!string.IsNullOrEmpty(user.UserId))
                     {
@@ -239,11 +239,11 @@ namespace SharedClass.MivoLio
             }
             else if (string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.open='1' AND u.username='" + conn.ReplaceStringToSql(username) + "' AND u.user_id!='" + conn.ReplaceStringToSql(userId ?? "") + "'; ", "user_id")))
             {
-                string passwordT = conn.GetMD5(password);
+                string passwordHash = conn.GetMD5(password);
                 if (string.IsNullOrEmpty(userId))
                 {
-                    Insert(username, passwordT, prenameCode, fname, lname, groupId, cid);
-                    if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.username='" + conn.ReplaceStringToSql(username) + "' AND u.password='" + passwordT + "';", "user_id")))
+                    Insert(username, passwordHash, prenameCode, fname, lname, groupId, cid);
+                    if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.username='" + conn.ReplaceStringToSql(username) + "' AND u.password='" + passwordHash + "';", "user_id")))
                     {
                         data = "Success";
                     }
@@ -253,7 +253,7 @@ namespace SharedClass.MivoLio
                     string pw = "";
                     if (!string.IsNullOrEmpty(password) && (password == confirmPassword))
                     {
-                        pw = "password='" + passwordT + "',";
+                        pw = "password='" + passwordHash + "',";
                     }
                     Update(username, pw, prenameCode, fname, lname, groupId, cid, userId);
                     if (!string.IsNullOrEmpty(conn.PeldevioSelectField("SELECT u.user_id FROM peldevio_user u WHERE u.username='" + conn.ReplaceStringToSql(username) + "' AND u.user_id='" + conn.ReplaceStringToSql(userId) + "';", "user_id")))

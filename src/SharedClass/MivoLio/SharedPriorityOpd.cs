@@ -134,16 +134,16 @@ namespace SharedClass.MivoLio
         public void ImportHis()
         {
             SharedPtPriority ptPriority = new SharedPtPriority();
-            foreach (SharedPtPriority ptPriorities in ptPriority.GetPtPrioritiesAll())
+            foreach (SharedPtPriority hisPriority in ptPriority.GetPtPrioritiesAll())
             {
-                Update(ptPriorities.PriorityOpdId, ptPriorities.PriorityOpdName);
+                Update(hisPriority.PriorityOpdId, hisPriority.PriorityOpdName);
             }
 
-            foreach (SharedPriorityOpd sharedPriorityOpds in GetSharedPriorityOpdsAll())
+            foreach (SharedPriorityOpd sharedPriorityOpd in GetSharedPriorityOpdsAll())
             {
-                if (string.IsNullOrEmpty(ptPriority.GetPriorityId(sharedPriorityOpds.PriorityOpdId)))
+                if (string.IsNullOrEmpty(ptPriority.GetPriorityId(sharedPriorityOpd.PriorityOpdId)))
                 {
-                    Delete(sharedPriorityOpds.PriorityOpdId);
+                    Delete(sharedPriorityOpd.PriorityOpdId);
                 }
             }
         }

@@ -40,17 +40,17 @@ namespace SharedClass.MivoLio
 
         public SharedRoomDental GetRoomDentalId(string roomDentalId)
         {
-            SharedRoomDental sharedRoomDentals = new SharedRoomDental();
+            SharedRoomDental sharedRoomDental = new SharedRoomDental();
             this.conn.dataSql = this.conn.PeldevioGetDataSql("SELECT r.* FROM room_dental r WHERE r.room_dental_id='" + this.conn.ReplaceStringToSql(roomDentalId) + "';");
             foreach (DataRow r in this.conn.dataSql.Rows)
             {
-                sharedRoomDentals.RoomDentalId = r["room_dental_id"].ToString();
-                sharedRoomDentals.RoomCode = r["room_code"].ToString(); 
-                sharedRoomDentals.RoomName = r["room_name"].ToString(); 
-                sharedRoomDentals.SoundService = r["sound_service"].ToString();
-                sharedRoomDentals.Message = r["message"].ToString();
+                sharedRoomDental.RoomDentalId = r["room_dental_id"].ToString();
+                sharedRoomDental.RoomCode = r["room_code"].ToString(); 
+                sharedRoomDental.RoomName = r["room_name"].ToString(); 
+                sharedRoomDental.SoundService = r["sound_service"].ToString();
+                sharedRoomDental.Message = r["message"].ToString();
             }
-            return sharedRoomDentals;
+            return sharedRoomDental;
         }
 
         public List<SharedRoomDental> GetRoomDentalAll()

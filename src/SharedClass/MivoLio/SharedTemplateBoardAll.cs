@@ -122,7 +122,7 @@ namespace SharedClass.MivoLio
 
         public SharedTemplateBoardAll GetTemplateBoardAllById()
         {
-            SharedTemplateBoardAll templateBoardAlls = new SharedTemplateBoardAll();
+            SharedTemplateBoardAll templateBoardAll = new SharedTemplateBoardAll();
 
             try
             {
@@ -132,11 +132,11 @@ namespace SharedClass.MivoLio
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    templateBoardAlls.TemplateBoardAllId = row["template_board_all_id"].ToString();
-                    templateBoardAlls.TemplateName = row["template_name"].ToString();
-                    templateBoardAlls.Message = row["message"].ToString();
-                    templateBoardAlls.ReadSound = row["read_sound"].ToString();
-                    templateBoardAlls.Board_Style_Id = row["board_style_id"].ToString();
+                    templateBoardAll.TemplateBoardAllId = row["template_board_all_id"].ToString();
+                    templateBoardAll.TemplateName = row["template_name"].ToString();
+                    templateBoardAll.Message = row["message"].ToString();
+                    templateBoardAll.ReadSound = row["read_sound"].ToString();
+                    templateBoardAll.Board_Style_Id = row["board_style_id"].ToString();
                 }
             }
             catch (Exception ex)
@@ -145,12 +145,12 @@ namespace SharedClass.MivoLio
                 throw new Exception(ex.Message);
             }
 
-            return templateBoardAlls;
+            return templateBoardAll;
         }
 
         public SharedTemplateBoardAll GetBoardAllById(string templateId)
         {
-            SharedTemplateBoardAll templateBoardAlls = new SharedTemplateBoardAll();
+            SharedTemplateBoardAll templateBoardAll = new SharedTemplateBoardAll();
 
             try
             {
@@ -160,11 +160,11 @@ namespace SharedClass.MivoLio
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    templateBoardAlls.TemplateBoardAllId = row["template_board_all_id"].ToString();
-                    templateBoardAlls.TemplateName = row["template_name"].ToString();
-                    templateBoardAlls.Message = row["message"].ToString();
-                    templateBoardAlls.ReadSound = row["read_sound"].ToString();
-                    templateBoardAlls.Board_Style_Id = row["board_style_id"].ToString();
+                    templateBoardAll.TemplateBoardAllId = row["template_board_all_id"].ToString();
+                    templateBoardAll.TemplateName = row["template_name"].ToString();
+                    templateBoardAll.Message = row["message"].ToString();
+                    templateBoardAll.ReadSound = row["read_sound"].ToString();
+                    templateBoardAll.Board_Style_Id = row["board_style_id"].ToString();
                 }
             }
             catch (Exception ex)
@@ -173,7 +173,7 @@ namespace SharedClass.MivoLio
                 throw new Exception(ex.Message);
             }
 
-            return templateBoardAlls;
+            return templateBoardAll;
         }
 
         /// <summary>

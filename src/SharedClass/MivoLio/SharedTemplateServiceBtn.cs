@@ -98,7 +98,7 @@ namespace SharedClass.MivoLio
         /// <returns></returns>
         public SharedTemplateServiceBtn GetTemplateServiceBtnsByTemplateServiceIdAndServiceName(string templateServiceId, string templateServiceName)
         {
-            SharedTemplateServiceBtn templateServiceBtns = new SharedTemplateServiceBtn();
+            SharedTemplateServiceBtn templateServiceBtn = new SharedTemplateServiceBtn();
 
             try
             {
@@ -106,9 +106,9 @@ namespace SharedClass.MivoLio
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    templateServiceBtns.TemplateServiceId = row["template_service_id"].ToString();
-                    templateServiceBtns.ServiceName = row["service_name"].ToString();
-                    templateServiceBtns.RoomCode = row["room_code"].ToString();
+                    templateServiceBtn.TemplateServiceId = row["template_service_id"].ToString();
+                    templateServiceBtn.ServiceName = row["service_name"].ToString();
+                    templateServiceBtn.RoomCode = row["room_code"].ToString();
                 }
 
 
@@ -118,7 +118,7 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return templateServiceBtns;
+            return templateServiceBtn;
         }
 
         /// <summary>

@@ -100,9 +100,9 @@ namespace SharedClass.MivoLio
         
         /// <summary>
         /// Empty or null counters and express are stored as "0" so every column gets a value;
-        /// roomrx and userId are not defaulted.
+        /// xrayRoom and userId are not defaulted.
         /// </summary>
-        public void InsertRoomXrayCounterByRoom(string roomrx,string Counter1,string Counter2,string Counter3,string Counter4, string Counter5, string userId, string express)
+        public void InsertRoomXrayCounterByRoom(string xrayRoom,string Counter1,string Counter2,string Counter3,string Counter4, string Counter5, string userId, string express)
         {
             try
             {
@@ -131,7 +131,7 @@ namespace SharedClass.MivoLio
                     express = "0";
                 }
                 // Each call adds a new row; nothing here checks whether the room already has one.
-                conn.PeldevioSqlCommand("INSERT INTO xray_room_counter(xray_room,counter1,counter2,counter3,counter4,counter5,user_id,express_ch) VALUES('" + EscapeSql(roomrx) + "','" + EscapeSql(Counter1) + "','" + EscapeSql(Counter2) + "','" + EscapeSql(Counter3) + "','" + EscapeSql(Counter4) + "','" + EscapeSql(Counter5) + "','" + EscapeSql(userId) + "','" + EscapeSql(express) + "');");
+                conn.PeldevioSqlCommand("INSERT INTO xray_room_counter(xray_room,counter1,counter2,counter3,counter4,counter5,user_id,express_ch) VALUES('" + EscapeSql(xrayRoom) + "','" + EscapeSql(Counter1) + "','" + EscapeSql(Counter2) + "','" + EscapeSql(Counter3) + "','" + EscapeSql(Counter4) + "','" + EscapeSql(Counter5) + "','" + EscapeSql(userId) + "','" + EscapeSql(express) + "');");
 
             }
             catch (Exception ex)
@@ -144,9 +144,9 @@ namespace SharedClass.MivoLio
 
         /// <summary>
         /// id selects the existing row by its current xray_room, so the room can be renamed by
-        /// passing a different roomrx.
+        /// passing a different xrayRoom.
         /// </summary>
-        public void UpdateRoomXrayCounterByRoom(string roomrx, string Counter1, string Counter2, string Counter3, string Counter4, string Counter5, string userId,string id,string express)
+        public void UpdateRoomXrayCounterByRoom(string xrayRoom, string Counter1, string Counter2, string Counter3, string Counter4, string Counter5, string userId,string id,string express)
         {
             if (string.IsNullOrEmpty(Counter1))
             {
@@ -178,7 +178,7 @@ namespace SharedClass.MivoLio
             try
             {
                 conn.PeldevioSqlCommand(@"UPDATE xray_room_counter SET 
-                    xray_room='"+ EscapeSql(roomrx) +@"',
+                    xray_room='"+ EscapeSql(xrayRoom) +@"',
                     counter1='"+ EscapeSql(Counter1) +@"',
                     counter2='"+ EscapeSql(Counter2) +@"',
                     counter3='"+ EscapeSql(Counter3) +@"',

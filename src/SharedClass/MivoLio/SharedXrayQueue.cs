@@ -862,7 +862,7 @@ namespace SharedClass.MivoLio
             return list;
         }
 
-        public List<SharedXrayQueue> GetSharedXrayRoomCounter(string user, string roomrx)
+        public List<SharedXrayQueue> GetSharedXrayRoomCounter(string user, string xrayRoom)
         {
             List<SharedXrayQueue> list = new List<SharedXrayQueue>();
             try
@@ -872,7 +872,7 @@ namespace SharedClass.MivoLio
                         SELECT wt.xray_room,wt.counter1,wt.counter2,wt.counter3,wt.counter4,wt.counter5  
                         FROM xray_room_counter wt  
                         WHERE wt.user_id='" + user + @"'  
-                        AND wt.xray_room='" + roomrx + "';");
+                        AND wt.xray_room='" + xrayRoom + "';");
 
 
                 foreach (DataRow dr in conn.dataSql.Rows)
@@ -997,14 +997,14 @@ namespace SharedClass.MivoLio
             return list;
         }
 
-        public string InsertXrayGenQueue(string vn, string priorityRxId, string roomCode)
+        public string InsertXrayGenQueue(string vn, string xrayTypePriority, string roomCode)
         {
             string resultMessage = "";
             if (string.IsNullOrEmpty(vn))
             {
                 resultMessage = "กรุณาระบุ Vn";
             }
-            else if (string.IsNullOrEmpty(priorityRxId))
+            else if (string.IsNullOrEmpty(xrayTypePriority))
             {
                 resultMessage = "กรุณาระบุ ประเภทคิว";
             }
@@ -1019,7 +1019,7 @@ namespace SharedClass.MivoLio
                 if (!string.IsNullOrEmpty(sharedXrayQueue.Vn))
                 {
                     SharedXrayQueueType sharedXrayQueueType = new SharedXrayQueueType();
-                    sharedXrayQueueType = sharedXrayQueueType.GetXrayTypeById(priorityRxId, roomCode);
+                    sharedXrayQueueType = sharedXrayQueueType.GetXrayTypeById(xrayTypePriority, roomCode);
 
                     string qnumber = GenQnumber(sharedXrayQueueType.Type);
                     string fqnumber = conn.GetFormatQnumber(qnumber);

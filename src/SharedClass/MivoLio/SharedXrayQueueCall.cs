@@ -227,7 +227,7 @@ namespace SharedClass.MivoLio
             SharedXrayQueueCall queueCall = new SharedXrayQueueCall();
             try
             {
-                SharedXrayQueue lq = new SharedXrayQueue();
+                SharedXrayQueue xq = new SharedXrayQueue();
                 SharedSoundService sst = new SharedSoundService();
                 string soundService = sst.GetSoundByRoomCode(roomCode);
                 string sql = "";
@@ -432,14 +432,14 @@ namespace SharedClass.MivoLio
         {
             try
             {
-                SharedXrayQueue lq = new SharedXrayQueue();
-                lq = lq.GetSharedXrayGenQueueByVn(vn, id);
-                if (!string.IsNullOrEmpty(lq.Vn))
+                SharedXrayQueue xq = new SharedXrayQueue();
+                xq = xq.GetSharedXrayGenQueueByVn(vn, id);
+                if (!string.IsNullOrEmpty(xq.Vn))
                 {
-                    conn.PeldevioSqlCommand($"DELETE FROM xray_queue_call WHERE queue_call_id='{Escape(lq.Id)}';" +
+                    conn.PeldevioSqlCommand($"DELETE FROM xray_queue_call WHERE queue_call_id='{Escape(xq.Id)}';" +
                         $"INSERT INTO xray_queue_call(queue_call_id,hn, vn, room_code, service_name, category_name, qnumber, date, time,queue_type) " +
-                        $"VALUES('{Escape(lq.Id)}','{Escape(lq.Hn)}','{Escape(lq.Vn)}','{Escape(roomCode)}','{Escape(serviceName)}','{Escape(lq.CategoryName)}',{lq.Qnumber},CURDATE(),CURTIME(),'{Escape(lq.QueueType)}');");
-                    lq.UpdateStatusGenqueueId(lq.Vn, "2", lq.Id);
+                        $"VALUES('{Escape(xq.Id)}','{Escape(xq.Hn)}','{Escape(xq.Vn)}','{Escape(roomCode)}','{Escape(serviceName)}','{Escape(xq.CategoryName)}',{xq.Qnumber},CURDATE(),CURTIME(),'{Escape(xq.QueueType)}');");
+                    xq.UpdateStatusGenqueueId(xq.Vn, "2", xq.Id);
                 }
             }
             catch (Exception ex)

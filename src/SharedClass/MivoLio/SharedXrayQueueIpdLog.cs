@@ -7,13 +7,13 @@ namespace SharedClass.MivoLio
         public void InsertLog()
         {
             SharedXrayQueueIpd sharedXray = new SharedXrayQueueIpd();
-            foreach (SharedXrayQueueIpd dr in sharedXray.GetQueueLog())
+            foreach (SharedXrayQueueIpd queueIpd in sharedXray.GetQueueLog())
             {
-                string _result = conn.PeldevioSelectField("SELECT q.an FROM xray_queue_ipd_log q WHERE q.an='" + EscapeSql(dr.An) + "'; ", "an");
+                string _result = conn.PeldevioSelectField("SELECT q.an FROM xray_queue_ipd_log q WHERE q.an='" + EscapeSql(queueIpd.An) + "'; ", "an");
                 if (string.IsNullOrEmpty(_result))
                 {
                     string _updateTime = "";
-                    switch (dr.StatusId)
+                    switch (queueIpd.StatusId)
                     {
                         case "2"://เริ่มดำเนินการ
                             _updateTime = ",CURTIME(),NULL";
@@ -31,27 +31,27 @@ namespace SharedClass.MivoLio
                     conn.PeldevioSqlCommand(@"
                         INSERT INTO xray_queue_ipd_log(an, hn, ward, xn, cid, pname, fname, lname, sex, date, time, 
                         status_id, status_open_vn,time_call,time_success) VALUES(
-                        '" + EscapeSql(dr.An) + @"',
-                        '" + EscapeSql(dr.Hn) + @"',
-                        '" + EscapeSql(dr.WardCode) + @"',
-                        '" + EscapeSql(dr.Xn) + @"',
-                        '" + EscapeSql(dr.Cid) + @"',
-                        '" + EscapeSql(dr.Pname) + @"',
-                        '" + EscapeSql(dr.Fname) + @"',
-                        '" + EscapeSql(dr.Lname) + @"',
-                        '" + EscapeSql(dr.Sex) + @"',
-                        '" + EscapeSql(dr.Date) + @"',
-                        '" + EscapeSql(dr.Time) + @"',
-                        '" + EscapeSql(dr.StatusId) + @"',
-                        '" + EscapeSql(dr.StatusOpenVn) + @"'
+                        '" + EscapeSql(queueIpd.An) + @"',
+                        '" + EscapeSql(queueIpd.Hn) + @"',
+                        '" + EscapeSql(queueIpd.WardCode) + @"',
+                        '" + EscapeSql(queueIpd.Xn) + @"',
+                        '" + EscapeSql(queueIpd.Cid) + @"',
+                        '" + EscapeSql(queueIpd.Pname) + @"',
+                        '" + EscapeSql(queueIpd.Fname) + @"',
+                        '" + EscapeSql(queueIpd.Lname) + @"',
+                        '" + EscapeSql(queueIpd.Sex) + @"',
+                        '" + EscapeSql(queueIpd.Date) + @"',
+                        '" + EscapeSql(queueIpd.Time) + @"',
+                        '" + EscapeSql(queueIpd.StatusId) + @"',
+                        '" + EscapeSql(queueIpd.StatusOpenVn) + @"'
                         " + _updateTime + @");
                     ");
                 }
                 else
                 {
                     conn.PeldevioSqlCommand(@"UPDATE xray_queue_ipd_log SET 
-                        status_id='" + EscapeSql(dr.StatusId) + @"' 
-                        WHERE an='" + EscapeSql(dr.An) + @"'; 
+                        status_id='" + EscapeSql(queueIpd.StatusId) + @"' 
+                        WHERE an='" + EscapeSql(queueIpd.An) + @"'; 
                     ");
                 }
             }

@@ -59,7 +59,7 @@ namespace SharedClass.MivoLio
         /// </summary>
         public SharedXrayTemplateIpdServiceBtn GetTemplateServiceBtnsByTemplateServiceIdAndServiceName(string templateServiceId, string templateServiceName)
         {
-            SharedXrayTemplateIpdServiceBtn templateServiceBtns = new SharedXrayTemplateIpdServiceBtn();
+            SharedXrayTemplateIpdServiceBtn templateServiceBtn = new SharedXrayTemplateIpdServiceBtn();
             try
             {
 
@@ -67,9 +67,9 @@ namespace SharedClass.MivoLio
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
-                    templateServiceBtns.TemplateServiceId = row["template_service_id"].ToString();
-                    templateServiceBtns.ServiceName = row["service_name"].ToString();
-                    templateServiceBtns.RoomCode = row["room_code"].ToString();
+                    templateServiceBtn.TemplateServiceId = row["template_service_id"].ToString();
+                    templateServiceBtn.ServiceName = row["service_name"].ToString();
+                    templateServiceBtn.RoomCode = row["room_code"].ToString();
                 }
             }
             catch (Exception ex)
@@ -77,7 +77,7 @@ namespace SharedClass.MivoLio
                 conn.WriteLog(ex.ToString());
             }
 
-            return templateServiceBtns;
+            return templateServiceBtn;
         }
 
         /// <summary>
@@ -422,7 +422,7 @@ namespace SharedClass.MivoLio
         public string SoundService { get => soundService; set => soundService = value; }
 
         private SharedConnectData conn = new SharedConnectData();
-        private SharedSpecialWords sharedSpecialWords2 = new SharedSpecialWords();
+        private SharedSpecialWords sharedSpecialWords = new SharedSpecialWords();
 
         /// <summary>
         /// Replaces this admission's earlier calls, but keeps any row whose queue_call_id is '0',
@@ -466,15 +466,15 @@ namespace SharedClass.MivoLio
             try
             {
                 SharedPatientData sharedPatientData = new SharedPatientData();
-                string xqueueCallId1 = "";
-                string where1 = "";
+                string nextQueueCallId = "";
+                string queueCallIdFilter = "";
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
 
                     // Example: with calls 10 to 20 today and _queueCallId "12", this returns 13.
                     // The main query then reads 13, 12, 11, 10, 9, 8, shows 13, 12 and 11, and
                     // marks 10, 9 and 8 as status 4.
-                    xqueueCallId1 = conn.PeldevioSelectField("" +
+                    nextQueueCallId = conn.PeldevioSelectField("" +
                         "SELECT c.queue_call_id " +
                         "FROM xray_queue_ipd_consult_call c " +
                         "INNER JOIN xray_template_ipd_service_room sr ON sr.template_service_id=c.template_service_id " +
@@ -485,9 +485,9 @@ namespace SharedClass.MivoLio
                         "ORDER BY c.queue_call_id LIMIT 1; " +
                     "", "queue_call_id");
                     // If nothing newer exists, no bound is added and the six newest rows are used.
-                    if (!string.IsNullOrEmpty(xqueueCallId1))
+                    if (!string.IsNullOrEmpty(nextQueueCallId))
                     {
-                        where1 = " AND c.queue_call_id <= '" + SqlText.Escape(xqueueCallId1) + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id <= '" + SqlText.Escape(nextQueueCallId) + "' ";
                     }
                 }
 
@@ -498,7 +498,7 @@ namespace SharedClass.MivoLio
                         "INNER JOIN xray_template_ipd_service_room sr ON sr.template_service_id=c.template_service_id " +
                         "AND sr.template_service_id='" + SqlText.Escape(templateServiceId) + "' AND sr.room_code=c.ward_id " +
                         "INNER JOIN xray_queue_ipd_consult q ON q.an=c.an AND q.ward_id=c.ward_id " +
-                        "WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + where1 + " " +
+                        "WHERE c.date=CURDATE() AND q.status_id='2' AND q.status_open_vn = '1' " + queueCallIdFilter + " " +
                         "ORDER BY c.queue_call_id DESC LIMIT 6; " +
                      "");
                     foreach (DataRow row in conn.dataSql.Rows)
@@ -512,7 +512,7 @@ namespace SharedClass.MivoLio
 
                             // Strips each configured special word from the first and last names
                             // before display.
-                            foreach (var item in sharedSpecialWords2.GetSpecialWords())
+                            foreach (var item in sharedSpecialWords.GetSpecialWords())
                             {
                                 _fname1 = _fname1.Replace(item.Word, "");
                                 _lname1 = _lname1.Replace(item.Word, "");
@@ -635,22 +635,22 @@ namespace SharedClass.MivoLio
                 SharedXrayTemplateIpdService xrayTemplateIpdService = new SharedXrayTemplateIpdService();
                 xrayTemplateIpdService = xrayTemplateIpdService.GetTemplateServiceByTemplateServiceId(templateServiceId);
 
-                string xqueueCallId1 = "";
-                string where1 = "";
+                string nextQueueCallId = "";
+                string queueCallIdFilter = "";
 
                 if (!string.IsNullOrEmpty(_queueCallId))
                 {
                     // This join matches the consult on an only, not on ward_id, unlike the display
                     // query.
-                    xqueueCallId1 = conn.PeldevioSelectField("SELECT c.queue_call_id " +
+                    nextQueueCallId = conn.PeldevioSelectField("SELECT c.queue_call_id " +
                          "FROM xray_queue_ipd_consult_call c " +
                          "INNER JOIN xray_template_ipd_service_room sr ON sr.template_service_id=c.template_service_id " +
                          "INNER JOIN xray_queue_ipd_consult q ON q.an=c.an " +
                          "WHERE c.date=CURDATE() AND c.template_service_id='" + SqlText.Escape(templateServiceId) + "' AND c.queue_call_id>'" + SqlText.Escape(_queueCallId) + "' " +
                          "ORDER BY c.queue_call_id LIMIT 1;", "queue_call_id");
-                    if (!string.IsNullOrEmpty(xqueueCallId1))
+                    if (!string.IsNullOrEmpty(nextQueueCallId))
                     {
-                        where1 = " AND c.queue_call_id = '" + SqlText.Escape(xqueueCallId1) + "' ";
+                        queueCallIdFilter = " AND c.queue_call_id = '" + SqlText.Escape(nextQueueCallId) + "' ";
                     }
                 }
 
@@ -658,7 +658,7 @@ namespace SharedClass.MivoLio
                     "FROM xray_queue_ipd_consult_call c " +
                     "INNER JOIN xray_template_ipd_service_room sr ON sr.template_service_id=c.template_service_id " +
                     "INNER JOIN xray_queue_ipd_consult q ON q.an=c.an " +
-                    "WHERE c.date=CURDATE() AND c.template_service_id='" + SqlText.Escape(templateServiceId) + "' " + where1 + " " +
+                    "WHERE c.date=CURDATE() AND c.template_service_id='" + SqlText.Escape(templateServiceId) + "' " + queueCallIdFilter + " " +
                     "ORDER BY c.queue_call_id DESC LIMIT 1;");
                 foreach (DataRow row in conn.dataSql.Rows)
                 {
@@ -678,9 +678,9 @@ namespace SharedClass.MivoLio
                 }
 
             }
-            catch (Exception w)
+            catch (Exception ex)
             {
-                conn.WriteLog(w.ToString());
+                conn.WriteLog(ex.ToString());
             }
 
             return queueCall;
