@@ -187,7 +187,7 @@ namespace SharedClass.His
             try
             {
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
-                   SELECT name,amppart FROM thaiaddress WHERE chwpart ='" + chwpart + "' AND codetype ='2'");
+                   SELECT name,amppart FROM thaiaddress WHERE chwpart =@p0 AND codetype ='2'", chwpart);
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
                 {
@@ -212,7 +212,7 @@ namespace SharedClass.His
             try
             {
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
-                  SELECT name,tmbpart FROM thaiaddress WHERE chwpart='" + chwpart + "' AND amppart ='" + amppart + "' AND codetype ='3'");
+                  SELECT name,tmbpart FROM thaiaddress WHERE chwpart=@p0 AND amppart =@p1 AND codetype ='3'", chwpart, amppart);
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
                 {
@@ -239,8 +239,8 @@ namespace SharedClass.His
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
                     SELECT t.* 
                     FROM thaiaddress t 
-                    WHERE t.chwpart='" + provinceCode + @"' AND t.codetype='1' 
-                ");
+                    WHERE t.chwpart=@p0 AND t.codetype='1' 
+                ", provinceCode);
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
                 {
@@ -264,8 +264,8 @@ namespace SharedClass.His
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
                     SELECT t.* 
                     FROM thaiaddress t 
-                    WHERE t.chwpart='" + provinceCode + @"' AND t.amppart='" + aumphurCode + @"' AND t.codetype='2' ;
-                ");
+                    WHERE t.chwpart=@p0 AND t.amppart=@p1 AND t.codetype='2' ;
+                ", provinceCode, aumphurCode);
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
                 {
@@ -289,8 +289,8 @@ namespace SharedClass.His
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
                     SELECT t.* 
                     FROM thaiaddress t 
-                    WHERE t.chwpart='" + provinceCode + @"' AND t.name='" + EscapeSql(aumphurName) + @"' AND t.codetype='2' ;
-                ");
+                    WHERE t.chwpart=@p0 AND t.name=@p1 AND t.codetype='2' ;
+                ", provinceCode, aumphurName);
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
                 {
@@ -314,8 +314,8 @@ namespace SharedClass.His
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
                     SELECT t.* 
                     FROM thaiaddress t 
-                    WHERE t.chwpart='" + provinceCode + @"' AND t.amppart='" + aumphurCode + @"' AND t.tmbpart='" + tambonCode + @"' AND t.codetype='3' ;
-                ");
+                    WHERE t.chwpart=@p0 AND t.amppart=@p1 AND t.tmbpart=@p2 AND t.codetype='3' ;
+                ", provinceCode, aumphurCode, tambonCode);
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
                 {
@@ -339,8 +339,8 @@ namespace SharedClass.His
                 this.conn.dataSql = this.conn.HisGetDataSql(@"
                     SELECT t.* 
                     FROM thaiaddress t 
-                    WHERE t.chwpart='" + provinceCode + @"' AND t.amppart='" + aumphurCode + @"' AND t.name='" + EscapeSql(tambonName) + @"' AND t.codetype='3' ;
-                ");
+                    WHERE t.chwpart=@p0 AND t.amppart=@p1 AND t.name=@p2 AND t.codetype='3' ;
+                ", provinceCode, aumphurCode, tambonName);
 
                 foreach (DataRow row in this.conn.dataSql.Rows)
                 {
@@ -361,7 +361,7 @@ namespace SharedClass.His
         /// </summary>
         public string GetProvinceNameByProvinceCode(string provinceCode)
         {
-            return this.conn.HisSelectField("SELECT t.name FROM thaiaddress t WHERE t.chwpart='" + provinceCode + "' AND t.codetype='1'; ", "name");
+            return this.conn.HisSelectField("SELECT t.name FROM thaiaddress t WHERE t.chwpart=@p0 AND t.codetype='1'; ", "name", provinceCode);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace SharedClass.His
         {
             return this.conn.HisSelectField(@"
                 SELECT t.name FROM thaiaddress t 
-                WHERE t.chwpart='" + provinceCode + "' AND t.amppart='" + aumphurCode + @"' AND t.codetype='2'; ", "name");
+                WHERE t.chwpart=@p0 AND t.amppart=@p1 AND t.codetype='2'; ", "name", provinceCode, aumphurCode);
         }
 
         /// <summary>
@@ -385,8 +385,8 @@ namespace SharedClass.His
             return this.conn.HisSelectField(@"
                 SELECT t.name 
                 FROM thaiaddress t 
-                WHERE t.chwpart='" + provinceCode + "' AND t.amppart='" + aumphurCode + @"' 
-                AND t.tmbpart='" + tambonCode + @"' AND t.codetype='3'; ", "name");
+                WHERE t.chwpart=@p0 AND t.amppart=@p1 
+                AND t.tmbpart=@p2 AND t.codetype='3'; ", "name", provinceCode, aumphurCode, tambonCode);
         }
 
         public string GetProvinceCodeByName(string provinceName)
@@ -398,13 +398,13 @@ namespace SharedClass.His
         public string GetAumphurCodeByName(string aumphur, string provinceCode)
         {
             return this.conn.HisSelectField(@"SELECT t.amppart FROM thaiaddress t 
-                WHERE t.name='" + EscapeSql(aumphur.Replace("อำเภอ", "")) + @"' AND t.chwpart='" + provinceCode + @"' AND t.tmbpart='00'; ", "amppart");
+                WHERE t.name=@p0 AND t.chwpart=@p1 AND t.tmbpart='00'; ", "amppart", aumphur.Replace("อำเภอ", ""), provinceCode);
         }
 
         public string GetTambonCodeByName(string tambon, string provinceCode, string aumphurCode)
         {
             return this.conn.HisSelectField(@"SELECT t.tmbpart FROM thaiaddress t 
-                WHERE t.name='" + EscapeSql(tambon.Replace("ตำบล", "")) + "' AND t.chwpart='" + provinceCode + "' AND t.amppart='" + aumphurCode + @"' AND t.codetype='3'; ", "tmbpart");
+                WHERE t.name=@p0 AND t.chwpart=@p1 AND t.amppart=@p2 AND t.codetype='3'; ", "tmbpart", tambon.Replace("ตำบล", ""), provinceCode, aumphurCode);
         }
     }
 }
