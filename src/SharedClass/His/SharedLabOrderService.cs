@@ -66,6 +66,7 @@ namespace SharedClass.His
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
+                throw;
             }
         }
 

@@ -360,6 +360,7 @@ namespace SharedClass.MivoLio
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
+                throw;
             }
         }
     }

@@ -212,6 +212,7 @@ namespace SharedClass.MivoLio
             catch (Exception ex)
             {
                 conn.WriteLog(ex.ToString());
+                throw;
             }
            
         }
