@@ -29,8 +29,6 @@ namespace CalveVel
         public BoxLimit()
         {
             InitializeComponent();
-            // int.Parse in LoadLimitQueue throws while the control is being built if LimitQueue is
-            // empty or not a number.
             LoadLimitQueue();
         }
 
@@ -56,7 +54,7 @@ namespace CalveVel
             // instance.
             clientServices = clientServices.GetSharedClientServiceByComputerName(ComputerName[0].ToString());
             LimtQ.Text = clientServices.LimitQueue;
-            i = int.Parse(clientServices.LimitQueue);
+            int.TryParse(clientServices.LimitQueue, out i);
             
         }
 
