@@ -2238,10 +2238,10 @@ namespace SharedClass.MivoLio
                         if (string.IsNullOrEmpty(GetVnByVnAndRoomCode(r.Vn, r.CurDep)))
                         {
                             InsertOpdQueue(r.Vn, r.Hn, r.CurDep, r.Cid, r.Pname, r.Fname, r.Lname, r.Sex, r.PtPriority, r.VstDate, r.VstTime, sharedRoom.CategoryName, r.Qn, r.WalkId, "", "");
-                            if (conn.HospitalCode == "10699" && !string.IsNullOrEmpty(oappId))
+                            if (conn.HospitalCode == "10699" && !string.IsNullOrEmpty(new SharedClass.His.SharedOapp().GetOappByVn(r.Vn).OappId))
                             {
                                 SharedRoomMap sharedRoomMap = new SharedRoomMap();
-                                sharedRoomMap = sharedRoomMap.GetRoomScByRoomDiag(roomCode);
+                                sharedRoomMap = sharedRoomMap.GetRoomScByRoomDiag(r.CurDep);
                                 if (!string.IsNullOrEmpty(sharedRoomMap.RoomSc))
                                 {
                                     InsertOpdQueue(r.Vn, r.Hn, sharedRoomMap.RoomSc, r.Cid, r.Pname, r.Fname, r.Lname, r.Sex, r.PtPriority, r.VstDate, r.VstTime, sharedRoomMap.CategoryName, r.Qn, r.WalkId, "", "");
