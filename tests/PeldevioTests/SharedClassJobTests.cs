@@ -46,8 +46,8 @@ namespace PeldevioTests
 
         private void SmartCard(string cid)
         {
-            conn.PeldevioSqlCommand(@"INSERT INTO smartcard_data(citizen_id,th_prefix,th_firstname,th_lastname,sex,birthday,addr_house_no,addr_village_no,addr_tambol,addr_amphur,addr_province,address)
-                VALUES(@p0,'นาย','บัตร','ทดสอบ','1','1985-03-04','9','หมู่ที่ 2','ตำบลหนึ่ง','อำเภอสอง','จังหวัดสาม','9 หมู่ 2');", cid);
+            conn.PeldevioSqlCommand(@"INSERT INTO smartcard_data(citizen_id,th_prefix,th_firstname,th_lastname,sex,birthday,addr_house_no,addr_village_no,addr_tambol,addr_amphur,addr_province,address,expire)
+                VALUES(@p0,'นาย','บัตร','ทดสอบ','1','1985-03-04','9','หมู่ที่ 2','ตำบลหนึ่ง','อำเภอสอง','จังหวัดสาม','9 หมู่ 2','2031-03-03');", cid);
         }
 
         private string NextHn(int after)
@@ -129,11 +129,18 @@ namespace PeldevioTests
             Assert.Equal(cid, conn.HisSelectField("SELECT p.cid FROM patient p WHERE p.hn=@p0 AND p.fname='บัตร';", "cid", hn));
             Assert.Contains("'" + hn + "'", conn.HisSelectField("SELECT r.`sql` FROM replicate_log r WHERE r.client=@p0 AND r.`sql` LIKE 'INSERT INTO patient %';", "sql", computer));
             Assert.Equal("", new SharedHnLock().GetHn(hn).Hn);
+            Assert.Equal("2031-03-03", conn.HisSelectField("SELECT DATE_FORMAT(c.expiredate,'%Y-%m-%d') AS d FROM ptcardno c WHERE c.hn=@p0;", "d", hn));
             // A card's subdistrict named like its district gets the subdistrict's code.
             string chw = "T" + Digits(6);
             conn.HisSqlCommand(@"INSERT INTO thaiaddress(chwpart,amppart,tmbpart,codetype,name) VALUES(@p0,'01','00','2','บางปะกง');
                 INSERT INTO thaiaddress(chwpart,amppart,tmbpart,codetype,name) VALUES(@p0,'01','03','3','บางปะกง');", chw);
             Assert.Equal("03", new SharedThaiAddress().GetTambonCodeByName("ตำบลบางปะกง", chw, "01"));
+            // Today's visit queued from the kiosk takes the priority given.
+            string vn = Digits(12), room = "R" + Digits(6);
+            Room(room, "P");
+            conn.HisSqlCommand("INSERT INTO ovst(vn,hn,vstdate,vsttime,cur_dep,ovstist) VALUES(@p0,@p1,CURDATE(),'08:00:00',@p2,'02');", vn, hn, room);
+            new SharedOvst().InsertQueue(hn, "", "2", computer);
+            Assert.Equal("2", conn.PeldevioSelectField("SELECT q.priority_opd_id FROM opd_queue q WHERE q.vn=@p0;", "priority_opd_id", vn));
         }
 
         [Fact]

@@ -682,7 +682,7 @@ namespace SharedClass.His
                     SharedPatientPttypeLock sharedPatientPttypeLock = new SharedPatientPttypeLock();
                     sharedPatientPttypeLock.Insert(computerName, hn);
                     SharedPtCardNo sharedPtCardNo = new SharedPtCardNo();
-                    sharedPtCardNo.Insert(computerName, hn, sharedSmartcardData.CitizenId);
+                    sharedPtCardNo.Insert(computerName, hn, sharedSmartcardData.CitizenId, sharedSmartcardData.Expire);
                     SharedKskLog sharedKskLog = new SharedKskLog();
                     sharedKskLog.InsertHn(computerName, hn, dateTimeNow, registUser);
                     InsertPatient(computerName, hn, sharedSmartcardData.ThPrefix, sharedSmartcardData.ThFirstname, sharedSmartcardData.ThLastname

@@ -2466,10 +2466,6 @@ namespace SharedClass.MivoLio
                 {
                     ptPriority = "1";
                 }
-                else
-                {
-                    ptPriority = "0";
-                }
                 if (string.IsNullOrEmpty(ptPriority))
                 {
                     ptPriority = "0";
