@@ -195,6 +195,8 @@ namespace PeldevioTests
             Assert.Equal("00:15:00", status.StatusTime);
             conn.PeldevioSqlCommand("INSERT INTO service_time_er(vn,status_er_id,time_out,checkout,room_code) VALUES(@p0,@p1,'23:59:59','1',@p2);", vn1, status.StatusId, room);
             Assert.Equal(status.StatusId, Assert.Single(er.GetCheckTimeOut(vn1)).CheckOutId);
+            er.UpdateServiceStatusByErQueue(vn2, status.StatusId, room, "");
+            Assert.Equal(status.StatusId, conn.PeldevioSelectField("SELECT q.status_er_id FROM er_queue q WHERE q.vn=@p0;", "status_er_id", vn2));
             Assert.Equal("ช่อง 1", Assert.Single(new SharedErQueueCall().GetSharedErQueueCallsByRoomCode(room, "")).ServiceName);
 
             // ErCallHis works on the visit locked on this computer.

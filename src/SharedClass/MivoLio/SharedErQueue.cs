@@ -1680,8 +1680,8 @@ namespace SharedClass.MivoLio
                 DateTime d;
                 DateTime t = DateTime.Now;
                 t = DateTime.Parse(t.ToString("HH:mm:ss"));
-                d = t.AddMinutes(Convert.ToDouble(time));
-                this.conn.PeldevioSqlCommand(string.Format("UPDATE er_queue SET status_er_id='{0}',status_er_time='00:{1}:00',time_out='{2}' WHERE vn='{3}' AND room_code='{4}';", this.SqlValue(statusId), int.Parse(time.Trim()), d.ToString("HH:mm:ss"), this.SqlValue(vn), this.SqlValue(roomCode)));
+                d = t.AddMinutes(string.IsNullOrEmpty(time) ? 0 : Convert.ToDouble(time));
+                this.conn.PeldevioSqlCommand(string.Format("UPDATE er_queue SET status_er_id='{0}',status_er_time='00:{1}:00',time_out='{2}' WHERE vn='{3}' AND room_code='{4}';", this.SqlValue(statusId), string.IsNullOrEmpty(time) ? 0 : int.Parse(time.Trim()), d.ToString("HH:mm:ss"), this.SqlValue(vn), this.SqlValue(roomCode)));
                 if (!string.IsNullOrEmpty(time))
                 {
                     t = DateTime.Now;
