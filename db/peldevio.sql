@@ -717,7 +717,7 @@ CREATE TABLE xray_template_ipd_room (
 );
 CREATE TABLE xray_template_ipd_service (
   template_service_id INT AUTO_INCREMENT PRIMARY KEY, message VARCHAR(255), message_diag VARCHAR(255),
-  room_code VARCHAR(255), sound VARCHAR(255), sound_diag VARCHAR(255), template_name VARCHAR(255)
+  sound VARCHAR(255), sound_diag VARCHAR(255), template_name VARCHAR(255)
 );
 CREATE TABLE xray_template_ipd_service_btn (
   room_code VARCHAR(255), service_name VARCHAR(255), template_service_id INT

@@ -210,6 +210,20 @@ namespace PeldevioTests
         }
 
         [Fact]
+        public void BoardTemplateIsReadByItsIdAndXrayWardTemplateLosesOnlyTheRoomRemoved()
+        {
+            string name = "T" + Digits(6), template = Digits(6), ward = "W" + Digits(6);
+            conn.PeldevioSqlCommand("INSERT INTO template_board_all(template_name,board_style_id) VALUES(@p0,2),(@p1,1);", name, name + "b");
+            string id = conn.PeldevioSelectField("SELECT t.template_board_all_id FROM template_board_all t WHERE t.template_name=@p0;", "template_board_all_id", name);
+            Assert.Equal(name, new SharedTemplateBoardAll().GetTemplateBoardAllById(id).TemplateName);
+            SharedXrayTemplateIpdServiceRoom rooms = new SharedXrayTemplateIpdServiceRoom();
+            Assert.Equal("", rooms.InsertTemplateServiceRoom(template, ward));
+            Assert.Equal("", rooms.InsertTemplateServiceRoom(template, ward + "b"));
+            new SharedXrayTemplateIpdService().DeleteRoom(template, ward);
+            Assert.Equal(ward + "b", conn.PeldevioSelectField("SELECT GROUP_CONCAT(t.room_code) AS r FROM xray_template_ipd_service_room t WHERE t.template_service_id=@p0;", "r", template));
+        }
+
+        [Fact]
         public void CallSoundOfRoomIsPlayedWithPatientAndService()
         {
             string vn = Digits(12), hn = Digits(7), room = "S" + Digits(6), category = "C" + Digits(6);

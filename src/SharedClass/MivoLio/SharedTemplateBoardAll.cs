@@ -120,7 +120,7 @@ namespace SharedClass.MivoLio
             return templateBoardAlls;
         }
 
-        public SharedTemplateBoardAll GetTemplateBoardAllById()
+        public SharedTemplateBoardAll GetTemplateBoardAllById(string templateBoardAllId)
         {
             SharedTemplateBoardAll templateBoardAll = new SharedTemplateBoardAll();
 
@@ -128,7 +128,7 @@ namespace SharedClass.MivoLio
             {
                 conn.dataSql = conn.PeldevioGetDataSql(@"SELECT t.* 
                     FROM template_board_all t 
-                    ORDER BY t.template_board_all_id;");
+                    WHERE t.template_board_all_id=@p0;", templateBoardAllId);
 
                 foreach (DataRow row in conn.dataSql.Rows)
                 {

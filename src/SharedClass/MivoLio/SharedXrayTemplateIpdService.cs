@@ -128,7 +128,7 @@ namespace SharedClass.MivoLio
 
         public void DeleteRoom(string templateServiceId, string roomCode)
         {
-            conn.PeldevioSqlCommand("DELETE FROM xray_template_ipd_service WHERE template_service_id='" + EscapeSql(templateServiceId) + @"' AND room_code='" + EscapeSql(roomCode) + @"'; ");
+            conn.PeldevioSqlCommand("DELETE FROM xray_template_ipd_service_room WHERE template_service_id='" + EscapeSql(templateServiceId) + @"' AND room_code='" + EscapeSql(roomCode) + @"'; ");
         }
 
         public void UpdateSound(string templateServiceId, string sound)
