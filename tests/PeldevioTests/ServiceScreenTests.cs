@@ -231,6 +231,14 @@ namespace PeldevioTests
             Assert.True(api.PutUpdateStatusId(vn1, "4").IsSuccessful);
             Assert.True(api.PutUpdateStatusId(api.GetVnByHnOrQnumber(hn2, roomDentalId, true).Vn, "3").IsSuccessful);
             Assert.Equal(category + "1:4", list());
+            // A board's missed queues of one room are counted for that room only.
+            string template = Digits(6), otherRoom = Digits(6), vn3 = Digits(12);
+            OpdQueue(vn3, Digits(7), room, category, 3);
+            new SharedDentalQueue().Insert(vn3, otherRoom, room);
+            Assert.True(new ApiDentalQueueCall().PostCallQueueDentalDiag(vn3, otherRoom, roomDentalName).IsSuccessful);
+            Assert.True(api.PutUpdateStatusId(vn3, "4").IsSuccessful);
+            conn.PeldevioSqlCommand("INSERT INTO dental_template_room(dental_template_id,room_dental_id) VALUES(@p0,@p1),(@p0,@p2);", template, roomDentalId, otherRoom);
+            Assert.Equal(1, Assert.Single(new SharedDentalQueueCall().GetQueueOver(template, "", roomDentalId)).CountQueue);
         }
 
         [Fact]

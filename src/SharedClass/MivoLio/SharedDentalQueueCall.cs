@@ -221,7 +221,7 @@ namespace SharedClass.MivoLio
                 }
                 string overCountText = conn.PeldevioSelectField(@"SELECT COUNT(*) AS cc 
                     FROM dental_queue_call c
-                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'
+                    INNER JOIN dental_template_room dr ON dr.room_dental_id=c.room_dental_id AND dr.dental_template_id='" + MySqlHelper.EscapeString(dentalTemplateId ?? "") + @"'" + whereSql + @"
                     INNER JOIN dental_queue q ON q.vn=c.vn AND q.room_dental_id=c.room_dental_id
                     WHERE q.date=CURDATE() AND q.status_open_vn='1' AND q.status_id='4';", "cc");
                 if (string.IsNullOrEmpty(overCountText))
