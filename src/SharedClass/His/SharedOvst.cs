@@ -1128,7 +1128,7 @@ namespace SharedClass.His
                             xrayHeadId = sharedXrayHead.InsertXrayHead(computerName, oappId, _vn, hn, sharedOvst.VstDate, sharedOvst.VstTime, sharedOvst.Pttype, sharedOvst.DepartmentCode, sharedOvst.DepartmentName, sharedOvst.CurDep, conn.HospitalCode, sharedOvst.Staff);
                         }
                         var sharedOpdQueue = new SharedOpdQueue();
-                        sharedOpdQueue.InsertOpdQueue(_vn, sharedPatient.Hn, sharedOvst.CurDep, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, string.IsNullOrEmpty(priorityId) ? "0" : priorityId, sharedOvst.VstDate, sharedOvst.vstTime, sharedRoom.CategoryName, sharedOvst.Oqueue, "", oappId, "");
+                        sharedOpdQueue.InsertOpdQueue(_vn, sharedPatient.Hn, sharedOvst.CurDep, sharedPatient.Cid, sharedPatient.Pname, sharedPatient.Fname, sharedPatient.Lname, sharedPatient.Sex, priorityId, sharedOvst.VstDate, sharedOvst.vstTime, sharedRoom.CategoryName, sharedOvst.Oqueue, "", oappId, "");
                     }
                 }
                 var kioskLogPatient = new SharedKioskLogPatient();
